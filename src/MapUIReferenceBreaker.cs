@@ -1,0 +1,32 @@
+using UnityEngine;
+using ZalviZo;
+
+/// <summary>
+/// Holds map prefab references so other code can reach them through the singleton.
+/// </summary>
+public class MapUIReferenceBreaker : Singleton<MapUIReferenceBreaker>
+{
+    [SerializeField]
+    private GameObject m_levelNodePrefab;
+
+    [SerializeField]
+    private GameObject m_playerMapAvatarPrefab;
+
+    [SerializeField]
+    private GameObject m_changeWorldPrefab;
+
+	public GameObject GetLevelNodePrefab()
+    {
+        return m_levelNodePrefab;
+    }
+
+    public GameObject GetPlayerMapAvatarPrefab()
+    {
+        return m_playerMapAvatarPrefab;
+    }
+
+    public GameObject GetChangeWorldPrefab()
+    {
+        return m_changeWorldPrefab;
+    }
+}
