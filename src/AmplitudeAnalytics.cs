@@ -1,0 +1,125 @@
+using System.Collections.Generic;
+using System.Linq;
+
+/// <summary>
+/// The game's analytics events. Each event is kept, by name and with its arguments, in the order
+/// it was sent.
+/// </summary>
+public class AmplitudeAnalytics : Singleton<AmplitudeAnalytics>
+{
+    /// <summary>
+    /// One event as it was sent.
+    /// </summary>
+    public class RecordedEvent
+    {
+        public string Name { get; private set; }
+        public object[] Arguments { get; private set; }
+
+        public RecordedEvent(string name, object[] arguments)
+        {
+            Name = name;
+            Arguments = arguments;
+        }
+
+        public override string ToString()
+        {
+            return Name + "(" + string.Join(", ", Arguments.Select(a => a == null ? "null" : a.ToString()).ToArray()) + ")";
+        }
+    }
+
+    private readonly List<RecordedEvent> m_events = new List<RecordedEvent>();
+
+    public IList<RecordedEvent> Events
+    {
+        get { return m_events.AsReadOnly(); }
+    }
+
+    public void ClearEvents()
+    {
+        m_events.Clear();
+    }
+
+    private void Record(string name, params object[] arguments)
+    {
+        RecordedEvent recordedEvent = new RecordedEvent(name, arguments);
+        m_events.Add(recordedEvent);
+        DebugLog.Log("[AmplitudeAnalytics] " + recordedEvent);
+    }
+
+    // Out of moves
+
+    public void StartPurchaseExtraMoves(int beans, int gems)
+    {
+        Record("StartPurchaseExtraMoves", beans, gems);
+    }
+
+    public void CompletePurchaseExtraMoves(int beans, int gems)
+    {
+        Record("CompletePurchaseExtraMoves", beans, gems);
+    }
+
+    public void InvitedFriendsForFreeContinue()
+    {
+        Record("InvitedFriendsForFreeContinue");
+    }
+
+    // Boosts
+
+    public void CompletePurchaseBoost(BoostData boost, int beans, int gems)
+    {
+        Record("CompletePurchaseBoost", boost, beans, gems);
+    }
+
+    // Notifications
+
+    public void ShowAskForNotificationPermissionPrompt()
+    {
+        Record("ShowAskForNotificationPermissionPrompt");
+    }
+
+    public void RespondToAskForNotificationPermissions(bool accepted)
+    {
+        Record("RespondToAskForNotificationPermissions", accepted);
+    }
+
+    // Rewards
+
+    public void OnReceivePotionFromWatch(int numberOfPotions)
+    {
+        Record("OnReceivePotionFromWatch", numberOfPotions);
+    }
+
+    public void AcceptedGemsForNewFacebookFriendsJoined(List<string> facebookIds, int gems, int beans)
+    {
+        Record("AcceptedGemsForNewFacebookFriendsJoined", facebookIds != null ? new List<string>(facebookIds) : null, gems, beans);
+    }
+
+    public void AcceptedServerCreditorMessage(PurchaseCurrency currency, int amount)
+    {
+        Record("AcceptedServerCreditorMessage", currency, amount);
+    }
+
+    public void ClaimTotaliserReward(string levelSet, string totaliserName, int rewardIndex, PlayerReward reward)
+    {
+        Record("ClaimTotaliserReward", levelSet, totaliserName, rewardIndex, reward);
+    }
+
+    // Shop
+
+    public void OnClickOfferButton()
+    {
+        Record("OnClickOfferButton");
+    }
+
+    public void CloseShopItemWithoutPurchase(ShopItemPack shopItem, string analyticsSource)
+    {
+        Record("CloseShopItemWithoutPurchase", shopItem, analyticsSource);
+    }
+
+    // Support
+
+    public void OpenHelpshiftFAQ()
+    {
+        Record("OpenHelpshiftFAQ");
+    }
+}

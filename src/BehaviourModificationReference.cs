@@ -1,0 +1,25 @@
+using UnityEngine;
+using System;
+
+/// <summary>
+/// Serialisable by-name reference to a BehaviourModification, resolved through the asset
+/// arbitrator so downloaded overrides apply.
+/// </summary>
+[Serializable]
+public class BehaviourModificationReference : AssetReferenceGeneric<BehaviourModification>
+{
+    public BehaviourModificationReference(BehaviourModification asset) : base(asset)
+    {
+
+    }
+
+    public static implicit operator BehaviourModificationReference(BehaviourModification asset)
+    {
+        return new BehaviourModificationReference(asset);
+    }
+
+    public static implicit operator BehaviourModification(BehaviourModificationReference reference)
+    {
+        return reference.GetAsset();
+    }
+}

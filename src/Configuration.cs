@@ -1,0 +1,40 @@
+using Newtonsoft.Json;
+
+/// <summary>
+/// The game's tuning data. Current is the configuration in use: an empty one until another is
+/// set (for example one read with FromJson).
+/// </summary>
+[JsonObject(MemberSerialization.OptIn)]
+public class Configuration
+{
+    private static Configuration s_current;
+
+    [JsonProperty]
+    public MiscData MiscData = new MiscData();
+
+    public static Configuration Current
+    {
+        get
+        {
+            if (s_current == null)
+            {
+                s_current = new Configuration();
+            }
+            return s_current;
+        }
+        set
+        {
+            s_current = value;
+        }
+    }
+
+    public static Configuration FromJson(string json)
+    {
+        Configuration configuration = JsonConvert.DeserializeObject<Configuration>(json);
+        if (configuration != null && configuration.MiscData == null)
+        {
+            configuration.MiscData = new MiscData();
+        }
+        return configuration;
+    }
+}

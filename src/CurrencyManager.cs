@@ -1,0 +1,48 @@
+/// <summary>
+/// The player's wallet of beans (soft currency) and gems (hard currency). The amounts live in
+/// SaveData's progress model; saving them is left to the callers.
+/// </summary>
+public class CurrencyManager : Singleton<CurrencyManager>
+{
+    public event System.Action<PurchaseCurrency, int> OnCurrencyChanged;
+
+    public int GetCurrencyOwned(PurchaseCurrency currency)
+    {
+        return SaveData.Instance.ProgressModel.GetCurrency(currency);
+    }
+
+    public void AwardCurrency(PurchaseCurrency currency, int amount)
+    {
+        SetCurrencyOwned(currency, GetCurrencyOwned(currency) + amount);
+    }
+
+    public bool CanAfford(PurchaseCurrency currency, int amount)
+    {
+        return GetCurrencyOwned(currency) >= amount;
+    }
+
+    /// <summary>
+    /// Takes the amount from the wallet when the player has enough, and reports whether it did;
+    /// a short wallet is left as it was.
+    /// </summary>
+    public bool SpendCurrency(PurchaseCurrency currency, int amount)
+    {
+        if (!CanAfford(currency, amount))
+        {
+            return false;
+        }
+
+        SetCurrencyOwned(currency, GetCurrencyOwned(currency) - amount);
+        return true;
+    }
+
+    private void SetCurrencyOwned(PurchaseCurrency currency, int amount)
+    {
+        SaveData.Instance.ProgressModel.SetCurrency(currency, amount);
+
+        if (OnCurrencyChanged != null)
+        {
+            OnCurrencyChanged(currency, amount);
+        }
+    }
+}

@@ -1,0 +1,61 @@
+using System.Collections.Generic;
+using Newtonsoft.Json;
+
+/// <summary>
+/// A number read from JSON that depends on the player: the value of the first conclusion whose
+/// conditions all hold, else the default value.
+/// </summary>
+[System.Serializable]
+[JsonObject(MemberSerialization.OptIn)]
+public class EligibilityConclusionInt
+{
+    /// <summary>
+    /// A value with the conditions under which it applies (none: it always applies).
+    /// </summary>
+    [System.Serializable]
+    [JsonObject(MemberSerialization.OptIn)]
+    public class Conclusion
+    {
+        [JsonProperty]
+        public List<EligibilityCondition> Conditions;
+
+        [JsonProperty]
+        public int Value;
+
+        public bool GetApplies()
+        {
+            if (Conditions != null)
+            {
+                foreach (EligibilityCondition condition in Conditions)
+                {
+                    if (!condition.GetIsValid())
+                    {
+                        return false;
+                    }
+                }
+            }
+            return true;
+        }
+    }
+
+    [JsonProperty]
+    public int DefaultValue;
+
+    [JsonProperty]
+    public List<Conclusion> Conclusions;
+
+    public int GetValue()
+    {
+        if (Conclusions != null)
+        {
+            foreach (Conclusion conclusion in Conclusions)
+            {
+                if (conclusion.GetApplies())
+                {
+                    return conclusion.Value;
+                }
+            }
+        }
+        return DefaultValue;
+    }
+}

@@ -1,0 +1,7 @@
+/// <summary>
+/// Moments of the game at which rule-driven popups may be shown.
+/// </summary>
+public enum GameEventType
+{
+    OnStartScreenClose
+}

@@ -1,0 +1,38 @@
+using System;
+using UnityEngine;
+
+/// <summary>
+/// The health a behaviour modification starts with, picked at random between m_min and m_max
+/// (both included). A range of 0 to 0 means the piece has no health.
+/// </summary>
+[Serializable]
+public class HealthRange
+{
+    [SerializeField]
+    public int m_min;
+    [SerializeField]
+    public int m_max;
+
+    public HealthRange()
+    {
+
+    }
+
+    public HealthRange(int min, int max)
+    {
+        m_min = min;
+        m_max = max;
+    }
+
+    /// <summary>
+    /// A maximum below the minimum gives the minimum.
+    /// </summary>
+    public int GetRandomHealth()
+    {
+        if (m_max <= m_min)
+        {
+            return m_min;
+        }
+        return UnityEngine.Random.Range(m_min, m_max + 1);
+    }
+}

@@ -1,0 +1,19 @@
+/// <summary>
+/// The store's receipt for a completed in-app purchase.
+/// </summary>
+public class IAPReceiptData
+{
+    public string ReceiptInfo { get; private set; }
+    public string TransactionIdentifier { get; private set; }
+
+    public IAPReceiptData(string receiptInfo, string transactionIdentifier)
+    {
+        ReceiptInfo = receiptInfo;
+        TransactionIdentifier = transactionIdentifier;
+    }
+
+    public override string ToString()
+    {
+        return string.Format("[IAPReceiptData TransactionIdentifier={0}]", TransactionIdentifier);
+    }
+}

@@ -1,0 +1,299 @@
+using System;
+using System.Collections.Generic;
+using UnityEngine;
+
+/// <summary>
+/// The state of one attempt at a level: the level's moves, turns, extra and "extreme" moves, score,
+/// special matches, the pieces cleared by the move in progress, continues, why the round ended,
+/// and the boost chosen before the round.
+/// StartNewLevel resets everything but the pre-game boost, which is chosen before the board is
+/// set up and is only removed by ClearBoostData.
+/// </summary>
+public class LevelSessionData
+{
+    /// <summary>
+    /// Raised by ScorePoints with the points, where they were scored (null when nowhere in
+    /// particular) and their colour, for displays that show the points.
+    /// </summary>
+    public event Action<int, Transform, BoardEffects.EffectColor> OnPointsScored;
+
+    private BoardTemplate m_board;
+
+    private int m_movesForLevel;
+    private int m_turnsUsed;
+    private int m_invalidMovesTried;
+    private int m_extraMoves;
+    private int m_extremeMoveCount;
+
+    private int m_score;
+    private List<SpecialCombination> m_specialMatches = new List<SpecialCombination>();
+
+    private int m_piecesClearedDuringCurrentMove;
+    private int m_totalPiecesCleared;
+
+    private int m_continuesUsed;
+    private int m_freeContinuesFromInvitingFriends;
+
+    private bool m_didRoundEndBecauseNoValidMoves;
+    private bool m_didRoundEndBecauseBombExploded;
+
+    private BoostData m_preGameBoost;
+
+    /// <summary>
+    /// Starts a new attempt at the board: every counter and flag goes back to zero.
+    /// </summary>
+    public void StartNewLevel(BoardTemplate board)
+    {
+        m_board = board;
+
+        m_movesForLevel = 0;
+        m_turnsUsed = 0;
+        m_invalidMovesTried = 0;
+        m_extraMoves = 0;
+        m_extremeMoveCount = 0;
+
+        m_score = 0;
+        m_specialMatches.Clear();
+
+        m_piecesClearedDuringCurrentMove = 0;
+        m_totalPiecesCleared = 0;
+
+        m_continuesUsed = 0;
+        m_freeContinuesFromInvitingFriends = 0;
+
+        m_didRoundEndBecauseNoValidMoves = false;
+        m_didRoundEndBecauseBombExploded = false;
+    }
+
+    public BoardTemplate GetBoard()
+    {
+        return m_board;
+    }
+
+    // --- Turns and moves ---
+
+    /// <summary>
+    /// The moves the level gives (set by the level's rules once the attempt has started).
+    /// </summary>
+    public void SetNumberOfMovesForLevel(int numberOfMoves)
+    {
+        m_movesForLevel = numberOfMoves;
+    }
+
+    public int GetNumberOfMovesForLevel()
+    {
+        return m_movesForLevel;
+    }
+
+    /// <summary>
+    /// The level's moves plus the extra moves, less the turns used; never below zero.
+    /// </summary>
+    public int GetMovesLeft()
+    {
+        return Math.Max(0, m_movesForLevel + m_extraMoves - m_turnsUsed);
+    }
+
+    public void UseTurn()
+    {
+        m_turnsUsed++;
+    }
+
+    public int GetTurnsUsed()
+    {
+        return m_turnsUsed;
+    }
+
+    public void AddInvalidMoveTried()
+    {
+        m_invalidMovesTried++;
+    }
+
+    public int GetNumberOfInvalidMovesTried()
+    {
+        return m_invalidMovesTried;
+    }
+
+    /// <summary>
+    /// Moves added on top of the level's own (by continues).
+    /// </summary>
+    public void GiveExtraMoves(int numberOfMoves)
+    {
+        m_extraMoves += numberOfMoves;
+    }
+
+    public int GetExtraMoves()
+    {
+        return m_extraMoves;
+    }
+
+    /// <summary>
+    /// Extreme moves: each one makes the first clear of a move also destroy the pieces next to
+    /// the matched lines.
+    /// </summary>
+    public void AddExtremeMoves(int numberOfMoves)
+    {
+        m_extremeMoveCount += numberOfMoves;
+    }
+
+    public int GetExtremeMoveCount()
+    {
+        return m_extremeMoveCount;
+    }
+
+    public void UseExtremeMove()
+    {
+        if (m_extremeMoveCount > 0)
+        {
+            m_extremeMoveCount--;
+        }
+    }
+
+    // --- Score and special matches ---
+
+    public void ScorePoints(int points, Transform origin, BoardEffects.EffectColor effectColor)
+    {
+        m_score += points;
+
+        if (OnPointsScored != null)
+        {
+            OnPointsScored(points, origin, effectColor);
+        }
+    }
+
+    public int GetScore()
+    {
+        return m_score;
+    }
+
+    public void AddSpecialMatch(SpecialCombination specialCombination)
+    {
+        m_specialMatches.Add(specialCombination);
+    }
+
+    public List<SpecialCombination> GetSpecialMatches()
+    {
+        return m_specialMatches;
+    }
+
+    // --- The move in progress ---
+
+    public void AddPiecesClearedDuringCurrentMove(int numberOfPieces)
+    {
+        m_piecesClearedDuringCurrentMove += numberOfPieces;
+        m_totalPiecesCleared += numberOfPieces;
+    }
+
+    public int GetTotalPiecesClearedDuringCurrentMove()
+    {
+        return m_piecesClearedDuringCurrentMove;
+    }
+
+    public int GetTotalPiecesCleared()
+    {
+        return m_totalPiecesCleared;
+    }
+
+    /// <summary>
+    /// Called once a move has settled; the level's totals are kept.
+    /// </summary>
+    public void ClearCurrentMoveData()
+    {
+        m_piecesClearedDuringCurrentMove = 0;
+    }
+
+    // --- Continues ---
+
+    /// <summary>
+    /// Paid and free continues; the count picks the price tier of the next continue.
+    /// </summary>
+    public int GetNumberOfContinuesUsed()
+    {
+        return m_continuesUsed;
+    }
+
+    public void AddContinueUsed()
+    {
+        m_continuesUsed++;
+    }
+
+    /// <summary>
+    /// A continue earned by inviting friends; it does not move the price tier on.
+    /// </summary>
+    public void InvitedFriendsForFreeContinue()
+    {
+        m_freeContinuesFromInvitingFriends++;
+    }
+
+    public int GetNumberOfInvitedFriendsContinues()
+    {
+        return m_freeContinuesFromInvitingFriends;
+    }
+
+    // --- End of round ---
+
+    public void SetDidRoundEndBecauseNoValidMoves(bool didRoundEnd)
+    {
+        m_didRoundEndBecauseNoValidMoves = didRoundEnd;
+    }
+
+    public bool GetDidRoundEndBecauseNoValidMoves()
+    {
+        return m_didRoundEndBecauseNoValidMoves;
+    }
+
+    public void SetDidRoundEndBecauseBombExploded(bool didRoundEnd)
+    {
+        m_didRoundEndBecauseBombExploded = didRoundEnd;
+    }
+
+    public bool GetDidRoundEndBecauseBombExploded()
+    {
+        return m_didRoundEndBecauseBombExploded;
+    }
+
+    // --- Pre-game boost ---
+
+    /// <summary>
+    /// The boost bought for this attempt before the round; null for none.
+    /// </summary>
+    public void SetPreGameBoostForCurrentAttempt(BoostData boost)
+    {
+        m_preGameBoost = boost;
+    }
+
+    public BoostData GetSelectedPreGameBoost()
+    {
+        return m_preGameBoost;
+    }
+
+    /// <summary>
+    /// The boost's cost when it is paid in beans (soft currency), else 0.
+    /// </summary>
+    public int GetSelectedPreGameBoostCostInBeans()
+    {
+        if (m_preGameBoost != null && m_preGameBoost.GetPurchaseCurrency() == PurchaseCurrency.SoftCurrency)
+        {
+            return m_preGameBoost.GetCost();
+        }
+
+        return 0;
+    }
+
+    /// <summary>
+    /// The boost's cost when it is paid in gems (hard currency), else 0.
+    /// </summary>
+    public int GetSelectedPreGameBoostCostInGems()
+    {
+        if (m_preGameBoost != null && m_preGameBoost.GetPurchaseCurrency() == PurchaseCurrency.HardCurrency)
+        {
+            return m_preGameBoost.GetCost();
+        }
+
+        return 0;
+    }
+
+    public void ClearBoostData()
+    {
+        m_preGameBoost = null;
+    }
+}

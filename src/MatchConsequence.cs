@@ -1,0 +1,80 @@
+using UnityEngine;
+
+/// <summary>
+/// What a cleared island of a given size and longest line makes: a piece (or the island's own
+/// type), a modification that can differ for vertical and horizontal swaps, a sound, an effect
+/// and a score. The board uses the first consequence that matches.
+/// </summary>
+public class MatchConsequence : ScriptableObject
+{
+    [SerializeField]
+    private int m_minIslandSize = 3;
+    /// <summary>
+    /// 0 means no upper limit.
+    /// </summary>
+    [SerializeField]
+    private int m_maxIslandSize;
+    [SerializeField]
+    private int m_minLineLength = 3;
+    /// <summary>
+    /// 0 means no upper limit.
+    /// </summary>
+    [SerializeField]
+    private int m_maxLineLength;
+
+    /// <summary>
+    /// Empty: the piece made is of the island's own type.
+    /// </summary>
+    [SerializeField]
+    private PieceTypeReference m_consequencePieceREF = new PieceTypeReference(null);
+    [SerializeField]
+    private PieceModificationReference m_horizontalModificationREF = new PieceModificationReference(null);
+    [SerializeField]
+    private PieceModificationReference m_verticalModificationREF = new PieceModificationReference(null);
+    [SerializeField]
+    private string m_consequenceSFX;
+    [SerializeField]
+    private BoardEffects.EffectType m_horizontalEffectType;
+    [SerializeField]
+    private BoardEffects.EffectType m_verticalEffectType;
+    [SerializeField]
+    private ScoringData.ScoreType m_scoreType;
+
+    public bool Matches(int islandCount, int longestLine)
+    {
+        if (islandCount < m_minIslandSize || (m_maxIslandSize > 0 && islandCount > m_maxIslandSize))
+        {
+            return false;
+        }
+        if (longestLine < m_minLineLength || (m_maxLineLength > 0 && longestLine > m_maxLineLength))
+        {
+            return false;
+        }
+        return true;
+    }
+
+    public PieceType GetConsequencePiece()
+    {
+        return m_consequencePieceREF.Get();
+    }
+
+    public PieceModification GetConsequenceModification(bool vertical)
+    {
+        return vertical ? m_verticalModificationREF.Get() : m_horizontalModificationREF.Get();
+    }
+
+    public string GetConsequenceSFX()
+    {
+        return m_consequenceSFX;
+    }
+
+    public BoardEffects.EffectType GetEffectType(bool vertical)
+    {
+        return vertical ? m_verticalEffectType : m_horizontalEffectType;
+    }
+
+    public ScoringData.ScoreType GetScoreType()
+    {
+        return m_scoreType;
+    }
+}

@@ -1,0 +1,296 @@
+using System;
+using System.Collections.Generic;
+using System.Threading.Tasks;
+using UnityEngine;
+using Newtonsoft.Json;
+
+/// <summary>
+/// The player's saved data: progress (with the wallet), public status, settings, boosts and
+/// tutorial progress. Each model is kept as a JSON file under Application.persistentDataPath and
+/// read back when SaveData wakes; Initialised is true from then on. Loading counts a new session.
+/// The public status's CurrentLevel follows the progress: it is set to the next level to complete
+/// in the main (default) level set when the data is read and before each save.
+/// </summary>
+public class SaveData : Singleton<SaveData>
+{
+    public enum SaveType
+    {
+        /// <summary>Written to this device only.</summary>
+        LocalOnly,
+        /// <summary>Written to this device, and the public status is sent to the server.</summary>
+        SyncUpToServer
+    }
+
+    private const string k_progressFileName = "ProgressModel.json";
+    private const string k_settingsFileName = "SettingsModel.json";
+    private const string k_boostFileName = "BoostModel.json";
+    private const string k_tutorialProgressFileName = "TutorialProgressModel.json";
+    private const string k_statusFileName = "StatusModel.json";
+
+    /// <summary>
+    /// The saved copy of the public status.
+    /// </summary>
+    [JsonObject(MemberSerialization.OptIn)]
+    private class SavedStatus
+    {
+        [JsonProperty]
+        public string ObjectId;
+
+        [JsonProperty]
+        public string PlayerName;
+
+        [JsonProperty]
+        public string FacebookId;
+
+        [JsonProperty]
+        public Dictionary<string, object> HighScores;
+    }
+
+    private static readonly JsonSerializerSettings s_jsonSettings = new JsonSerializerSettings
+    {
+        DateTimeZoneHandling = DateTimeZoneHandling.Utc,
+        ObjectCreationHandling = ObjectCreationHandling.Replace,
+        Formatting = Formatting.Indented
+    };
+
+    private bool m_initialised;
+
+    private PlayerProgressModel m_progressModel = new PlayerProgressModel();
+    private PlayerStatusModel m_statusModel;
+    private PlayerSettingsModel m_settingsModel = new PlayerSettingsModel();
+    private PlayerBoostModel m_boostModel = new PlayerBoostModel();
+    private PlayerTutorialProgressModel m_tutorialProgressModel = new PlayerTutorialProgressModel();
+
+    public bool Initialised
+    {
+        get
+        {
+            return m_initialised;
+        }
+    }
+
+    public PlayerProgressModel ProgressModel
+    {
+        get
+        {
+            return m_progressModel;
+        }
+    }
+
+    /// <summary>
+    /// The player's public profile (the one friends see); made on first use.
+    /// </summary>
+    public PlayerStatusModel StatusModel
+    {
+        get
+        {
+            if (m_statusModel == null)
+            {
+                m_statusModel = new PlayerStatusModel();
+            }
+            return m_statusModel;
+        }
+    }
+
+    public PlayerSettingsModel SettingsModel
+    {
+        get
+        {
+            return m_settingsModel;
+        }
+    }
+
+    public PlayerBoostModel BoostModel
+    {
+        get
+        {
+            return m_boostModel;
+        }
+    }
+
+    public PlayerTutorialProgressModel TutorialProgressModel
+    {
+        get
+        {
+            return m_tutorialProgressModel;
+        }
+    }
+
+    private void Awake()
+    {
+        LoadModels();
+    }
+
+    /// <summary>
+    /// Reads every model that has a file (a missing or unreadable file leaves that model fresh),
+    /// counts a new session and marks the data initialised.
+    /// </summary>
+    private void LoadModels()
+    {
+        m_progressModel = LoadModel<PlayerProgressModel>(k_progressFileName);
+        m_settingsModel = LoadModel<PlayerSettingsModel>(k_settingsFileName);
+        m_boostModel = LoadModel<PlayerBoostModel>(k_boostFileName);
+        m_tutorialProgressModel = LoadModel<PlayerTutorialProgressModel>(k_tutorialProgressFileName);
+
+        LoadStatusModel();
+
+        m_progressModel.BeginNewSession(DateTime.UtcNow);
+        UpdateStatusModelFromProgress();
+
+        m_initialised = true;
+    }
+
+    private void LoadStatusModel()
+    {
+        SavedStatus savedStatus = LoadModel<SavedStatus>(k_statusFileName);
+
+        m_statusModel = new PlayerStatusModel();
+        if (!string.IsNullOrEmpty(savedStatus.ObjectId))
+        {
+            m_statusModel.ObjectId = savedStatus.ObjectId;
+        }
+        if (savedStatus.PlayerName != null)
+        {
+            m_statusModel.PlayerName = savedStatus.PlayerName;
+        }
+        if (savedStatus.FacebookId != null)
+        {
+            m_statusModel.FacebookId = savedStatus.FacebookId;
+        }
+        if (savedStatus.HighScores != null)
+        {
+            m_statusModel.HighScores = savedStatus.HighScores;
+        }
+    }
+
+    private void UpdateStatusModelFromProgress()
+    {
+        AreaDataManager areaDataManager = AreaDataManager.Instance;
+        string mainLevelSet = areaDataManager != null ? areaDataManager.GetDefaultLevelSet() : null;
+        StatusModel.CurrentLevel = m_progressModel.GetNextLevelToComplete(mainLevelSet);
+    }
+
+    private T LoadModel<T>(string fileName) where T : class, new()
+    {
+        string path = GetPath(fileName);
+
+        try
+        {
+            if (FileSystem.Provider.Exists(path, FileSystem.FileType.SaveData))
+            {
+                T model = JsonConvert.DeserializeObject<T>(FileSystem.Provider.ReadAllText(path, FileSystem.FileType.SaveData), s_jsonSettings);
+                if (model != null)
+                {
+                    return model;
+                }
+            }
+        }
+        catch (Exception e)
+        {
+            DebugLog.LogError("[SaveData] Could not read " + fileName + ": " + e.Message);
+        }
+
+        return new T();
+    }
+
+    /// <summary>
+    /// Writes every model to its file. Before the saved data has been read, nothing is written
+    /// (so that empty models never replace the player's files) unless force is set.
+    /// SyncUpToServer also sends the public status to the server. onComplete gets whether
+    /// everything was written.
+    /// </summary>
+    public void SaveModels(SaveType saveType, bool force, Action<bool> onComplete = null)
+    {
+        if (!m_initialised && !force)
+        {
+            DebugLog.LogWarning("[SaveData] Save skipped: the saved data has not been read yet");
+            if (onComplete != null)
+            {
+                onComplete(false);
+            }
+            return;
+        }
+
+        UpdateStatusModelFromProgress();
+
+        bool success = true;
+
+        if (saveType == SaveType.SyncUpToServer)
+        {
+            success &= SyncStatusModelUpToServer();
+        }
+
+        success &= SaveModel(k_progressFileName, m_progressModel);
+        success &= SaveModel(k_settingsFileName, m_settingsModel);
+        success &= SaveModel(k_boostFileName, m_boostModel);
+        success &= SaveModel(k_tutorialProgressFileName, m_tutorialProgressModel);
+        success &= SaveModel(k_statusFileName, MakeSavedStatus());
+
+        if (onComplete != null)
+        {
+            onComplete(success);
+        }
+    }
+
+    /// <summary>
+    /// Sends the public status to the server (which gives it its ObjectId the first time).
+    /// </summary>
+    private bool SyncStatusModelUpToServer()
+    {
+        try
+        {
+            Task saveTask = StatusModel.SaveAsync();
+            if (saveTask.IsFaulted || saveTask.IsCanceled)
+            {
+                DebugLog.LogError("[SaveData] The status could not be sent to the server");
+                return false;
+            }
+            return true;
+        }
+        catch (Exception e)
+        {
+            DebugLog.LogError("[SaveData] The status could not be sent to the server: " + e.Message);
+            return false;
+        }
+    }
+
+    private SavedStatus MakeSavedStatus()
+    {
+        SavedStatus savedStatus = new SavedStatus();
+        savedStatus.ObjectId = StatusModel.ObjectId;
+        savedStatus.PlayerName = StatusModel.PlayerName;
+        savedStatus.FacebookId = StatusModel.FacebookId;
+        savedStatus.HighScores = StatusModel.HighScores != null ? new Dictionary<string, object>(StatusModel.HighScores) : null;
+        return savedStatus;
+    }
+
+    private bool SaveModel(string fileName, object model)
+    {
+        try
+        {
+            FileSystem.Provider.WriteAllText(GetPath(fileName), FileSystem.FileType.SaveData, JsonConvert.SerializeObject(model, s_jsonSettings));
+            return true;
+        }
+        catch (Exception e)
+        {
+            DebugLog.LogError("[SaveData] Could not write " + fileName + ": " + e.Message);
+            return false;
+        }
+    }
+
+    private static string GetPath(string fileName)
+    {
+        return Application.persistentDataPath + "/" + fileName;
+    }
+
+    /// <summary>
+    /// Saves locally when the app goes to the background, where it may be closed.
+    /// </summary>
+    private void OnApplicationPause(bool pause)
+    {
+        if (pause)
+        {
+            SaveModels(SaveType.LocalOnly, false);
+        }
+    }
+}

@@ -1,0 +1,59 @@
+using System;
+using UnityEngine;
+
+/// <summary>
+/// The points table: how many points each kind of score is worth.
+/// </summary>
+public class ScoringData : ScriptableObject
+{
+    public enum ScoreType
+    {
+        None,
+        MultipleMatchBonus,
+        CascadeBonus,
+        CascadeBonusIncrease,
+        MatchThree,
+        MatchFour,
+        MatchFive,
+        MatchShape,
+        LineSpecialBase,
+        LineSpecialPiece,
+        AreaSpecialBase,
+        AreaSpecialPiece,
+        ColourSpecialBase,
+        ColourSpecialPiece,
+        SpecialCombination,
+        ComboComplete,
+    }
+
+    [Serializable]
+    public class ScoreEntry
+    {
+        [SerializeField]
+        public ScoreType m_scoreType;
+        [SerializeField]
+        public int m_score;
+    }
+
+    [SerializeField]
+    private ScoreEntry[] m_scores = new ScoreEntry[0];
+
+    /// <summary>
+    /// A score type that is not in the table is worth nothing. With duplicates, the first entry
+    /// counts.
+    /// </summary>
+    public int GetScoreFor(ScoreType scoreType)
+    {
+        if (m_scores != null)
+        {
+            foreach (ScoreEntry entry in m_scores)
+            {
+                if (entry != null && entry.m_scoreType == scoreType)
+                {
+                    return entry.m_score;
+                }
+            }
+        }
+        return 0;
+    }
+}

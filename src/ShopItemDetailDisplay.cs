@@ -1,0 +1,17 @@
+using System;
+using UnityEngine;
+
+/// <summary>
+/// A shop item's panel in the shop popup: its contents, price and buy button.
+/// </summary>
+public class ShopItemDetailDisplay : MonoBehaviour
+{
+    /// <summary>
+    /// Shows the pack; popupPrefab is the prefab of the popup that shows it, analyticsSource
+    /// names where the player opened it from.
+    /// </summary>
+    public void Initialise(ShopItemPack shopItem, GameObject popupPrefab, string analyticsSource)
+    {
+        throw new NotImplementedException();
+    }
+}

@@ -1,0 +1,78 @@
+using System;
+using System.Collections.Generic;
+using UnityEngine;
+
+namespace ZalviZo
+{
+    /// <summary>
+    /// The texts of the game in the player's language, by name ("named texts"). The table is
+    /// filled from the serialized entries and by SetNamedText. A name that is not in the table
+    /// gives the name itself (and a warning), so a missing text shows its key.
+    /// </summary>
+    public class LanguageProvider : Singleton<LanguageProvider>
+    {
+        [Serializable]
+        public class NamedTextEntry
+        {
+            [SerializeField]
+            public string m_name;
+
+            [SerializeField]
+            public string m_text;
+        }
+
+        [SerializeField]
+        private NamedTextEntry[] m_namedTexts;
+
+        private Dictionary<string, string> m_table;
+
+        /// <summary>
+        /// The text of the name, at once (it may hold format places such as {0}).
+        /// </summary>
+        public string GetNamedTextImmediate(string name)
+        {
+            if (name == null)
+            {
+                return null;
+            }
+
+            string text;
+            if (GetTable().TryGetValue(name, out text))
+            {
+                return text;
+            }
+
+            DebugLog.LogWarning("[LanguageProvider] No named text for " + name);
+            return name;
+        }
+
+        public bool HasNamedText(string name)
+        {
+            return name != null && GetTable().ContainsKey(name);
+        }
+
+        public void SetNamedText(string name, string text)
+        {
+            GetTable()[name] = text;
+        }
+
+        private Dictionary<string, string> GetTable()
+        {
+            if (m_table == null)
+            {
+                m_table = new Dictionary<string, string>();
+                if (m_namedTexts != null)
+                {
+                    foreach (NamedTextEntry entry in m_namedTexts)
+                    {
+                        if (entry != null && entry.m_name != null)
+                        {
+                            m_table[entry.m_name] = entry.m_text;
+                        }
+                    }
+                }
+            }
+            return m_table;
+        }
+    }
+}

@@ -1,0 +1,82 @@
+// Stand-in for the AdColony video-ads SDK: no zone has an ad until the host makes one available;
+// showing an available zone's ad answers through OnV4VCResult with its reward. Written for this
+// project, not the SDK's code.
+using System.Collections.Generic;
+
+public static class AdColony
+{
+    public delegate void V4VCResultDelegate(bool success, string name, int amount);
+
+    private class Reward
+    {
+        public string Name;
+        public int Amount;
+    }
+
+    private static readonly Dictionary<string, Reward> s_available = new Dictionary<string, Reward>();
+    private static readonly List<string> s_shownZones = new List<string>();
+
+    public static V4VCResultDelegate OnV4VCResult;
+
+    public static void Configure(string appVersion, string appId, params string[] zoneIds)
+    {
+        ConfiguredAppVersion = appVersion;
+        ConfiguredAppId = appId;
+        ConfiguredZoneIds = zoneIds;
+    }
+
+    public static bool IsV4VCAvailable(string zoneId)
+    {
+        return zoneId != null && s_available.ContainsKey(zoneId);
+    }
+
+    // Recorded. An available zone plays its ad (and is used up): OnV4VCResult(true, reward name,
+    // amount), returns true. Otherwise nothing is shown: returns false, no callback.
+    public static bool ShowV4VC(bool popupResult, string zoneId)
+    {
+        s_shownZones.Add(zoneId);
+        Reward reward;
+        if (zoneId == null || !s_available.TryGetValue(zoneId, out reward))
+        {
+            return false;
+        }
+        s_available.Remove(zoneId);
+        V4VCResultDelegate handler = OnV4VCResult;
+        if (handler != null)
+        {
+            handler(true, reward.Name, reward.Amount);
+        }
+        return true;
+    }
+
+    public static string ConfiguredAppVersion { get; private set; }
+    public static string ConfiguredAppId { get; private set; }
+    public static string[] ConfiguredZoneIds { get; private set; }
+
+    // Host/tests: the zones ShowV4VC was asked for, oldest first.
+    public static IList<string> ShownZones
+    {
+        get { return s_shownZones.AsReadOnly(); }
+    }
+
+    // Host: the next ShowV4VC for zoneId plays an ad that rewards rewardName x amount.
+    public static void SetZoneAvailable(string zoneId, string rewardName, int amount)
+    {
+        s_available[zoneId] = new Reward { Name = rewardName, Amount = amount };
+    }
+
+    public static void SetZoneUnavailable(string zoneId)
+    {
+        s_available.Remove(zoneId);
+    }
+
+    public static void Reset()
+    {
+        s_available.Clear();
+        s_shownZones.Clear();
+        OnV4VCResult = null;
+        ConfiguredAppVersion = null;
+        ConfiguredAppId = null;
+        ConfiguredZoneIds = null;
+    }
+}
