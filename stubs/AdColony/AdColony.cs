@@ -7,21 +7,19 @@ public static class AdColony
 {
     public delegate void V4VCResultDelegate(bool success, string name, int amount);
 
-    private class Reward
-    {
-        public string Name;
-        public int Amount;
-    }
-
-    private static readonly Dictionary<string, Reward> s_available = new Dictionary<string, Reward>();
+    private static readonly Dictionary<string, KeyValuePair<string, int>> s_available = new Dictionary<string, KeyValuePair<string, int>>();
     private static readonly List<string> s_shownZones = new List<string>();
 
     public static V4VCResultDelegate OnV4VCResult;
 
+    // Host/tests: the zone ids Configure was given.
+    public static string[] ConfiguredZoneIds { get; private set; }
+
+    // Host/tests: the zones ShowV4VC was asked for, oldest first.
+    public static IList<string> ShownZones => s_shownZones.AsReadOnly();
+
     public static void Configure(string appVersion, string appId, params string[] zoneIds)
     {
-        ConfiguredAppVersion = appVersion;
-        ConfiguredAppId = appId;
         ConfiguredZoneIds = zoneIds;
     }
 
@@ -30,44 +28,25 @@ public static class AdColony
         return zoneId != null && s_available.ContainsKey(zoneId);
     }
 
-    // Recorded. An available zone plays its ad (and is used up): OnV4VCResult(true, reward name,
-    // amount), returns true. Otherwise nothing is shown: returns false, no callback.
+    // Recorded. An available zone plays its ad and is used up: OnV4VCResult(true, reward name,
+    // amount), returns true. Otherwise nothing is shown: false, no callback.
     public static bool ShowV4VC(bool popupResult, string zoneId)
     {
         s_shownZones.Add(zoneId);
-        Reward reward;
+        KeyValuePair<string, int> reward;
         if (zoneId == null || !s_available.TryGetValue(zoneId, out reward))
         {
             return false;
         }
         s_available.Remove(zoneId);
-        V4VCResultDelegate handler = OnV4VCResult;
-        if (handler != null)
-        {
-            handler(true, reward.Name, reward.Amount);
-        }
+        OnV4VCResult?.Invoke(true, reward.Key, reward.Value);
         return true;
-    }
-
-    public static string ConfiguredAppVersion { get; private set; }
-    public static string ConfiguredAppId { get; private set; }
-    public static string[] ConfiguredZoneIds { get; private set; }
-
-    // Host/tests: the zones ShowV4VC was asked for, oldest first.
-    public static IList<string> ShownZones
-    {
-        get { return s_shownZones.AsReadOnly(); }
     }
 
     // Host: the next ShowV4VC for zoneId plays an ad that rewards rewardName x amount.
     public static void SetZoneAvailable(string zoneId, string rewardName, int amount)
     {
-        s_available[zoneId] = new Reward { Name = rewardName, Amount = amount };
-    }
-
-    public static void SetZoneUnavailable(string zoneId)
-    {
-        s_available.Remove(zoneId);
+        s_available[zoneId] = new KeyValuePair<string, int>(rewardName, amount);
     }
 
     public static void Reset()
@@ -75,8 +54,6 @@ public static class AdColony
         s_available.Clear();
         s_shownZones.Clear();
         OnV4VCResult = null;
-        ConfiguredAppVersion = null;
-        ConfiguredAppId = null;
         ConfiguredZoneIds = null;
     }
 }

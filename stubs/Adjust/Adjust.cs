@@ -1,5 +1,5 @@
-// Stand-in for the Adjust attribution SDK (namespace com.adjust.sdk): records the start config and
-// the tracked events, sends nothing; written for this project, not the SDK's code.
+// Stand-in for the Adjust attribution SDK (namespace com.adjust.sdk): records the start configs
+// and the tracked events, sends nothing; written for this project, not the SDK's code.
 using System.Collections.Generic;
 
 namespace com.adjust.sdk
@@ -53,6 +53,10 @@ namespace com.adjust.sdk
         private static readonly List<AdjustConfig> s_starts = new List<AdjustConfig>();
         private static readonly List<AdjustEvent> s_trackedEvents = new List<AdjustEvent>();
 
+        // Host/tests: what start() and trackEvent() were given, oldest first.
+        public static IList<AdjustConfig> Starts => s_starts.AsReadOnly();
+        public static IList<AdjustEvent> TrackedEvents => s_trackedEvents.AsReadOnly();
+
         public static void start(AdjustConfig config)
         {
             s_starts.Add(config);
@@ -61,18 +65,6 @@ namespace com.adjust.sdk
         public static void trackEvent(AdjustEvent adjustEvent)
         {
             s_trackedEvents.Add(adjustEvent);
-        }
-
-        // Host/tests: every config start() was given, oldest first.
-        public static IList<AdjustConfig> Starts
-        {
-            get { return s_starts.AsReadOnly(); }
-        }
-
-        // Host/tests: every event tracked, oldest first.
-        public static IList<AdjustEvent> TrackedEvents
-        {
-            get { return s_trackedEvents.AsReadOnly(); }
         }
 
         public static void Reset()

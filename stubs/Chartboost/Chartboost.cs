@@ -3,6 +3,7 @@
 // which raise the SDK's events. Written for this project, not the SDK's code.
 using System;
 using System.Collections.Generic;
+using UnityEngine;
 
 namespace ChartboostSDK
 {
@@ -10,143 +11,13 @@ namespace ChartboostSDK
     {
         Internal,
         InternetUnavailable,
-        TooManyConnections,
-        WrongOrientation,
-        FirstSessionInterstitialsDisabled,
         NetworkFailure,
-        NoAdFound,
-        SessionNotStarted,
-        ImpressionAlreadyVisible,
-        UserCancellation,
-        InvalidLocation,
-        Unknown
-    }
-
-    public static class Chartboost
-    {
-        private static readonly HashSet<CBLocation> s_cached = new HashSet<CBLocation>();
-        private static readonly List<string> s_calls = new List<string>();
-
-        public static event Action<CBLocation> didCacheInterstitial;
-        public static event Action<CBLocation, CBImpressionError> didFailToLoadInterstitial;
-        public static event Action<CBLocation> didDisplayInterstitial;
-        public static event Action<CBLocation> didDismissInterstitial;
-        public static event Action<CBLocation> didCloseInterstitial;
-        public static event Action<CBLocation> didClickInterstitial;
-
-        public static bool hasInterstitial(CBLocation location)
-        {
-            return s_cached.Contains(location);
-        }
-
-        // Records the request; a load only ever completes through SimulateCached/SimulateLoadFailed.
-        public static void cacheInterstitial(CBLocation location)
-        {
-            s_calls.Add("cacheInterstitial " + location);
-        }
-
-        // A cached interstitial is shown (display raised, no longer cached); otherwise the load
-        // fails with NoAdFound.
-        public static void showInterstitial(CBLocation location)
-        {
-            s_calls.Add("showInterstitial " + location);
-            if (s_cached.Remove(location))
-            {
-                IsShowing = true;
-                Raise(didDisplayInterstitial, location);
-            }
-            else
-            {
-                Action<CBLocation, CBImpressionError> handler = didFailToLoadInterstitial;
-                if (handler != null)
-                {
-                    handler(location, CBImpressionError.NoAdFound);
-                }
-            }
-        }
-
-        // Host/tests: every call as "method location", oldest first.
-        public static IList<string> Calls
-        {
-            get { return s_calls.AsReadOnly(); }
-        }
-
-        // Host/tests: an interstitial is on screen (between display and dismiss/close).
-        public static bool IsShowing { get; private set; }
-
-        // Host: an interstitial for location has loaded (didCacheInterstitial raised).
-        public static void SimulateCached(CBLocation location)
-        {
-            s_cached.Add(location);
-            Raise(didCacheInterstitial, location);
-        }
-
-        // Host: loading for location failed (didFailToLoadInterstitial raised).
-        public static void SimulateLoadFailed(CBLocation location, CBImpressionError error)
-        {
-            s_cached.Remove(location);
-            Action<CBLocation, CBImpressionError> handler = didFailToLoadInterstitial;
-            if (handler != null)
-            {
-                handler(location, error);
-            }
-        }
-
-        public static void SimulateDisplay(CBLocation location)
-        {
-            s_cached.Remove(location);
-            IsShowing = true;
-            Raise(didDisplayInterstitial, location);
-        }
-
-        public static void SimulateClick(CBLocation location)
-        {
-            Raise(didClickInterstitial, location);
-        }
-
-        public static void SimulateDismiss(CBLocation location)
-        {
-            IsShowing = false;
-            Raise(didDismissInterstitial, location);
-        }
-
-        public static void SimulateClose(CBLocation location)
-        {
-            IsShowing = false;
-            Raise(didCloseInterstitial, location);
-        }
-
-        // Clears the cache, the records and every event subscriber.
-        public static void Reset()
-        {
-            s_cached.Clear();
-            s_calls.Clear();
-            IsShowing = false;
-            didCacheInterstitial = null;
-            didFailToLoadInterstitial = null;
-            didDisplayInterstitial = null;
-            didDismissInterstitial = null;
-            didCloseInterstitial = null;
-            didClickInterstitial = null;
-        }
-
-        private static void Raise(Action<CBLocation> handler, CBLocation location)
-        {
-            if (handler != null)
-            {
-                handler(location);
-            }
-        }
+        NoAdFound
     }
 
     public sealed class CBLocation
     {
-        private static readonly Dictionary<string, CBLocation> s_locations = new Dictionary<string, CBLocation>();
-
-        public static readonly CBLocation Default = locationFromName("Default");
-        public static readonly CBLocation Startup = locationFromName("Startup");
-        public static readonly CBLocation GameScreen = locationFromName("Game Screen");
-        public static readonly CBLocation LevelComplete = locationFromName("Level Complete");
+        public static readonly CBLocation Default = new CBLocation("Default");
 
         private readonly string m_name;
 
@@ -155,20 +26,107 @@ namespace ChartboostSDK
             m_name = name;
         }
 
-        public static CBLocation locationFromName(string name)
-        {
-            CBLocation location;
-            if (!s_locations.TryGetValue(name, out location))
-            {
-                location = new CBLocation(name);
-                s_locations[name] = location;
-            }
-            return location;
-        }
-
         public override string ToString()
         {
             return m_name;
+        }
+    }
+
+    public class CBSettings : ScriptableObject
+    {
+        public string androidAppId;
+        public string androidAppSecret;
+        public string iOSAppId;
+        public string iOSAppSecret;
+        public string amazonAppId;
+        public string amazonAppSecret;
+
+        public int AndroidPlatformIndex { get; private set; }
+
+        public void SetAndroidPlatformIndex(int index)
+        {
+            AndroidPlatformIndex = index;
+        }
+    }
+
+    public static class Chartboost
+    {
+        private static readonly HashSet<CBLocation> s_cached = new HashSet<CBLocation>();
+        private static readonly List<string> s_calls = new List<string>();
+
+        public static event Action<CBLocation, CBImpressionError> didFailToLoadInterstitial;
+        public static event Action<CBLocation> didDisplayInterstitial;
+        public static event Action<CBLocation> didDismissInterstitial;
+        public static event Action<CBLocation> didCloseInterstitial;
+
+        public static bool hasInterstitial(CBLocation location)
+        {
+            return s_cached.Contains(location);
+        }
+
+        // Recorded only: a load completes through SimulateCached or SimulateLoadFailed.
+        public static void cacheInterstitial(CBLocation location)
+        {
+            s_calls.Add("cacheInterstitial " + location);
+        }
+
+        // A cached interstitial is shown (no longer cached); otherwise the load fails, NoAdFound.
+        public static void showInterstitial(CBLocation location)
+        {
+            s_calls.Add("showInterstitial " + location);
+            if (s_cached.Contains(location))
+            {
+                SimulateDisplay(location);
+            }
+            else
+            {
+                didFailToLoadInterstitial?.Invoke(location, CBImpressionError.NoAdFound);
+            }
+        }
+
+        // Host/tests: every call as "method location", oldest first.
+        public static IList<string> Calls => s_calls.AsReadOnly();
+
+        // Host/tests: an interstitial is on screen (between display and dismiss).
+        public static bool IsShowing { get; private set; }
+
+        // Host: an interstitial for location has loaded.
+        public static void SimulateCached(CBLocation location)
+        {
+            s_cached.Add(location);
+        }
+
+        public static void SimulateLoadFailed(CBLocation location, CBImpressionError error)
+        {
+            s_cached.Remove(location);
+            didFailToLoadInterstitial?.Invoke(location, error);
+        }
+
+        public static void SimulateDisplay(CBLocation location)
+        {
+            s_cached.Remove(location);
+            IsShowing = true;
+            didDisplayInterstitial?.Invoke(location);
+        }
+
+        // Host: the player closes the ad (dismiss, then close).
+        public static void SimulateClose(CBLocation location)
+        {
+            IsShowing = false;
+            didDismissInterstitial?.Invoke(location);
+            didCloseInterstitial?.Invoke(location);
+        }
+
+        // Clears the cache, the records and every event subscriber.
+        public static void Reset()
+        {
+            s_cached.Clear();
+            s_calls.Clear();
+            IsShowing = false;
+            didFailToLoadInterstitial = null;
+            didDisplayInterstitial = null;
+            didDismissInterstitial = null;
+            didCloseInterstitial = null;
         }
     }
 }

@@ -6,7 +6,7 @@ namespace Helpshift
 {
     public class HelpshiftSdk
     {
-        private static HelpshiftSdk s_instance;
+        private static readonly HelpshiftSdk s_instance = new HelpshiftSdk();
         private static readonly List<string> s_calls = new List<string>();
         private static readonly List<string> s_breadcrumbs = new List<string>();
 
@@ -16,62 +16,33 @@ namespace Helpshift
 
         public static HelpshiftSdk getInstance()
         {
-            if (s_instance == null)
-            {
-                s_instance = new HelpshiftSdk();
-            }
             return s_instance;
         }
 
         // Host/tests: every call as "method" or "method argument", oldest first.
-        public static IList<string> Calls
-        {
-            get { return s_calls.AsReadOnly(); }
-        }
+        public static IList<string> Calls => s_calls.AsReadOnly();
 
         // Host/tests: the breadcrumbs left since the last clearBreadCrumbs.
-        public static IList<string> Breadcrumbs
-        {
-            get { return s_breadcrumbs.AsReadOnly(); }
-        }
+        public static IList<string> Breadcrumbs => s_breadcrumbs.AsReadOnly();
 
         // Host/tests: what getNotificationCount answers (0 by default).
         public static int NotificationCount { get; set; }
 
-        public static bool Installed { get; private set; }
-        public static string ApiKey { get; private set; }
-        public static string Domain { get; private set; }
-        public static string AppId { get; private set; }
-        public static Dictionary<string, object> InstallConfig { get; private set; }
         public static string UserIdentifier { get; private set; }
         public static Dictionary<string, object> MetaData { get; private set; }
-        // The config given to the last show* call.
-        public static Dictionary<string, object> LastShowConfig { get; private set; }
 
         public static void Reset()
         {
-            s_instance = null;
             s_calls.Clear();
             s_breadcrumbs.Clear();
             NotificationCount = 0;
-            Installed = false;
-            ApiKey = null;
-            Domain = null;
-            AppId = null;
-            InstallConfig = null;
             UserIdentifier = null;
             MetaData = null;
-            LastShowConfig = null;
         }
 
         public void install(string apiKey, string domainName, string appId, Dictionary<string, object> config)
         {
             s_calls.Add("install " + appId);
-            Installed = true;
-            ApiKey = apiKey;
-            Domain = domainName;
-            AppId = appId;
-            InstallConfig = config;
         }
 
         public void leaveBreadCrumb(string breadCrumb)
@@ -101,25 +72,21 @@ namespace Helpshift
         public void showFAQs(Dictionary<string, object> config)
         {
             s_calls.Add("showFAQs");
-            LastShowConfig = config;
         }
 
         public void showConversation(Dictionary<string, object> config)
         {
             s_calls.Add("showConversation");
-            LastShowConfig = config;
         }
 
         public void showFAQSection(string sectionPublishId, Dictionary<string, object> config)
         {
             s_calls.Add("showFAQSection " + sectionPublishId);
-            LastShowConfig = config;
         }
 
         public void showSingleFAQWithMeta(string questionPublishId, Dictionary<string, object> config)
         {
             s_calls.Add("showSingleFAQWithMeta " + questionPublishId);
-            LastShowConfig = config;
         }
 
         public int getNotificationCount(bool isAsync)

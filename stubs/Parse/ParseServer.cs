@@ -1,311 +1,238 @@
-// Stand-in for the Parse server behind the Parse Unity SDK: an in-memory store of saved objects by
-// class name that queries run over, plus the host's controls (add, list, clear). Written for this
-// project; not the SDK's or the server's code.
+// Stand-in for the Parse server behind the Parse Unity SDK, with the SDK's ParseQuery<T> and
+// ParseCloud that talk to it: saved objects are kept in memory; a cloud function fails unless the
+// host or a test registered it. Written for this project; not the SDK's or the server's code.
 using System;
-using System.Collections;
 using System.Collections.Generic;
+using System.Linq;
+using System.Threading.Tasks;
 
 namespace Parse
 {
     public static class ParseServer
     {
-        internal class Record
-        {
-            public string ClassName;
-            public string ObjectId;
-            public Type Type;
-            public DateTime CreatedAt;
-            public DateTime UpdatedAt;
-            public Dictionary<string, object> Data;
-        }
+        // The server's copies, in the order they were first saved.
+        internal static readonly List<ParseObject> Saved = new List<ParseObject>();
 
-        // How a saved object refers to another one.
-        internal class Pointer
-        {
-            public string ClassName;
-            public string ObjectId;
-        }
-
-        private const string IdChars = "ABCDEFGHIJKLMNOPQRSTUVWXYZabcdefghijklmnopqrstuvwxyz0123456789";
-
-        private static readonly List<Record> s_records = new List<Record>();
-        private static readonly Random s_random = new Random();
-
-        // Host/tests: clears every object, the cloud functions and their calls, and CurrentUser.
+        // Host/tests: clears the objects, the cloud functions and their calls, and CurrentUser.
         public static void Reset()
         {
-            s_records.Clear();
-            ParseCloud.Reset();
+            Saved.Clear();
+            ParseCloud.Clear();
             ParseUser.CurrentUser = null;
         }
 
-        // Host/tests: puts obj on the server as SaveAsync would (keeping an ObjectId already set,
-        // else giving one) and returns it.
+        // Host/tests: puts obj on the server as SaveAsync does and returns it.
         public static T Add<T>(T obj) where T : ParseObject
         {
             Save(obj);
             return obj;
         }
 
-        // Host/tests: fresh copies of the objects of a class, in the order they were first saved.
-        public static List<ParseObject> GetObjects(string className)
-        {
-            List<ParseObject> result = new List<ParseObject>();
-            Dictionary<string, ParseObject> loaded = new Dictionary<string, ParseObject>();
-            foreach (Record record in FindAll(className))
-            {
-                result.Add(Materialise(record, null, loaded));
-            }
-            return result;
-        }
-
-        public static int Count(string className)
-        {
-            return FindAll(className).Count;
-        }
-
-        public static bool Remove(string className, string objectId)
-        {
-            Record record = Find(className, objectId);
-            return record != null && s_records.Remove(record);
-        }
-
         internal static void Save(ParseObject obj)
         {
-            SaveDeep(obj, new HashSet<ParseObject>());
-        }
-
-        internal static void Delete(ParseObject obj)
-        {
-            Record record = Find(obj.ClassName, obj.ObjectId);
-            if (record != null)
-            {
-                s_records.Remove(record);
-            }
-        }
-
-        internal static bool Fetch(ParseObject obj)
-        {
-            Record record = Find(obj.ClassName, obj.ObjectId);
-            if (record == null)
-            {
-                return false;
-            }
-            Dictionary<string, ParseObject> loaded = new Dictionary<string, ParseObject>();
-            loaded[Key(record.ClassName, record.ObjectId)] = obj;
-            obj.SetServerState(record.ClassName, record.ObjectId, record.CreatedAt, record.UpdatedAt, LoadData(record.Data, loaded));
-            return true;
-        }
-
-        internal static List<Record> FindAll(string className)
-        {
-            return s_records.FindAll(r => r.ClassName == className);
-        }
-
-        internal static Record Find(string className, string objectId)
-        {
-            if (objectId == null)
-            {
-                return null;
-            }
-            return s_records.Find(r => r.ClassName == className && r.ObjectId == objectId);
-        }
-
-        // A new instance holding record's data; pointers to other saved objects come back as whole
-        // objects (as if included), loaded once per call through `loaded`.
-        internal static ParseObject Materialise(Record record, Type wanted, Dictionary<string, ParseObject> loaded)
-        {
-            string key = Key(record.ClassName, record.ObjectId);
-            ParseObject obj;
-            if (loaded.TryGetValue(key, out obj))
-            {
-                return obj;
-            }
-            Type type = record.Type;
-            if (wanted != null && !wanted.IsAssignableFrom(type))
-            {
-                type = wanted;
-            }
-            obj = ParseObject.NewInstance(record.ClassName, type);
-            loaded[key] = obj;
-            obj.SetServerState(record.ClassName, record.ObjectId, record.CreatedAt, record.UpdatedAt, LoadData(record.Data, loaded));
-            return obj;
-        }
-
-        internal static object StoredValue(Record record, string key, out bool exists)
-        {
-            exists = true;
-            switch (key)
-            {
-                case "objectId":
-                    return record.ObjectId;
-                case "createdAt":
-                    return record.CreatedAt;
-                case "updatedAt":
-                    return record.UpdatedAt;
-            }
-            object value;
-            exists = record.Data.TryGetValue(key, out value);
-            return value;
-        }
-
-        private static void SaveDeep(ParseObject obj, HashSet<ParseObject> saving)
-        {
-            if (!saving.Add(obj))
-            {
-                return;
-            }
             if (string.IsNullOrEmpty(obj.ObjectId))
             {
-                obj.ObjectId = NewObjectId();
+                obj.ObjectId = Guid.NewGuid().ToString("N").Substring(0, 10);
             }
-            // Objects it points to that were never saved are saved with it.
-            foreach (object value in obj.Data.Values)
+            ParseObject copy = Copy(obj, obj.GetType());
+            int index = Saved.FindIndex(o => o.ClassName == obj.ClassName && o.ObjectId == obj.ObjectId);
+            if (index < 0)
             {
-                SaveChildren(value, saving);
+                Saved.Add(copy);
             }
-            DateTime now = DateTime.UtcNow;
-            Record record = Find(obj.ClassName, obj.ObjectId);
-            if (record == null)
+            else
             {
-                record = new Record { ClassName = obj.ClassName, ObjectId = obj.ObjectId, CreatedAt = obj.CreatedAt ?? now };
-                s_records.Add(record);
+                Saved[index] = copy;
             }
-            record.Type = obj.GetType();
-            record.UpdatedAt = now;
-            record.Data = new Dictionary<string, object>();
+        }
+
+        // A new `type` holding obj's id and a copy of its fields.
+        internal static ParseObject Copy(ParseObject obj, Type type)
+        {
+            ParseObject copy = (ParseObject)Activator.CreateInstance(type, true);
+            copy.ObjectId = obj.ObjectId;
             foreach (KeyValuePair<string, object> pair in obj.Data)
             {
-                record.Data[pair.Key] = StoreValue(pair.Value);
+                copy.Data[pair.Key] = CopyValue(pair.Value);
             }
-            obj.CreatedAt = record.CreatedAt;
-            obj.UpdatedAt = record.UpdatedAt;
+            return copy;
         }
 
-        private static void SaveChildren(object value, HashSet<ParseObject> saving)
+        // As the server answers: whole numbers as long, dictionaries and lists copied. A field
+        // holding a ParseObject keeps that instance.
+        private static object CopyValue(object value)
         {
-            ParseObject child = value as ParseObject;
-            if (child != null)
+            if (value is int || value is short || value is byte)
             {
-                if (Find(child.ClassName, child.ObjectId) == null)
-                {
-                    SaveDeep(child, saving);
-                }
-                return;
+                return Convert.ToInt64(value);
             }
-            if (value is string)
-            {
-                return;
-            }
-            IDictionary dictionary = value as IDictionary;
+            IDictionary<string, object> dictionary = value as IDictionary<string, object>;
             if (dictionary != null)
             {
-                foreach (object item in dictionary.Values)
-                {
-                    SaveChildren(item, saving);
-                }
-                return;
+                return dictionary.ToDictionary(pair => pair.Key, pair => CopyValue(pair.Value));
             }
-            IEnumerable items = value as IEnumerable;
-            if (items != null)
+            IList<object> list = value as IList<object>;
+            return list != null ? list.Select(CopyValue).ToList() : value;
+        }
+    }
+
+    // As in the SDK a query is immutable: every Where/Order/Limit call returns a changed copy.
+    public class ParseQuery<T> where T : ParseObject
+    {
+        private Func<ParseObject, bool> m_filter = obj => true;
+        private Func<ParseObject, object> m_orderKey;
+        private bool m_descending;
+        private int m_limit = -1;
+
+        // key: a field name, or "objectId". Numbers match by value, objects by class and id.
+        public ParseQuery<T> WhereEqualTo(string key, object value)
+        {
+            return Where(key, stored => Same(stored, value));
+        }
+
+        public ParseQuery<T> WhereNotEqualTo(string key, object value)
+        {
+            return Where(key, stored => !Same(stored, value));
+        }
+
+        // Missing values first, then numbers by value, other values of one type by their order.
+        public ParseQuery<T> OrderBy(string key)
+        {
+            return With(q => { q.m_orderKey = obj => ValueOf(obj, key); q.m_descending = false; });
+        }
+
+        public ParseQuery<T> OrderByDescending(string key)
+        {
+            return With(q => { q.m_orderKey = obj => ValueOf(obj, key); q.m_descending = true; });
+        }
+
+        public ParseQuery<T> Limit(int count)
+        {
+            return With(q => q.m_limit = count);
+        }
+
+        // Pointed-to objects always come back whole here: there is nothing to include.
+        public ParseQuery<T> Include(string key)
+        {
+            return With(q => { });
+        }
+
+        // New instances: of the saved type when it is a T, else of T.
+        public Task<IEnumerable<T>> FindAsync()
+        {
+            string className = ParseObject.ClassNameOf(typeof(T));
+            IEnumerable<ParseObject> found = ParseServer.Saved.Where(obj => obj.ClassName == className && m_filter(obj));
+            if (m_orderKey != null)
             {
-                foreach (object item in items)
-                {
-                    SaveChildren(item, saving);
-                }
+                Comparer<object> comparer = Comparer<object>.Create(Compare);
+                found = m_descending ? found.OrderByDescending(m_orderKey, comparer) : found.OrderBy(m_orderKey, comparer);
+            }
+            if (m_limit >= 0)
+            {
+                found = found.Take(m_limit);
+            }
+            List<T> result = found.Select(obj => (T)ParseServer.Copy(obj, obj is T ? obj.GetType() : typeof(T))).ToList();
+            return Task.FromResult<IEnumerable<T>>(result);
+        }
+
+        private ParseQuery<T> With(Action<ParseQuery<T>> change)
+        {
+            ParseQuery<T> query = (ParseQuery<T>)MemberwiseClone();
+            change(query);
+            return query;
+        }
+
+        private ParseQuery<T> Where(string key, Func<object, bool> test)
+        {
+            Func<ParseObject, bool> filter = m_filter;
+            return With(q => q.m_filter = obj => filter(obj) && test(ValueOf(obj, key)));
+        }
+
+        private static object ValueOf(ParseObject obj, string key)
+        {
+            object value;
+            return key == "objectId" ? obj.ObjectId : obj.Data.TryGetValue(key, out value) ? value : null;
+        }
+
+        private static bool IsNumber(object value)
+        {
+            return value is int || value is long || value is double || value is float || value is short || value is byte;
+        }
+
+        private static bool Same(object a, object b)
+        {
+            if (IsNumber(a) && IsNumber(b))
+            {
+                return Convert.ToDouble(a) == Convert.ToDouble(b);
+            }
+            ParseObject x = a as ParseObject;
+            ParseObject y = b as ParseObject;
+            if (x != null && y != null)
+            {
+                return x.ClassName == y.ClassName && x.ObjectId == y.ObjectId;
+            }
+            return Equals(a, b);
+        }
+
+        private static int Compare(object a, object b)
+        {
+            if (IsNumber(a) && IsNumber(b))
+            {
+                return Convert.ToDouble(a).CompareTo(Convert.ToDouble(b));
+            }
+            if (a == null || b == null)
+            {
+                return (a == null ? 0 : 1) - (b == null ? 0 : 1);
+            }
+            return a.GetType() == b.GetType() && a is IComparable ? ((IComparable)a).CompareTo(b) : 0;
+        }
+    }
+
+    public static class ParseCloud
+    {
+        public class Call
+        {
+            public string Name;
+            public IDictionary<string, object> Parameters;
+        }
+
+        private static readonly Dictionary<string, Func<IDictionary<string, object>, object>> s_functions =
+            new Dictionary<string, Func<IDictionary<string, object>, object>>();
+        private static readonly List<Call> s_calls = new List<Call>();
+
+        // Host/tests: every call made, registered or not, oldest first.
+        public static IList<Call> Calls => s_calls.AsReadOnly();
+
+        // Host/tests: calls to name answer with body(parameters).
+        public static void RegisterFunction(string name, Func<IDictionary<string, object>, object> body)
+        {
+            s_functions[name] = body;
+        }
+
+        // Faulted (ScriptFailed) unless registered; else the body's result converted to T as
+        // GetProperty converts, or faulted with what the body threw.
+        public static Task<T> CallFunctionAsync<T>(string name, IDictionary<string, object> parameters)
+        {
+            s_calls.Add(new Call { Name = name, Parameters = parameters });
+            Func<IDictionary<string, object>, object> body;
+            if (name == null || !s_functions.TryGetValue(name, out body))
+            {
+                return Task.FromException<T>(new ParseException(ParseException.ErrorCode.ScriptFailed, "Invalid function: \"" + name + "\""));
+            }
+            try
+            {
+                return Task.FromResult((T)ParseObject.ConvertValue(body(parameters), typeof(T)));
+            }
+            catch (Exception e)
+            {
+                return Task.FromException<T>(e as ParseException ?? new ParseException(ParseException.ErrorCode.ScriptFailed, e.Message, e));
             }
         }
 
-        // The server's copy of a value: objects become pointers, lists and dictionaries are copied.
-        private static object StoreValue(object value)
+        internal static void Clear()
         {
-            ParseObject obj = value as ParseObject;
-            if (obj != null)
-            {
-                return new Pointer { ClassName = obj.ClassName, ObjectId = obj.ObjectId };
-            }
-            if (value == null || value is string || value is byte[])
-            {
-                return value;
-            }
-            IDictionary dictionary = value as IDictionary;
-            if (dictionary != null)
-            {
-                Dictionary<string, object> copy = new Dictionary<string, object>();
-                foreach (DictionaryEntry entry in dictionary)
-                {
-                    copy[Convert.ToString(entry.Key)] = StoreValue(entry.Value);
-                }
-                return copy;
-            }
-            IEnumerable items = value as IEnumerable;
-            if (items != null)
-            {
-                List<object> copy = new List<object>();
-                foreach (object item in items)
-                {
-                    copy.Add(StoreValue(item));
-                }
-                return copy;
-            }
-            return value;
-        }
-
-        private static Dictionary<string, object> LoadData(Dictionary<string, object> data, Dictionary<string, ParseObject> loaded)
-        {
-            Dictionary<string, object> result = new Dictionary<string, object>();
-            foreach (KeyValuePair<string, object> pair in data)
-            {
-                result[pair.Key] = LoadValue(pair.Value, loaded);
-            }
-            return result;
-        }
-
-        private static object LoadValue(object value, Dictionary<string, ParseObject> loaded)
-        {
-            Pointer pointer = value as Pointer;
-            if (pointer != null)
-            {
-                Record record = Find(pointer.ClassName, pointer.ObjectId);
-                if (record != null)
-                {
-                    return Materialise(record, null, loaded);
-                }
-                return ParseObject.CreateWithoutData(pointer.ClassName, pointer.ObjectId);
-            }
-            Dictionary<string, object> dictionary = value as Dictionary<string, object>;
-            if (dictionary != null)
-            {
-                return LoadData(dictionary, loaded);
-            }
-            List<object> list = value as List<object>;
-            if (list != null)
-            {
-                return list.ConvertAll(item => LoadValue(item, loaded));
-            }
-            return value;
-        }
-
-        private static string NewObjectId()
-        {
-            while (true)
-            {
-                char[] id = new char[10];
-                for (int i = 0; i < id.Length; i++)
-                {
-                    id[i] = IdChars[s_random.Next(IdChars.Length)];
-                }
-                string objectId = new string(id);
-                if (!s_records.Exists(r => r.ObjectId == objectId))
-                {
-                    return objectId;
-                }
-            }
-        }
-
-        private static string Key(string className, string objectId)
-        {
-            return className + "/" + objectId;
+            s_functions.Clear();
+            s_calls.Clear();
         }
     }
 }

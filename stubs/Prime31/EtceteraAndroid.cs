@@ -15,20 +15,12 @@ public static class EtceteraAndroid
 
     private static readonly List<Share> s_shares = new List<Share>();
 
+    // Host/tests: the shares asked for, oldest first.
+    public static IList<Share> Shares => s_shares.AsReadOnly();
+
     public static void shareImageWithNativeShareIntent(string pathToImage, string caption)
     {
-        s_shares.Add(new Share
-        {
-            Path = pathToImage,
-            Caption = caption,
-            FileExisted = !string.IsNullOrEmpty(pathToImage) && File.Exists(pathToImage)
-        });
-    }
-
-    // Host/tests: the shares asked for, oldest first.
-    public static IList<Share> Shares
-    {
-        get { return s_shares.AsReadOnly(); }
+        s_shares.Add(new Share { Path = pathToImage, Caption = caption, FileExisted = File.Exists(pathToImage) });
     }
 
     public static void Reset()

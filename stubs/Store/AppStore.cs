@@ -7,14 +7,8 @@ using System.Collections.Generic;
 
 public class AppStoreRequest
 {
-    internal AppStoreRequest(string productId)
-    {
-        ProductId = productId;
-        IsDone = true;
-    }
-
-    public string ProductId { get; private set; }
-    public bool IsDone { get; private set; }
+    public string ProductId { get; internal set; }
+    public bool IsDone => true;
     public bool Succeeded { get; internal set; }
     public bool Cancelled { get; internal set; }
     public string Error { get; internal set; }
@@ -25,29 +19,27 @@ public class AppStoreRequest
 public static class AppStore
 {
     public const string UnpaidError = "unpaid";
-
-    private static readonly List<AppStoreRequest> s_requests = new List<AppStoreRequest>();
     public const string CancelledError = "cancelled";
 
+    private static readonly List<AppStoreRequest> s_requests = new List<AppStoreRequest>();
     private static bool s_approveNext;
     private static bool s_cancelNext;
-    private static int s_transactionCount;
 
     // The currency the store's prices are in.
-    public static string CurrencyCode
-    {
-        get { return "USD"; }
-    }
+    public static string CurrencyCode => "USD";
+
+    // Host/tests: every request made, oldest first.
+    public static IList<AppStoreRequest> Requests => s_requests.AsReadOnly();
 
     public static AppStoreRequest Purchase(string productId)
     {
-        AppStoreRequest request = new AppStoreRequest(productId);
+        AppStoreRequest request = new AppStoreRequest { ProductId = productId, Error = UnpaidError };
         if (s_approveNext && !string.IsNullOrEmpty(productId))
         {
             s_approveNext = false;
-            s_transactionCount++;
             request.Succeeded = true;
-            request.TransactionId = "T" + s_transactionCount.ToString("D6") + "-" + Guid.NewGuid().ToString("N");
+            request.Error = null;
+            request.TransactionId = Guid.NewGuid().ToString("N");
             request.Receipt = "receipt:" + productId + ":" + request.TransactionId;
         }
         else if (s_cancelNext)
@@ -55,10 +47,6 @@ public static class AppStore
             s_cancelNext = false;
             request.Cancelled = true;
             request.Error = CancelledError;
-        }
-        else
-        {
-            request.Error = UnpaidError;
         }
         s_requests.Add(request);
         return request;
@@ -74,12 +62,6 @@ public static class AppStore
     public static void CancelNextPurchase()
     {
         s_cancelNext = true;
-    }
-
-    // Host/tests: every request made, oldest first.
-    public static IList<AppStoreRequest> Requests
-    {
-        get { return s_requests.AsReadOnly(); }
     }
 
     public static void Reset()

@@ -19,56 +19,29 @@ namespace UnityEngine
         }
 
         public GameObject gameObject => m_gameObject;
-        public Transform transform => m_gameObject != null ? m_gameObject.transform : null;
+        public Transform transform => m_gameObject?.transform;
 
         public override string name
         {
-            get { return m_gameObject != null ? m_gameObject.name : base.name; }
-            set
-            {
-                if (m_gameObject != null)
-                {
-                    m_gameObject.name = value;
-                }
-                else
-                {
-                    base.name = value;
-                }
-            }
+            get { return m_gameObject.name; }
+            set { m_gameObject.name = value; }
         }
 
-        public string tag
-        {
-            get { return m_gameObject.tag; }
-            set { m_gameObject.tag = value; }
-        }
-
-        public bool CompareTag(string tag) => m_gameObject.CompareTag(tag);
-        public Component GetComponent(Type type) => m_gameObject.GetComponent(type);
         public T GetComponent<T>() => m_gameObject.GetComponent<T>();
-        public Component[] GetComponents(Type type) => m_gameObject.GetComponents(type);
         public T[] GetComponents<T>() => m_gameObject.GetComponents<T>();
-        public Component GetComponentInChildren(Type t, bool includeInactive = false) => m_gameObject.GetComponentInChildren(t, includeInactive);
-        public T GetComponentInChildren<T>() => m_gameObject.GetComponentInChildren<T>(false);
-        public T GetComponentInChildren<T>(bool includeInactive) => m_gameObject.GetComponentInChildren<T>(includeInactive);
-        public Component[] GetComponentsInChildren(Type t, bool includeInactive = false) => m_gameObject.GetComponentsInChildren(t, includeInactive);
-        public T[] GetComponentsInChildren<T>() => m_gameObject.GetComponentsInChildren<T>(false);
-        public T[] GetComponentsInChildren<T>(bool includeInactive) => m_gameObject.GetComponentsInChildren<T>(includeInactive);
-        public Component GetComponentInParent(Type t) => m_gameObject.GetComponentInParent(t);
-        public T GetComponentInParent<T>() => m_gameObject.GetComponentInParent<T>();
+        public T GetComponentInChildren<T>(bool includeInactive = false) => m_gameObject.GetComponentInChildren<T>(includeInactive);
+        public T[] GetComponentsInChildren<T>(bool includeInactive = false) => m_gameObject.GetComponentsInChildren<T>(includeInactive);
 
         internal override void DestroyNow()
         {
-            if (m_destroyed || m_destroying)
-            {
-                return;
-            }
             if (this is Transform)
             {
                 Debug.LogError("Destroying the transform component is not permitted. Destroy the GameObject instead.");
-                return;
             }
-            EngineHost.DestroyComponent(this);
+            else if (!m_destroyed && !m_destroying)
+            {
+                EngineHost.DestroyComponent(this);
+            }
         }
     }
 
@@ -89,7 +62,7 @@ namespace UnityEngine
             }
         }
 
-        public bool isActiveAndEnabled => m_enabled && !m_destroyed && m_gameObject != null && m_gameObject.activeInHierarchy;
+        public bool isActiveAndEnabled => m_enabled && !m_destroyed && m_gameObject.activeInHierarchy;
     }
 
     public class MonoBehaviour : Behaviour
@@ -98,28 +71,13 @@ namespace UnityEngine
         internal bool m_enableSent;
         internal bool m_started;
 
-        public bool useGUILayout { get; set; } = true;
-
-        public static void print(object message) => Debug.Log(message);
-
-        // ---- Coroutines: run at once up to the first yield; refused on an inactive object ----
-
-        public Coroutine StartCoroutine(IEnumerator routine)
-        {
-            if (routine == null)
-            {
-                Debug.LogError("StartCoroutine: the routine is null.");
-                return null;
-            }
-            return CanRunCoroutines() ? CoroutineRunner.Start(this, routine, null) : null;
-        }
-
-        public Coroutine StartCoroutine(string methodName) => StartCoroutine(methodName, null);
+        // Runs at once up to the first yield; refused on an inactive object.
+        public Coroutine StartCoroutine(IEnumerator routine) => CanRunCoroutines() ? CoroutineRunner.Start(this, routine, null) : null;
 
         // Finds the method by name, private too; StopCoroutine(name) stops only these.
-        public Coroutine StartCoroutine(string methodName, object value)
+        public Coroutine StartCoroutine(string methodName)
         {
-            MethodInfo m = EngineHost.FindMethod(GetType(), methodName, value != null ? 1 : 0);
+            MethodInfo m = EngineHost.FindMethod(GetType(), methodName);
             if (m == null || !typeof(IEnumerator).IsAssignableFrom(m.ReturnType))
             {
                 Debug.LogError("Coroutine '" + methodName + "' couldn't be started!");
@@ -129,13 +87,13 @@ namespace UnityEngine
             {
                 return null;
             }
-            IEnumerator routine = (IEnumerator)m.Invoke(this, BindingFlags.DoNotWrapExceptions, null, value != null ? new[] { value } : null, null);
+            IEnumerator routine = (IEnumerator)m.Invoke(this, BindingFlags.DoNotWrapExceptions, null, null, null);
             return CoroutineRunner.Start(this, routine, methodName);
         }
 
         private bool CanRunCoroutines()
         {
-            if (m_destroyed || m_gameObject == null || !m_gameObject.activeInHierarchy)
+            if (m_destroyed || !m_gameObject.activeInHierarchy)
             {
                 Debug.LogError("Coroutine couldn't be started because the the game object '" + name + "' is inactive!");
                 return false;
@@ -144,17 +102,9 @@ namespace UnityEngine
         }
 
         public void StopCoroutine(string methodName) => CoroutineRunner.StopWhere(c => c.m_owner == this && c.m_methodName == methodName);
-        public void StopCoroutine(IEnumerator routine) => CoroutineRunner.StopWhere(c => c.m_owner == this && c.m_routine == routine);
-        public void StopCoroutine(Coroutine routine) => CoroutineRunner.StopWhere(c => c == routine);
         public void StopAllCoroutines() => CoroutineRunner.StopWhere(c => c.m_owner == this);
 
-        // ---- Invoke: the named method (private too) after that much game time ----
-
-        public void Invoke(string methodName, float time) => EngineHost.AddInvoke(this, methodName, time, -1f);
-        public void InvokeRepeating(string methodName, float time, float repeatRate) => EngineHost.AddInvoke(this, methodName, time, repeatRate);
-        public void CancelInvoke() => EngineHost.CancelInvokes(this, null);
-        public void CancelInvoke(string methodName) => EngineHost.CancelInvokes(this, methodName);
-        public bool IsInvoking() => EngineHost.IsInvoking(this, null);
-        public bool IsInvoking(string methodName) => EngineHost.IsInvoking(this, methodName);
+        // The named method (private too) after that much game time.
+        public void Invoke(string methodName, float time) => EngineHost.AddInvoke(this, methodName, time);
     }
 }

@@ -24,58 +24,18 @@ namespace UnityEngine
     {
     }
 
-    // Polled each frame until keepWaiting is false.
-    public abstract class CustomYieldInstruction : IEnumerator
-    {
-        public abstract bool keepWaiting { get; }
-        public object Current => null;
-        public bool MoveNext() => keepWaiting;
-        public virtual void Reset() { }
-    }
-
-    public sealed class WaitUntil : CustomYieldInstruction
-    {
-        private readonly Func<bool> m_predicate;
-
-        public WaitUntil(Func<bool> predicate)
-        {
-            m_predicate = predicate;
-        }
-
-        public override bool keepWaiting => !m_predicate();
-    }
-
-    public sealed class WaitWhile : CustomYieldInstruction
-    {
-        private readonly Func<bool> m_predicate;
-
-        public WaitWhile(Func<bool> predicate)
-        {
-            m_predicate = predicate;
-        }
-
-        public override bool keepWaiting => m_predicate();
-    }
-
-    // Done at once, except a scene load's, which is done at the end of the frame.
+    // Always done at once here.
     public class AsyncOperation : YieldInstruction
     {
-        internal bool m_done = true;
-
-        public bool isDone => m_done;
-        public float progress => m_done ? 1f : 0.9f;
-        public bool allowSceneActivation { get; set; } = true;
-        public int priority { get; set; }
+        public bool isDone => true;
     }
 
     public sealed class Coroutine : YieldInstruction
     {
         internal enum Wait
         {
-            None,
             NextFrame,
             Seconds,
-            Poll,
             EndOfFrame,
             Nested
         }
@@ -87,8 +47,7 @@ namespace UnityEngine
         internal Wait m_wait;
         internal int m_waitFrame;
         internal float m_until;
-        internal object m_poll;
-        internal List<Coroutine> m_waiters;
+        internal List<Coroutine> m_waiters = new List<Coroutine>();
 
         internal Coroutine()
         {
@@ -97,7 +56,7 @@ namespace UnityEngine
 
     internal static class CoroutineRunner
     {
-        internal static readonly List<Coroutine> s_live = new List<Coroutine>();
+        private static readonly List<Coroutine> s_live = new List<Coroutine>();
         private static int s_endOfFramePhase = -1;
 
         internal static Coroutine Start(MonoBehaviour owner, IEnumerator routine, string methodName)
@@ -108,23 +67,12 @@ namespace UnityEngine
             return c;
         }
 
-        private static void WaitOn(Coroutine parent, Coroutine child)
-        {
-            if (child.m_waiters == null)
-            {
-                child.m_waiters = new List<Coroutine>();
-            }
-            child.m_waiters.Add(parent);
-            parent.m_wait = Coroutine.Wait.Nested;
-        }
-
         // Steps the coroutine until it waits on something or ends. An exception is logged and
         // ends that coroutine only.
         private static void Run(Coroutine c)
         {
             while (!c.m_done)
             {
-                c.m_wait = Coroutine.Wait.None;
                 bool more;
                 try
                 {
@@ -141,73 +89,41 @@ namespace UnityEngine
                 }
                 if (!more)
                 {
-                    Finish(c);
+                    // Parents waiting on it resume at once, in the same frame.
+                    Stop(c);
+                    ResumeWaiters(c, true);
                     return;
                 }
                 object y = c.m_routine.Current;
                 c.m_waitFrame = Time.frameCount;
-                if (y is Coroutine || (y is IEnumerator && !(y is CustomYieldInstruction)))
-                {
-                    // A coroutine that has already ended lets the parent go on at once.
-                    Coroutine child = y as Coroutine ?? Start(c.m_owner, (IEnumerator)y, null);
-                    if (!child.m_done)
-                    {
-                        WaitOn(c, child);
-                        return;
-                    }
-                }
-                else if (y is CustomYieldInstruction)
-                {
-                    if (((CustomYieldInstruction)y).keepWaiting)
-                    {
-                        c.m_poll = y;
-                        c.m_wait = Coroutine.Wait.Poll;
-                        return;
-                    }
-                }
-                else if (y is WaitForSeconds)
-                {
-                    c.m_until = Time.time + ((WaitForSeconds)y).m_Seconds;
-                    c.m_wait = Coroutine.Wait.Seconds;
-                    return;
-                }
-                else if (y is WaitForEndOfFrame)
+                c.m_wait = y is WaitForSeconds ? Coroutine.Wait.Seconds : y is WaitForEndOfFrame ? Coroutine.Wait.EndOfFrame : Coroutine.Wait.NextFrame;
+                c.m_until = y is WaitForSeconds ? Time.time + ((WaitForSeconds)y).m_Seconds : 0f;
+                if (y is WaitForEndOfFrame && s_endOfFramePhase == Time.frameCount)
                 {
                     // Yielded while this frame's end-of-frame coroutines run: the next frame's.
-                    c.m_until = s_endOfFramePhase == Time.frameCount ? 1f : 0f;
-                    c.m_wait = Coroutine.Wait.EndOfFrame;
-                    return;
+                    c.m_until = 1f;
                 }
-                else if (y is AsyncOperation && !((AsyncOperation)y).isDone)
+                // A coroutine that has already ended lets the parent go on at once.
+                Coroutine child = y as Coroutine ?? (y is IEnumerator ? Start(c.m_owner, (IEnumerator)y, null) : null);
+                if (child == null || !child.m_done)
                 {
-                    c.m_poll = y;
-                    c.m_wait = Coroutine.Wait.Poll;
-                    return;
-                }
-                else
-                {
-                    c.m_wait = Coroutine.Wait.NextFrame;
+                    child?.m_waiters.Add(c);
+                    c.m_wait = child != null ? Coroutine.Wait.Nested : c.m_wait;
                     return;
                 }
             }
         }
 
-        // Parents waiting on it resume at once, in the same frame.
-        private static void Finish(Coroutine c)
+        private static void Stop(Coroutine c)
         {
             c.m_done = true;
             s_live.Remove(c);
-            ResumeWaiters(c, true);
         }
 
         private static void ResumeWaiters(Coroutine c, bool now)
         {
-            if (c.m_waiters == null)
-            {
-                return;
-            }
             Coroutine[] waiters = c.m_waiters.ToArray();
-            c.m_waiters = null;
+            c.m_waiters.Clear();
             foreach (Coroutine w in waiters)
             {
                 if (w.m_done || w.m_wait != Coroutine.Wait.Nested)
@@ -231,20 +147,12 @@ namespace UnityEngine
         internal static void StopWhere(Predicate<Coroutine> match)
         {
             List<Coroutine> stopped = s_live.FindAll(match);
-            foreach (Coroutine c in stopped)
-            {
-                c.m_done = true;
-                s_live.Remove(c);
-            }
-            foreach (Coroutine c in stopped)
-            {
-                ResumeWaiters(c, false);
-            }
+            stopped.ForEach(Stop);
+            stopped.ForEach(c => ResumeWaiters(c, false));
         }
 
         internal static void Clear()
         {
-            s_live.ForEach(c => c.m_done = true);
             s_live.Clear();
             s_endOfFramePhase = -1;
         }
@@ -259,30 +167,10 @@ namespace UnityEngine
             {
                 return !(c.m_until > 0f && c.m_waitFrame == Time.frameCount);
             }
-            if (c.m_waitFrame >= Time.frameCount)
-            {
-                return false;
-            }
-            if (phase == Coroutine.Wait.Seconds)
-            {
-                return Time.time >= c.m_until;
-            }
-            if (phase == Coroutine.Wait.Poll)
-            {
-                try
-                {
-                    return c.m_poll is AsyncOperation ? ((AsyncOperation)c.m_poll).isDone : !((CustomYieldInstruction)c.m_poll).keepWaiting;
-                }
-                catch (Exception e)
-                {
-                    Debug.LogException(e);
-                    StopWhere(x => x == c);
-                    return false;
-                }
-            }
-            return true;
+            return c.m_waitFrame < Time.frameCount && Time.time >= c.m_until;
         }
 
+        // Next-frame ones and timed ones after Update, end-of-frame ones after OnGUI.
         internal static void RunPhase(Coroutine.Wait phase)
         {
             if (phase == Coroutine.Wait.EndOfFrame)
@@ -296,14 +184,6 @@ namespace UnityEngine
                     Run(c);
                 }
             }
-        }
-
-        // The coroutine phase after Update: next-frame ones, then timed ones, then polled ones.
-        internal static void RunFramePhase()
-        {
-            RunPhase(Coroutine.Wait.NextFrame);
-            RunPhase(Coroutine.Wait.Seconds);
-            RunPhase(Coroutine.Wait.Poll);
         }
     }
 }

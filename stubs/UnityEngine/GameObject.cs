@@ -12,35 +12,14 @@ namespace UnityEngine
         internal bool m_dontDestroyOnLoad;
         private readonly Transform m_transform;
 
-        public GameObject() : this("New Game Object")
-        {
-        }
-
-        public GameObject(string name) : this(name, true)
-        {
-        }
-
-        public GameObject(string name, params Type[] components) : this(name, true)
-        {
-            foreach (Type t in components)
-            {
-                AddComponent(t);
-            }
-        }
-
-        internal GameObject(string name, bool register)
+        public GameObject(string name)
         {
             this.name = name;
-            m_transform = new Transform();
-            AttachRaw(m_transform);
-            EngineHost.RegisterGameObject(this);
+            m_transform = (Transform)AddComponentRaw(typeof(Transform));
+            EngineHost.s_gameObjects.Add(this);
         }
 
         public Transform transform => m_transform;
-        public GameObject gameObject => this;
-        public string tag { get; set; } = "Untagged";
-        public int layer { get; set; }
-        public bool isStatic { get; set; }
         public bool activeSelf => m_activeSelf;
 
         public bool activeInHierarchy
@@ -52,8 +31,6 @@ namespace UnityEngine
             }
         }
 
-        public bool CompareTag(string tag) => this.tag == tag;
-
         public void SetActive(bool value)
         {
             if (m_activeSelf != value && !m_destroyed)
@@ -63,15 +40,6 @@ namespace UnityEngine
             }
         }
 
-        // ---- Components ----
-
-        internal void AttachRaw(Component c)
-        {
-            c.m_gameObject = this;
-            m_components.Add(c);
-            EngineHost.RegisterComponent(c);
-        }
-
         // Creates the component (its field initialisers run) without sending any message.
         internal Component AddComponentRaw(Type type)
         {
@@ -79,7 +47,12 @@ namespace UnityEngine
             try
             {
                 Component c = (Component)Activator.CreateInstance(type, true);
-                AttachRaw(c);
+                c.m_gameObject = this;
+                m_components.Add(c);
+                if (c is MonoBehaviour)
+                {
+                    EngineHost.s_behaviours.Add((MonoBehaviour)c);
+                }
                 return c;
             }
             finally
@@ -88,108 +61,40 @@ namespace UnityEngine
             }
         }
 
-        // Awake and OnEnable run at once when the object is active (required components first).
-        public Component AddComponent(Type componentType)
+        // Awake and OnEnable run at once when the object is active.
+        public T AddComponent<T>() where T : Component
         {
-            if (componentType == typeof(Transform))
-            {
-                return m_transform;
-            }
-            if (!typeof(Component).IsAssignableFrom(componentType) || componentType.IsAbstract)
-            {
-                Debug.LogError("AddComponent: '" + componentType + "' is not a component type that can be added.");
-                return null;
-            }
-            foreach (RequireComponent rc in componentType.GetCustomAttributes(typeof(RequireComponent), true))
-            {
-                foreach (Type req in new[] { rc.m_Type0, rc.m_Type1, rc.m_Type2 })
-                {
-                    if (req != null && GetComponent(req) == null)
-                    {
-                        AddComponent(req);
-                    }
-                }
-            }
-            Component added = AddComponentRaw(componentType);
+            T added = (T)AddComponentRaw(typeof(T));
             EngineHost.RefreshActivation(this);
             return added;
         }
 
-        public T AddComponent<T>() where T : Component => (T)AddComponent(typeof(T));
-
-        public Component GetComponent(Type type)
-        {
-            foreach (Component c in m_components)
-            {
-                if (!c.m_destroyed && type.IsInstanceOfType(c))
-                {
-                    return c;
-                }
-            }
-            return null;
-        }
+        public Component GetComponent(Type type) => m_components.Find(c => !c.m_destroyed && type.IsInstanceOfType(c));
 
         public T GetComponent<T>() => (T)(object)GetComponent(typeof(T));
 
-        public Component[] GetComponents(Type type)
-        {
-            return m_components.FindAll(c => !c.m_destroyed && type.IsInstanceOfType(c)).ToArray();
-        }
-
-        public T[] GetComponents<T>() => Array.ConvertAll(GetComponents(typeof(T)), c => (T)(object)c);
+        public T[] GetComponents<T>() => Array.ConvertAll(m_components.FindAll(c => !c.m_destroyed && c is T).ToArray(), c => (T)(object)c);
 
         // Depth first, this object first; inactive objects only if asked for.
-        private void Collect(Type type, bool includeInactive, List<Component> into, bool firstOnly)
+        public T[] GetComponentsInChildren<T>(bool includeInactive = false)
         {
-            if (!includeInactive && !activeInHierarchy)
+            List<T> found = new List<T>();
+            if (includeInactive || activeInHierarchy)
             {
-                return;
-            }
-            into.AddRange(GetComponents(type));
-            foreach (Transform child in m_transform.m_children.ToArray())
-            {
-                if (firstOnly && into.Count > 0)
+                found.AddRange(GetComponents<T>());
+                foreach (Transform child in m_transform.m_children)
                 {
-                    return;
+                    found.AddRange(child.gameObject.GetComponentsInChildren<T>(includeInactive));
                 }
-                child.gameObject.Collect(type, includeInactive, into, firstOnly);
             }
-        }
-
-        public Component GetComponentInChildren(Type type, bool includeInactive = false)
-        {
-            List<Component> found = new List<Component>();
-            Collect(type, includeInactive, found, true);
-            return found.Count > 0 ? found[0] : null;
-        }
-
-        public T GetComponentInChildren<T>() => GetComponentInChildren<T>(false);
-        public T GetComponentInChildren<T>(bool includeInactive) => (T)(object)GetComponentInChildren(typeof(T), includeInactive);
-
-        public Component[] GetComponentsInChildren(Type type, bool includeInactive = false)
-        {
-            List<Component> found = new List<Component>();
-            Collect(type, includeInactive, found, false);
             return found.ToArray();
         }
 
-        public T[] GetComponentsInChildren<T>() => GetComponentsInChildren<T>(false);
-        public T[] GetComponentsInChildren<T>(bool includeInactive) => Array.ConvertAll(GetComponentsInChildren(typeof(T), includeInactive), c => (T)(object)c);
-
-        public Component GetComponentInParent(Type type)
+        public T GetComponentInChildren<T>(bool includeInactive = false)
         {
-            for (Transform t = m_transform; t != null; t = t.parent)
-            {
-                Component c = t.gameObject.activeInHierarchy ? t.gameObject.GetComponent(type) : null;
-                if (c != null)
-                {
-                    return c;
-                }
-            }
-            return null;
+            T[] found = GetComponentsInChildren<T>(includeInactive);
+            return found.Length > 0 ? found[0] : default(T);
         }
-
-        public T GetComponentInParent<T>() => (T)(object)GetComponentInParent(typeof(T));
 
         internal override void DestroyNow()
         {
@@ -203,14 +108,10 @@ namespace UnityEngine
         // (from a root object if the path starts with '/').
         public static GameObject Find(string name)
         {
-            if (string.IsNullOrEmpty(name))
-            {
-                return null;
-            }
             bool fromRoot = name.StartsWith("/");
             string[] parts = name.Trim('/').Split('/');
             string rest = string.Join("/", parts, 1, parts.Length - 1);
-            foreach (GameObject go in EngineHost.GameObjectsSnapshot())
+            foreach (GameObject go in EngineHost.s_gameObjects.ToArray())
             {
                 if (go.name != parts[0] || !go.activeInHierarchy || (fromRoot && go.transform.parent != null))
                 {

@@ -1,14 +1,14 @@
-// Stand-in for Unity's engine (UnityEngine), written for this project: Mathf and Random with
-// Unity's conventions (Sign(0) is 1, Round to even, Range(int,int) excludes max).
+// Stand-in for Unity's engine (UnityEngine), written for this project: Mathf, Random, Color and
+// AnimationCurve with Unity's conventions (Sign(0) is 1, Round to even, Range(int,int) excludes max,
+// curves are cubic Hermite between keys from their tangents, clamped outside).
 using System;
+using System.Collections.Generic;
 
 namespace UnityEngine
 {
     public static class Mathf
     {
         public const float PI = (float)Math.PI;
-        public const float Infinity = float.PositiveInfinity;
-        public const float NegativeInfinity = float.NegativeInfinity;
         public const float Deg2Rad = PI * 2f / 360f;
         public const float Rad2Deg = 360f / (PI * 2f);
         public static readonly float Epsilon = float.Epsilon;
@@ -16,110 +16,33 @@ namespace UnityEngine
         public static float Sin(float f) => (float)Math.Sin(f);
         public static float Cos(float f) => (float)Math.Cos(f);
         public static float Tan(float f) => (float)Math.Tan(f);
-        public static float Asin(float f) => (float)Math.Asin(f);
-        public static float Acos(float f) => (float)Math.Acos(f);
-        public static float Atan(float f) => (float)Math.Atan(f);
         public static float Atan2(float y, float x) => (float)Math.Atan2(y, x);
         public static float Sqrt(float f) => (float)Math.Sqrt(f);
         public static float Pow(float f, float p) => (float)Math.Pow(f, p);
-        public static float Exp(float power) => (float)Math.Exp(power);
-        public static float Log(float f) => (float)Math.Log(f);
-        public static float Log(float f, float p) => (float)Math.Log(f, p);
-        public static float Log10(float f) => (float)Math.Log10(f);
 
         // No Abs(long): a long argument binds to Abs(float), as in Unity.
         public static float Abs(float f) => Math.Abs(f);
         public static int Abs(int value) => Math.Abs(value);
-
         public static float Min(float a, float b) => a < b ? a : b;
         public static int Min(int a, int b) => a < b ? a : b;
         public static float Max(float a, float b) => a > b ? a : b;
         public static int Max(int a, int b) => a > b ? a : b;
-        public static float Min(params float[] values) => values.Length == 0 ? 0f : Pick(values, Math.Min);
-        public static int Min(params int[] values) => values.Length == 0 ? 0 : Pick(values, Math.Min);
-        public static float Max(params float[] values) => values.Length == 0 ? 0f : Pick(values, Math.Max);
-        public static int Max(params int[] values) => values.Length == 0 ? 0 : Pick(values, Math.Max);
-
-        private static T Pick<T>(T[] values, Func<T, T, T> pick)
-        {
-            T m = values[0];
-            foreach (T v in values)
-            {
-                m = pick(m, v);
-            }
-            return m;
-        }
-
         public static float Sign(float f) => f >= 0f ? 1f : -1f;
         public static float Clamp(float value, float min, float max) => value < min ? min : value > max ? max : value;
         public static int Clamp(int value, int min, int max) => value < min ? min : value > max ? max : value;
         public static float Clamp01(float value) => Clamp(value, 0f, 1f);
 
         public static float Floor(float f) => (float)Math.Floor(f);
-        public static float Ceil(float f) => (float)Math.Ceiling(f);
         public static float Round(float f) => (float)Math.Round(f);
         public static int FloorToInt(float f) => (int)Math.Floor(f);
         public static int CeilToInt(float f) => (int)Math.Ceiling(f);
         public static int RoundToInt(float f) => (int)Math.Round(f);
 
         public static float Lerp(float a, float b, float t) => a + (b - a) * Clamp01(t);
-        public static float LerpUnclamped(float a, float b, float t) => a + (b - a) * t;
         public static float InverseLerp(float a, float b, float value) => a != b ? Clamp01((value - a) / (b - a)) : 0f;
         public static float MoveTowards(float current, float target, float maxDelta) => Math.Abs(target - current) <= maxDelta ? target : current + Sign(target - current) * maxDelta;
-
-        public static float SmoothStep(float from, float to, float t)
-        {
-            t = Clamp01(t);
-            t = -2f * t * t * t + 3f * t * t;
-            return to * t + from * (1f - t);
-        }
-
-        public static float SmoothDamp(float current, float target, ref float currentVelocity, float smoothTime)
-        {
-            return SmoothDamp(current, target, ref currentVelocity, smoothTime, Infinity, Time.deltaTime);
-        }
-
-        public static float SmoothDamp(float current, float target, ref float currentVelocity, float smoothTime, float maxSpeed)
-        {
-            return SmoothDamp(current, target, ref currentVelocity, smoothTime, maxSpeed, Time.deltaTime);
-        }
-
-        // A critically damped spring (Game Programming Gems 4), never overshooting the target.
-        public static float SmoothDamp(float current, float target, ref float currentVelocity, float smoothTime, float maxSpeed, float deltaTime)
-        {
-            smoothTime = Max(0.0001f, smoothTime);
-            float omega = 2f / smoothTime;
-            float x = omega * deltaTime;
-            float exp = 1f / (1f + x + 0.48f * x * x + 0.235f * x * x * x);
-            float maxChange = maxSpeed * smoothTime;
-            float change = Clamp(current - target, -maxChange, maxChange);
-            float originalTo = target;
-            target = current - change;
-            float temp = (currentVelocity + omega * change) * deltaTime;
-            currentVelocity = (currentVelocity - omega * temp) * exp;
-            float output = target + (change + temp) * exp;
-            if (originalTo - current > 0f == output > originalTo)
-            {
-                output = originalTo;
-                currentVelocity = 0f;
-            }
-            return output;
-        }
-
         public static float Repeat(float t, float length) => Clamp(t - Floor(t / length) * length, 0f, length);
-
-        public static float PingPong(float t, float length)
-        {
-            t = Repeat(t, length * 2f);
-            return length - Math.Abs(t - length);
-        }
-
-        // The shortest difference between two angles in degrees, -180 to 180.
-        public static float DeltaAngle(float current, float target)
-        {
-            float delta = Repeat(target - current, 360f);
-            return delta > 180f ? delta - 360f : delta;
-        }
+        public static float PingPong(float t, float length) => length - Math.Abs(Repeat(t, length * 2f) - length);
 
         public static bool Approximately(float a, float b)
         {
@@ -130,19 +53,8 @@ namespace UnityEngine
     public static class Random
     {
         private static System.Random s_random = new System.Random();
-        private static int s_seed;
 
-        public static void InitState(int seed)
-        {
-            s_seed = seed;
-            s_random = new System.Random(seed);
-        }
-
-        public static int seed
-        {
-            get { return s_seed; }
-            set { InitState(value); }
-        }
+        public static void InitState(int seed) => s_random = new System.Random(seed);
 
         // 0 to 1, both included.
         public static float value => s_random.Next(0, 0x1000001) / (float)0x1000000;
@@ -150,18 +62,91 @@ namespace UnityEngine
         public static float Range(float min, float max) => min + (max - min) * value;
 
         // min included, max excluded (if max < min: max excluded, min included).
-        public static int Range(int min, int max)
+        public static int Range(int min, int max) => min <= max ? s_random.Next(min, max) : min - s_random.Next(0, min - max);
+    }
+
+    public struct Color
+    {
+        public float r;
+        public float g;
+        public float b;
+        public float a;
+
+        public Color(float r, float g, float b, float a)
         {
-            return min == max ? min : min < max ? s_random.Next(min, max) : min - s_random.Next(0, min - max);
+            this.r = r;
+            this.g = g;
+            this.b = b;
+            this.a = a;
         }
 
-        public static Vector2 insideUnitCircle
+        public Color(float r, float g, float b) : this(r, g, b, 1f)
         {
-            get
+        }
+
+        public static Color white => new Color(1f, 1f, 1f, 1f);
+        public static Color clear => new Color(0f, 0f, 0f, 0f);
+
+        public static Color Lerp(Color a, Color b, float t)
+        {
+            t = Mathf.Clamp01(t);
+            return new Color(a.r + (b.r - a.r) * t, a.g + (b.g - a.g) * t, a.b + (b.b - a.b) * t, a.a + (b.a - a.a) * t);
+        }
+    }
+
+    public struct Keyframe
+    {
+        public Keyframe(float time, float value) : this(time, value, 0f, 0f)
+        {
+        }
+
+        public Keyframe(float time, float value, float inTangent, float outTangent)
+        {
+            this.time = time;
+            this.value = value;
+            this.inTangent = inTangent;
+            this.outTangent = outTangent;
+        }
+
+        public float time { get; set; }
+        public float value { get; set; }
+        public float inTangent { get; set; }
+        public float outTangent { get; set; }
+    }
+
+    [Serializable]
+    public class AnimationCurve
+    {
+        private List<Keyframe> m_keys;
+
+        public AnimationCurve(params Keyframe[] keys)
+        {
+            m_keys = new List<Keyframe>(keys);
+            m_keys.Sort((a, b) => a.time.CompareTo(b.time));
+        }
+
+        public float Evaluate(float time)
+        {
+            int n = m_keys.Count;
+            if (n == 0)
             {
-                double angle = s_random.NextDouble() * Math.PI * 2.0, r = Math.Sqrt(s_random.NextDouble());
-                return new Vector2((float)(Math.Cos(angle) * r), (float)(Math.Sin(angle) * r));
+                return 0f;
             }
+            if (time <= m_keys[0].time || time >= m_keys[n - 1].time)
+            {
+                return time <= m_keys[0].time ? m_keys[0].value : m_keys[n - 1].value;
+            }
+            int i = m_keys.FindIndex(k => k.time >= time);
+            Keyframe k0 = m_keys[i - 1], k1 = m_keys[i];
+            // An infinite tangent makes the segment a step.
+            if (float.IsInfinity(k0.outTangent) || float.IsInfinity(k1.inTangent))
+            {
+                return k0.value;
+            }
+            float dt = k1.time - k0.time;
+            float s = (time - k0.time) / dt, s2 = s * s, s3 = s2 * s;
+            return (2f * s3 - 3f * s2 + 1f) * k0.value + (s3 - 2f * s2 + s) * k0.outTangent * dt
+                + (-2f * s3 + 3f * s2) * k1.value + (s3 - s2) * k1.inTangent * dt;
         }
     }
 }

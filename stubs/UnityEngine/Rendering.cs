@@ -1,5 +1,6 @@
 // Stand-in for Unity's engine (UnityEngine), written for this project: renderers, meshes,
-// materials, shaders and cameras as plain holders of what is set on them; nothing is drawn.
+// materials, shaders, cameras, particle systems, legacy animation and colliders as plain holders of
+// what is set on them; nothing is drawn or simulated.
 using System;
 using System.Collections.Generic;
 
@@ -7,23 +8,15 @@ namespace UnityEngine
 {
     public class Renderer : Component
     {
-        internal Material[] m_materials = new Material[0];
-        internal bool m_ownsMaterial;
+        private Material m_material;
+        private bool m_ownsMaterial;
 
         public bool enabled { get; set; } = true;
-        public int sortingOrder { get; set; }
-        public string sortingLayerName { get; set; } = "Default";
-        public bool isVisible => enabled && gameObject.activeInHierarchy;
 
         public Material sharedMaterial
         {
-            get { return m_materials.Length > 0 ? m_materials[0] : null; }
-            set
-            {
-                m_materials = m_materials.Length > 0 ? m_materials : new Material[1];
-                m_materials[0] = value;
-                m_ownsMaterial = false;
-            }
+            get { return m_material; }
+            set { m_material = value; m_ownsMaterial = false; }
         }
 
         // As Unity: the first use gives this renderer its own copy of the shared material.
@@ -31,30 +24,18 @@ namespace UnityEngine
         {
             get
             {
-                if (!m_ownsMaterial && sharedMaterial != null)
+                if (!m_ownsMaterial && m_material != null)
                 {
-                    m_materials[0] = new Material(sharedMaterial) { name = sharedMaterial.name + " (Instance)" };
+                    m_material = new Material(m_material) { name = m_material.name + " (Instance)" };
                     m_ownsMaterial = true;
                 }
-                return sharedMaterial;
+                return m_material;
             }
             set
             {
-                sharedMaterial = value;
+                m_material = value;
                 m_ownsMaterial = true;
             }
-        }
-
-        public Material[] sharedMaterials
-        {
-            get { return (Material[])m_materials.Clone(); }
-            set { m_materials = (Material[])(value ?? new Material[0]).Clone(); m_ownsMaterial = false; }
-        }
-
-        public Material[] materials
-        {
-            get { return sharedMaterials; }
-            set { m_materials = (Material[])(value ?? new Material[0]).Clone(); m_ownsMaterial = true; }
         }
     }
 
@@ -65,11 +46,6 @@ namespace UnityEngine
     public class TrailRenderer : Renderer
     {
         public float time { get; set; } = 5f;
-        public float startWidth { get; set; } = 1f;
-        public float endWidth { get; set; } = 1f;
-        public bool autodestruct { get; set; }
-        public bool emitting { get; set; } = true;
-        public void Clear() { }
     }
 
     public sealed class MeshFilter : Component
@@ -99,64 +75,24 @@ namespace UnityEngine
         }
     }
 
+    // The arrays are copied in and out, as Unity's.
     public sealed class Mesh : Object
     {
         private Vector3[] m_vertices = new Vector3[0];
-        private Vector3[] m_normals = new Vector3[0];
-        private Vector2[] m_uv = new Vector2[0];
         private Color[] m_colors = new Color[0];
-        private int[] m_triangles = new int[0];
 
-        private static T[] Copy<T>(T[] a) => a != null ? (T[])a.Clone() : new T[0];
-
-        public bool isReadable { get; private set; } = true;
-        public Bounds bounds { get; set; }
-        public int vertexCount => m_vertices.Length;
-        public Vector3[] vertices { get { return Copy(m_vertices); } set { m_vertices = Copy(value); } }
-        public Vector3[] normals { get { return Copy(m_normals); } set { m_normals = Copy(value); } }
-        public Vector2[] uv { get { return Copy(m_uv); } set { m_uv = Copy(value); } }
-        public Color[] colors { get { return Copy(m_colors); } set { m_colors = Copy(value); } }
-        public int[] triangles { get { return Copy(m_triangles); } set { m_triangles = Copy(value); } }
-
-        public void Clear()
-        {
-            m_vertices = new Vector3[0];
-            m_normals = new Vector3[0];
-            m_uv = new Vector2[0];
-            m_colors = new Color[0];
-            m_triangles = new int[0];
-        }
-
-        public void RecalculateBounds()
-        {
-            Bounds b = new Bounds(m_vertices.Length > 0 ? m_vertices[0] : Vector3.zero, Vector3.zero);
-            Array.ForEach(m_vertices, b.Encapsulate);
-            bounds = b;
-        }
-
-        public void RecalculateNormals() { }
+        public Vector3[] vertices { get { return (Vector3[])m_vertices.Clone(); } set { m_vertices = (Vector3[])value.Clone(); } }
+        public Color[] colors { get { return (Color[])m_colors.Clone(); } set { m_colors = (Color[])value.Clone(); } }
 
         public void UploadMeshData(bool markNoLongerReadable)
         {
-            isReadable = isReadable && !markNoLongerReadable;
-        }
-
-        internal override Object CloneAsset()
-        {
-            Mesh m = (Mesh)base.CloneAsset();
-            m.m_vertices = Copy(m_vertices);
-            m.m_normals = Copy(m_normals);
-            m.m_uv = Copy(m_uv);
-            m.m_colors = Copy(m_colors);
-            m.m_triangles = Copy(m_triangles);
-            return m;
         }
     }
 
-    // Properties are kept by name; without the shader's source every property is taken to exist.
+    // Properties are kept by name.
     public class Material : Object
     {
-        private Dictionary<string, object> m_props = new Dictionary<string, object>();
+        private readonly Dictionary<string, object> m_props = new Dictionary<string, object>();
 
         public Material(Shader shader)
         {
@@ -171,29 +107,12 @@ namespace UnityEngine
         }
 
         public Shader shader { get; set; }
-        public int renderQueue { get; set; } = -1;
-        public Color color { get { return Get("_Color", Color.white); } set { SetColor("_Color", value); } }
-        public Texture mainTexture { get { return GetTexture("_MainTex"); } set { SetTexture("_MainTex", value); } }
+        public Color color { get { return m_props.TryGetValue("_Color", out object c) ? (Color)c : Color.white; } set { m_props["_Color"] = value; } }
 
-        private T Get<T>(string name, T fallback)
-        {
-            object v;
-            return m_props.TryGetValue(name, out v) && v is T ? (T)v : fallback;
-        }
-
-        public bool HasProperty(string name) => true;
         public void SetFloat(string name, float value) => m_props[name] = value;
         public void SetInt(string name, int value) => m_props[name] = (float)value;
-        public void SetColor(string name, Color value) => m_props[name] = value;
-        public void SetVector(string name, Vector4 value) => m_props[name] = value;
-        public void SetMatrix(string name, Matrix4x4 value) => m_props[name] = value;
-        public void SetTexture(string name, Texture value) => m_props[name] = value;
-        public float GetFloat(string name) => Get(name, 0f);
-        public int GetInt(string name) => (int)Get(name, 0f);
-        public Color GetColor(string name) => Get(name, new Color(0f, 0f, 0f, 0f));
-        public Vector4 GetVector(string name) => Get(name, Vector4.zero);
-        public Matrix4x4 GetMatrix(string name) => Get(name, Matrix4x4.identity);
-        public Texture GetTexture(string name) => Get<Texture>(name, null);
+        public float GetFloat(string name) => m_props.TryGetValue(name, out object v) ? (float)v : 0f;
+        public int GetInt(string name) => (int)GetFloat(name);
 
         internal override Object CloneAsset() => new Material(this);
     }
@@ -201,7 +120,7 @@ namespace UnityEngine
     public sealed class Shader : Object
     {
         private static readonly Dictionary<string, Shader> s_shaders = new Dictionary<string, Shader>();
-        private static readonly Dictionary<string, object> s_globals = new Dictionary<string, object>();
+        internal static readonly Dictionary<string, Matrix4x4> s_globals = new Dictionary<string, Matrix4x4>();
 
         private Shader()
         {
@@ -210,114 +129,70 @@ namespace UnityEngine
         // Every name is found (there are no shader assets to miss); the same name, the same shader.
         public static Shader Find(string name)
         {
-            Shader s;
-            if (!s_shaders.TryGetValue(name, out s))
+            if (!s_shaders.TryGetValue(name, out Shader s))
             {
                 s_shaders[name] = s = new Shader { name = name };
             }
             return s;
         }
 
-        // True unless the host named this shader in EngineHost.UnsupportedShaders.
-        public bool isSupported => !EngineHost.UnsupportedShaders.Contains(name);
+        public bool isSupported => true;
 
-        private static T GetGlobal<T>(string name, T fallback)
-        {
-            object v;
-            return s_globals.TryGetValue(name, out v) && v is T ? (T)v : fallback;
-        }
-
-        public static void SetGlobalFloat(string name, float value) => s_globals[name] = value;
-        public static void SetGlobalColor(string name, Color value) => s_globals[name] = value;
-        public static void SetGlobalVector(string name, Vector4 value) => s_globals[name] = value;
         public static void SetGlobalMatrix(string name, Matrix4x4 value) => s_globals[name] = value;
-        public static float GetGlobalFloat(string name) => GetGlobal(name, 0f);
-        public static Color GetGlobalColor(string name) => GetGlobal(name, new Color(0f, 0f, 0f, 0f));
-        public static Vector4 GetGlobalVector(string name) => GetGlobal(name, Vector4.zero);
-        public static Matrix4x4 GetGlobalMatrix(string name) => GetGlobal(name, Matrix4x4.identity);
+        public static Matrix4x4 GetGlobalMatrix(string name) => s_globals.TryGetValue(name, out Matrix4x4 m) ? m : Matrix4x4.identity;
+    }
 
-        internal static void Reset()
+    // Camera space looks down -Z, as Unity's.
+    public sealed class Camera : Behaviour
+    {
+        public Matrix4x4 cameraToWorldMatrix => Matrix4x4.TRS(transform.position, transform.rotation, new Vector3(1f, 1f, -1f));
+    }
+
+    // Playing from Play until Stop; Emit(n) adds to particleCount, Clear zeroes it.
+    public sealed class ParticleSystem : Component
+    {
+        public bool enableEmission { get; set; } = true;
+        public float startLifetime { get; set; } = 5f;
+        public bool isPlaying { get; private set; }
+        public int particleCount { get; private set; }
+
+        private ParticleSystem[] Targets(bool withChildren) => withChildren ? GetComponentsInChildren<ParticleSystem>(true) : new[] { this };
+
+        public void Play(bool withChildren = true) => Array.ForEach(Targets(withChildren), ps => ps.isPlaying = true);
+        public void Stop(bool withChildren = true) => Array.ForEach(Targets(withChildren), ps => ps.isPlaying = false);
+        public void Clear(bool withChildren = true) => Array.ForEach(Targets(withChildren), ps => ps.particleCount = 0);
+        public void Emit(int count) => particleCount += count;
+    }
+
+    public sealed class AnimationClip : Object
+    {
+        // Unity works it out from the clip's curves; a host sets it with EngineHost.SetField(clip, "m_length", seconds).
+        internal float m_length = 0f;
+
+        public float length => m_length;
+    }
+
+    // Play() plays `clip` for its length.
+    public sealed class Animation : Behaviour
+    {
+        private float m_end = -1f;
+
+        public AnimationClip clip { get; set; }
+        public bool isPlaying => Time.time < m_end;
+
+        public bool Play()
         {
-            s_shaders.Clear();
-            s_globals.Clear();
+            if (clip == null || !isActiveAndEnabled)
+            {
+                return false;
+            }
+            m_end = Time.time + clip.length;
+            return true;
         }
     }
 
-    // Camera space looks down -Z, as Unity's: worldToCameraMatrix flips Z of the camera's own space.
-    public sealed class Camera : Behaviour
+    public class Collider : Component
     {
-        private float? m_aspect;
-
-        public bool orthographic { get; set; }
-        public float orthographicSize { get; set; } = 5f;
-        public float fieldOfView { get; set; } = 60f;
-        public float nearClipPlane { get; set; } = 0.3f;
-        public float farClipPlane { get; set; } = 1000f;
-        public float depth { get; set; }
-        public int cullingMask { get; set; } = -1;
-        public Color backgroundColor { get; set; } = new Color(0.19f, 0.3f, 0.47f, 0f);
-        public int pixelWidth => Screen.width;
-        public int pixelHeight => Screen.height;
-
-        // The enabled one tagged "MainCamera" on an active object.
-        public static Camera main => Array.Find(allCameras, c => c.CompareTag("MainCamera"));
-
-        // Enabled cameras on active objects, by depth.
-        public static Camera[] allCameras
-        {
-            get
-            {
-                List<Camera> cams = new List<Camera>();
-                foreach (Object o in EngineHost.FindObjects(typeof(Camera)))
-                {
-                    if (((Camera)o).enabled)
-                    {
-                        cams.Add((Camera)o);
-                    }
-                }
-                cams.Sort((a, b) => a.depth.CompareTo(b.depth));
-                return cams.ToArray();
-            }
-        }
-
-        public float aspect
-        {
-            get { return m_aspect ?? (pixelHeight > 0 ? (float)pixelWidth / pixelHeight : 1f); }
-            set { m_aspect = value; }
-        }
-
-        public Matrix4x4 worldToCameraMatrix => Matrix4x4.Scale(new Vector3(1f, 1f, -1f)) * Matrix4x4.TRS(transform.position, transform.rotation, Vector3.one).inverse;
-        public Matrix4x4 cameraToWorldMatrix => worldToCameraMatrix.inverse;
-
-        public Matrix4x4 projectionMatrix => orthographic
-            ? Matrix4x4.Ortho(-orthographicSize * aspect, orthographicSize * aspect, -orthographicSize, orthographicSize, nearClipPlane, farClipPlane)
-            : Matrix4x4.Perspective(fieldOfView, aspect, nearClipPlane, farClipPlane);
-
-        // Half the view's height at this distance in front of the camera.
-        private float HalfHeight(float distance) => orthographic ? orthographicSize : distance * Mathf.Tan(fieldOfView * 0.5f * Mathf.Deg2Rad);
-
-        // x and y from 0 to 1 across the view, z the distance in front of the camera.
-        public Vector3 ViewportToWorldPoint(Vector3 v)
-        {
-            float h = HalfHeight(v.z);
-            return cameraToWorldMatrix.MultiplyPoint3x4(new Vector3((v.x * 2f - 1f) * h * aspect, (v.y * 2f - 1f) * h, -v.z));
-        }
-
-        public Vector3 WorldToViewportPoint(Vector3 w)
-        {
-            Vector3 c = worldToCameraMatrix.MultiplyPoint3x4(w);
-            float h = HalfHeight(-c.z);
-            return h == 0f ? new Vector3(0.5f, 0.5f, -c.z) : new Vector3(c.x / (h * aspect) * 0.5f + 0.5f, c.y / h * 0.5f + 0.5f, -c.z);
-        }
-
-        public Vector3 ScreenToWorldPoint(Vector3 p) => ViewportToWorldPoint(new Vector3(p.x / pixelWidth, p.y / pixelHeight, p.z));
-
-        public Vector3 WorldToScreenPoint(Vector3 p)
-        {
-            Vector3 v = WorldToViewportPoint(p);
-            return new Vector3(v.x * pixelWidth, v.y * pixelHeight, v.z);
-        }
-
-        public void Render() { }
+        public bool enabled { get; set; } = true;
     }
 }

@@ -1,135 +1,60 @@
-// Stand-in for Unity's engine (UnityEngine), written for this project: Texture and Texture2D.
-// Pixels are kept in memory and EncodeToPNG writes a real PNG; LoadImage keeps the bytes and reads
-// the image's size (PNG or JPEG) without decoding its pixels.
-using System;
+// Stand-in for Unity's engine (UnityEngine), written for this project: Texture2D and WWWForm.
+// A texture's pixels are white and EncodeToPNG writes them as a real PNG; LoadImage keeps the bytes
+// and reads the image's size (PNG or JPEG) without decoding its pixels. A form keeps its fields.
+using System.Collections.Generic;
 using System.IO;
 using System.IO.Compression;
+using System.Linq;
 using System.Text;
 
 namespace UnityEngine
 {
     public enum TextureFormat
     {
-        Alpha8 = 1,
-        ARGB4444 = 2,
         RGB24 = 3,
         RGBA32 = 4,
-        ARGB32 = 5,
-        RGB565 = 7,
         DXT1 = 10,
-        DXT5 = 12,
-        RGBA4444 = 13,
-        PVRTC_RGB4 = 32,
-        PVRTC_RGBA4 = 33,
-        ETC_RGB4 = 34,
-        ETC2_RGBA8 = 47
+        DXT5 = 12
     }
 
-    public class Texture : Object
-    {
-        internal int m_width;
-        internal int m_height;
-
-        public int width => m_width;
-        public int height => m_height;
-    }
-
-    public sealed class Texture2D : Texture
+    public sealed class Texture2D : Object
     {
         private static readonly byte[] PngSignature = { 137, 80, 78, 71, 13, 10, 26, 10 };
-        private static uint[] s_crcTable;
-        private Color32[] m_pixels;
-        private byte[] m_loaded;
-
-        public Texture2D(int width, int height) : this(width, height, TextureFormat.RGBA32, true)
-        {
-        }
+        private byte[] m_loadedPng;
 
         public Texture2D(int width, int height, TextureFormat textureFormat, bool mipChain)
         {
-            m_width = width;
-            m_height = height;
+            this.width = width;
+            this.height = height;
             format = textureFormat;
         }
 
+        public int width { get; private set; }
+        public int height { get; private set; }
         public TextureFormat format { get; private set; }
-
-        // Made when first asked for: white.
-        private Color32[] Pixels
-        {
-            get
-            {
-                if (m_pixels == null)
-                {
-                    m_pixels = new Color32[m_width * m_height];
-                    Array.Fill(m_pixels, new Color32(255, 255, 255, 255));
-                }
-                return m_pixels;
-            }
-        }
-
-        public Color GetPixel(int x, int y) => Pixels[Mathf.Clamp(y, 0, m_height - 1) * m_width + Mathf.Clamp(x, 0, m_width - 1)];
-
-        public void SetPixel(int x, int y, Color color)
-        {
-            if (x >= 0 && y >= 0 && x < m_width && y < m_height)
-            {
-                Pixels[y * m_width + x] = color;
-                m_loaded = null;
-            }
-        }
-
-        public Color[] GetPixels() => Array.ConvertAll(Pixels, c => (Color)c);
-
-        public void SetPixels(Color[] colors)
-        {
-            if (colors.Length < m_width * m_height)
-            {
-                throw new ArgumentException("Array size must be at least width*height");
-            }
-            for (int i = 0; i < m_width * m_height; i++)
-            {
-                Pixels[i] = colors[i];
-            }
-            m_loaded = null;
-        }
-
-        public void Apply(bool updateMipmaps = true, bool makeNoLongerReadable = false) { }
 
         public void Compress(bool highQuality) => format = format == TextureFormat.RGB24 ? TextureFormat.DXT1 : TextureFormat.DXT5;
 
+        // A PNG's size from its IHDR; a JPEG's from its first start-of-frame marker.
         public bool LoadImage(byte[] data)
         {
-            int w, h;
-            if (!TryReadSize(data, out w, out h))
+            bool png = data.Length >= 24 && data.Take(8).SequenceEqual(PngSignature), read = png;
+            m_loadedPng = png ? (byte[])data.Clone() : null;
+            width = png ? BigEndian(data, 16, 4) : 8;
+            height = png ? BigEndian(data, 20, 4) : 8;
+            for (int i = 2; !read && i + 9 < data.Length && data[0] == 0xFF && data[1] == 0xD8; i += 2 + BigEndian(data, i + 2, 2))
             {
-                m_width = m_height = 8;
-                m_pixels = null;
-                m_loaded = null;
-                return false;
+                int marker = data[i + 1];
+                if (data[i] == 0xFF && marker >= 0xC0 && marker <= 0xCF && marker != 0xC4 && marker != 0xC8 && marker != 0xCC)
+                {
+                    height = BigEndian(data, i + 5, 2);
+                    width = BigEndian(data, i + 7, 2);
+                    read = true;
+                }
             }
-            m_width = w;
-            m_height = h;
-            m_pixels = null;
-            m_loaded = (byte[])data.Clone();
             format = TextureFormat.RGBA32;
-            return true;
+            return read;
         }
-
-        // A loaded PNG that has not been changed since comes back as it was loaded.
-        public byte[] EncodeToPNG()
-        {
-            return m_loaded != null && IsPng(m_loaded) ? (byte[])m_loaded.Clone() : WritePng();
-        }
-
-        internal override Object CloneAsset()
-        {
-            Texture2D copy = (Texture2D)base.CloneAsset();
-            copy.m_pixels = m_pixels != null ? (Color32[])m_pixels.Clone() : null;
-            return copy;
-        }
-
-        private static bool IsPng(byte[] d) => d != null && d.Length >= 24 && d.AsSpan(0, 8).SequenceEqual(PngSignature);
 
         private static int BigEndian(byte[] b, int i, int count)
         {
@@ -141,57 +66,27 @@ namespace UnityEngine
             return v;
         }
 
-        // A PNG's size from its IHDR; a JPEG's from its first start-of-frame marker.
-        private static bool TryReadSize(byte[] d, out int width, out int height)
+        // A loaded PNG comes back as it was loaded; else the white pixels as RGBA, 8 bits.
+        public byte[] EncodeToPNG()
         {
-            width = height = 0;
-            if (IsPng(d))
+            if (m_loadedPng != null)
             {
-                width = BigEndian(d, 16, 4);
-                height = BigEndian(d, 20, 4);
-                return true;
-            }
-            if (d == null || d.Length < 4 || d[0] != 0xFF || d[1] != 0xD8)
-            {
-                return false;
-            }
-            for (int i = 2; i + 9 < d.Length; i += 2 + BigEndian(d, i + 2, 2))
-            {
-                int marker = d[i + 1];
-                if (d[i] == 0xFF && marker >= 0xC0 && marker <= 0xCF && marker != 0xC4 && marker != 0xC8 && marker != 0xCC)
-                {
-                    height = BigEndian(d, i + 5, 2);
-                    width = BigEndian(d, i + 7, 2);
-                    return true;
-                }
-            }
-            return false;
-        }
-
-        // RGBA, 8 bits; texture rows run bottom to top, PNG rows top to bottom.
-        private byte[] WritePng()
-        {
-            MemoryStream raw = new MemoryStream();
-            for (int y = m_height - 1; y >= 0; y--)
-            {
-                raw.WriteByte(0);
-                for (int x = 0; x < m_width; x++)
-                {
-                    Color32 c = Pixels[y * m_width + x];
-                    raw.Write(new[] { c.r, c.g, c.b, c.a }, 0, 4);
-                }
+                return (byte[])m_loadedPng.Clone();
             }
             MemoryStream compressed = new MemoryStream();
             using (ZLibStream z = new ZLibStream(compressed, CompressionLevel.Optimal, true))
             {
-                raw.Position = 0;
-                raw.CopyTo(z);
+                for (int y = 0; y < height; y++)
+                {
+                    z.WriteByte(0);
+                    z.Write(Enumerable.Repeat((byte)255, width * 4).ToArray());
+                }
             }
             MemoryStream png = new MemoryStream();
-            png.Write(PngSignature, 0, 8);
+            png.Write(PngSignature);
             byte[] ihdr = new byte[13];
-            PutInt(ihdr, 0, m_width);
-            PutInt(ihdr, 4, m_height);
+            PutInt(ihdr, 0, width);
+            PutInt(ihdr, 4, height);
             ihdr[8] = 8;
             ihdr[9] = 6;
             WriteChunk(png, "IHDR", ihdr);
@@ -210,35 +105,34 @@ namespace UnityEngine
 
         private static void WriteChunk(Stream s, string type, byte[] data)
         {
-            byte[] head = new byte[8], tail = new byte[4];
-            PutInt(head, 0, data.Length);
-            Encoding.ASCII.GetBytes(type, 0, 4, head, 4);
-            s.Write(head, 0, 8);
-            s.Write(data, 0, data.Length);
-            PutInt(tail, 0, (int)(Crc(Crc(0xFFFFFFFFu, head, 4, 4), data, 0, data.Length) ^ 0xFFFFFFFFu));
-            s.Write(tail, 0, 4);
-        }
-
-        private static uint Crc(uint crc, byte[] data, int start, int count)
-        {
-            if (s_crcTable == null)
+            byte[] chunk = new byte[data.Length + 12];
+            PutInt(chunk, 0, data.Length);
+            Encoding.ASCII.GetBytes(type, 0, 4, chunk, 4);
+            data.CopyTo(chunk, 8);
+            // The CRC-32 of the type and data.
+            uint crc = 0xFFFFFFFFu;
+            for (int i = 4; i < data.Length + 8; i++)
             {
-                s_crcTable = new uint[256];
-                for (uint n = 0; n < 256; n++)
+                crc ^= chunk[i];
+                for (int k = 0; k < 8; k++)
                 {
-                    uint c = n;
-                    for (int k = 0; k < 8; k++)
-                    {
-                        c = (c & 1) != 0 ? 0xEDB88320u ^ (c >> 1) : c >> 1;
-                    }
-                    s_crcTable[n] = c;
+                    crc = (crc & 1) != 0 ? 0xEDB88320u ^ (crc >> 1) : crc >> 1;
                 }
             }
-            for (int i = start; i < start + count; i++)
-            {
-                crc = s_crcTable[(crc ^ data[i]) & 0xFF] ^ (crc >> 8);
-            }
-            return crc;
+            PutInt(chunk, data.Length + 8, (int)~crc);
+            s.Write(chunk);
+        }
+    }
+
+    public class WWWForm
+    {
+        internal readonly List<(string name, byte[] value, string fileName)> m_fields = new List<(string, byte[], string)>();
+
+        public void AddField(string fieldName, string value) => m_fields.Add((fieldName, Encoding.UTF8.GetBytes(value ?? ""), null));
+
+        public void AddBinaryData(string fieldName, byte[] contents, string fileName = null, string mimeType = null)
+        {
+            m_fields.Add((fieldName, contents, fileName ?? fieldName + ".dat"));
         }
     }
 }

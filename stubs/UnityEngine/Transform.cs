@@ -1,16 +1,10 @@
 // Stand-in for Unity's engine (UnityEngine), written for this project: Transform, the hierarchy
-// and local/world position, rotation and scale (world values follow the parents through TRS).
+// and local/world position, rotation and scale (world values follow the parents).
 using System.Collections;
 using System.Collections.Generic;
 
 namespace UnityEngine
 {
-    public enum Space
-    {
-        World = 0,
-        Self = 1
-    }
-
     public class Transform : Component, IEnumerable
     {
         internal readonly List<Transform> m_children = new List<Transform>();
@@ -39,41 +33,47 @@ namespace UnityEngine
             {
                 return;
             }
-            if (newParent != null && newParent.IsChildOf(this))
+            for (Transform t = newParent; t != null; t = t.m_parent)
             {
-                Debug.LogError("SetParent: a transform cannot be parented under itself or its children.");
-                return;
+                if (t == this)
+                {
+                    Debug.LogError("SetParent: a transform cannot be parented under itself or its children.");
+                    return;
+                }
             }
-            Vector3 pos = position, scale = lossyScale;
+            Vector3 pos = position, scale = LossyScale(this), parentScale = LossyScale(newParent);
             Quaternion rot = rotation;
             SetParentRaw(newParent);
             if (worldPositionStays)
             {
                 position = pos;
                 rotation = rot;
-                Vector3 ps = m_parent != null ? m_parent.lossyScale : Vector3.one;
-                m_localScale = new Vector3(Div(scale.x, ps.x), Div(scale.y, ps.y), Div(scale.z, ps.z));
+                m_localScale = new Vector3(Div(scale.x, parentScale.x), Div(scale.y, parentScale.y), Div(scale.z, parentScale.z));
             }
             EngineHost.RefreshActivation(gameObject);
         }
 
         private static float Div(float a, float b) => b == 0f ? a : a / b;
 
+        // The world scale, ignoring skew from rotated, non-uniformly scaled parents.
+        private static Vector3 LossyScale(Transform t)
+        {
+            Vector3 s = Vector3.one;
+            for (; t != null; t = t.m_parent)
+            {
+                s = new Vector3(s.x * t.m_localScale.x, s.y * t.m_localScale.y, s.z * t.m_localScale.z);
+            }
+            return s;
+        }
+
         // Re-links without keeping the world transform and without activation messages.
         internal void SetParentRaw(Transform newParent)
         {
-            if ((object)m_parent != null)
-            {
-                m_parent.m_children.Remove(this);
-            }
+            m_parent?.m_children.Remove(this);
             m_parent = newParent;
-            if ((object)newParent != null)
-            {
-                newParent.m_children.Add(this);
-            }
+            newParent?.m_children.Add(this);
         }
 
-        public Transform root => m_parent != null ? m_parent.root : this;
         public int childCount => m_children.Count;
         public Transform GetChild(int index) => m_children[index];
 
@@ -86,48 +86,10 @@ namespace UnityEngine
             Transform t = this;
             foreach (string part in n.Split('/'))
             {
-                t = t.m_children.Find(c => c.name == part);
-                if (t == null)
-                {
-                    return null;
-                }
+                t = t?.m_children.Find(c => c.name == part);
             }
             return t;
         }
-
-        public bool IsChildOf(Transform parent)
-        {
-            for (Transform t = this; t != null; t = t.m_parent)
-            {
-                if (t == parent)
-                {
-                    return true;
-                }
-            }
-            return false;
-        }
-
-        public void DetachChildren()
-        {
-            foreach (Transform c in m_children.ToArray())
-            {
-                c.parent = null;
-            }
-        }
-
-        public int GetSiblingIndex() => m_parent != null ? m_parent.m_children.IndexOf(this) : 0;
-
-        public void SetSiblingIndex(int index)
-        {
-            if (m_parent != null)
-            {
-                m_parent.m_children.Remove(this);
-                m_parent.m_children.Insert(Mathf.Clamp(index, 0, m_parent.m_children.Count), this);
-            }
-        }
-
-        public void SetAsFirstSibling() => SetSiblingIndex(0);
-        public void SetAsLastSibling() => SetSiblingIndex(int.MaxValue);
 
         // ---- Local and world values ----
 
@@ -149,27 +111,10 @@ namespace UnityEngine
             set { m_localScale = value; }
         }
 
-        public Vector3 localEulerAngles
-        {
-            get { return m_localRotation.eulerAngles; }
-            set { localRotation = Quaternion.Euler(value); }
-        }
-
-        public Matrix4x4 localToWorldMatrix
-        {
-            get
-            {
-                Matrix4x4 local = Matrix4x4.TRS(m_localPosition, m_localRotation, m_localScale);
-                return m_parent != null ? m_parent.localToWorldMatrix * local : local;
-            }
-        }
-
-        public Matrix4x4 worldToLocalMatrix => localToWorldMatrix.inverse;
-
         public Vector3 position
         {
-            get { return m_parent != null ? m_parent.localToWorldMatrix.MultiplyPoint3x4(m_localPosition) : m_localPosition; }
-            set { m_localPosition = m_parent != null ? m_parent.worldToLocalMatrix.MultiplyPoint3x4(value) : value; }
+            get { return m_parent != null ? m_parent.TransformPoint(m_localPosition) : m_localPosition; }
+            set { m_localPosition = m_parent != null ? m_parent.InverseTransformPoint(value) : value; }
         }
 
         public Quaternion rotation
@@ -178,67 +123,18 @@ namespace UnityEngine
             set { localRotation = m_parent != null ? Quaternion.Inverse(m_parent.rotation) * value : value; }
         }
 
-        public Vector3 eulerAngles
+        // Scale, then rotation, then position of this transform and each parent in turn.
+        public Vector3 TransformPoint(Vector3 p)
         {
-            get { return rotation.eulerAngles; }
-            set { rotation = Quaternion.Euler(value); }
+            p = m_localRotation * new Vector3(p.x * m_localScale.x, p.y * m_localScale.y, p.z * m_localScale.z) + m_localPosition;
+            return m_parent != null ? m_parent.TransformPoint(p) : p;
         }
 
-        // The world scale, ignoring skew from rotated, non-uniformly scaled parents.
-        public Vector3 lossyScale => m_parent != null ? Vector3.Scale(m_parent.lossyScale, m_localScale) : m_localScale;
-
-        public Vector3 right
+        public Vector3 InverseTransformPoint(Vector3 p)
         {
-            get { return rotation * Vector3.right; }
-            set { rotation = Quaternion.FromToRotation(Vector3.right, value); }
+            p = Quaternion.Inverse(m_localRotation) * ((m_parent != null ? m_parent.InverseTransformPoint(p) : p) - m_localPosition);
+            return new Vector3(Div(p.x, m_localScale.x), Div(p.y, m_localScale.y), Div(p.z, m_localScale.z));
         }
-
-        public Vector3 up
-        {
-            get { return rotation * Vector3.up; }
-            set { rotation = Quaternion.FromToRotation(Vector3.up, value); }
-        }
-
-        public Vector3 forward
-        {
-            get { return rotation * Vector3.forward; }
-            set { rotation = Quaternion.LookRotation(value); }
-        }
-
-        public Vector3 TransformPoint(Vector3 p) => localToWorldMatrix.MultiplyPoint3x4(p);
-        public Vector3 InverseTransformPoint(Vector3 p) => worldToLocalMatrix.MultiplyPoint3x4(p);
-        public Vector3 TransformDirection(Vector3 d) => rotation * d;
-        public Vector3 InverseTransformDirection(Vector3 d) => Quaternion.Inverse(rotation) * d;
-
-        // ---- Movement ----
-
-        public void Translate(Vector3 translation) => Translate(translation, Space.Self);
-        public void Translate(float x, float y, float z, Space relativeTo = Space.Self) => Translate(new Vector3(x, y, z), relativeTo);
-
-        public void Translate(Vector3 translation, Space relativeTo)
-        {
-            position += relativeTo == Space.World ? translation : TransformDirection(translation);
-        }
-
-        public void Rotate(Vector3 eulers, Space relativeTo = Space.Self) => RotateBy(Quaternion.Euler(eulers), relativeTo);
-        public void Rotate(float xAngle, float yAngle, float zAngle, Space relativeTo = Space.Self) => Rotate(new Vector3(xAngle, yAngle, zAngle), relativeTo);
-        public void Rotate(Vector3 axis, float angle, Space relativeTo = Space.Self) => RotateBy(Quaternion.AngleAxis(angle, axis), relativeTo);
-
-        private void RotateBy(Quaternion q, Space relativeTo)
-        {
-            if (relativeTo == Space.Self)
-            {
-                localRotation = m_localRotation * q;
-            }
-            else
-            {
-                rotation = q * rotation;
-            }
-        }
-
-        public void LookAt(Transform target) => LookAt(target.position, Vector3.up);
-        public void LookAt(Transform target, Vector3 worldUp) => LookAt(target.position, worldUp);
-        public void LookAt(Vector3 worldPosition) => LookAt(worldPosition, Vector3.up);
 
         public void LookAt(Vector3 worldPosition, Vector3 worldUp)
         {

@@ -7,33 +7,25 @@ namespace WingroveAudio
 {
     public class WingroveRoot
     {
-        private static readonly WingroveRoot s_instance = new WingroveRoot();
         private readonly List<string> m_postedEvents = new List<string>();
 
-        public static WingroveRoot Instance
-        {
-            get { return s_instance; }
-        }
+        public static WingroveRoot Instance { get; } = new WingroveRoot();
 
         // Host/tests: the events posted since the last Reset, oldest first.
-        public IList<string> PostedEvents
-        {
-            get { return m_postedEvents.AsReadOnly(); }
-        }
+        public IList<string> PostedEvents => m_postedEvents.AsReadOnly();
 
-        // A null or empty event name (an unset serialized field) is accepted and ignored.
+        // A null or empty event name (an unset serialized field) is ignored.
         public void PostEvent(string eventName)
         {
-            if (string.IsNullOrEmpty(eventName))
+            if (!string.IsNullOrEmpty(eventName))
             {
-                return;
+                m_postedEvents.Add(eventName);
             }
-            m_postedEvents.Add(eventName);
         }
 
         public static void Reset()
         {
-            s_instance.m_postedEvents.Clear();
+            Instance.m_postedEvents.Clear();
         }
     }
 }

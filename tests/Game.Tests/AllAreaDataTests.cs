@@ -1,7 +1,7 @@
 using UnityEngine;
 using Xunit;
 
-public class AllAreaDataTests
+public class AllAreaDataTests : GameTest
 {
     private static AreaDefinition Area(int levels)
     {

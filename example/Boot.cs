@@ -1,0 +1,50 @@
+using UnityEngine;
+using ZalviZo;
+
+/// <summary>
+/// Unity's part: the boot scene's managers, which live for the whole run. Their serialized fields are
+/// filled here, as the scene file would fill them.
+/// </summary>
+public static class Boot
+{
+    public static GameObject Build()
+    {
+        GameObject boot = new GameObject("Boot");
+        boot.SetActive(false);
+        Object.DontDestroyOnLoad(boot);
+
+        boot.AddComponent<AppConfiguration>();
+        boot.AddComponent<BuildConfig>();
+        boot.AddComponent<VersionNumber>();
+        boot.AddComponent<SaveData>();
+        boot.AddComponent<SessionData>();
+        boot.AddComponent<SelectedLevel>();
+        boot.AddComponent<AreaDataManager>();
+        boot.AddComponent<GameFlowCoordinator>();
+        boot.AddComponent<UIPopupManager>();
+        boot.AddComponent<SceneTransitionManager>();
+        boot.AddComponent<InputLayerInterface>();
+        boot.AddComponent<LanguageProvider>();
+        boot.AddComponent<AssetVersionCatalogue>();
+        boot.AddComponent<AssetArbitrator>();
+        boot.AddComponent<KillSwitchManager>();
+        boot.AddComponent<PoolManager>();
+        boot.AddComponent<EffectHelper>();
+        boot.AddComponent<CurrencyManager>();
+        boot.AddComponent<PurchaseSequenceController>();
+        boot.AddComponent<PostGameHintProvider>();
+        boot.AddComponent<PopupRuleDisplayController>();
+        boot.AddComponent<DateTimeActionPerformedEvaluator>();
+        boot.AddComponent<LocalNotificationScheduler>();
+        boot.AddComponent<RunTimeOrientationChangeDetector>();
+        boot.AddComponent<AmplitudeAnalytics>();
+        boot.AddComponent<FacebookManager>();
+        boot.AddComponent<FriendData>();
+        boot.AddComponent<EventTracker>();
+        boot.AddComponent<ShopDataProvider>();
+        boot.AddComponent<IAPOffers>();
+
+        boot.SetActive(true);
+        return boot;
+    }
+}
