@@ -16,6 +16,7 @@ public static class Boot
         boot.AddComponent<AppConfiguration>();
         boot.AddComponent<BuildConfig>();
         boot.AddComponent<VersionNumber>();
+        EngineHost.SetField(boot.GetComponent<VersionNumber>(), "m_versionNumber", 1);
         boot.AddComponent<SaveData>();
         boot.AddComponent<SessionData>();
         boot.AddComponent<SelectedLevel>();

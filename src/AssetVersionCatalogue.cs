@@ -7,28 +7,13 @@ using Parse;
 using UnityEngine;
 using ZalviZo;
 
-/// <summary>
-/// Holds the server's downloadable-asset records and hands each file's current record to whoever
-/// registered for it. A record is current when it is valid for today and this app version, has not
-/// been withdrawn and its file is in the cache (DownloadableAsset.GetPath under
-/// Application.persistentDataPath); of those, the highest FileVersion wins.
-///
-/// The records are fetched from Parse on Start and whenever the app comes back from a pause, and
-/// are kept in a cache file so that the last known records are there before the first fetch ends.
-/// The contents of loaded asset bundles are added by whoever loads them (AddLoadedAssetBundle) and
-/// can then be looked up by type or by name.
-/// </summary>
+// The server's downloadable-asset records (fetched on Start and on resume, cached in a file) and the
+// contents of loaded asset bundles. A file's current record: valid today and for this version, not
+// withdrawn, file cached; the highest FileVersion wins.
 public class AssetVersionCatalogue : Singleton<AssetVersionCatalogue>
 {
-	/// <summary>
-	/// Receives a file's current record. Returns whether the file was handled successfully.
-	/// </summary>
 	public delegate bool AssetReceivedCallback(DownloadableAsset asset);
 
-	/// <summary>
-	/// Told about a record that the AssetReceivedCallback did not handle (it returned false or
-	/// threw).
-	/// </summary>
 	public delegate void AssetFailedCallback(DownloadableAsset asset);
 
 	private class Registration
@@ -52,17 +37,12 @@ public class AssetVersionCatalogue : Singleton<AssetVersionCatalogue>
 	private List<Registration> m_registrations = new List<Registration>();
 	private List<LoadedBundle> m_loadedBundles = new List<LoadedBundle>();
 
-	// The FileVersion of each file's current record, as of the last time the records changed. Used
-	// to tell whether a fetch brought anything new.
+	// Each file's current FileVersion, to tell whether a fetch brought anything new.
 	private Dictionary<string, int> m_currentFileVersions = new Dictionary<string, int>();
 
 	private bool m_isInitialised;
 	private bool m_isRefreshing;
 
-	/// <summary>
-	/// Raised when a fetch changes any file's current record, and when an asset bundle's contents
-	/// are added.
-	/// </summary>
 	public event Action OnAnyNewData;
 
 	private void Start()
@@ -79,9 +59,6 @@ public class AssetVersionCatalogue : Singleton<AssetVersionCatalogue>
 		}
 	}
 
-	/// <summary>
-	/// Fetches the records from the server again, unless a fetch is already under way.
-	/// </summary>
 	public void RequestRefresh()
 	{
 		if(!m_isRefreshing)
@@ -90,11 +67,7 @@ public class AssetVersionCatalogue : Singleton<AssetVersionCatalogue>
 		}
 	}
 
-	/// <summary>
-	/// Calls onReceived with the file's current record now, if there is one, and again each time a
-	/// record with a higher FileVersion becomes current. A record that onReceived does not handle
-	/// is passed to onFailed (when given) and is not offered again.
-	/// </summary>
+	// onReceived hears the current record now and each newer one; one it does not handle goes to onFailed.
 	public void RegisterForAsset(string fileIdentifier, AssetReceivedCallback onReceived, AssetFailedCallback onFailed = null)
 	{
 		if(string.IsNullOrEmpty(fileIdentifier) || onReceived == null)
@@ -114,9 +87,6 @@ public class AssetVersionCatalogue : Singleton<AssetVersionCatalogue>
 		OfferCurrentAsset(registration);
 	}
 
-	/// <summary>
-	/// The file's current record, or null when no record of it is usable now.
-	/// </summary>
 	public DownloadableAsset GetCurrentAsset(string fileIdentifier)
 	{
 		Initialise();
@@ -135,10 +105,7 @@ public class AssetVersionCatalogue : Singleton<AssetVersionCatalogue>
 		return best;
 	}
 
-	/// <summary>
-	/// Adds the objects of a loaded asset bundle. A bundle added again under the same name replaces
-	/// its earlier contents and counts as the latest loaded.
-	/// </summary>
+	// A bundle added again under its name replaces the earlier one and counts as the latest.
 	public void AddLoadedAssetBundle(string bundleName, UnityEngine.Object[] contents)
 	{
 		m_loadedBundles.RemoveAll(bundle => bundle.m_name == bundleName);
@@ -153,9 +120,6 @@ public class AssetVersionCatalogue : Singleton<AssetVersionCatalogue>
 		RaiseOnAnyNewData();
 	}
 
-	/// <summary>
-	/// Every object of type T in the loaded asset bundles, in the order the bundles were loaded.
-	/// </summary>
 	public List<T> LoadAllFromAssetBundles<T>() where T : UnityEngine.Object
 	{
 		List<T> found = new List<T>();
@@ -173,9 +137,6 @@ public class AssetVersionCatalogue : Singleton<AssetVersionCatalogue>
 		return found;
 	}
 
-	/// <summary>
-	/// The object of that name in the most recently loaded bundle that has one, or null.
-	/// </summary>
 	public UnityEngine.Object LoadFromAssetBundles(string assetName)
 	{
 		for(int i = m_loadedBundles.Count - 1; i >= 0; i--)
@@ -191,10 +152,7 @@ public class AssetVersionCatalogue : Singleton<AssetVersionCatalogue>
 		return null;
 	}
 
-	/// <summary>
-	/// Loads the records cached by the last fetch. Done when the catalogue is first used, so that
-	/// registrations made before its Start already get the cached files.
-	/// </summary>
+	// The last fetch's records, read on first use so that registrations before Start get cached files.
 	private void Initialise()
 	{
 		if(m_isInitialised)

@@ -1,11 +1,7 @@
 using System.IO;
 using System.Text;
 
-/// <summary>
-/// Reads and writes real files. The folder of a file is created when it is written. Text is UTF-8.
-/// Save data is first written to a temporary file beside it and then moved into place, so a write
-/// that fails part way leaves the previous save intact; cache files are written directly.
-/// </summary>
+// Real files, UTF-8 text. Save data goes through a temporary file so a failed write keeps the old save.
 public class FileSystemProvider
 {
 	private const string k_tempSuffix = ".tmp";
@@ -46,9 +42,6 @@ public class FileSystemProvider
 		}
 	}
 
-	/// <summary>
-	/// Deleting a file that is not there does nothing.
-	/// </summary>
 	public virtual void Delete(string path, FileSystem.FileType fileType)
 	{
 		if(File.Exists(path))
