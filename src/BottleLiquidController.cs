@@ -91,11 +91,11 @@ public class BottleLiquidController : MonoBehaviour
     {
 		m_anims[0].Clear();
 		m_anims[1].Clear();
+		m_previousSwish = 0f;
+		m_gravKick = 0f;
 	    // Runs one update straight away so materials and colours are set on the first enabled
 	    // frame, not one frame late.
 	    LateUpdate();
-		m_previousSwish = 0f;
-		m_gravKick = 0f;
 	}
 
     public void SetLiquidAlphaVal(float laV)
@@ -150,8 +150,11 @@ public class BottleLiquidController : MonoBehaviour
 				a.m_progress = 0f;
                 a.m_reverse = false;
                 a.m_speed = UnityEngine.Random.Range(0.9f, 1.1f);
-				break;
+				return;
             }
+		}
+        foreach(var a in m_anims)
+        {
 			if (a.m_progress < 0.5f && !a.m_reverse)
 			{
 				a.m_progress = 0f;

@@ -1,31 +1,45 @@
 using UnityEngine;
 
-/// <summary>
-/// Spawns board and UI effects: takes an instance of the effect's prefab from the pool, places it
-/// on the layer it is shown on and triggers it from the origin towards the target.
-/// </summary>
+// Spawns effects from the pool on their layer and triggers them from origin towards target.
 public class EffectHelper : Singleton<EffectHelper>
 {
     //------------------------------------------------------------------------
-    /// <summary>
-    /// The layer an effect is shown on: the board, or the normal UI layer (e.g. the moves counter
-    /// behind a popup).
-    /// </summary>
     public enum GameLayerType
     {
         GameLayer,
         UILayerNormal,
     }
 
+    // The engine layer of each GameLayerType (so that the board's or the UI's camera draws it).
+    [SerializeField]
+    private int[] m_layers = { 0, 5 };
+
     //------------------------------------------------------------------------
-    /// <summary>
-    /// Spawns the prefab from the pool on the given layer and calls its FXTrigger with the
-    /// origin's position and the target's (the origin's when there is no target). Returns the
-    /// spawned instance.
-    /// </summary>
+    // A null target aims the effect at its origin. Returns the instance, null when nothing spawned.
     public GameObject SpawnFX(GameObject prefab, Transform origin, Transform target, BoardEffects.EffectColor fxColour, float time, GameLayerType layer, int associatedValue)
     {
-        throw new System.NotImplementedException();
+        GameObject instance = Singleton<PoolManager>.Instance.Spawn(prefab);
+        if (instance == null)
+        {
+            return null;
+        }
+
+        FXTrigger trigger = instance.GetComponentInChildren<FXTrigger>(true);
+        if (trigger == null)
+        {
+            DebugLog.LogError("[EffectHelper] SpawnFX - " + prefab.name + " has no FXTrigger");
+            Singleton<PoolManager>.Instance.ReturnToPool(instance);
+            return null;
+        }
+
+        foreach (Transform t in instance.GetComponentsInChildren<Transform>(true))
+        {
+            t.gameObject.layer = m_layers[(int)layer];
+        }
+        instance.transform.position = origin.position;
+
+        trigger.TriggerEffect(origin.position, target != null ? target.position : origin.position, time, fxColour, associatedValue);
+        return instance;
     }
     //------------------------------------------------------------------------
 }

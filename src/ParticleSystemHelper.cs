@@ -1,9 +1,6 @@
 using UnityEngine;
 
-/// <summary>
-/// Drives a group of particle systems as one: a burst, continuous emission that can be started,
-/// stopped or switched off, and the particles' lifetime.
-/// </summary>
+// Drives a group of particle systems as one.
 public class ParticleSystemHelper : MonoBehaviour
 {
     //------------------------------------------------------------------------
@@ -14,10 +11,7 @@ public class ParticleSystemHelper : MonoBehaviour
     private int m_burstCount = 10;
 
     //------------------------------------------------------------------------
-    /// <summary>
-    /// Back to the idle state: nothing playing, no particles alive, emission switched on for the
-    /// next StartParticleEmission.
-    /// </summary>
+    // Idle: nothing playing, no particles, emission on for the next start.
     public void Initialise()
     {
         for (int i = 0; i < m_particleSystems.Length; ++i)
@@ -29,9 +23,6 @@ public class ParticleSystemHelper : MonoBehaviour
     }
 
     //------------------------------------------------------------------------
-    /// <summary>
-    /// Emits m_burstCount particles from each system at once.
-    /// </summary>
     public void EmitParticlesBurst()
     {
         for (int i = 0; i < m_particleSystems.Length; ++i)
@@ -41,9 +32,6 @@ public class ParticleSystemHelper : MonoBehaviour
     }
 
     //------------------------------------------------------------------------
-    /// <summary>
-    /// Starts continuous emission.
-    /// </summary>
     public void StartParticleEmission()
     {
         for (int i = 0; i < m_particleSystems.Length; ++i)
@@ -54,9 +42,7 @@ public class ParticleSystemHelper : MonoBehaviour
     }
 
     //------------------------------------------------------------------------
-    /// <summary>
-    /// Stops the systems: nothing new is emitted and the live particles play out.
-    /// </summary>
+    // Nothing new is emitted; live particles play out.
     public void StopParticleEmission()
     {
         for (int i = 0; i < m_particleSystems.Length; ++i)
@@ -66,9 +52,7 @@ public class ParticleSystemHelper : MonoBehaviour
     }
 
     //------------------------------------------------------------------------
-    /// <summary>
-    /// Switches emission off while the systems keep running, so the live particles play out.
-    /// </summary>
+    // Emission off while the systems keep running.
     public void DisableParticleEmission()
     {
         for (int i = 0; i < m_particleSystems.Length; ++i)
@@ -78,9 +62,7 @@ public class ParticleSystemHelper : MonoBehaviour
     }
 
     //------------------------------------------------------------------------
-    /// <summary>
-    /// The longest start lifetime of the systems, 0 with none.
-    /// </summary>
+    // The longest start lifetime, 0 with no systems.
     public float GetParticlesLifeTime()
     {
         float lifeTime = 0f;

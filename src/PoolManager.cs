@@ -1,26 +1,17 @@
 using System.Collections.Generic;
 using UnityEngine;
 
-/// <summary>
-/// Keeps inactive instances of prefabs for reuse. Spawn hands out a pooled instance of a prefab
-/// (or a new one when none is free), ReturnToPool deactivates an instance and files it under the
-/// prefab it came from, and ClearAllPools destroys every pooled instance.
-/// </summary>
+// Keeps inactive instances of prefabs for reuse, filed by the prefab they came from.
 public class PoolManager : Singleton<PoolManager>
 {
     //------------------------------------------------------------------------
-    // Inactive instances ready for reuse, by the prefab they were made from.
     private Dictionary<GameObject, List<GameObject>> m_pools = new Dictionary<GameObject, List<GameObject>>();
 
-    // Every instance this manager made, live or pooled, and the prefab it was made from.
+    // Every instance made here, live or pooled -> its prefab.
     private Dictionary<GameObject, GameObject> m_instancePrefabs = new Dictionary<GameObject, GameObject>();
 
     //------------------------------------------------------------------------
-    /// <summary>
-    /// Returns an active instance of the prefab: a pooled one if any is free, else a new one.
-    /// Activating a pooled instance fires its OnEnable again. The instance keeps the parent and
-    /// position it had in the pool, so the caller places it.
-    /// </summary>
+    // A pooled instance (its OnEnable runs again) or a new one; the caller places it.
     public GameObject Spawn(GameObject prefab)
     {
         if (prefab == null)
@@ -32,8 +23,7 @@ public class PoolManager : Singleton<PoolManager>
         List<GameObject> pool;
         if (m_pools.TryGetValue(prefab, out pool))
         {
-            // Pooled instances can be destroyed behind our back (e.g. with a parent they were
-            // moved under), so those are skipped and forgotten.
+            // Destroyed pooled instances are skipped and forgotten.
             while (pool.Count > 0)
             {
                 GameObject pooled = pool[pool.Count - 1];
@@ -56,10 +46,7 @@ public class PoolManager : Singleton<PoolManager>
     }
 
     //------------------------------------------------------------------------
-    /// <summary>
-    /// Deactivates the instance and files it under its prefab, under this manager's transform.
-    /// An object that this manager did not make is only deactivated.
-    /// </summary>
+    // An object the pool did not make is only deactivated.
     public void ReturnToPool(GameObject instance)
     {
         if (instance == null)
@@ -93,10 +80,7 @@ public class PoolManager : Singleton<PoolManager>
     }
 
     //------------------------------------------------------------------------
-    /// <summary>
-    /// Destroys every pooled (inactive) instance. Instances in use are left alone and go back to
-    /// the pool as usual when they are returned.
-    /// </summary>
+    // Destroys the pooled instances; those in use are pooled as usual when returned.
     public void ClearAllPools()
     {
         foreach (List<GameObject> pool in m_pools.Values)
