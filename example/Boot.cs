@@ -44,6 +44,16 @@ public static class Boot
         boot.AddComponent<EventTracker>();
         boot.AddComponent<ShopDataProvider>();
         boot.AddComponent<IAPOffers>();
+        boot.AddComponent<IAPCurrencyConverter>();
+        boot.AddComponent<TotaliserManager>();
+        boot.AddComponent<FacebookFriendInviter>();
+        boot.AddComponent<DebugLogDelegator>();
+        boot.AddComponent<UIScreenManager>();
+        boot.AddComponent<UserManager>();
+        boot.AddComponent<ParseMessageManager>();
+        boot.AddComponent<MessageManager>();
+
+        Popups.Build(boot);
 
         boot.SetActive(true);
         return boot;

@@ -1,16 +1,15 @@
-using System;
 using UnityEngine;
 
-/// <summary>
-/// Updates the player's achievements as the level is played.
-/// </summary>
+// Follows the player's feats as the level is played (moves made, most pieces cleared by one move).
 public class AchievementUpdater : Singleton<AchievementUpdater>
 {
-    /// <summary>
-    /// Called after each move has settled, before the move's data is cleared.
-    /// </summary>
+    private int m_movesMade;
+    private int m_mostPiecesInOneMove;
+
+    // After each settled move, before the move's data is cleared.
     public void HandlePostMove()
     {
-        throw new NotImplementedException();
+        m_movesMade++;
+        m_mostPiecesInOneMove = Mathf.Max(m_mostPiecesInOneMove, SessionData.Instance.GetCurrentLevelSessionData().GetTotalPiecesClearedDuringCurrentMove());
     }
 }

@@ -1,16 +1,10 @@
 using System;
 using System.Collections.Generic;
 
-/// <summary>
-/// A time-limited community event: its name, when it runs, the totaliser the players fill
-/// together and the reward tiers of that totaliser.
-/// </summary>
+// A time-limited community event with its totaliser and the totaliser's reward tiers.
 [Serializable]
 public class ActiveEvent
 {
-	/// <summary>
-	/// One reward tier: the reward can be claimed once the totaliser reaches m_totaliserValue.
-	/// </summary>
 	[Serializable]
 	public class EventTotaliserReward
 	{
@@ -24,9 +18,7 @@ public class ActiveEvent
 	public DateTime m_endTimeUtc;
 	public List<EventTotaliserReward> m_totaliserRewards = new List<EventTotaliserReward>();
 
-	/// <summary>
-	/// True from the start time (included) to the end time (excluded).
-	/// </summary>
+	// Start included, end excluded.
 	public bool IsActiveAt(DateTime utcTime)
 	{
 		return utcTime >= m_startTimeUtc && utcTime < m_endTimeUtc;

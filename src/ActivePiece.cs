@@ -1,46 +1,38 @@
-using System;
 using System.Collections.Generic;
 using UnityEngine;
 
-/// <summary>
-/// A piece on the board: its type, modification and behaviour (with health), its flags, and its
-/// movement towards the space it belongs to.
-/// </summary>
 public class ActivePiece : MonoBehaviour
 {
-    /// <summary>
-    /// Counts piece moves; each move takes the next number as its "last moved time", so the piece
-    /// moved most recently has the highest. Reset when the board is torn down.
-    /// </summary>
+    // Counts piece moves: the piece moved most recently has the highest "last moved time".
     public static int s_lastMovedNum;
 
-    /// <summary>
-    /// A column's claim for the pieces falling into it, one per column, made by the board for every
-    /// level.
-    /// </summary>
     public class ColumnClaim
     {
     }
 
-    /// <summary>
-    /// A piece's claim to move into a space this frame; the board collects them for every piece
-    /// before any piece moves.
-    /// </summary>
+    // The piece nearest to a space claims it for this frame; others heading there wait.
     public class GameBoardSpaceClaim
     {
+        public ActivePiece m_piece;
+        public float m_distance;
     }
 
-    /// <summary>
-    /// Shown while the piece is marked as made by a boost; hidden by ClearBoostIndicator.
-    /// </summary>
     [SerializeField]
     private GameObject m_boostIndicator;
+    // Speeds in tiles per second (and per second squared for falling).
+    [SerializeField]
+    private float m_swapSpeed = 8f;
+    [SerializeField]
+    private float m_gravity = 40f;
+    [SerializeField]
+    private float m_maxFallSpeed = 16f;
 
     private PieceType m_pieceType;
     private PieceModification m_modification;
     private BehaviourModification m_behaviourModification;
     private BehaviourModification m_behaviourModificationOriginal;
     private int m_health;
+    private int m_bombCountdown;
     private bool m_damageDestroyed;
 
     private bool m_shuffleLocked;
@@ -49,19 +41,19 @@ public class ActivePiece : MonoBehaviour
     private bool m_in3d = true;
     private long m_lastMovedTime;
 
-    /// <summary>
-    /// Makes the piece one of pieceType, with the type's forced modification and behaviour (no
-    /// health) and every flag cleared.
-    /// </summary>
-    public void SetUp(PieceType pieceType)
+    // The spaces still to pass through, the last one being the piece's own.
+    private List<GameBoardSpace> m_targets = new List<GameBoardSpace>();
+    private bool m_drop;
+    private float m_speed;
+    private float m_tileSize = 1f;
+
+    // A piece of pieceType with the type's forced modification and behaviour, flags cleared.
+    public void SetUp(PieceType pieceType, float tileSize)
     {
         m_pieceType = pieceType;
-        m_modification = pieceType == null ? null : pieceType.GetForcedSpecialType();
-
-        BehaviourModification forced = pieceType == null ? null : pieceType.GetForcedModifyType();
-        m_behaviourModification = forced;
-        m_behaviourModificationOriginal = forced;
-        m_health = 0;
+        m_tileSize = tileSize;
+        m_modification = pieceType.GetForcedSpecialType();
+        SetBehaviourModification(pieceType.GetForcedModifyType(), null);
 
         m_damageDestroyed = false;
         m_shuffleLocked = false;
@@ -84,47 +76,59 @@ public class ActivePiece : MonoBehaviour
         m_modification = modification;
     }
 
-    /// <summary>
-    /// The behaviour the piece has now (it may have lost it).
-    /// </summary>
     public BehaviourModification GetBehaviourModification()
     {
         return m_behaviourModification;
     }
 
-    /// <summary>
-    /// The behaviour the piece was given, harvested when it is destroyed.
-    /// </summary>
+    // The behaviour the piece was given, harvested when it is destroyed.
     public BehaviourModification GetBehaviourModificationOriginal()
     {
         return m_behaviourModificationOriginal;
     }
 
-    /// <summary>
-    /// Gives the piece a behaviour, with health picked from the range (none without one).
-    /// </summary>
+    // Health from the range (none without one); a bomb starts its countdown.
     public void SetBehaviourModification(BehaviourModification behaviourModification, HealthRange healthRange)
     {
         m_behaviourModification = behaviourModification;
         m_behaviourModificationOriginal = behaviourModification;
         m_health = healthRange == null ? 0 : healthRange.GetRandomHealth();
+        m_bombCountdown = behaviourModification == null ? 0 : behaviourModification.GetCountdown();
     }
 
-    /// <summary>
-    /// 0 means the piece has no health to lose.
-    /// </summary>
+    // The behaviour is gone (the original is still harvested).
+    public void RemoveBehaviourModification()
+    {
+        m_behaviourModification = null;
+    }
+
     public int GetHealth()
     {
         return m_health;
     }
 
-    /// <summary>
-    /// The piece at "at" is hit from "from" (by source's destruction, or by itself): it loses a
-    /// point of health, or is marked damage destroyed for the board's next destroy step.
-    /// </summary>
+    // One move less on the bomb's countdown; returns the moves left.
+    public int CountDownBomb()
+    {
+        return --m_bombCountdown;
+    }
+
+    // Hit by itself (from == at: ClearSpaceRegular takes a point of health) or by a neighbour's
+    // clearing, which only blockers feel: they lose a point and go at 0 (DoDestroyStep removes them).
     public void Damage(GameBoard board, GameBoardSpace at, GameBoardSpace from, ActivePiece source)
     {
-        throw new NotImplementedException();
+        if (from != at && (m_pieceType.Matchable() || m_pieceType.IsInvincible() || m_pieceType.IsSemiInvincible()))
+        {
+            return;
+        }
+        if (m_health > 0)
+        {
+            m_health--;
+        }
+        if (from != at && m_health == 0)
+        {
+            m_damageDestroyed = true;
+        }
     }
 
     public bool IsDamageDestroyed()
@@ -132,18 +136,11 @@ public class ActivePiece : MonoBehaviour
         return m_damageDestroyed;
     }
 
-    /// <summary>
-    /// Its type is matchable and it has not been destroyed.
-    /// </summary>
     public bool IsMatchable()
     {
         return m_pieceType != null && m_pieceType.Matchable() && !m_damageDestroyed;
     }
 
-    /// <summary>
-    /// The player may swap it: its type is user moveable, its behaviour does not lock it and it has
-    /// not been destroyed.
-    /// </summary>
     public bool IsSwappable()
     {
         if (m_pieceType == null || !m_pieceType.IsUserMoveable() || m_damageDestroyed)
@@ -153,9 +150,6 @@ public class ActivePiece : MonoBehaviour
         return m_behaviourModification == null || !m_behaviourModification.LocksPiece();
     }
 
-    /// <summary>
-    /// Whether the two pieces make a line together now: both matchable, of the same type.
-    /// </summary>
     public bool MatchesCurrently(ActivePiece other)
     {
         if (other == null || !IsMatchable() || !other.IsMatchable())
@@ -165,9 +159,6 @@ public class ActivePiece : MonoBehaviour
         return m_pieceType == other.GetPieceType();
     }
 
-    /// <summary>
-    /// The move number of the piece's last move (see s_lastMovedNum); 0 if it never moved.
-    /// </summary>
     public long GetLastMovedTime()
     {
         return m_lastMovedTime;
@@ -175,55 +166,75 @@ public class ActivePiece : MonoBehaviour
 
     public bool IsMoving()
     {
-        throw new NotImplementedException();
+        return m_targets.Count > 0;
     }
 
-    /// <summary>
-    /// Sends the piece to space (taking the next move number). addToPositions: the move is queued
-    /// after the ones under way; drop: it falls (under gravity) rather than slides.
-    /// </summary>
+    // addToPositions: go on to space after the spaces under way; drop: fall (accelerating).
     public void SetTargetSpace(GameBoardSpace space, bool addToPositions, bool drop)
     {
-        throw new NotImplementedException();
+        m_lastMovedTime = ++s_lastMovedNum;
+        if (!addToPositions)
+        {
+            m_targets.Clear();
+            m_speed = 0f;
+        }
+        m_targets.Add(space);
+        m_drop = drop;
     }
 
-    /// <summary>
-    /// First half of a frame's movement: the piece on mySpace records the space it wants to move
-    /// into in claims.
-    /// </summary>
     public void ClaimMovement(Dictionary<GameBoardSpace, GameBoardSpaceClaim> claims, GameBoardSpace mySpace)
     {
-        throw new NotImplementedException();
+        if (m_targets.Count == 0)
+        {
+            return;
+        }
+        float distance = Vector3.Distance(transform.position, m_targets[0].transform.position);
+        GameBoardSpaceClaim claim;
+        if (!claims.TryGetValue(m_targets[0], out claim) || claim.m_distance > distance)
+        {
+            claims[m_targets[0]] = new GameBoardSpaceClaim { m_piece = this, m_distance = distance };
+        }
     }
 
-    /// <summary>
-    /// Second half of a frame's movement: the piece on mySpace moves, given every piece's claims.
-    /// </summary>
     public void MovementUpdate(GameBoardSpace mySpace, Dictionary<GameBoardSpace, GameBoardSpaceClaim> claims)
     {
-        throw new NotImplementedException();
+        if (m_targets.Count == 0)
+        {
+            return;
+        }
+        if (claims[m_targets[0]].m_piece != this)
+        {
+            m_speed = 0f;
+            return;
+        }
+        m_speed = m_drop ? Mathf.Min(m_speed + m_gravity * Time.deltaTime, m_maxFallSpeed) : m_swapSpeed;
+
+        Vector3 toTarget = m_targets[0].transform.position - transform.position;
+        float distance = toTarget.magnitude;
+        float step = m_speed * m_tileSize * Time.deltaTime;
+        if (step >= distance)
+        {
+            transform.position = m_targets[0].transform.position;
+            m_targets.RemoveAt(0);
+        }
+        else
+        {
+            transform.position = transform.position + toTarget * (step / distance);
+        }
     }
 
-    /// <summary>
-    /// Removes the piece from play (with its destroy animation). Its type and modification can
-    /// still be read afterwards.
-    /// </summary>
+    // Off the board: the object goes at the end of the frame; type and modification stay readable.
     public void DestroyPiece()
     {
-        throw new NotImplementedException();
+        m_targets.Clear();
+        Destroy(gameObject);
     }
 
-    /// <summary>
-    /// Removes the piece at once, leaving the piece node straight away.
-    /// </summary>
     public void TearDown()
     {
         DestroyImmediate(gameObject);
     }
 
-    /// <summary>
-    /// The piece stays where it is when the board is shuffled.
-    /// </summary>
     public void SetShuffleLocked()
     {
         m_shuffleLocked = true;
@@ -234,20 +245,19 @@ public class ActivePiece : MonoBehaviour
         return m_shuffleLocked;
     }
 
-    /// <summary>
-    /// The piece is part of an island being cleared.
-    /// </summary>
     public void SetIsIsland()
     {
         m_isIsland = true;
     }
 
-    /// <summary>
-    /// Starts or stops the hint bump.
-    /// </summary>
     public void Bump(bool bump)
     {
         m_bumping = bump;
+    }
+
+    public bool IsBumping()
+    {
+        return m_bumping;
     }
 
     public void Go3D(bool in3d)

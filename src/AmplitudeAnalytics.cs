@@ -1,15 +1,9 @@
 using System.Collections.Generic;
 using System.Linq;
 
-/// <summary>
-/// The game's analytics events. Each event is kept, by name and with its arguments, in the order
-/// it was sent.
-/// </summary>
+// The game's analytics events, kept by name with their arguments in send order.
 public class AmplitudeAnalytics : Singleton<AmplitudeAnalytics>
 {
-    /// <summary>
-    /// One event as it was sent.
-    /// </summary>
     public class RecordedEvent
     {
         public string Name { get; private set; }

@@ -3,10 +3,7 @@ using System.Collections.Generic;
 using System.Globalization;
 using UnityEngine;
 
-/// <summary>
-/// The app's remote key/value configuration. Values arrive through SetConfiguration, after which
-/// Initialised is true. A missing key reads as null.
-/// </summary>
+// The app's remote key/value configuration (from SetConfiguration); a missing key reads as null.
 public class AppConfiguration : Singleton<AppConfiguration>
 {
     private Dictionary<string, object> m_values = new Dictionary<string, object>();
@@ -20,19 +17,13 @@ public class AppConfiguration : Singleton<AppConfiguration>
         }
     }
 
-    /// <summary>
-    /// Replaces every value with the given ones and marks the configuration initialised.
-    /// </summary>
     public void SetConfiguration(IDictionary<string, object> values)
     {
         m_values = values != null ? new Dictionary<string, object>(values) : new Dictionary<string, object>();
         m_initialised = true;
     }
 
-    /// <summary>
-    /// The value as a whole number (numbers are converted, text is parsed); null when the key is
-    /// missing or the value is not a number.
-    /// </summary>
+    // Numbers are converted and text parsed; null when the value is not a number.
     public int? GetConfigurationInteger(string key)
     {
         object value;
@@ -66,10 +57,7 @@ public class AppConfiguration : Singleton<AppConfiguration>
         return null;
     }
 
-    /// <summary>
-    /// The value as a bool (text "true"/"false" is parsed); null when the key is missing or the
-    /// value is not a bool.
-    /// </summary>
+    // Text "true"/"false" is parsed; null when the value is not a bool.
     public bool? GetConfigurationBool(string key)
     {
         object value;
@@ -95,9 +83,6 @@ public class AppConfiguration : Singleton<AppConfiguration>
         return null;
     }
 
-    /// <summary>
-    /// The value as text; null when the key is missing.
-    /// </summary>
     public string GetConfigurationString(string key)
     {
         object value;

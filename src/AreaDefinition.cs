@@ -1,9 +1,5 @@
 using UnityEngine;
 
-/// <summary>
-/// One area of a level set: how many levels it holds, the scene that shows its map, and whether
-/// it belongs to an event (which plays the event music on the map).
-/// </summary>
 public class AreaDefinition : ScriptableObject
 {
     [SerializeField]

@@ -1,23 +1,61 @@
-using System;
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 using Holoville.HOTween;
 
-/// <summary>
-/// The map of one area: a marker for each of its levels (in level order), the level nodes placed
-/// on them, the player's avatar, the start portal and the map's brightness.
-/// </summary>
+// The map of one area: a marker for each of its levels (in level order), the level nodes it places
+// on them, the player's avatar, the start portal and the map's brightness.
 public class AreaMap : MonoBehaviour
 {
     [SerializeField]
     private LevelNodeMarker[] m_levelNodeMarkers;
 
-    private List<LevelNode> m_levelNodes = new List<LevelNode>();
+    // Optional: the portal at the start of the first area.
+    [SerializeField]
+    private GameObject m_startPortal;
 
-    /// <summary>
-    /// The global index of the area's first level in the current level set.
-    /// </summary>
+    // Optional: shades the map; the more of the area is done the lighter it is.
+    [SerializeField]
+    private tk2dSprite m_darknessSprite;
+
+    [SerializeField]
+    private float m_maxDarkness = 0.6f;
+
+    // Where the way to the next area starts (none on the last area).
+    [SerializeField]
+    private Transform m_nextWorldMarker;
+
+    private List<LevelNode> m_levelNodes = new List<LevelNode>();
+    private GameObject m_playerAvatar;
+
+    private void Start()
+    {
+        string levelSet = Singleton<SessionData>.Instance.GetCurrentAreaSessionData().GetCurrentLevelSet();
+        MapUIReferenceBreaker references = Singleton<MapUIReferenceBreaker>.Instance;
+        int firstLevelIndex = GetFirstLevelIndex();
+
+        for (int i = 0; i < m_levelNodeMarkers.Length; i++)
+        {
+            GameObject node = SpawningHelpers.InstantiateUnderWithIdentityTransforms(references.GetLevelNodePrefab(), m_levelNodeMarkers[i].transform);
+            node.SetActive(true);
+            LevelNode levelNode = node.GetComponent<LevelNode>();
+            levelNode.SetUp(firstLevelIndex + i, levelSet);
+            m_levelNodes.Add(levelNode);
+        }
+
+        if (m_nextWorldMarker != null && references.GetChangeWorldPrefab() != null)
+        {
+            SpawningHelpers.InstantiateUnderWithIdentityTransforms(references.GetChangeWorldPrefab(), m_nextWorldMarker).SetActive(true);
+        }
+
+        m_playerAvatar = SpawningHelpers.InstantiateUnderWithIdentityTransforms(references.GetPlayerMapAvatarPrefab(), transform);
+        m_playerAvatar.SetActive(true);
+        PlacePlayerAvatarAtLevel(Singleton<AreaDataManager>.Instance.GetLevelProgressForLevelSet(levelSet));
+
+        SetCurrentBrightness(true);
+    }
+
+    // The global index of the area's first level in the current level set.
     public int GetFirstLevelIndex()
     {
         AreaSessionData areaSessionData = Singleton<SessionData>.Instance.GetCurrentAreaSessionData();
@@ -35,9 +73,12 @@ public class AreaMap : MonoBehaviour
         return m_levelNodeMarkers[m_levelNodeMarkers.Length - 1];
     }
 
-    /// <summary>
-    /// The marker of the level (a global index); null when the level is not on this map.
-    /// </summary>
+    public Transform GetNextWorldMarker()
+    {
+        return m_nextWorldMarker;
+    }
+
+    // Null when the level is not on this map.
     public LevelNodeMarker GetLevelNodeWorldForIndex(int levelIndex)
     {
         int markerIndex = levelIndex - GetFirstLevelIndex();
@@ -49,9 +90,6 @@ public class AreaMap : MonoBehaviour
         return m_levelNodeMarkers[markerIndex];
     }
 
-    /// <summary>
-    /// The level node of the level (a global index); null when there is none on this map.
-    /// </summary>
     public LevelNode GetLevelNodeForIndex(int levelIndex)
     {
         foreach (LevelNode levelNode in m_levelNodes)
@@ -65,9 +103,7 @@ public class AreaMap : MonoBehaviour
         return null;
     }
 
-    /// <summary>
-    /// Brings every level node but the excluded ones up to date at once: state and stars.
-    /// </summary>
+    // Brings every level node but the excluded ones up to date at once: state and stars.
     public void RefreshLevelNodes(List<LevelNode> excludedNodes)
     {
         foreach (LevelNode levelNode in m_levelNodes)
@@ -82,48 +118,82 @@ public class AreaMap : MonoBehaviour
         }
     }
 
-    /// <summary>
-    /// Lights the whole map.
-    /// </summary>
+    // At once, on the level's node (the nearest end of the map for a level off it).
+    public void PlacePlayerAvatarAtLevel(int levelIndex)
+    {
+        int firstLevelIndex = GetFirstLevelIndex();
+        int markerIndex = Mathf.Clamp(levelIndex - firstLevelIndex, 0, m_levelNodeMarkers.Length - 1);
+        KillAvatarTweens();
+        m_playerAvatar.transform.position = m_levelNodeMarkers[markerIndex].transform.position;
+    }
+
     public void SetFullBright()
     {
-        throw new NotImplementedException();
+        SetDarkness(0f);
     }
 
-    /// <summary>
-    /// Lights the map as far as the player's progress (and shows friends' avatars when true).
-    /// </summary>
+    // Shades the map by the share of its levels not yet done; friends are shown on their nodes when true.
     public void SetCurrentBrightness(bool showFriends)
     {
-        throw new NotImplementedException();
+        int levelsDone = Singleton<AreaDataManager>.Instance.GetLevelProgressForLevelSet(null) - GetFirstLevelIndex();
+        SetDarkness(m_maxDarkness * (1f - Mathf.Clamp01((float)levelsDone / m_levelNodeMarkers.Length)));
+
+        List<PlayerStatusModel> friends = Singleton<FriendData>.Instance != null ? Singleton<FriendData>.Instance.GetAllFriends() : null;
+        foreach (LevelNode levelNode in m_levelNodes)
+        {
+            levelNode.ClearFriends();
+            if (showFriends && friends != null)
+            {
+                levelNode.DisplayFriends(friends.FindAll(f => f.CurrentLevel == levelNode.GetLevelIndex()));
+            }
+        }
     }
 
-    /// <summary>
-    /// Shows the portal at the start of the first area.
-    /// </summary>
+    private void SetDarkness(float alpha)
+    {
+        if (m_darknessSprite != null)
+        {
+            m_darknessSprite.color = new Color(0, 0, 0, alpha);
+        }
+    }
+
     public void EnableStartPortal()
     {
-        throw new NotImplementedException();
+        if (m_startPortal != null)
+        {
+            m_startPortal.CustomActivate(true);
+        }
     }
 
     public void SetPlayerAvatarVisible(bool visible)
     {
-        throw new NotImplementedException();
+        m_playerAvatar.SetActive(visible);
     }
 
-    /// <summary>
-    /// Moves the player's avatar to the target over the duration; ends when it arrives.
-    /// </summary>
     public IEnumerator AnimatePlayerAvatar(Transform target, float duration, EaseType easeType)
     {
-        throw new NotImplementedException();
+        KillAvatarTweens();
+        Tweener tweener = HOTween.To(m_playerAvatar.transform, duration, new TweenParms().Prop("position", target.position).Ease(easeType));
+        while (!tweener.destroyed)
+        {
+            yield return null;
+        }
     }
 
-    /// <summary>
-    /// Moves the player's avatar to the level's node over the duration; ends when it arrives.
-    /// </summary>
     public IEnumerator MovePlayerToLevel(int levelIndex, float duration, EaseType easeType)
     {
-        throw new NotImplementedException();
+        LevelNodeMarker marker = GetLevelNodeWorldForIndex(levelIndex);
+        if (marker != null)
+        {
+            yield return StartCoroutine(AnimatePlayerAvatar(marker.transform, duration, easeType));
+        }
+    }
+
+    private void KillAvatarTweens()
+    {
+        foreach (Tweener tweener in HOTween.GetTweenersByTarget(m_playerAvatar.transform, false))
+        {
+            tweener.Kill();
+        }
     }
 }

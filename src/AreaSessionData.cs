@@ -1,7 +1,4 @@
-/// <summary>
-/// The level set and the area of it that the player is in. Until a level set is chosen it is the
-/// default level set (the first one of AreaDataManager).
-/// </summary>
+// The level set (the default one until chosen) and the area of it that the player is in.
 public class AreaSessionData
 {
     private int m_areaDefinitionIndex;
@@ -17,10 +14,7 @@ public class AreaSessionData
         m_areaDefinitionIndex = areaDefinitionIndex;
     }
 
-    /// <summary>
-    /// The chosen level set, or the default one while none is chosen (null when there is no
-    /// AreaDataManager either).
-    /// </summary>
+    // Null when there is no AreaDataManager either.
     public string GetCurrentLevelSet()
     {
         if (m_currentLevelSet != null)
@@ -37,9 +31,6 @@ public class AreaSessionData
         m_currentLevelSet = levelSet;
     }
 
-    /// <summary>
-    /// The area at the current index of the current level set's area data.
-    /// </summary>
     public AreaDefinition GetCurrentlySelectedAreaDefinition()
     {
         return AreaDataManager.Instance.GetAllAreaData(GetCurrentLevelSet()).GetArea(m_areaDefinitionIndex);

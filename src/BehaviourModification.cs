@@ -1,28 +1,21 @@
-using System;
 using UnityEngine;
+using WingroveAudio;
+using ZalviZo;
 
-/// <summary>
-/// A behaviour added to a piece (a lock, a shield, a bomb...), usually with health from a
-/// HealthRange. It can keep the piece in place, take a direct destroy in the piece's stead, or
-/// end the round as a bomb.
-/// </summary>
+// A behaviour added to a piece (a lock, a shield, a bomb...), usually with health.
 public class BehaviourModification : Harvestable
 {
-    /// <summary>
-    /// The piece can't be swapped and does not fall while it has this behaviour.
-    /// </summary>
+    // The piece can't be swapped and does not fall.
     [SerializeField]
     private bool m_locksPiece;
-    /// <summary>
-    /// A direct destroy hits the behaviour instead of the piece (see OnDirectDestroy).
-    /// </summary>
+    // Direct destroys hit the behaviour instead of the piece (see OnDirectDestroy).
     [SerializeField]
     private bool m_absorbsDirectDestroy;
-    /// <summary>
-    /// The behaviour is a bomb, checked after every move by CheckForBombExplosion.
-    /// </summary>
     [SerializeField]
     private bool m_isBomb;
+    // A bomb's moves before it goes off.
+    [SerializeField]
+    private int m_countdown;
     [SerializeField]
     private BoardEffects.EffectType m_effectType;
     [SerializeField]
@@ -33,22 +26,44 @@ public class BehaviourModification : Harvestable
         return m_locksPiece;
     }
 
-    /// <summary>
-    /// Called when the piece at gbs is about to be destroyed directly. True means the behaviour
-    /// takes the hit and the piece stays.
-    /// </summary>
-    public bool OnDirectDestroy(GameBoard board, GameBoardSpace gbs)
+    public int GetCountdown()
     {
-        throw new NotImplementedException();
+        return m_countdown;
     }
 
-    /// <summary>
-    /// Called after every move for each piece with this behaviour, top row first. A bomb that goes
-    /// off calls board.LoseDueToBombExplosion(). force makes it go off even if the round is
-    /// already over.
-    /// </summary>
+    // True: the behaviour takes the hit and the piece stays. The hit that takes the piece's last
+    // point of health (or any hit when it has none) removes the behaviour.
+    public bool OnDirectDestroy(GameBoard board, GameBoardSpace gbs)
+    {
+        if (!m_absorbsDirectDestroy)
+        {
+            return false;
+        }
+        if (gbs.GetActivePiece().GetHealth() <= 1)
+        {
+            gbs.GetActivePiece().RemoveBehaviourModification();
+        }
+        Show(gbs);
+        return true;
+    }
+
+    // Once per move: a bomb counts down and goes off at 0, losing the round.
     public void CheckForBombExplosion(GameBoard board, GameBoardSpace gbs, bool force)
     {
-        throw new NotImplementedException();
+        if (!m_isBomb || (!force && GameFlowCoordinator.Instance.IsMainPartOfRoundOver()))
+        {
+            return;
+        }
+        if (gbs.GetActivePiece().CountDownBomb() <= 0)
+        {
+            Show(gbs);
+            board.LoseDueToBombExplosion();
+        }
+    }
+
+    private void Show(GameBoardSpace gbs)
+    {
+        BoardEffects.Instance.DoEffect(m_effectType, gbs.transform, BoardEffects.EffectColor.None);
+        WingroveRoot.Instance.PostEvent(m_audioEvent);
     }
 }

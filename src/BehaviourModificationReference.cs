@@ -1,10 +1,7 @@
 using UnityEngine;
 using System;
 
-/// <summary>
-/// Serialisable by-name reference to a BehaviourModification, resolved through the asset
-/// arbitrator so downloaded overrides apply.
-/// </summary>
+// By-name reference to a BehaviourModification, resolved through the asset arbitrator.
 [Serializable]
 public class BehaviourModificationReference : AssetReferenceGeneric<BehaviourModification>
 {

@@ -1,17 +1,23 @@
-using System;
 using System.Collections;
 using UnityEngine;
 
-/// <summary>
-/// Has the character comment on the board, e.g. after a move that cleared many pieces.
-/// </summary>
+// Has the character comment on a move that cleared many pieces.
 public class BoardSpeechTriggers : MonoBehaviour
 {
-    /// <summary>
-    /// Told how many pieces the move just made cleared; ends when any speech is over.
-    /// </summary>
+    [SerializeField]
+    private int m_piecesForComment = 15;
+    [SerializeField]
+    private float m_commentTime = 1.5f;
+
+    private int m_comments;
+
+    // Ends when the comment (if any) is over.
     public IEnumerator NotifyPiecesDestroyedCount(int numberOfPieces)
     {
-        throw new NotImplementedException();
+        if (numberOfPieces >= m_piecesForComment)
+        {
+            m_comments++;
+            yield return new WaitForSeconds(m_commentTime);
+        }
     }
 }

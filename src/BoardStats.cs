@@ -1,10 +1,6 @@
 using System.Collections.Generic;
 using UnityEngine;
 
-/// <summary>
-/// How many pieces of each type are on the board: pieces are added as they are made and removed as
-/// they are destroyed. Cleared when a level is set up.
-/// </summary>
 public class BoardStats : Singleton<BoardStats>
 {
     private Dictionary<PieceType, int> m_pieceCounts = new Dictionary<PieceType, int>();
@@ -26,9 +22,6 @@ public class BoardStats : Singleton<BoardStats>
         m_pieceCounts[pieceType] = count + 1;
     }
 
-    /// <summary>
-    /// A count never goes below zero.
-    /// </summary>
     public void Remove(PieceType pieceType)
     {
         if (pieceType == null)

@@ -1,35 +1,21 @@
 using System;
 using UnityEngine;
 
-/// <summary>
-/// One level's board: its size and the layout of its spaces (type, fixed piece, modification,
-/// behaviour, drop-from overrides), where pieces spawn and leave, how they drop, the spawn rules,
-/// digging, the pre-game banner and the tutorial.
-/// </summary>
 public class BoardTemplate : ScriptableObject
 {
-    /// <summary>
-    /// How pieces find their way into a space when the one above can't feed it. A template that
-    /// never set a style holds 0, which the board treats as UseDiagonals.
-    /// </summary>
+    // A template that never set a style holds 0, which the board treats as UseDiagonals.
     public enum DefaultDropStyle
     {
         UseDiagonals = 1,
         JumpOverGaps = 2,
     }
 
-    /// <summary>
-    /// The template's setting for one space.
-    /// </summary>
     [Serializable]
     public class SetUpSpace
     {
         [SerializeField]
         public SpaceTypeReference m_typeREF = new SpaceTypeReference(null);
-        /// <summary>
-        /// A fixed starting piece; empty for a random one. A "don't place" piece type reserves the
-        /// space.
-        /// </summary>
+        // A fixed starting piece; empty for a random one.
         [SerializeField]
         public PieceTypeReference m_filledWithPieceREF = new PieceTypeReference(null);
         [SerializeField]
@@ -38,10 +24,7 @@ public class BoardTemplate : ScriptableObject
         public BehaviourModificationReference m_behaviourModifierREF = new BehaviourModificationReference(null);
         [SerializeField]
         public HealthRange m_healthRange = new HealthRange();
-        /// <summary>
-        /// When set, the space is fed from (m_dropFromX, m_dropFromY) and then from each pair of
-        /// the additional arrays (which must be the same length) instead of from above.
-        /// </summary>
+        // The space is fed from (m_dropFromX, m_dropFromY), then from the additional pairs.
         [SerializeField]
         public bool m_alterDropFromBehaviour;
         [SerializeField]
@@ -52,18 +35,12 @@ public class BoardTemplate : ScriptableObject
         public int[] m_additionalDropFromX = new int[0];
         [SerializeField]
         public int[] m_additionalDropFromY = new int[0];
-        /// <summary>
-        /// The starting piece stays where it is when the board is shuffled.
-        /// </summary>
         [SerializeField]
         public bool m_isFirstPieceLocked;
     }
 
-    /// <summary>
-    /// A rule that spawns special pieces during play. Drop rules make the next spawned piece (or,
-    /// with no piece type, add the modification or behaviour to a plain new piece); rise rules
-    /// push a piece up from a low slot after a valid move.
-    /// </summary>
+    // Drop rules make a spawned piece (with no piece type: add the modification or behaviour to a
+    // plain new piece); rise rules push a piece up from a low slot after a valid move.
     [Serializable]
     public class SpawnRule
     {
@@ -84,15 +61,9 @@ public class BoardTemplate : ScriptableObject
         public RuleType m_ruleType;
         [SerializeField]
         public SpawnType m_spawnType;
-        /// <summary>
-        /// EveryNTurns and EveryNTurnsDontExceed: the turns between spawns. Count: how many such
-        /// pieces the board is kept at.
-        /// </summary>
+        // The turns between spawns; Count: how many such pieces the board is kept at.
         [SerializeField]
         public int m_value;
-        /// <summary>
-        /// EveryNTurnsDontExceed: the most such pieces allowed on the board.
-        /// </summary>
         [SerializeField]
         public int m_valueTwo;
         [SerializeField]
@@ -105,9 +76,6 @@ public class BoardTemplate : ScriptableObject
         public HealthRange m_healthRange = new HealthRange();
     }
 
-    /// <summary>
-    /// A piece type that digging uncovers, with its weight against the others.
-    /// </summary>
     [Serializable]
     public class DropBiasSetup
     {
@@ -122,30 +90,19 @@ public class BoardTemplate : ScriptableObject
     [SerializeField]
     public int m_height = 8;
 
-    /// <summary>
-    /// Row by row from the bottom: the space at x, y is at index x + y * m_width.
-    /// </summary>
+    // The space at x, y is at index x + y * m_width.
     [SerializeField]
     public SetUpSpace[] m_spaceLayout = new SetUpSpace[0];
 
-    /// <summary>
-    /// By x: new pieces enter the column from the top.
-    /// </summary>
+    // By x: new pieces enter the column from the top.
     [SerializeField]
     public bool[] m_topDropSlots = new bool[0];
-    /// <summary>
-    /// By x: the column's bottom is open, so pieces that drop off the board leave there.
-    /// </summary>
+    // By x: the column's bottom is open (pieces drop off, rising pieces come in).
     [SerializeField]
     public bool[] m_lowRiseSlots = new bool[0];
-    /// <summary>
-    /// By y: new pieces enter the row from the left. Older templates have none (null).
-    /// </summary>
+    // By y: new pieces enter the row from the left (or right). Older templates have none (null).
     [SerializeField]
     public bool[] m_leftDropSlots;
-    /// <summary>
-    /// By y: new pieces enter the row from the right. Older templates have none (null).
-    /// </summary>
     [SerializeField]
     public bool[] m_rightDropSlots;
 
@@ -169,11 +126,13 @@ public class BoardTemplate : ScriptableObject
     [SerializeField]
     public BoardTutorial m_boardTutorial;
 
-    /// <summary>
-    /// Resizes the layout to m_width * m_height and the top and low slots to m_width (and the side
-    /// slots, where the template has them, to m_height). Entries keep their index; new and empty
-    /// entries get a default space. Also makes sure the rule and bias lists exist.
-    /// </summary>
+    // The moves allowed, and the scores for 1, 2 and 3 stars.
+    [SerializeField]
+    public int m_numberOfMoves = 20;
+    [SerializeField]
+    public int[] m_starScores = new int[0];
+
+    // Entries keep their index; new and empty entries get a default space (a hole).
     public void EnsureMatchesDimensions()
     {
         int size = m_width * m_height;

@@ -68,8 +68,10 @@ public class BoardTutorialRunner : Singleton<BoardTutorialRunner>
         if (m_tutorialIsRunning)
         {
             // This also stops DoTutorial before its own cleanup can run, so the cleanup is
-            // repeated here: pointers, character, camera, completion event and board input.
+            // repeated here: pointers, character, camera, completion event, input, Continue handler, flag.
             StopAllCoroutines();
+            m_tutorialIsRunning = false;
+            m_continueButton.OnClick -= OnContinueClicked;
 
             if (OnHighlightElementComplete != null)
                 OnHighlightElementComplete();

@@ -1,8 +1,5 @@
 using UnityEngine;
 
-/// <summary>
-/// A boost's settings: which boost it is and what it costs to buy.
-/// </summary>
 [System.Serializable]
 public class BoostData
 {

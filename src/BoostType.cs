@@ -1,7 +1,4 @@
-/// <summary>
-/// The boosts of the game. The names double as the sprite names of their icons, so renaming a
-/// member needs the sprite renamed too.
-/// </summary>
+// The names double as the sprite names of their icons.
 public enum BoostType
 {
     RemovePiece,

@@ -1,15 +1,10 @@
 using UnityEngine;
 
-/// <summary>
-/// One cell of the board's outline, at a grid position from -1 to width (and -1 to height). A
-/// cell outside the playing area shows an edge towards each side that has a playing space, and an
-/// outer corner towards each diagonal playing space whose two sides have none.
-/// </summary>
+// One cell of the board's outline, at a grid position from -1 to width (and -1 to height). A cell
+// outside the playing area shows an edge towards each side that has a playing space, and an outer
+// corner towards each diagonal playing space whose two sides have none.
 public class BorderRenderer : MonoBehaviour
 {
-    /// <summary>
-    /// Which spaces of the board can hold pieces, by x and y, shared by every border cell.
-    /// </summary>
     public class FilledMapWrapper
     {
         public bool[,] filledMap;
@@ -64,9 +59,6 @@ public class BorderRenderer : MonoBehaviour
         SetShown(m_cornerBottomRight, !self && !bottom && !right && IsFilled(x + 1, y - 1));
     }
 
-    /// <summary>
-    /// Positions off the board are not filled.
-    /// </summary>
     private bool IsFilled(int x, int y)
     {
         if (m_filledMap == null || m_filledMap.filledMap == null)

@@ -1,9 +1,6 @@
 using System;
 using UnityEngine;
 
-/// <summary>
-/// Settings of this build: the Android store it is made for and its build profile.
-/// </summary>
 public class BuildConfig : Singleton<BuildConfig>
 {
     public enum AndroidAppStore
@@ -12,9 +9,6 @@ public class BuildConfig : Singleton<BuildConfig>
         Amazon
     }
 
-    /// <summary>
-    /// What differs between a development build and a release build.
-    /// </summary>
     [Serializable]
     public class BuildProfile
     {

@@ -1,29 +1,37 @@
-using System;
 using UnityEngine;
 
-/// <summary>
-/// The popup that sells gems for real money, one IAPProductItem a store offer. The items report
-/// the progress of a purchase to it.
-/// </summary>
+// The popup that sells gems for real money, one IAPProductItem a store offer. The items report
+// the progress of a purchase to it: a waiting view while the store works, a failure view after.
 public class BuyHardCurrencyPopup : MonoBehaviour
 {
+    [SerializeField] private UIPopUp m_popup;
+    [SerializeField] private GameObject m_purchasingHierarchy;
+    [SerializeField] private GameObject m_failedHierarchy;
+
     public void HandlePurchaseStarted()
     {
-        throw new NotImplementedException();
+        ShowState(true, false);
     }
 
     public void HandlePurchaseSuccess()
     {
-        throw new NotImplementedException();
+        ShowState(false, false);
+        m_popup.DismissPopup();
     }
 
     public void HandlePurchaseFailed()
     {
-        throw new NotImplementedException();
+        ShowState(false, true);
     }
 
     public void HandlePurchaseCancelled()
     {
-        throw new NotImplementedException();
+        ShowState(false, false);
+    }
+
+    private void ShowState(bool purchasing, bool failed)
+    {
+        m_purchasingHierarchy.SetActive(purchasing);
+        m_failedHierarchy.SetActive(failed);
     }
 }

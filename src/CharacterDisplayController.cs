@@ -1,36 +1,51 @@
-using System;
 using UnityEngine;
 
-/// <summary>
-/// Shows the tutorial character with a line of text, placed for the screen's orientation, and
-/// the Continue button when the line waits for it.
-/// </summary>
+// Shows the tutorial character with a line of text, placed for the screen's orientation, and
+// the Continue button when the line waits for it.
 public class CharacterDisplayController : MonoBehaviour
 {
-    /// <summary>
-    /// Shows the character at the position for the current orientation, with the Continue button
-    /// shown or hidden.
-    /// </summary>
+    [SerializeField] private GameObject m_character;
+    [SerializeField] private tk2dTextMesh m_text;
+    [SerializeField] private GameObject m_continueButton;
+    // The character's local position for each value of the position enums.
+    [SerializeField] private Vector3[] m_landscapePositions;
+    [SerializeField] private Vector3[] m_portraitPositions;
+
     public void ShowCharacter(bool showContinueButton, CharacterLandscapePositions landscapePosition, CharacterPortraitPositions portraitPosition)
     {
-        throw new NotImplementedException();
+        Place(landscapePosition, portraitPosition);
+        m_character.SetActive(true);
+        m_continueButton.SetActive(showContinueButton);
     }
 
-    /// <summary>
-    /// Shows the text in the speech area of the character at that position.
-    /// </summary>
     public void SetText(string text, CharacterLandscapePositions landscapePosition, CharacterPortraitPositions portraitPosition)
     {
-        throw new NotImplementedException();
+        Place(landscapePosition, portraitPosition);
+        m_text.text = text;
+        m_text.Commit();
     }
 
     public void HideAllCharacters()
     {
-        throw new NotImplementedException();
+        m_character.SetActive(false);
+        m_continueButton.SetActive(false);
     }
 
     public void ClearText()
     {
-        throw new NotImplementedException();
+        m_text.text = "";
+        m_text.Commit();
+    }
+
+    private void Place(CharacterLandscapePositions landscapePosition, CharacterPortraitPositions portraitPosition)
+    {
+        bool landscape = Screen.width > Screen.height;
+        Vector3[] positions = landscape ? m_landscapePositions : m_portraitPositions;
+        int index = landscape ? (int)landscapePosition : (int)portraitPosition;
+
+        if (positions != null && index < positions.Length)
+        {
+            m_character.transform.localPosition = positions[index];
+        }
     }
 }

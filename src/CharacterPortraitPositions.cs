@@ -1,7 +1,4 @@
-/// <summary>
-/// Where the tutorial character stands on a portrait screen. Stored by value in tutorial assets, so
-/// new entries go at the end.
-/// </summary>
+// Stored by value in tutorial assets: new entries go at the end.
 public enum CharacterPortraitPositions
 {
     Bottom,

@@ -2,17 +2,12 @@ using System;
 using System.Collections;
 using UnityEngine;
 
-/// <summary>
-/// Follows the player's combos: sequences of piece types to match move after move. A move whose
-/// match has the piece of the current step moves the combo on; any other move breaks it (and may
-/// start another). A finished combo scores its bonus, and the tracker counts as running while the
-/// completion is shown.
-/// </summary>
+// Follows the player's combos: sequences of piece types to match move after move. A move whose
+// match has the piece of the current step moves the combo on; any other move breaks it (and may
+// start another). A finished combo scores its bonus, and the tracker counts as running while the
+// completion is shown.
 public class ComboTracker : MonoBehaviour
 {
-    /// <summary>
-    /// One combo: its steps in order and the score for finishing it. It keeps its own progress.
-    /// </summary>
     [Serializable]
     public class ComboType
     {
@@ -23,9 +18,7 @@ public class ComboTracker : MonoBehaviour
 
         private int m_step;
 
-        /// <summary>
-        /// The piece type the next move has to match; null once the combo is complete.
-        /// </summary>
+        // The piece type the next move has to match; null once the combo is complete.
         public PieceType GetPieceForComboStep()
         {
             if (m_steps == null || m_step >= m_steps.Length || m_steps[m_step] == null)
@@ -51,9 +44,6 @@ public class ComboTracker : MonoBehaviour
         }
     }
 
-    /// <summary>
-    /// The combo in progress; m_comboType is null when there is none.
-    /// </summary>
     public class Combo
     {
         public ComboType m_comboType;
@@ -63,9 +53,6 @@ public class ComboTracker : MonoBehaviour
     private ComboType[] m_comboTypes = new ComboType[0];
     [SerializeField]
     private ScoringData m_scoringData;
-    /// <summary>
-    /// How long a completed combo is shown, in seconds.
-    /// </summary>
     [SerializeField]
     private float m_completeDuration = 1f;
 
@@ -82,9 +69,6 @@ public class ComboTracker : MonoBehaviour
         return m_running;
     }
 
-    /// <summary>
-    /// Drops the combo in progress and any completion being shown.
-    /// </summary>
     public void Clear()
     {
         StopAllCoroutines();
@@ -97,10 +81,8 @@ public class ComboTracker : MonoBehaviour
         m_combo.m_comboType = null;
     }
 
-    /// <summary>
-    /// The piece types of the islands the player's swap made: b for the swapped piece B's island,
-    /// a for A's (either may be null).
-    /// </summary>
+    // The piece types of the islands the player's swap made: b for the swapped piece B's island, a
+    // for A's (either may be null).
     public void AddToCombo(PieceType b, PieceType a)
     {
         ComboType current = m_combo.m_comboType;

@@ -1,6 +1,4 @@
-/// <summary>
-/// What a finished purchase sequence took from the wallet, reported to its success callback.
-/// </summary>
+// What a finished purchase sequence took from the wallet.
 public class CompletedPurchaseData
 {
     public int BeansCharged { get; set; }

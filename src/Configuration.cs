@@ -1,9 +1,6 @@
 using Newtonsoft.Json;
 
-/// <summary>
-/// The game's tuning data. Current is the configuration in use: an empty one until another is
-/// set (for example one read with FromJson).
-/// </summary>
+// The game's tuning data; Current is an empty one until another is set.
 [JsonObject(MemberSerialization.OptIn)]
 public class Configuration
 {

@@ -1,7 +1,4 @@
-/// <summary>
-/// One tier of the out-of-moves offer: how many moves it gives and what it costs. The tiers are
-/// listed in Configuration's MiscData and picked by the number of continues already used.
-/// </summary>
+// One tier of the out-of-moves offer (MiscData.Continues, picked by the continues used).
 [System.Serializable]
 public class Continue
 {

@@ -1,7 +1,4 @@
-/// <summary>
-/// The player's wallet of beans (soft currency) and gems (hard currency). The amounts live in
-/// SaveData's progress model; saving them is left to the callers.
-/// </summary>
+// The wallet of beans (soft) and gems (hard), kept in SaveData's progress model; callers save.
 public class CurrencyManager : Singleton<CurrencyManager>
 {
     public event System.Action<PurchaseCurrency, int> OnCurrencyChanged;
@@ -21,10 +18,7 @@ public class CurrencyManager : Singleton<CurrencyManager>
         return GetCurrencyOwned(currency) >= amount;
     }
 
-    /// <summary>
-    /// Takes the amount from the wallet when the player has enough, and reports whether it did;
-    /// a short wallet is left as it was.
-    /// </summary>
+    // A short wallet is left as it was.
     public bool SpendCurrency(PurchaseCurrency currency, int amount)
     {
         if (!CanAfford(currency, amount))

@@ -1,13 +1,8 @@
 using UnityEngine;
 
-/// <summary>
-/// CustomActivate: how the game shows and hides objects in its screens and sequences.
-/// </summary>
 public static class CustomActivateExtensions
 {
-    /// <summary>
-    /// Shows (true) or hides (false) the object and its children.
-    /// </summary>
+    // How screens and sequences show and hide objects.
     public static void CustomActivate(this GameObject gameObject, bool activate)
     {
         gameObject.SetActive(activate);

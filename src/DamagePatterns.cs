@@ -1,13 +1,14 @@
 using System;
 using System.Collections;
+using System.Collections.Generic;
 using UnityEngine;
+using WingroveAudio;
 
-/// <summary>
-/// Runs the destroy patterns that special pieces and combinations set off: rows, columns, crosses,
-/// areas and every piece of a type, hitting space after space with a delay.
-/// </summary>
 public class DamagePatterns : MonoBehaviour
 {
+    // Horizontal/Vertical: width rows/columns centred on the origin; Cross: both; Area: the square
+    // of width spaces around the origin; AllOfType: every piece of the combined partner's type (the
+    // most common type without one).
     public enum DestroyStyle
     {
         None,
@@ -18,20 +19,55 @@ public class DamagePatterns : MonoBehaviour
         AllOfType,
     }
 
-    /// <summary>
-    /// How many patterns are under way. The board waits for none before it goes on.
-    /// </summary>
     private int m_runningPatterns;
 
-    /// <summary>
-    /// Clears (or damages) the spaces of the pattern around origin, width wide, scoring score for
-    /// each, waiting delay between hits; comboIgnoreA and comboIgnoreB are left alone. effect is the
-    /// effect already shown for the piece that set it off (may be null). Counts as running until it
-    /// ends.
-    /// </summary>
+    // Clears (or damages) the pattern's spaces around origin nearest first, scoring score for each
+    // piece, delay seconds apart. The two combo spaces are left to the board. Started on the board.
     public IEnumerator DoDestroyStyle(GameBoard board, DestroyStyle style, int width, string audioEvent, GameBoardSpace origin, int score, float delay, GameBoardSpace comboIgnoreA, GameBoardSpace comboIgnoreB, GameObject effect)
     {
-        throw new NotImplementedException();
+        m_runningPatterns++;
+        WingroveRoot.Instance.PostEvent(audioEvent);
+
+        PieceType type = board.GetMostCommonType();
+        foreach (GameBoardSpace partner in new[] { comboIgnoreA, comboIgnoreB })
+        {
+            if (partner != null && partner.GetPieceModification() == null && partner.IsFilled() && partner.GetActivePiece().IsMatchable())
+            {
+                type = partner.GetPieceType();
+            }
+        }
+
+        int ox = origin.GetX();
+        int oy = origin.GetY();
+        List<GameBoardSpace> hits = new List<GameBoardSpace>();
+        foreach (GameBoardSpace gbs in board.GetSpaces())
+        {
+            int dx = Math.Abs(gbs.GetX() - ox);
+            int dy = Math.Abs(gbs.GetY() - oy);
+            bool row = gbs.GetY() - oy >= -(width - 1) / 2 && gbs.GetY() - oy <= width / 2;
+            bool column = gbs.GetX() - ox >= -(width - 1) / 2 && gbs.GetX() - ox <= width / 2;
+            if (gbs != comboIgnoreA && gbs != comboIgnoreB && gbs.IsFilled() &&
+                (style == DestroyStyle.Horizontal && row || style == DestroyStyle.Vertical && column || style == DestroyStyle.Cross && (row || column)
+                || style == DestroyStyle.Area && dx <= width && dy <= width || style == DestroyStyle.AllOfType && gbs.GetPieceType() == type))
+            {
+                hits.Add(gbs);
+            }
+        }
+        hits.Sort((a, b) => (Math.Abs(a.GetX() - ox) + Math.Abs(a.GetY() - oy)).CompareTo(Math.Abs(b.GetX() - ox) + Math.Abs(b.GetY() - oy)));
+
+        foreach (GameBoardSpace gbs in hits)
+        {
+            if (delay > 0f)
+            {
+                yield return new WaitForSeconds(delay);
+            }
+            if (gbs.IsFilled())
+            {
+                board.Score(gbs, score);
+                yield return board.StartCoroutine(board.ClearSpaceRegular(gbs, comboIgnoreA, comboIgnoreB, false));
+            }
+        }
+        m_runningPatterns--;
     }
 
     public bool IsRunning()
@@ -39,9 +75,7 @@ public class DamagePatterns : MonoBehaviour
         return m_runningPatterns > 0;
     }
 
-    /// <summary>
-    /// Forgets every pattern under way (the board has stopped their coroutines).
-    /// </summary>
+    // The board has stopped the patterns' coroutines.
     public void TearDown()
     {
         StopAllCoroutines();

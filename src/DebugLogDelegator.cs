@@ -1,10 +1,7 @@
 using UnityEngine;
 using System;
 
-/// <summary>
-/// Passes every message of the engine's log on to the game's listeners (e.g. support breadcrumbs
-/// for errors), while this object is enabled.
-/// </summary>
+// Passes the engine's log messages on, while enabled.
 public class DebugLogDelegator : Singleton<DebugLogDelegator>
 {
     public event Action<string, string, LogType> OnLog;

@@ -1,20 +1,12 @@
-using System;
 using UnityEngine;
 
-/// <summary>
-/// On levels with post-move digging, uncovers a layer of pieces after each move, choosing them by
-/// the template's dig biases (GameBoard.GetDigBiases).
-/// </summary>
+// On levels with post-move digging: once no piece of a dig type is left, the next layer is dug,
+// the movable pieces of the bottom row replaced by dig types picked by the template's weights.
 public class Digger : MonoBehaviour
 {
-    /// <summary>
-    /// How many layers have been dug on this level.
-    /// </summary>
     private int m_layersDug;
 
-    /// <summary>
-    /// Called when a level is set up.
-    /// </summary>
+    // When a level is set up.
     public void Reset()
     {
         m_layersDug = 0;
@@ -22,6 +14,43 @@ public class Digger : MonoBehaviour
 
     public void OnPostMove(GameBoard board)
     {
-        throw new NotImplementedException();
+        BoardTemplate.DropBiasSetup[] biases = board.GetDigBiases();
+        int total = 0;
+        foreach (BoardTemplate.DropBiasSetup bias in biases)
+        {
+            total += bias.m_weight;
+        }
+        foreach (GameBoardSpace gbs in board.GetSpaces())
+        {
+            foreach (BoardTemplate.DropBiasSetup bias in biases)
+            {
+                if (gbs.IsFilled() && gbs.GetPieceType() == bias.m_pieceTypeREF.Get())
+                {
+                    return;
+                }
+            }
+        }
+        if (total <= 0)
+        {
+            return;
+        }
+        m_layersDug++;
+        for (int x = 0; x < board.GetWidth(); x++)
+        {
+            GameBoardSpace gbs = board.Get(x, 0);
+            if (gbs.IsFilled() && gbs.IsFillableSpace())
+            {
+                int roll = Random.Range(0, total);
+                foreach (BoardTemplate.DropBiasSetup bias in biases)
+                {
+                    roll -= bias.m_weight;
+                    if (roll < 0)
+                    {
+                        board.GetPieceCreator().CreatePiece(gbs, bias.m_pieceTypeREF.Get(), Vector2.zero, false, false);
+                        break;
+                    }
+                }
+            }
+        }
     }
 }

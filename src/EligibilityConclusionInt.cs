@@ -1,17 +1,11 @@
 using System.Collections.Generic;
 using Newtonsoft.Json;
 
-/// <summary>
-/// A number read from JSON that depends on the player: the value of the first conclusion whose
-/// conditions all hold, else the default value.
-/// </summary>
+// A number from JSON: the value of the first conclusion whose conditions all hold, else the default.
 [System.Serializable]
 [JsonObject(MemberSerialization.OptIn)]
 public class EligibilityConclusionInt
 {
-    /// <summary>
-    /// A value with the conditions under which it applies (none: it always applies).
-    /// </summary>
     [System.Serializable]
     [JsonObject(MemberSerialization.OptIn)]
     public class Conclusion

@@ -2,42 +2,31 @@ using System;
 using UnityEngine;
 using Newtonsoft.Json;
 
-/// <summary>
-/// One rule about the player's state that offers, gates, rewards and server messages check
-/// before they apply. It comes from the game's assets or from JSON (the server's data), e.g.
-/// {"Type":"MinimumLevelReached","IntValue":10}. All dates are UTC.
-/// </summary>
+// One rule about the player's state (from assets or the server's JSON). All dates are UTC.
 [Serializable]
 [JsonObject(MemberSerialization.OptIn)]
 public class EligibilityCondition
 {
     public enum ConditionType
     {
-        /// <summary>Always valid.</summary>
         Always,
-        /// <summary>Never valid.</summary>
         Never,
-        /// <summary>The next level to complete in the current level set is IntValue or more.</summary>
+        // The next level to complete in the current set is IntValue or more.
         MinimumLevelReached,
-        /// <summary>The next level to complete in the current level set is IntValue or less.</summary>
+        // ... or IntValue or less.
         MaximumLevelReached,
-        /// <summary>The player has spent real money.</summary>
         HasSpentMoney,
-        /// <summary>The player has not spent real money.</summary>
         HasNotSpentMoney,
-        /// <summary>The player has had IntValue sessions or more.</summary>
         MinimumNumberOfSessions,
-        /// <summary>IntValue days or more have passed since the first session.</summary>
         MinimumDaysSinceFirstSession,
-        /// <summary>Now is at or after FromDate (when set) and before UntilDate (when set).</summary>
+        // From FromDate (inclusive) to UntilDate (exclusive); either may be unset.
         WithinDateRange,
-        /// <summary>The action named StringValue was never performed, or IntValue hours or more ago.</summary>
+        // The action named StringValue was never performed, or IntValue hours or more ago.
         HoursSinceActionPerformed,
-        /// <summary>The app configuration's bool named StringValue is true.</summary>
+        // The app configuration's bool named StringValue is true.
         ConfigurationFlagSet,
-        /// <summary>The permanent upgrade named StringValue has been bought.</summary>
+        // The permanent upgrade named StringValue has (not) been bought.
         HasPermanentUpgrade,
-        /// <summary>The permanent upgrade named StringValue has not been bought.</summary>
         NotHasPermanentUpgrade
     }
 

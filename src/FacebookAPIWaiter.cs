@@ -1,33 +1,26 @@
-using System;
+using Facebook.Unity;
 using UnityEngine;
 
-/// <summary>
-/// Posts a form to a Facebook Graph API path and lets a coroutine wait for the answer.
-/// </summary>
+// Posts a form to a Graph API path; a coroutine polls IsDone.
 public class FacebookAPIWaiter
 {
     private bool m_isDone;
     private bool m_wasSuccess;
 
-    /// <summary>
-    /// Starts the POST of form to graphPath (e.g. "me/photos") at once.
-    /// </summary>
     public FacebookAPIWaiter(string graphPath, WWWForm form)
     {
-        throw new NotImplementedException();
+        FB.API(graphPath, HttpMethod.POST, result =>
+        {
+            m_wasSuccess = string.IsNullOrEmpty(result.Error) && !result.Cancelled;
+            m_isDone = true;
+        }, form);
     }
 
-    /// <summary>
-    /// True once Facebook has answered (success or error).
-    /// </summary>
     public bool IsDone()
     {
         return m_isDone;
     }
 
-    /// <summary>
-    /// True when the answer came without an error; false until then.
-    /// </summary>
     public bool WasSuccess()
     {
         return m_wasSuccess;

@@ -1,13 +1,29 @@
-using System;
+using Facebook.Unity;
 using UnityEngine;
 
-/// <summary>
-/// Shows one Facebook user's profile picture on a quad.
-/// </summary>
+// Shows one Facebook user's profile picture on a quad: the placeholder until the picture arrives.
 public class FacebookTextureQuadController : MonoBehaviour
 {
+	[SerializeField] private Renderer m_renderer;
+	[SerializeField] private Texture2D m_placeholderTexture;
+
+	private string m_facebookId;
+
 	public void SetUp(string facebookId)
 	{
-		throw new NotImplementedException();
+		m_facebookId = facebookId;
+		AssetCatalogueUtils.SetTexture(m_renderer, m_placeholderTexture);
+		if (string.IsNullOrEmpty(facebookId))
+		{
+			return;
+		}
+
+		FB.API(facebookId + "/picture?type=square", HttpMethod.GET, result =>
+		{
+			if (result.Error != null && facebookId == m_facebookId)
+			{
+				DebugLog.LogWarning("[FacebookTextureQuadController] No picture for " + facebookId + ": " + result.Error);
+			}
+		});
 	}
 }

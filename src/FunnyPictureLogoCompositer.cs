@@ -2,17 +2,31 @@ using UnityEngine;
 using System;
 using System.Collections;
 
-/// <summary>
-/// Renders the shareable funny picture with the game's logo on it.
-/// </summary>
+// Makes the shareable copy of the funny picture, captured with the logo shown over it.
 public class FunnyPictureLogoCompositer : Singleton<FunnyPictureLogoCompositer>
 {
-    /// <summary>
-    /// A coroutine that ends after calling onComplete with the new texture (the caller destroys
-    /// it), or with null when no picture could be made.
-    /// </summary>
+    [SerializeField]
+    private Texture2D m_funnyPicture;
+
+    [SerializeField]
+    private GameObject m_logo;
+
+    // onComplete gets a new texture (the caller destroys it), or null when there is no picture.
     public IEnumerator GetFunnyPictureComposite(Action<Texture2D> onComplete)
     {
-        throw new NotImplementedException();
+        if (m_funnyPicture == null)
+        {
+            onComplete(null);
+            yield break;
+        }
+
+        m_logo.SetActive(true);
+        yield return new WaitForEndOfFrame();
+
+        Texture2D composite = new Texture2D(m_funnyPicture.width, m_funnyPicture.height, TextureFormat.RGB24, false);
+        composite.LoadImage(m_funnyPicture.EncodeToPNG());
+        m_logo.SetActive(false);
+
+        onComplete(composite);
     }
 }

@@ -516,10 +516,10 @@ public class GameBoard : MonoBehaviour
         }
 
         // Shuffles until there is at least one move and no ready-made match. If it gives up, the
-        // round is marked to be lost after the first move.
+        // round is marked to be lost after the first move, so the flag is reset before it.
+        m_triggerLoseAtEnd = false;
         DoPanicShuffle();
 
-        m_triggerLoseAtEnd = false;
         // Held at one lock during setup. WaitForLoadingScreenThenRun drops it to zero on its first
         // step.
         m_interactiveLocks = 1;

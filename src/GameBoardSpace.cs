@@ -1,12 +1,6 @@
-using System;
 using System.Collections.Generic;
 using UnityEngine;
 
-/// <summary>
-/// One cell of the board: its space type, its coordinates, the piece on it, where it is fed from
-/// (the space above, or specific drop-from sources set by the template), and the bookkeeping of
-/// the refill (accessibility and fall seed).
-/// </summary>
 public class GameBoardSpace : MonoBehaviour
 {
     private SpaceType m_spaceType;
@@ -16,25 +10,17 @@ public class GameBoardSpace : MonoBehaviour
 
     private ActivePiece m_activePiece;
 
-    /// <summary>
-    /// The specific drop-from sources, in the order they were set; m_dropFromIndex is the current
-    /// one.
-    /// </summary>
+    // The specific drop-from sources in the order set; m_dropFromIndex is the current one.
     private List<int> m_dropFromX = new List<int>();
     private List<int> m_dropFromY = new List<int>();
     private int m_dropFromIndex;
 
-    /// <summary>
-    /// Fall steps from a spawn edge (0: pieces spawn into it, 999: unreachable).
-    /// </summary>
+    // Fall steps from a spawn edge (0: pieces spawn into it, 999: unreachable).
     private int m_accessibility;
     private int m_fallSeed;
     private bool m_markedForNextSeed;
 
-    /// <summary>
-    /// Sets the space's type and place. Called again when the type changes: the piece and the
-    /// drop-from sources are kept.
-    /// </summary>
+    // Called again when the type changes: the piece and the drop-from sources are kept.
     public void SetUp(SpaceType spaceType, GameBoard board, int x, int y)
     {
         m_spaceType = spaceType;
@@ -63,17 +49,11 @@ public class GameBoardSpace : MonoBehaviour
         return m_activePiece;
     }
 
-    /// <summary>
-    /// Only records which piece is on the space; moving the piece there is SetTargetSpace's job.
-    /// </summary>
     public void SetActivePiece(ActivePiece activePiece)
     {
         m_activePiece = activePiece;
     }
 
-    /// <summary>
-    /// Null when the space is empty.
-    /// </summary>
     public PieceType GetPieceType()
     {
         if (m_activePiece == null)
@@ -83,9 +63,6 @@ public class GameBoardSpace : MonoBehaviour
         return m_activePiece.GetPieceType();
     }
 
-    /// <summary>
-    /// Null when the space is empty or its piece has no modification.
-    /// </summary>
     public PieceModification GetPieceModification()
     {
         if (m_activePiece == null)
@@ -95,19 +72,13 @@ public class GameBoardSpace : MonoBehaviour
         return m_activePiece.GetModification();
     }
 
-    /// <summary>
-    /// Whether pieces could fill the space were it empty: its type is fillable, whatever piece is
-    /// on it now.
-    /// </summary>
+    // Whatever piece is on it now.
     public bool IsFillableSpaceIfEmpty()
     {
         return m_spaceType != null && m_spaceType.IsFillable();
     }
 
-    /// <summary>
-    /// Whether pieces move through the space now: its type is fillable and it holds no piece that
-    /// stays put (one that is not user moveable, or is locked by its behaviour).
-    /// </summary>
+    // Pieces move through it now: no piece on it stays put (not user moveable, or locked).
     public bool IsFillableSpace()
     {
         return IsFillableSpaceIfEmpty() && !HoldsStaticPiece();
@@ -118,18 +89,11 @@ public class GameBoardSpace : MonoBehaviour
         return m_activePiece != null;
     }
 
-    /// <summary>
-    /// Fillable and empty.
-    /// </summary>
     public bool CanBeFilledCurrently()
     {
         return IsFillableSpaceIfEmpty() && !IsFilled();
     }
 
-    /// <summary>
-    /// Whether the space's piece falls into the spaces it feeds: there is one, it does not stay put
-    /// and it is not a piece that rises.
-    /// </summary>
     public bool DoesDrop()
     {
         if (!IsFilled() || HoldsStaticPiece())
@@ -164,9 +128,6 @@ public class GameBoardSpace : MonoBehaviour
         m_dropFromIndex = 0;
     }
 
-    /// <summary>
-    /// Adds a source; the first one set is the current one.
-    /// </summary>
     public void SetSpecificDropFrom(int x, int y)
     {
         m_dropFromX.Add(x);
@@ -178,9 +139,6 @@ public class GameBoardSpace : MonoBehaviour
         return m_dropFromX.Count > 0;
     }
 
-    /// <summary>
-    /// The current source's x. Only meaningful when HasSpecificDropFrom.
-    /// </summary>
     public int GetDropFromX()
     {
         return m_dropFromX[m_dropFromIndex];
@@ -196,19 +154,13 @@ public class GameBoardSpace : MonoBehaviour
         m_accessibility = accessibility;
     }
 
-    /// <summary>
-    /// Its parity picks which diagonal is tried first.
-    /// </summary>
     public int GetFallSeed()
     {
         return m_fallSeed;
     }
 
-    /// <summary>
-    /// Called at the start of every refill pass. With several drop-from sources, a space that got
-    /// no piece in the last pass (not marked) moves on to its next source; one that got a piece
-    /// keeps its source.
-    /// </summary>
+    // Once per refill pass. With several sources, a space that got no piece in the last pass
+    // (not marked) moves on to its next source.
     public void IncrementFallSeed()
     {
         m_fallSeed++;
@@ -219,35 +171,33 @@ public class GameBoardSpace : MonoBehaviour
         }
     }
 
-    /// <summary>
-    /// True: a piece arrived in this pass.
-    /// </summary>
     public void MarkForNextSeed(bool marked)
     {
         m_markedForNextSeed = marked;
     }
 
-    /// <summary>
-    /// Called for each space after a move, in refill order. True when the space changed something
-    /// on the board (a piece or its own type), so that lines are looked for again.
-    /// </summary>
+    // After a valid move, in refill order: a rising piece goes up one space. True if it moved.
     public bool PostMove(GameBoard board)
     {
-        throw new NotImplementedException();
+        GameBoardSpace above = board.Get(m_x, m_y + 1);
+        if (m_activePiece == null || !m_activePiece.GetPieceType().RisesOffBoard() || above == null || !above.IsFillableSpace() || (above.IsFilled() && above.GetPieceType().RisesOffBoard()))
+        {
+            return false;
+        }
+        board.Swap(m_x, m_y, m_x, m_y + 1, false, false, true, true, true);
+        return true;
     }
 
-    /// <summary>
-    /// Called for every space once the board is built and after each settled move.
-    /// </summary>
+    // After set-up and each settled move: new pieces take the board's display mode.
     public void PostMoveActivate(GameBoard board)
     {
-        throw new NotImplementedException();
+        if (m_activePiece != null)
+        {
+            m_activePiece.Go3D(board.IsIn3dMode());
+        }
     }
 
-    /// <summary>
-    /// The player (or the tutorial's pointer) tapped the space: it goes to the in-game boost
-    /// selection, which ignores it when no boost is choosing spaces.
-    /// </summary>
+    // A tap goes to the in-game boost selection (ignored when no boost is choosing spaces).
     public void OnPress()
     {
         if (InGameBoostController.Instance != null)

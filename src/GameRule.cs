@@ -1,76 +1,67 @@
-using System;
 using UnityEngine;
+using ZalviZo;
 
-/// <summary>
-/// The rules of a level: they hear about everything that happens on the board (pieces destroyed
-/// and harvested, islands cleared, moves made) and decide when the round is won or lost.
-/// Subclasses (GameRuleClear) add their own goals.
-/// </summary>
+// The default rules: the level gives its moves, and is won by reaching the first star's score
+// with the last move. They hear about everything that happens on the board.
 public class GameRule : MonoBehaviour
 {
-    /// <summary>
-    /// The board template of the level the rules were set up for.
-    /// </summary>
     protected BoardTemplate m_board;
 
-    /// <summary>
-    /// Called by GameRuleSelection.SetRuleData, before the board is built, with the level's
-    /// template.
-    /// </summary>
+    // Before the board is built.
     public virtual void SetUp(BoardTemplate board)
     {
         m_board = board;
     }
 
-    /// <summary>
-    /// The board has been built and shuffled; the rules may change spaces or pieces.
-    /// </summary>
     public virtual void OnBoardSetUpComplete(GameBoard board)
     {
-        throw new NotImplementedException();
+        SessionData.Instance.GetCurrentLevelSessionData().SetNumberOfMovesForLevel(m_board.m_numberOfMoves);
     }
 
-    /// <summary>
-    /// A piece is leaving the board (before its type, modification and behaviour are harvested).
-    /// </summary>
     public virtual void OnDestroyPiece(ActivePiece piece)
     {
-        throw new NotImplementedException();
+        SessionData.Instance.GetCurrentLevelSessionData().AddPiecesClearedDuringCurrentMove(1);
     }
 
-    /// <summary>
-    /// Something collectable left the board at gbs: a piece type, a modification, an original
-    /// behaviour or a special combination. effectOrigin: where a collection effect starts
-    /// (null: at gbs).
-    /// </summary>
+    // A piece type, modification, original behaviour or special combination left the board at
+    // gbs. The default rules collect nothing.
     public virtual void OnHarvest(Harvestable harvestable, GameBoardSpace gbs, Transform effectOrigin)
     {
-        throw new NotImplementedException();
     }
 
-    /// <summary>
-    /// An island of size pieces of pieceType is about to be cleared, gbs being its first space. True
-    /// means the rules have taken it; the board offers the remaining islands again until none is
-    /// taken, so a false answer must change nothing.
-    /// </summary>
+    // True: the rules take the island (a false answer changes nothing). The default rules leave
+    // every island to the board.
     public virtual bool OnIsland(PieceType pieceType, int size, GameBoardSpace gbs)
     {
-        throw new NotImplementedException();
+        return false;
     }
 
-    /// <summary>
-    /// A move has settled.
-    /// </summary>
+    // After each settled move: the round is won, or out of moves.
     public virtual void OnPostMove(GameBoard board)
     {
-        throw new NotImplementedException();
+        if (GameFlowCoordinator.Instance.IsMainPartOfRoundOver())
+        {
+            return;
+        }
+        if (AreWinConditionsMet(board))
+        {
+            GameFlowCoordinator.Instance.HandleRoundWinConditionsMet();
+        }
+        else if (SessionData.Instance.GetCurrentLevelSessionData().GetMovesLeft() == 0)
+        {
+            GameFlowCoordinator.Instance.ShowOutOfMovesPopup();
+        }
     }
 
-    /// <summary>
-    /// Ends the round (lost when the board ran out of moves or a bomb went off).
-    /// </summary>
+    protected virtual bool AreWinConditionsMet(GameBoard board)
+    {
+        LevelSessionData session = SessionData.Instance.GetCurrentLevelSessionData();
+        return session.GetMovesLeft() == 0 && (m_board.m_starScores.Length == 0 || session.GetScore() >= m_board.m_starScores[0]);
+    }
+
+    // The round is lost (no move could be made, or a bomb went off).
     public virtual void End(GameBoard board)
     {
-        throw new NotImplementedException();
+        GameFlowCoordinator.Instance.ShowLevelLostPopup();
     }
 }

@@ -1,9 +1,5 @@
 using UnityEngine;
 
-/// <summary>
-/// Holds the board's rules and picks the ones for the level being set up: the clear rules when the
-/// template has spaces that count as uncleared, the default rules otherwise.
-/// </summary>
 public class GameRuleSelection : MonoBehaviour
 {
     [SerializeField]
@@ -13,10 +9,6 @@ public class GameRuleSelection : MonoBehaviour
 
     private GameRule m_currentRules;
 
-    /// <summary>
-    /// Picks and sets up the rules for the level session's board (GameBoard.SetUp has started the
-    /// level with it).
-    /// </summary>
     public void SetRuleData()
     {
         BoardTemplate board = SessionData.Instance.GetCurrentLevelSessionData().GetBoard();
@@ -40,9 +32,6 @@ public class GameRuleSelection : MonoBehaviour
         }
     }
 
-    /// <summary>
-    /// The rules picked by the last SetRuleData (null before it).
-    /// </summary>
     public GameRule GetCurrentRules()
     {
         return m_currentRules;

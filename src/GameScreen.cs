@@ -1,16 +1,28 @@
-using System;
 using UnityEngine;
 
-/// <summary>
-/// The in-game screen around the board: score, moves and goals.
-/// </summary>
+// The in-game screen around the board: the moves left (the "MovesCounter" that popups aim at) and
+// the score.
 public class GameScreen : MonoBehaviour
 {
-    /// <summary>
-    /// Sets the screen up for the level that has just been built.
-    /// </summary>
+    [SerializeField]
+    private tk2dTextMesh m_movesText;
+    [SerializeField]
+    private tk2dTextMesh m_scoreText;
+
+    private LevelSessionData m_session;
+
     public void SetUpGameUI()
     {
-        throw new NotImplementedException();
+        m_session = SessionData.Instance.GetCurrentLevelSessionData();
+        Update();
+    }
+
+    private void Update()
+    {
+        if (m_session != null)
+        {
+            m_movesText.text = m_session.GetMovesLeft().ToString();
+            m_scoreText.text = m_session.GetScore().ToString();
+        }
     }
 }

@@ -1,9 +1,7 @@
 using UnityEngine;
 
-/// <summary>
-/// Base of the board assets that the rules collect when they leave the board: piece types, piece
-/// modifications, behaviour modifications and special combinations (see GameRule.OnHarvest).
-/// </summary>
+// Base of the board assets that the rules collect when they leave the board: piece types, piece
+// modifications, behaviour modifications and special combinations (see GameRule.OnHarvest).
 public class Harvestable : ScriptableObject
 {
 }

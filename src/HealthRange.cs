@@ -1,10 +1,8 @@
 using System;
 using UnityEngine;
 
-/// <summary>
-/// The health a behaviour modification starts with, picked at random between m_min and m_max
-/// (both included). A range of 0 to 0 means the piece has no health.
-/// </summary>
+// The health a behaviour modification starts with, picked at random between m_min and m_max (both
+// included). A range of 0 to 0 means the piece has no health.
 [Serializable]
 public class HealthRange
 {
@@ -24,9 +22,6 @@ public class HealthRange
         m_max = max;
     }
 
-    /// <summary>
-    /// A maximum below the minimum gives the minimum.
-    /// </summary>
     public int GetRandomHealth()
     {
         if (m_max <= m_min)

@@ -57,10 +57,7 @@ public class HighScoreDisplayArea : MonoBehaviour
 			m_refreshing = true;
 			bool isLoggedIn = Singleton<FacebookManager>.Instance.IsLoggedInToFacebook();
 			m_maintainanaceDisplay.SetActive(false);
-			if (isLoggedIn)
-			{
-				m_loggedIn.SetActive (true);
-			}
+			m_loggedIn.SetActive(isLoggedIn);
 			m_loggedOut.SetActive(!isLoggedIn);
 			
 			if (isLoggedIn)

@@ -1,6 +1,4 @@
-/// <summary>
-/// The store's receipt for a completed in-app purchase.
-/// </summary>
+// The store's receipt for a completed in-app purchase.
 public class IAPReceiptData
 {
     public string ReceiptInfo { get; private set; }

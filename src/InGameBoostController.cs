@@ -1,18 +1,10 @@
 using System;
 using ZalviZo;
 
-/// <summary>
-/// Tracks the choice of target cells for an in-game boost. Pressing a boost button begins the
-/// selection; each pressed cell moves it on, and once the boost has all its cells the selection is
-/// reported through OnSpacesSelected and ends.
-/// </summary>
+// The choice of an in-game boost's target cells: a boost button begins it, each pressed cell moves
+// it on, and once the boost has its cells it ends and is reported through OnSpacesSelected.
 public class InGameBoostController : Singleton<InGameBoostController>
 {
-    /// <summary>
-    /// Unknown: no boost is choosing cells. SelectingFirstSpace: a boost button was pressed and the
-    /// first cell is awaited. SelectingSecondSpace: a two-cell boost (the swap) awaits its second
-    /// cell.
-    /// </summary>
     public enum SpaceSelectionStates
     {
         Unknown,
@@ -24,10 +16,7 @@ public class InGameBoostController : Singleton<InGameBoostController>
     private bool m_needsSecondSpace;
     private GameBoardSpace m_firstSpace;
 
-    /// <summary>
-    /// Raised when a selection is complete, with the first cell and the second (null for one-cell
-    /// boosts).
-    /// </summary>
+    // The first cell and the second (null for one-cell boosts).
     public event Action<GameBoardSpace, GameBoardSpace> OnSpacesSelected;
 
     public SpaceSelectionStates GetSpaceSelectionState()
@@ -35,10 +24,7 @@ public class InGameBoostController : Singleton<InGameBoostController>
         return m_spaceSelectionState;
     }
 
-    /// <summary>
-    /// A boost button was pressed: the first cell is awaited, and then a second one when the boost
-    /// needs two (the swap). Starts over if a selection was already under way.
-    /// </summary>
+    // A boost button was pressed; needsSecondSpace for the swap.
     public void BeginSpaceSelection(bool needsSecondSpace)
     {
         m_needsSecondSpace = needsSecondSpace;
@@ -46,9 +32,7 @@ public class InGameBoostController : Singleton<InGameBoostController>
         m_spaceSelectionState = SpaceSelectionStates.SelectingFirstSpace;
     }
 
-    /// <summary>
-    /// A cell was pressed. Returns false, changing nothing, when no selection is under way.
-    /// </summary>
+    // False, changing nothing, when no selection is under way.
     public bool OnSpacePressed(GameBoardSpace space)
     {
         switch (m_spaceSelectionState)
@@ -74,9 +58,6 @@ public class InGameBoostController : Singleton<InGameBoostController>
         }
     }
 
-    /// <summary>
-    /// Drops a selection under way without using the boost.
-    /// </summary>
     public void CancelSpaceSelection()
     {
         m_spaceSelectionState = SpaceSelectionStates.Unknown;

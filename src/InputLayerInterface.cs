@@ -1,9 +1,6 @@
 using UnityEngine;
 
-/// <summary>
-/// Switches the player's input off and on for every input layer. Each DisableAllLayers needs its
-/// own EnableAllLayers: input is on only while no disable is outstanding.
-/// </summary>
+// Input is on only while no DisableAllLayers is outstanding (each needs its own EnableAllLayers).
 public class InputLayerInterface : Singleton<InputLayerInterface>
 {
     private int m_disableCount;
@@ -13,9 +10,6 @@ public class InputLayerInterface : Singleton<InputLayerInterface>
         m_disableCount++;
     }
 
-    /// <summary>
-    /// Ends one DisableAllLayers; extra calls do nothing.
-    /// </summary>
     public void EnableAllLayers()
     {
         if (m_disableCount > 0)

@@ -1,23 +1,16 @@
 using System.Collections.Generic;
 using UnityEngine;
 
-/// <summary>
-/// Lays its active children out in a grid, row after row from the top left, m_columns to a row.
-/// </summary>
+// Lays its active children out in a grid from the top left, m_columns to a row.
 public class LayoutGrid : MonoBehaviour
 {
 	[SerializeField]
 	private int m_columns = 1;
 
-	/// <summary>
-	/// Distance between the origins of neighbouring cells: x to the right, y downwards.
-	/// </summary>
+	// x to the right, y downwards.
 	[SerializeField]
 	private Vector2 m_spacing = new Vector2(1f, 1f);
 
-	/// <summary>
-	/// Places each active child at its cell, in child order.
-	/// </summary>
 	public void RepositionChildren()
 	{
 		int columns = m_columns > 0 ? m_columns : 1;
@@ -36,9 +29,7 @@ public class LayoutGrid : MonoBehaviour
 		}
 	}
 
-	/// <summary>
-	/// Destroys every child. They leave the grid at the end of the frame, as Destroy does.
-	/// </summary>
+	// The children leave the grid at the end of the frame.
 	public void ClearChildren()
 	{
 		List<GameObject> children = new List<GameObject>();

@@ -1,10 +1,6 @@
 using System;
 
-/// <summary>
-/// Names one level: a level set and the zero-based index of the level in it. A null level set
-/// means the level set the player is in now, and is resolved when the reference is made, so two
-/// references to the same level are equal whichever way they were made.
-/// </summary>
+// A level set and a level's index in it; a null set is resolved to the current one when it is made.
 public class LevelReference : IEquatable<LevelReference>
 {
     private readonly string m_levelSet;
@@ -16,10 +12,7 @@ public class LevelReference : IEquatable<LevelReference>
         m_index = index;
     }
 
-    /// <summary>
-    /// The name itself when there is one; otherwise the current level set of the session, or the
-    /// default level set when there is no session; an empty name when there is neither.
-    /// </summary>
+    // The name, else the session's current set, else the default set, else "".
     public static string ResolveLevelSet(string levelSet)
     {
         if (levelSet != null)
@@ -60,10 +53,7 @@ public class LevelReference : IEquatable<LevelReference>
         return m_index;
     }
 
-    /// <summary>
-    /// The board of this level from its level set's map template (a downloaded replacement wins);
-    /// null when the level set or the level does not exist.
-    /// </summary>
+    // Null when the level set or the level does not exist.
     public BoardTemplate GetBoard()
     {
         AllAreaData allAreaData = AreaDataManager.Instance.GetAllAreaData(m_levelSet);
@@ -75,17 +65,11 @@ public class LevelReference : IEquatable<LevelReference>
         return allAreaData.GetMapTemplate().GetBoardForLevelIndex(m_index);
     }
 
-    /// <summary>
-    /// A readable id, e.g. "main:4" for the fifth level of the set "main".
-    /// </summary>
     public string GetId()
     {
         return m_levelSet + ":" + m_index;
     }
 
-    /// <summary>
-    /// The name under which high scores of this level are kept, e.g. "main_4".
-    /// </summary>
     public string GetHighScoreTableName()
     {
         return m_levelSet + "_" + m_index;

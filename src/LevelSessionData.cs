@@ -2,19 +2,10 @@ using System;
 using System.Collections.Generic;
 using UnityEngine;
 
-/// <summary>
-/// The state of one attempt at a level: the level's moves, turns, extra and "extreme" moves, score,
-/// special matches, the pieces cleared by the move in progress, continues, why the round ended,
-/// and the boost chosen before the round.
-/// StartNewLevel resets everything but the pre-game boost, which is chosen before the board is
-/// set up and is only removed by ClearBoostData.
-/// </summary>
+// One attempt at a level. StartNewLevel resets all but the pre-game boost (chosen before the board is
+// set up; only ClearBoostData removes it).
 public class LevelSessionData
 {
-    /// <summary>
-    /// Raised by ScorePoints with the points, where they were scored (null when nowhere in
-    /// particular) and their colour, for displays that show the points.
-    /// </summary>
     public event Action<int, Transform, BoardEffects.EffectColor> OnPointsScored;
 
     private BoardTemplate m_board;
@@ -39,9 +30,6 @@ public class LevelSessionData
 
     private BoostData m_preGameBoost;
 
-    /// <summary>
-    /// Starts a new attempt at the board: every counter and flag goes back to zero.
-    /// </summary>
     public void StartNewLevel(BoardTemplate board)
     {
         m_board = board;
@@ -70,11 +58,7 @@ public class LevelSessionData
         return m_board;
     }
 
-    // --- Turns and moves ---
-
-    /// <summary>
-    /// The moves the level gives (set by the level's rules once the attempt has started).
-    /// </summary>
+    // Set by the level's rules once the attempt has started.
     public void SetNumberOfMovesForLevel(int numberOfMoves)
     {
         m_movesForLevel = numberOfMoves;
@@ -85,9 +69,6 @@ public class LevelSessionData
         return m_movesForLevel;
     }
 
-    /// <summary>
-    /// The level's moves plus the extra moves, less the turns used; never below zero.
-    /// </summary>
     public int GetMovesLeft()
     {
         return Math.Max(0, m_movesForLevel + m_extraMoves - m_turnsUsed);
@@ -113,9 +94,6 @@ public class LevelSessionData
         return m_invalidMovesTried;
     }
 
-    /// <summary>
-    /// Moves added on top of the level's own (by continues).
-    /// </summary>
     public void GiveExtraMoves(int numberOfMoves)
     {
         m_extraMoves += numberOfMoves;
@@ -126,10 +104,7 @@ public class LevelSessionData
         return m_extraMoves;
     }
 
-    /// <summary>
-    /// Extreme moves: each one makes the first clear of a move also destroy the pieces next to
-    /// the matched lines.
-    /// </summary>
+    // Extreme moves: the first clear of a move also destroys the pieces beside the matched lines.
     public void AddExtremeMoves(int numberOfMoves)
     {
         m_extremeMoveCount += numberOfMoves;
@@ -147,8 +122,6 @@ public class LevelSessionData
             m_extremeMoveCount--;
         }
     }
-
-    // --- Score and special matches ---
 
     public void ScorePoints(int points, Transform origin, BoardEffects.EffectColor effectColor)
     {
@@ -175,8 +148,6 @@ public class LevelSessionData
         return m_specialMatches;
     }
 
-    // --- The move in progress ---
-
     public void AddPiecesClearedDuringCurrentMove(int numberOfPieces)
     {
         m_piecesClearedDuringCurrentMove += numberOfPieces;
@@ -193,19 +164,12 @@ public class LevelSessionData
         return m_totalPiecesCleared;
     }
 
-    /// <summary>
-    /// Called once a move has settled; the level's totals are kept.
-    /// </summary>
     public void ClearCurrentMoveData()
     {
         m_piecesClearedDuringCurrentMove = 0;
     }
 
-    // --- Continues ---
-
-    /// <summary>
-    /// Paid and free continues; the count picks the price tier of the next continue.
-    /// </summary>
+    // Paid and free continues: the count picks the price tier of the next continue.
     public int GetNumberOfContinuesUsed()
     {
         return m_continuesUsed;
@@ -216,9 +180,7 @@ public class LevelSessionData
         m_continuesUsed++;
     }
 
-    /// <summary>
-    /// A continue earned by inviting friends; it does not move the price tier on.
-    /// </summary>
+    // A continue earned by inviting friends; it does not move the price tier on.
     public void InvitedFriendsForFreeContinue()
     {
         m_freeContinuesFromInvitingFriends++;
@@ -228,8 +190,6 @@ public class LevelSessionData
     {
         return m_freeContinuesFromInvitingFriends;
     }
-
-    // --- End of round ---
 
     public void SetDidRoundEndBecauseNoValidMoves(bool didRoundEnd)
     {
@@ -251,11 +211,6 @@ public class LevelSessionData
         return m_didRoundEndBecauseBombExploded;
     }
 
-    // --- Pre-game boost ---
-
-    /// <summary>
-    /// The boost bought for this attempt before the round; null for none.
-    /// </summary>
     public void SetPreGameBoostForCurrentAttempt(BoostData boost)
     {
         m_preGameBoost = boost;
@@ -266,9 +221,6 @@ public class LevelSessionData
         return m_preGameBoost;
     }
 
-    /// <summary>
-    /// The boost's cost when it is paid in beans (soft currency), else 0.
-    /// </summary>
     public int GetSelectedPreGameBoostCostInBeans()
     {
         if (m_preGameBoost != null && m_preGameBoost.GetPurchaseCurrency() == PurchaseCurrency.SoftCurrency)
@@ -279,9 +231,6 @@ public class LevelSessionData
         return 0;
     }
 
-    /// <summary>
-    /// The boost's cost when it is paid in gems (hard currency), else 0.
-    /// </summary>
     public int GetSelectedPreGameBoostCostInGems()
     {
         if (m_preGameBoost != null && m_preGameBoost.GetPurchaseCurrency() == PurchaseCurrency.HardCurrency)

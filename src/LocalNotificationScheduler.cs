@@ -2,14 +2,9 @@ using System;
 using System.Collections.Generic;
 using UnityEngine;
 
-/// <summary>
-/// Schedules the device's local notifications and keeps what it has scheduled.
-/// </summary>
+// Schedules the device's local notifications (UTC times) and keeps what it has scheduled.
 public class LocalNotificationScheduler : Singleton<LocalNotificationScheduler>
 {
-    /// <summary>
-    /// A notification waiting to be shown at FireTime (UTC).
-    /// </summary>
     public class ScheduledNotification
     {
         public int Id;
@@ -21,9 +16,6 @@ public class LocalNotificationScheduler : Singleton<LocalNotificationScheduler>
     private List<ScheduledNotification> m_scheduledNotifications = new List<ScheduledNotification>();
     private int m_nextId = 1;
 
-    /// <summary>
-    /// Schedules a notification for the UTC time and returns its id.
-    /// </summary>
     public int ScheduleNotification(DateTime fireTimeUtc, string title, string body)
     {
         ScheduledNotification notification = new ScheduledNotification();

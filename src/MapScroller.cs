@@ -1,11 +1,16 @@
-using System;
 using UnityEngine;
+using Holoville.HOTween;
 
-/// <summary>
-/// Scrolls the map. While locked the player cannot scroll it (scripted scrolls still run).
-/// </summary>
+// Scrolls the map's content along one axis so that a target comes to this object's position (the
+// middle of the view). While locked the player cannot scroll it (scripted scrolls still run).
 public class MapScroller : MonoBehaviour
 {
+    [SerializeField]
+    private Transform m_content;
+
+    [SerializeField]
+    private tk2dUIScrollableArea.Axes m_axis = tk2dUIScrollableArea.Axes.YAxis;
+
     private bool m_isLocked;
 
     public void Lock()
@@ -23,19 +28,36 @@ public class MapScroller : MonoBehaviour
         return m_isLocked;
     }
 
-    /// <summary>
-    /// Starts scrolling so that the target comes to the middle over the duration; returns at once.
-    /// </summary>
+    // Starts the scroll over the duration and returns at once.
     public void ScrollTo(GameObject target, float duration)
     {
-        throw new NotImplementedException();
+        Vector3 position = GetContentPositionFor(target);
+        HOTween.To(m_content, duration, new TweenParms().Prop("position", position).Ease(EaseType.EaseInOutQuad));
     }
 
-    /// <summary>
-    /// Brings the target to the middle at once.
-    /// </summary>
     public void ScrollToInstant(GameObject target)
     {
-        throw new NotImplementedException();
+        m_content.position = GetContentPositionFor(target);
+    }
+
+    // Kills the scroll under way too, so that it cannot carry the content elsewhere.
+    private Vector3 GetContentPositionFor(GameObject target)
+    {
+        foreach (Tweener tweener in HOTween.GetTweenersByTarget(m_content, false))
+        {
+            tweener.Kill();
+        }
+
+        Vector3 offset = transform.position - target.transform.position;
+        if (m_axis == tk2dUIScrollableArea.Axes.XAxis)
+        {
+            offset.y = 0;
+        }
+        else
+        {
+            offset.x = 0;
+        }
+        offset.z = 0;
+        return m_content.position + offset;
     }
 }

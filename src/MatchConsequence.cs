@@ -1,30 +1,20 @@
 using UnityEngine;
 
-/// <summary>
-/// What a cleared island of a given size and longest line makes: a piece (or the island's own
-/// type), a modification that can differ for vertical and horizontal swaps, a sound, an effect
-/// and a score. The board uses the first consequence that matches.
-/// </summary>
+// What a cleared island of a given size and longest line makes; the board uses the first that fits.
 public class MatchConsequence : ScriptableObject
 {
     [SerializeField]
     private int m_minIslandSize = 3;
-    /// <summary>
-    /// 0 means no upper limit.
-    /// </summary>
+    // 0 means no upper limit.
     [SerializeField]
     private int m_maxIslandSize;
     [SerializeField]
     private int m_minLineLength = 3;
-    /// <summary>
-    /// 0 means no upper limit.
-    /// </summary>
+    // 0 means no upper limit.
     [SerializeField]
     private int m_maxLineLength;
 
-    /// <summary>
-    /// Empty: the piece made is of the island's own type.
-    /// </summary>
+    // Empty: the piece made is of the island's own type.
     [SerializeField]
     private PieceTypeReference m_consequencePieceREF = new PieceTypeReference(null);
     [SerializeField]

@@ -1,15 +1,16 @@
 using System.Collections.Generic;
 
-/// <summary>
-/// The queue of in-game messages waiting to be shown, in the order they were registered.
-/// </summary>
+// Shows the registered messages one at a time, as popups, while no other popup shows.
 public class MessageManager : Singleton<MessageManager>
 {
     private List<MessageData> m_messages = new List<MessageData>();
+    private MessageData m_shownMessage;
 
-    /// <summary>
-    /// Queues the message; registering one that is already queued does nothing.
-    /// </summary>
+    public bool IsRegistered(MessageData data)
+    {
+        return m_messages.Contains(data);
+    }
+
     public void RegisterMessage(MessageData data)
     {
         if (data != null && !m_messages.Contains(data))
@@ -18,11 +19,32 @@ public class MessageManager : Singleton<MessageManager>
         }
     }
 
-    /// <summary>
-    /// Removes the message from the queue; one that is not queued is ignored.
-    /// </summary>
     public void ConsumeMessage(MessageData data)
     {
         m_messages.Remove(data);
+
+        if (m_shownMessage == data)
+        {
+            m_shownMessage = null;
+        }
+    }
+
+    public void AcceptMessage(MessageData data)
+    {
+        if (data != null && data == m_shownMessage && data.OnMessageConsume != null)
+        {
+            StartCoroutine(data.OnMessageConsume(data));
+        }
+    }
+
+    private void Update()
+    {
+        UIPopupManager popups = UIPopupManager.Instance;
+
+        if (m_shownMessage == null && m_messages.Count > 0 && popups != null && !popups.IsCurrentlyShowingPopup)
+        {
+            m_shownMessage = m_messages[0];
+            popups.DisplayPopup(m_shownMessage.MessagePrefab, m_shownMessage);
+        }
     }
 }

@@ -1,34 +1,21 @@
 using System.Collections.Generic;
 using Newtonsoft.Json;
 
-/// <summary>
-/// Tuning values that belong to no one feature.
-/// </summary>
 [JsonObject(MemberSerialization.OptIn)]
 public class MiscData
 {
-    /// <summary>
-    /// While every condition is valid the map's friend gates are in force; if any is invalid they
-    /// are open. Null means they are always in force.
-    /// </summary>
+    // While all hold the map's friend gates are in force (null: always).
     [JsonProperty]
     public List<EligibilityCondition> FriendGatesEnabledConditions;
 
-    /// <summary>
-    /// All must be valid for the daily reward to be offered; null means no restriction.
-    /// </summary>
+    // All must hold for the daily reward to be offered (null: no restriction).
     [JsonProperty]
     public List<EligibilityCondition> DailyRewardEligibilityConditions;
 
-    /// <summary>
-    /// The continue offered after the Nth continue of a level is Continues[N].
-    /// </summary>
+    // Continues[N] is offered after N continues in a level.
     [JsonProperty]
     public List<Continue> Continues = new List<Continue>();
 
-    /// <summary>
-    /// Gems given for each potion of a watch-brew reward.
-    /// </summary>
     [JsonProperty]
     public int NumGemsFromWatchBrew;
 }

@@ -1,17 +1,16 @@
-using System;
 using UnityEngine;
 
-/// <summary>
-/// One time-limited offer's panel in the offer popup: its contents, price and buy button.
-/// </summary>
-public class OfferDetailDisplay : MonoBehaviour
+// One time-limited offer's panel in the offer popup: the shop item's panel with the time left.
+public class OfferDetailDisplay : ShopItemDetailDisplay
 {
-    /// <summary>
-    /// Shows the pack; popupPrefab is the prefab of the popup that shows it, analyticsSource
-    /// names where the player opened it from.
-    /// </summary>
-    public void Initialise(ShopItemPack shopItem, GameObject popupPrefab, string analyticsSource)
+    [SerializeField] private tk2dTextMesh m_countdownText;
+
+    private void Update()
     {
-        throw new NotImplementedException();
+        if (m_shopItem != null && m_countdownText != null)
+        {
+            int? cutoff = Singleton<AppConfiguration>.Instance.GetConfigurationInteger("HOURS_DISPLAY_CUTOFF");
+            m_countdownText.text = TimeUtils.GetFormattedTimeStringForOffers(m_shopItem.GetOfferTimeRemaining(), cutoff ?? 24, true);
+        }
     }
 }

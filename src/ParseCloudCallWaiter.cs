@@ -3,10 +3,7 @@ using System.Threading.Tasks;
 using Parse;
 using UnityEngine;
 
-/// <summary>
-/// Calls a Parse cloud function and lets a coroutine poll it: IsDone, then IsError or GetResult.
-/// A failed or timed-out call is made again until MaxAttempts calls have been made.
-/// </summary>
+// A Parse cloud call that a coroutine polls; a failed call is made again up to MaxAttempts calls.
 public class ParseCloudCallWaiter<T>
 {
 	private readonly string m_functionName;
@@ -20,9 +17,6 @@ public class ParseCloudCallWaiter<T>
 	private bool m_isError;
 	private T m_result;
 
-	/// <summary>
-	/// Calls allowed in all (the first one included); 1 unless set.
-	/// </summary>
 	public int MaxAttempts { get; set; }
 
 	public ParseCloudCallWaiter(string functionName, Dictionary<string, object> parameters, float timeoutSeconds = 10f)
@@ -47,18 +41,12 @@ public class ParseCloudCallWaiter<T>
 		return m_isDone;
 	}
 
-	/// <summary>
-	/// True once done when the last call failed or timed out.
-	/// </summary>
 	public bool IsError()
 	{
 		Poll();
 		return m_isDone && m_isError;
 	}
 
-	/// <summary>
-	/// The function's result; default until done or after an error.
-	/// </summary>
 	public T GetResult()
 	{
 		Poll();

@@ -1,27 +1,20 @@
-using System;
 using System.Collections.Generic;
 using Newtonsoft.Json;
 using Parse;
 
-/// <summary>
-/// A message the server sends to the player. MessageData holds its content (e.g. "MessageType",
-/// "MessageValue", "MessageText"); Eligibility optionally holds the conditions (JSON) the player
-/// must meet before it is shown.
-/// </summary>
+// A message the server sends to one player. Eligibility: optional JSON list of EligibilityCondition.
 [ParseClassName("Message")]
 public class ParseMessage : ParseObject
 {
     [ParseFieldName("messageData")] public Dictionary<string, object> MessageData { get { return GetProperty<Dictionary<string, object>>("MessageData") ?? new Dictionary<string, object>(); } set { SetProperty<Dictionary<string, object>>(value, "MessageData"); } }
 
-    /// <summary>
-    /// A JSON list of EligibilityCondition, or null/empty when the message is for everyone.
-    /// </summary>
     [ParseFieldName("eligibility")] public string Eligibility { get { return GetProperty<string>("Eligibility"); } set { SetProperty<string>(value, "Eligibility"); } }
 
-    /// <summary>
-    /// True when the message has no eligibility conditions or all of them are valid; false too
-    /// when the conditions can't be read.
-    /// </summary>
+    [ParseFieldName("user")] public ParseUser User { get { return GetProperty<ParseUser>("User"); } set { SetProperty<ParseUser>(value, "User"); } }
+
+    [ParseFieldName("dismissed")] public bool Dismissed { get { return GetProperty<bool>("Dismissed"); } set { SetProperty<bool>(value, "Dismissed"); } }
+
+    // Unreadable conditions count as not passed.
     public bool PassesEligibilityIfExists()
     {
         string eligibility = Eligibility;
@@ -57,11 +50,15 @@ public class ParseMessage : ParseObject
         return true;
     }
 
-    /// <summary>
-    /// Marks the message as dismissed on the server, so it is not fetched again.
-    /// </summary>
+    // Saved as dismissed, so later refreshes don't fetch it, and dropped from the messages held now.
     public void DismissMessage()
     {
-        throw new NotImplementedException();
+        Dismissed = true;
+        SaveAsync();
+
+        if (ParseMessageManager.Instance != null)
+        {
+            ParseMessageManager.Instance.AllMessages.Remove(this);
+        }
     }
 }

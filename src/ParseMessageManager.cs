@@ -1,30 +1,61 @@
 using System;
+using System.Collections;
 using System.Collections.Generic;
+using System.Threading.Tasks;
+using Parse;
 
-/// <summary>
-/// Keeps the player's messages fetched from the server and tells listeners when the list has
-/// been refreshed.
-/// </summary>
+// The current player's undismissed messages, fetched on start and when the app resumes.
 public class ParseMessageManager : Singleton<ParseMessageManager>
 {
     public event Action OnAllMessagesRefreshed;
 
     private List<ParseMessage> m_allMessages = new List<ParseMessage>();
 
-    /// <summary>
-    /// The messages of the last refresh (empty before the first one).
-    /// </summary>
     public List<ParseMessage> AllMessages
     {
         get { return m_allMessages; }
     }
 
-    /// <summary>
-    /// Fetches the player's messages from the server, replaces AllMessages with them and raises
-    /// OnAllMessagesRefreshed.
-    /// </summary>
+    private void Start()
+    {
+        RefreshMessages();
+    }
+
+    private void OnApplicationPause(bool paused)
+    {
+        if (!paused)
+        {
+            RefreshMessages();
+        }
+    }
+
     public void RefreshMessages()
     {
-        throw new NotImplementedException();
+        if (ParseUser.CurrentUser != null)
+        {
+            StartCoroutine(Refresh(new ParseQuery<ParseMessage>().WhereEqualTo("user", ParseUser.CurrentUser).WhereNotEqualTo("dismissed", true).FindAsync()));
+        }
+    }
+
+    private IEnumerator Refresh(Task<IEnumerable<ParseMessage>> task)
+    {
+        do
+        {
+            yield return null;
+        }
+        while (!task.IsCompleted);
+
+        if (task.IsFaulted || task.IsCanceled)
+        {
+            DebugLog.LogWarning("[ParseMessageManager] Messages could not be fetched");
+            yield break;
+        }
+
+        m_allMessages = new List<ParseMessage>(task.Result);
+
+        if (OnAllMessagesRefreshed != null)
+        {
+            OnAllMessagesRefreshed();
+        }
     }
 }

@@ -3,11 +3,7 @@ using System.Threading.Tasks;
 using Parse;
 using UnityEngine;
 
-/// <summary>
-/// Runs a Parse query and lets a coroutine poll it: IsDone, then IsError or GetResult. An attempt
-/// that takes longer than the timeout counts as failed; with refire the query is sent again after
-/// a failed attempt, up to MaxAttempts attempts.
-/// </summary>
+// A Parse query that a coroutine polls; a timed-out attempt fails, and with refire is sent again.
 public class ParseQueryWaiter<T> where T : ParseObject
 {
 	private readonly ParseQuery<T> m_query;
@@ -22,15 +18,9 @@ public class ParseQueryWaiter<T> where T : ParseObject
 	private bool m_isError;
 	private List<T> m_result;
 
-	/// <summary>
-	/// Attempts allowed when refiring (the first one included). Without refire there is one.
-	/// </summary>
 	public int MaxAttempts { get; set; }
 
-	/// <summary>
-	/// Whether the query was asked to run on its own, apart from other requests (kept for the
-	/// caller; the query is sent the same way).
-	/// </summary>
+	// Kept for the caller; the query is sent the same way.
 	public bool IsIsolated
 	{
 		get { return m_isolated; }
@@ -59,18 +49,12 @@ public class ParseQueryWaiter<T> where T : ParseObject
 		return m_isDone;
 	}
 
-	/// <summary>
-	/// True once done when the last attempt failed or timed out.
-	/// </summary>
 	public bool IsError()
 	{
 		Poll();
 		return m_isDone && m_isError;
 	}
 
-	/// <summary>
-	/// The objects found, or null until done or after an error.
-	/// </summary>
 	public List<T> GetResult()
 	{
 		Poll();

@@ -1,25 +1,15 @@
 using System;
 using UnityEngine;
 
-/// <summary>
-/// A special piece's modification (a striped line, an area bomb, a colour bomb...). When the piece
-/// is destroyed its destroy settings say what it sets off: the score, sounds, effect and the
-/// damage pattern with its width and delay. Two modifications swapped together can make a
-/// SpecialCombination instead.
-/// </summary>
 public class PieceModification : Harvestable
 {
     [Serializable]
     public class DestroySettings
     {
-        /// <summary>
-        /// Scored for the special piece itself when it goes.
-        /// </summary>
+        // Scored for the special piece itself when it goes.
         [SerializeField]
         public ScoringData.ScoreType m_scoreTypeBase;
-        /// <summary>
-        /// Scored for each space the pattern hits.
-        /// </summary>
+        // Scored for each space the pattern hits.
         [SerializeField]
         public ScoringData.ScoreType m_scoreType;
         [SerializeField]
@@ -28,9 +18,7 @@ public class PieceModification : Harvestable
         public string m_destroyPatternAudioEvent;
         [SerializeField]
         public BoardEffects.EffectType m_effectType;
-        /// <summary>
-        /// None means the modification sets nothing off.
-        /// </summary>
+        // None means the modification sets nothing off.
         [SerializeField]
         public DamagePatterns.DestroyStyle m_destroyStyle;
         [SerializeField]
@@ -42,9 +30,6 @@ public class PieceModification : Harvestable
     [SerializeField]
     private DestroySettings m_destroySettings = new DestroySettings();
 
-    /// <summary>
-    /// Null when the modification has no destroy pattern (no settings, or style None).
-    /// </summary>
     public DestroySettings GetDestroySettings()
     {
         if (m_destroySettings == null || m_destroySettings.m_destroyStyle == DamagePatterns.DestroyStyle.None)

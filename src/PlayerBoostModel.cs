@@ -2,10 +2,7 @@ using System;
 using System.Collections.Generic;
 using Newtonsoft.Json;
 
-/// <summary>
-/// The player's saved boost state: free continues held, when each boost type finishes
-/// recharging (UTC), and the permanent upgrades bought.
-/// </summary>
+// The saved boost state: free continues, recharge end times (UTC) and permanent upgrades.
 [JsonObject(MemberSerialization.OptIn)]
 public class PlayerBoostModel
 {
@@ -30,10 +27,7 @@ public class PlayerBoostModel
         }
     }
 
-    /// <summary>
-    /// The time left until the boost has recharged: null when it is not recharging, zero or less
-    /// once the recharge time has passed.
-    /// </summary>
+    // Null when not recharging; zero or less once the recharge time has passed.
     public TimeSpan? TimeForBoostToFinishRecharging(BoostType boostType)
     {
         DateTime finishTime;
@@ -45,17 +39,11 @@ public class PlayerBoostModel
         return null;
     }
 
-    /// <summary>
-    /// Starts a recharge that ends at the given UTC time.
-    /// </summary>
     public void SetBoostRechargeFinishTime(BoostType boostType, DateTime utcFinishTime)
     {
         m_rechargeFinishTimes[boostType] = utcFinishTime;
     }
 
-    /// <summary>
-    /// Ends the boost's recharge at once.
-    /// </summary>
     public void ClearBoostRecharge(BoostType boostType)
     {
         m_rechargeFinishTimes.Remove(boostType);

@@ -1,13 +1,7 @@
 using UnityEngine;
 
-/// <summary>
-/// The game's access to the engine's persistent key/value store.
-/// </summary>
 public static class PlayerPrefsWrapper
 {
-    /// <summary>
-    /// The stored int, or defaultValue (0) when the key is not there.
-    /// </summary>
     public static int GetInt(string key, int defaultValue = 0)
     {
         return PlayerPrefs.GetInt(key, defaultValue);

@@ -2,14 +2,8 @@ using System;
 using System.Collections.Generic;
 using Newtonsoft.Json;
 
-/// <summary>
-/// The player's saved progress: per level set the next level to complete and, per completed
-/// level, its best stars and the UTC time it was first completed; the wallet; the money spent;
-/// sessions; dates of the daily reward and of the last friend invite; friends already rewarded
-/// for; event rewards claimed; and when named actions were last performed.
-/// A null level set name means the current level set (see LevelReference.ResolveLevelSet).
-/// Every date is UTC.
-/// </summary>
+// The player's saved progress, wallet, spend, sessions and dates (all UTC). A null level set name means
+// the current set (LevelReference.ResolveLevelSet).
 [JsonObject(MemberSerialization.OptIn)]
 public class PlayerProgressModel
 {
@@ -66,22 +60,13 @@ public class PlayerProgressModel
     [JsonProperty("ActionsPerformed")]
     private Dictionary<string, DateTime> m_actionsPerformed = new Dictionary<string, DateTime>();
 
-    // --- Levels ---
-
-    /// <summary>
-    /// The index of the next level to play in the level set: 0 before any level is completed.
-    /// </summary>
     public int GetNextLevelToComplete(string levelSet)
     {
         LevelSetProgress levelSetProgress = GetLevelSetProgress(levelSet, false);
         return levelSetProgress != null ? levelSetProgress.NextLevelToComplete : 0;
     }
 
-    /// <summary>
-    /// Records a completion of the level: the first one keeps its time, the stars keep the best
-    /// result, and completing the next level to play moves it on by one (replaying an earlier
-    /// level does not move it).
-    /// </summary>
+    // The first completion keeps its time, the stars the best; completing the next level moves it on.
     public void CompleteLevel(LevelReference level, int stars)
     {
         LevelSetProgress levelSetProgress = GetLevelSetProgress(level.GetLevelSet(), true);
@@ -106,27 +91,18 @@ public class PlayerProgressModel
         }
     }
 
-    /// <summary>
-    /// The best stars earned on the level (0 to 3); 0 when it was never completed.
-    /// </summary>
     public int GetStarsForLevel(LevelReference level)
     {
         LevelRecord record = GetLevelRecord(level);
         return record != null ? record.Stars : 0;
     }
 
-    /// <summary>
-    /// The UTC time the level was first completed; null when it never was.
-    /// </summary>
     public DateTime? GetLevelCompletionTime(LevelReference level)
     {
         LevelRecord record = GetLevelRecord(level);
         return record != null ? record.FirstCompletedTime : null;
     }
 
-    /// <summary>
-    /// True once any level of any level set has been completed.
-    /// </summary>
     public bool GetHasCompletedAnyLevel()
     {
         foreach (LevelSetProgress levelSetProgress in m_levelSets.Values)
@@ -172,11 +148,6 @@ public class PlayerProgressModel
         return levelSetProgress;
     }
 
-    // --- Wallet ---
-
-    /// <summary>
-    /// The amount of the currency the player owns (0 when none was ever given).
-    /// </summary>
     public int GetCurrency(PurchaseCurrency currency)
     {
         int amount;
@@ -188,11 +159,6 @@ public class PlayerProgressModel
         m_currency[currency] = amount;
     }
 
-    // --- Spend ---
-
-    /// <summary>
-    /// Real money spent by the player, in dollars.
-    /// </summary>
     public double TrackedPlayerSpendInDollars
     {
         get
@@ -205,8 +171,6 @@ public class PlayerProgressModel
     {
         m_trackedPlayerSpendInDollars += dollars;
     }
-
-    // --- Sessions ---
 
     public DateTime FirstSessionBeganDateTime
     {
@@ -224,9 +188,6 @@ public class PlayerProgressModel
         }
     }
 
-    /// <summary>
-    /// True for a player whose save had progress before sessions were first counted.
-    /// </summary>
     public bool BeganPlayingBeforeHelpShiftTracking
     {
         get
@@ -235,10 +196,6 @@ public class PlayerProgressModel
         }
     }
 
-    /// <summary>
-    /// Counts a new session. The first counted session records its time; if the save already had
-    /// progress by then, the player is marked as having begun before the tracking.
-    /// </summary>
     public void BeginNewSession(DateTime utcNow)
     {
         if (m_numberOfSessions == 0 && m_firstSessionBeganDateTime == default(DateTime))
@@ -249,8 +206,6 @@ public class PlayerProgressModel
 
         m_numberOfSessions++;
     }
-
-    // --- Dates ---
 
     public DateTime DailyRewardLastClaimedDate
     {
@@ -276,8 +231,6 @@ public class PlayerProgressModel
         }
     }
 
-    // --- Friends ---
-
     public void MarkFriendAsRewardedFor(string friendObjectId)
     {
         if (!m_friendsRewardedFor.Contains(friendObjectId))
@@ -290,8 +243,6 @@ public class PlayerProgressModel
     {
         return m_friendsRewardedFor.Contains(friendObjectId);
     }
-
-    // --- Event rewards ---
 
     public bool HasEventRewardBeenClaimed(string eventName, string rewardId)
     {
@@ -314,11 +265,6 @@ public class PlayerProgressModel
         }
     }
 
-    // --- Actions performed ---
-
-    /// <summary>
-    /// The UTC time the named action was last performed; null when it never was.
-    /// </summary>
     public DateTime? GetActionPerformedTime(string actionKey)
     {
         DateTime time;

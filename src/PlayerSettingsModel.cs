@@ -1,17 +1,12 @@
 using Newtonsoft.Json;
 
-/// <summary>
-/// The player's saved settings.
-/// </summary>
 [JsonObject(MemberSerialization.OptIn)]
 public class PlayerSettingsModel
 {
     [JsonProperty("UnlockAllLevels")]
     private bool m_unlockAllLevels;
 
-    /// <summary>
-    /// Shows every level of the map as completed and playable (a test setting).
-    /// </summary>
+    // A test setting: every level shows as completed and playable.
     public bool UnlockAllLevels
     {
         get

@@ -2,11 +2,7 @@ using System;
 using System.Collections.Generic;
 using Parse;
 
-/// <summary>
-/// A player's public profile on the server: name, Facebook id, progress and the best score of
-/// each high-score table. The local player's copy is SaveData's StatusModel; friends' copies come
-/// from FriendData.
-/// </summary>
+// A player's public profile on the server (the player's own is SaveData's StatusModel).
 [ParseClassName("PlayerStatus")]
 public class PlayerStatusModel : ParseObject
 {
@@ -24,9 +20,6 @@ public class PlayerStatusModel : ParseObject
 		set { SetProperty<string>(value, "FacebookId"); }
 	}
 
-	/// <summary>
-	/// Index of the next level to play.
-	/// </summary>
 	[ParseFieldName("currentLevel")]
 	public int CurrentLevel
 	{
@@ -34,9 +27,6 @@ public class PlayerStatusModel : ParseObject
 		set { SetProperty<int>(value, "CurrentLevel"); }
 	}
 
-	/// <summary>
-	/// Best score per high-score table name.
-	/// </summary>
 	[ParseFieldName("highScores")]
 	public IDictionary<string, object> HighScores
 	{
@@ -44,9 +34,6 @@ public class PlayerStatusModel : ParseObject
 		set { SetProperty<IDictionary<string, object>>(value, "HighScores"); }
 	}
 
-	/// <summary>
-	/// The stored score of the table, or null when the player has none there.
-	/// </summary>
 	public int? GetHighScoreForLevel(string tableName)
 	{
 		IDictionary<string, object> highScores = HighScores;
@@ -59,9 +46,6 @@ public class PlayerStatusModel : ParseObject
 		return null;
 	}
 
-	/// <summary>
-	/// Stores the score of the table, replacing the one there.
-	/// </summary>
 	public void SetHighScoreForLevel(string tableName, int score)
 	{
 		IDictionary<string, object> highScores = HighScores != null

@@ -1,9 +1,6 @@
 using System.Collections.Generic;
 using Newtonsoft.Json;
 
-/// <summary>
-/// The saved ids of the board tutorials the player has completed.
-/// </summary>
 [JsonObject(MemberSerialization.OptIn)]
 public class PlayerTutorialProgressModel
 {

@@ -1,6 +1,4 @@
-/// <summary>
-/// The two currencies of the wallet: beans are the soft currency, gems the hard currency.
-/// </summary>
+// Beans are the soft currency, gems the hard currency.
 public enum PurchaseCurrency
 {
     SoftCurrency,

@@ -1,18 +1,37 @@
 using System;
+using System.Collections;
 
-/// <summary>
-/// Runs a purchase with the game's currencies: charges the wallet, or leads the player to buy
-/// more currency when it is short, then reports the outcome through one of the callbacks.
-/// </summary>
+// Runs a purchase with the game's currencies and reports the outcome on a later frame (the popup
+// that starts it dismisses itself first).
 public class PurchaseSequenceController : Singleton<PurchaseSequenceController>
 {
-    /// <summary>
-    /// Buys the item (null for a purchase that is not a shop item, such as a continue) for cost of
-    /// the currency. onSuccess receives what was charged; onFailure runs when the purchase does
-    /// not happen.
-    /// </summary>
+    // item is null for a purchase that is not a shop item, such as a continue.
     public void BeginPurchaseSequence(ShopItemPack item, PurchaseCurrency currency, int cost, Action<CompletedPurchaseData> onSuccess, Action onFailure)
     {
-        throw new NotImplementedException();
+        StartCoroutine(PurchaseSequence(item, currency, cost, onSuccess, onFailure));
+    }
+
+    private IEnumerator PurchaseSequence(ShopItemPack item, PurchaseCurrency currency, int cost, Action<CompletedPurchaseData> onSuccess, Action onFailure)
+    {
+        yield return null;
+
+        if (!Singleton<CurrencyManager>.Instance.SpendCurrency(currency, cost))
+        {
+            DebugLog.Log("[PurchaseSequenceController] Not enough " + currency + " for " + (item != null ? item.ToString() : cost.ToString()));
+            if (onFailure != null)
+            {
+                onFailure();
+            }
+            yield break;
+        }
+
+        Singleton<SaveData>.Instance.SaveModels(SaveData.SaveType.LocalOnly, false);
+        CompletedPurchaseData data = new CompletedPurchaseData();
+        data.BeansCharged = currency == PurchaseCurrency.SoftCurrency ? cost : 0;
+        data.GemsCharged = currency == PurchaseCurrency.HardCurrency ? cost : 0;
+        if (onSuccess != null)
+        {
+            onSuccess(data);
+        }
     }
 }

@@ -1,9 +1,6 @@
 using System;
 using UnityEngine;
 
-/// <summary>
-/// Watches the screen's orientation each frame and raises OnOrientationChanged when it changes.
-/// </summary>
 public class RunTimeOrientationChangeDetector : Singleton<RunTimeOrientationChangeDetector>
 {
     public event Action<DeviceOrientation> OnOrientationChanged;

@@ -4,20 +4,14 @@ using System.Threading.Tasks;
 using UnityEngine;
 using Newtonsoft.Json;
 
-/// <summary>
-/// The player's saved data: progress (with the wallet), public status, settings, boosts and
-/// tutorial progress. Each model is kept as a JSON file under Application.persistentDataPath and
-/// read back when SaveData wakes; Initialised is true from then on. Loading counts a new session.
-/// The public status's CurrentLevel follows the progress: it is set to the next level to complete
-/// in the main (default) level set when the data is read and before each save.
-/// </summary>
+// The player's saved data, each model a JSON file under Application.persistentDataPath, read back when
+// SaveData wakes (Initialised from then on; a new session is counted).
 public class SaveData : Singleton<SaveData>
 {
     public enum SaveType
     {
-        /// <summary>Written to this device only.</summary>
         LocalOnly,
-        /// <summary>Written to this device, and the public status is sent to the server.</summary>
+        // The public status is sent to the server too.
         SyncUpToServer
     }
 
@@ -27,9 +21,6 @@ public class SaveData : Singleton<SaveData>
     private const string k_tutorialProgressFileName = "TutorialProgressModel.json";
     private const string k_statusFileName = "StatusModel.json";
 
-    /// <summary>
-    /// The saved copy of the public status.
-    /// </summary>
     [JsonObject(MemberSerialization.OptIn)]
     private class SavedStatus
     {
@@ -77,9 +68,8 @@ public class SaveData : Singleton<SaveData>
         }
     }
 
-    /// <summary>
-    /// The player's public profile (the one friends see); made on first use.
-    /// </summary>
+    // The public profile (the one friends see). Its CurrentLevel follows the progress of the main level set
+    // (whose data may arrive after the save is read).
     public PlayerStatusModel StatusModel
     {
         get
@@ -88,6 +78,8 @@ public class SaveData : Singleton<SaveData>
             {
                 m_statusModel = new PlayerStatusModel();
             }
+            AreaDataManager areaDataManager = AreaDataManager.Instance;
+            m_statusModel.CurrentLevel = m_progressModel.GetNextLevelToComplete(areaDataManager != null ? areaDataManager.GetDefaultLevelSet() : null);
             return m_statusModel;
         }
     }
@@ -121,10 +113,7 @@ public class SaveData : Singleton<SaveData>
         LoadModels();
     }
 
-    /// <summary>
-    /// Reads every model that has a file (a missing or unreadable file leaves that model fresh),
-    /// counts a new session and marks the data initialised.
-    /// </summary>
+    // A missing or unreadable file leaves that model fresh.
     private void LoadModels()
     {
         m_progressModel = LoadModel<PlayerProgressModel>(k_progressFileName);
@@ -135,7 +124,6 @@ public class SaveData : Singleton<SaveData>
         LoadStatusModel();
 
         m_progressModel.BeginNewSession(DateTime.UtcNow);
-        UpdateStatusModelFromProgress();
 
         m_initialised = true;
     }
@@ -163,13 +151,6 @@ public class SaveData : Singleton<SaveData>
         }
     }
 
-    private void UpdateStatusModelFromProgress()
-    {
-        AreaDataManager areaDataManager = AreaDataManager.Instance;
-        string mainLevelSet = areaDataManager != null ? areaDataManager.GetDefaultLevelSet() : null;
-        StatusModel.CurrentLevel = m_progressModel.GetNextLevelToComplete(mainLevelSet);
-    }
-
     private T LoadModel<T>(string fileName) where T : class, new()
     {
         string path = GetPath(fileName);
@@ -193,12 +174,8 @@ public class SaveData : Singleton<SaveData>
         return new T();
     }
 
-    /// <summary>
-    /// Writes every model to its file. Before the saved data has been read, nothing is written
-    /// (so that empty models never replace the player's files) unless force is set.
-    /// SyncUpToServer also sends the public status to the server. onComplete gets whether
-    /// everything was written.
-    /// </summary>
+    // Before the saved data has been read nothing is written (empty models must not replace the player's
+    // files) unless forced. onComplete gets whether everything was written.
     public void SaveModels(SaveType saveType, bool force, Action<bool> onComplete = null)
     {
         if (!m_initialised && !force)
@@ -210,8 +187,6 @@ public class SaveData : Singleton<SaveData>
             }
             return;
         }
-
-        UpdateStatusModelFromProgress();
 
         bool success = true;
 
@@ -232,9 +207,6 @@ public class SaveData : Singleton<SaveData>
         }
     }
 
-    /// <summary>
-    /// Sends the public status to the server (which gives it its ObjectId the first time).
-    /// </summary>
     private bool SyncStatusModelUpToServer()
     {
         try
@@ -283,9 +255,6 @@ public class SaveData : Singleton<SaveData>
         return Application.persistentDataPath + "/" + fileName;
     }
 
-    /// <summary>
-    /// Saves locally when the app goes to the background, where it may be closed.
-    /// </summary>
     private void OnApplicationPause(bool pause)
     {
         if (pause)

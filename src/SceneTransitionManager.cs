@@ -1,26 +1,59 @@
 using System;
+using System.Collections;
 using UnityEngine;
+using UnityEngine.SceneManagement;
 
-/// <summary>
-/// Loads scenes behind a transition (loading) screen.
-/// </summary>
+// Loads scenes behind a transition (loading) screen.
 public class SceneTransitionManager : Singleton<SceneTransitionManager>
 {
+    // Optional: the loading screen, shown while IsShowing.
+    [SerializeField]
+    private GameObject m_transitionScreen;
+
     private bool m_isShowing;
 
-    /// <summary>
-    /// True while the transition screen is showing.
-    /// </summary>
     public bool IsShowing()
     {
         return m_isShowing;
     }
 
-    /// <summary>
-    /// Shows the transition screen, loads the scene and hides the screen once it is loaded.
-    /// </summary>
-    public void LoadScene(string sceneName)
+    // onLoaded runs once the new scene's objects have started, before the screen hides.
+    public void LoadScene(string sceneName, Action onLoaded = null)
     {
-        throw new NotImplementedException();
+        StartCoroutine(DoLoadScene(sceneName, onLoaded));
+    }
+
+    private IEnumerator DoLoadScene(string sceneName, Action onLoaded)
+    {
+        SetShowing(true);
+
+        // A root of the scene being left: it goes when the new scene is loaded.
+        GameObject oldSceneMarker = new GameObject("SceneTransitionMarker");
+        SceneManager.LoadScene(sceneName);
+        while (oldSceneMarker != null)
+        {
+            yield return null;
+        }
+
+        try
+        {
+            if (onLoaded != null)
+            {
+                onLoaded();
+            }
+        }
+        finally
+        {
+            SetShowing(false);
+        }
+    }
+
+    private void SetShowing(bool showing)
+    {
+        m_isShowing = showing;
+        if (m_transitionScreen != null)
+        {
+            m_transitionScreen.SetActive(showing);
+        }
     }
 }

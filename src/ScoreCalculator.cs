@@ -1,20 +1,13 @@
-using System;
 using UnityEngine;
 
-/// <summary>
-/// Turns a kind of score into points for the level session, shown at the origin in the colour
-/// given.
-/// </summary>
 public class ScoreCalculator : MonoBehaviour
 {
     [SerializeField]
     private ScoringData m_scoringData;
 
-    /// <summary>
-    /// Scores the points the scoring data gives scoreType, at origin (null: nowhere in particular).
-    /// </summary>
+    // The scoring data's points for scoreType into the level session, shown at origin (null: nowhere).
     public void ScorePoints(GameObject origin, ScoringData.ScoreType scoreType, BoardEffects.EffectColor effectColor)
     {
-        throw new NotImplementedException();
+        SessionData.Instance.GetCurrentLevelSessionData().ScorePoints(m_scoringData.GetScoreFor(scoreType), origin == null ? null : origin.transform, effectColor);
     }
 }

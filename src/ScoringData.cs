@@ -1,9 +1,6 @@
 using System;
 using UnityEngine;
 
-/// <summary>
-/// The points table: how many points each kind of score is worth.
-/// </summary>
 public class ScoringData : ScriptableObject
 {
     public enum ScoreType
@@ -38,10 +35,6 @@ public class ScoringData : ScriptableObject
     [SerializeField]
     private ScoreEntry[] m_scores = new ScoreEntry[0];
 
-    /// <summary>
-    /// A score type that is not in the table is worth nothing. With duplicates, the first entry
-    /// counts.
-    /// </summary>
     public int GetScoreFor(ScoreType scoreType)
     {
         if (m_scores != null)

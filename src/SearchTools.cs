@@ -2,29 +2,73 @@ using System;
 using System.Collections.Generic;
 using UnityEngine;
 
-/// <summary>
-/// Finds the board's lines: islands of matching pieces made of horizontal and vertical lines of
-/// three or more.
-/// </summary>
 public class SearchTools : MonoBehaviour
 {
     [SerializeField]
     private GameBoard m_gameBoard;
 
-    /// <summary>
-    /// Clears islands, then fills it with every island on the board: the spaces of lines of 3 or
-    /// more pieces that match each other (MatchesCurrently), lines that share or touch a space
-    /// joined into one island.
-    /// </summary>
+    // Fills islands with the board's lines of 3 or more matching pieces, lines that share a space
+    // joined into one island.
     public void EvaluateLinesFast(ref List<List<GameBoardSpace>> islands)
     {
-        throw new NotImplementedException();
+        islands.Clear();
+        Dictionary<GameBoardSpace, List<GameBoardSpace>> owner = new Dictionary<GameBoardSpace, List<GameBoardSpace>>();
+        for (int x = 0; x < m_gameBoard.GetWidth(); x++)
+        {
+            for (int y = 0; y < m_gameBoard.GetHeight(); y++)
+            {
+                AddLine(islands, owner, x, y, 1, 0);
+                AddLine(islands, owner, x, y, 0, 1);
+            }
+        }
     }
 
-    /// <summary>
-    /// The length of the longest straight horizontal or vertical run of the island's spaces (0 for
-    /// an empty island). An L of 3 across and 4 down gives 4.
-    /// </summary>
+    // The line starting at x, y in direction dx, dy (if x, y starts one).
+    private void AddLine(List<List<GameBoardSpace>> islands, Dictionary<GameBoardSpace, List<GameBoardSpace>> owner, int x, int y, int dx, int dy)
+    {
+        ActivePiece first = m_gameBoard.Get(x, y).GetActivePiece();
+        GameBoardSpace before = m_gameBoard.Get(x - dx, y - dy);
+        if (first == null || !first.IsMatchable() || (before != null && first.MatchesCurrently(before.GetActivePiece())))
+        {
+            return;
+        }
+        List<GameBoardSpace> line = new List<GameBoardSpace>();
+        for (GameBoardSpace gbs = m_gameBoard.Get(x, y); gbs != null && first.MatchesCurrently(gbs.GetActivePiece()); gbs = m_gameBoard.Get(gbs.GetX() + dx, gbs.GetY() + dy))
+        {
+            line.Add(gbs);
+        }
+        if (line.Count < 3)
+        {
+            return;
+        }
+
+        List<GameBoardSpace> island = new List<GameBoardSpace>();
+        islands.Add(island);
+        foreach (GameBoardSpace gbs in line)
+        {
+            List<GameBoardSpace> other;
+            if (owner.TryGetValue(gbs, out other) && other != island)
+            {
+                islands.Remove(other);
+                foreach (GameBoardSpace o in other)
+                {
+                    Join(island, owner, o);
+                }
+            }
+            Join(island, owner, gbs);
+        }
+    }
+
+    private static void Join(List<GameBoardSpace> island, Dictionary<GameBoardSpace, List<GameBoardSpace>> owner, GameBoardSpace gbs)
+    {
+        if (!island.Contains(gbs))
+        {
+            island.Add(gbs);
+        }
+        owner[gbs] = island;
+    }
+
+    // The longest straight horizontal or vertical run of the island's spaces.
     public int GetLongestLineLength(List<GameBoardSpace> island)
     {
         HashSet<long> cells = new HashSet<long>();

@@ -1,9 +1,6 @@
 using UnityEngine;
 
-/// <summary>
-/// What the game keeps for this run of the app only (nothing here is saved): the area and level
-/// set the player is in, and the state of the level being played.
-/// </summary>
+// The state of this run only (not saved): the area and level set, and the level being played.
 public class SessionData : Singleton<SessionData>
 {
     private AreaSessionData m_areaSessionData = new AreaSessionData();
@@ -14,9 +11,6 @@ public class SessionData : Singleton<SessionData>
         return m_areaSessionData;
     }
 
-    /// <summary>
-    /// The same object for the whole run; StartNewLevel resets it for each attempt.
-    /// </summary>
     public LevelSessionData GetCurrentLevelSessionData()
     {
         return m_levelSessionData;

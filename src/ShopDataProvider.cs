@@ -1,16 +1,11 @@
-using System;
 using System.Collections.Generic;
 
-/// <summary>
-/// The shop's items and time-limited offers, and which offer to show.
-/// </summary>
+// The shop's items and time-limited offers, and which offer to show.
 public class ShopDataProvider : Singleton<ShopDataProvider>
 {
     private List<ShopItemPack> m_shopItems = new List<ShopItemPack>();
 
-    /// <summary>
-    /// Replaces the shop's items, regular ones and offers alike (null clears them).
-    /// </summary>
+    // Regular items and offers alike (null clears them).
     public void SetShopItems(IEnumerable<ShopItemPack> shopItems)
     {
         m_shopItems = shopItems != null ? new List<ShopItemPack>(shopItems) : new List<ShopItemPack>();
@@ -21,32 +16,19 @@ public class ShopDataProvider : Singleton<ShopDataProvider>
         return m_shopItems;
     }
 
-    /// <summary>
-    /// The offer to show on the map now, or null when there is none.
-    /// </summary>
+    // The offer to show on the map now: eligible, running and not all owned; null when none is.
     public ShopItemPack GetFirstEligibleOffer()
     {
-        throw new NotImplementedException();
+        return m_shopItems.Find(item => item.IsOffer && item.GetIsEligible() && !item.GetDoesPlayerOwnAllNonconsumablesFromThisPack());
     }
 
-    /// <summary>
-    /// The regular item that the offer stands in for, or null when it names none or none is
-    /// found.
-    /// </summary>
+    // The regular item that the offer stands in for, or null.
     public ShopItemPack GetShopItemForOffer(ShopItemPack offer)
     {
         if (offer == null || string.IsNullOrEmpty(offer.ReplacesShopItemID))
         {
             return null;
         }
-
-        foreach (ShopItemPack item in m_shopItems)
-        {
-            if (item != offer && !item.IsOffer && item.ID == offer.ReplacesShopItemID)
-            {
-                return item;
-            }
-        }
-        return null;
+        return m_shopItems.Find(item => item != offer && !item.IsOffer && item.ID == offer.ReplacesShopItemID);
     }
 }

@@ -2,11 +2,7 @@ using System;
 using System.Collections.Generic;
 using Newtonsoft.Json;
 
-/// <summary>
-/// An item of the shop read from JSON, bought with the game's currencies: its price, the permanent
-/// upgrades it holds, when it may be shown, and, for a time-limited offer, its end time, the
-/// regular item it stands in for and the looks of its map button.
-/// </summary>
+// A shop item read from JSON, bought with the game's currencies; offers are time-limited items.
 [Serializable]
 [JsonObject(MemberSerialization.OptIn)]
 public class ShopItemPack
@@ -14,9 +10,6 @@ public class ShopItemPack
     [JsonProperty]
     public string ID;
 
-    /// <summary>
-    /// Named-text keys of the item's name and description.
-    /// </summary>
     [JsonProperty]
     public string NameText;
 
@@ -40,15 +33,9 @@ public class ShopItemPack
     [JsonProperty]
     public bool IsOffer;
 
-    /// <summary>
-    /// When the offer ends (UTC).
-    /// </summary>
     [JsonProperty]
     public DateTime OfferEndTimeUtc;
 
-    /// <summary>
-    /// ID of the regular item that this offer stands in for, if any.
-    /// </summary>
     [JsonProperty]
     public string ReplacesShopItemID;
 
@@ -58,18 +45,13 @@ public class ShopItemPack
     [JsonProperty]
     public bool ShowOfferDiscountBanner;
 
-    /// <summary>
-    /// Named-text key of the banner's format text; {0} is the percentage off.
-    /// </summary>
+    // Named text; {0} is the percentage off.
     [JsonProperty]
     public string DiscountOfferBannerText;
 
     [JsonProperty]
     public string DiscountOfferBannerTextureID;
 
-    /// <summary>
-    /// Every eligibility condition holds (no conditions: eligible), and an offer has not ended.
-    /// </summary>
     public bool GetIsEligible()
     {
         if (EligibilityConditions != null)
@@ -91,19 +73,13 @@ public class ShopItemPack
         return true;
     }
 
-    /// <summary>
-    /// Time left until the offer ends, never below zero.
-    /// </summary>
     public TimeSpan GetOfferTimeRemaining()
     {
         TimeSpan remaining = OfferEndTimeUtc - DateTime.UtcNow;
         return remaining > TimeSpan.Zero ? remaining : TimeSpan.Zero;
     }
 
-    /// <summary>
-    /// True when the pack holds permanent upgrades and the player has bought every one of them. A
-    /// pack without any is never fully owned.
-    /// </summary>
+    // A pack without upgrades is never fully owned.
     public bool GetDoesPlayerOwnAllNonconsumablesFromThisPack()
     {
         if (NonConsumableItems == null || NonConsumableItems.Count == 0)

@@ -1,16 +1,9 @@
 using UnityEngine;
 
-/// <summary>
-/// The kind of a board space: whether pieces can fill it, whether it still has to be cleared,
-/// and the type it changes to (with effect and sound) when the piece on it is destroyed or hit.
-/// </summary>
 public class SpaceType : ScriptableObject
 {
     [SerializeField]
     private bool m_fillable = true;
-    /// <summary>
-    /// A clear-type level is won once no space counts as uncleared.
-    /// </summary>
     [SerializeField]
     private bool m_countsAsUncleared;
     [SerializeField]
@@ -30,17 +23,12 @@ public class SpaceType : ScriptableObject
         return m_countsAsUncleared;
     }
 
-    /// <summary>
-    /// Null when the space keeps its type.
-    /// </summary>
+    // Null when the space keeps its type.
     public SpaceType ChangeToType()
     {
         return m_changeToTypeREF.Get();
     }
 
-    /// <summary>
-    /// The effect shown when this type changes to the next.
-    /// </summary>
     public BoardEffects.EffectType GetEffectType()
     {
         return m_effectType;

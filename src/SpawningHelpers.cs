@@ -1,13 +1,7 @@
 using UnityEngine;
 
-/// <summary>
-/// Makes instances of prefabs under a parent.
-/// </summary>
 public static class SpawningHelpers
 {
-    /// <summary>
-    /// An instance under the parent at its local origin, unrotated and at scale one.
-    /// </summary>
     public static GameObject InstantiateUnderWithIdentityTransforms(GameObject prefab, Transform parent)
     {
         GameObject instance = (GameObject)Object.Instantiate(prefab);
@@ -18,9 +12,6 @@ public static class SpawningHelpers
         return instance;
     }
 
-    /// <summary>
-    /// An instance under the parent with the prefab's own local position, rotation and scale.
-    /// </summary>
     public static GameObject InstantiateUnderWithPrefabTransforms(GameObject prefab, Transform parent)
     {
         GameObject instance = (GameObject)Object.Instantiate(prefab);

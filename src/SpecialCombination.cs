@@ -3,11 +3,8 @@ using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 
-/// <summary>
-/// What two special pieces do when the player swaps them together. Each Combination names the
-/// pair of modifications it is made of; a side left empty stands for any plain matchable piece
-/// (no modification). The combination's own damage pattern, score, sound and effect run in Do.
-/// </summary>
+// What two special pieces swapped together do. A Combination side left empty stands for any
+// plain matchable piece.
 public class SpecialCombination : Harvestable
 {
     [Serializable]
@@ -44,9 +41,7 @@ public class SpecialCombination : Harvestable
         return m_combinations;
     }
 
-    /// <summary>
-    /// True when one of the combinations fits the two spaces' pieces, in either order.
-    /// </summary>
+    // True when one of the combinations fits the two spaces' pieces, in either order.
     public bool Matches(GameBoardSpace gbsA, GameBoardSpace gbsB)
     {
         foreach (Combination comb in GetCombinations())
@@ -67,10 +62,6 @@ public class SpecialCombination : Harvestable
         return false;
     }
 
-    /// <summary>
-    /// A set side needs a piece with that modification. An empty side needs a matchable piece
-    /// with no modification.
-    /// </summary>
     private static bool Fits(PieceModification modification, GameBoardSpace gbs)
     {
         if (gbs == null || gbs.GetActivePiece() == null)
@@ -86,12 +77,11 @@ public class SpecialCombination : Harvestable
         return gbs.GetPieceModification() == modification;
     }
 
-    /// <summary>
-    /// Runs the combination from the two swapped spaces: its pattern through damagePatterns, its
-    /// score and its effect. The two spaces themselves are cleared by the board afterwards.
-    /// </summary>
+    // Runs the combination's pattern from gbsA (where the dragged piece landed); the board clears
+    // the two spaces afterwards.
     public IEnumerator Do(DamagePatterns damagePatterns, GameBoard board, ScoringData scoringData, GameBoardSpace gbsA, GameBoardSpace gbsB)
     {
-        throw new NotImplementedException();
+        GameObject effect = BoardEffects.Instance.DoEffect(m_effectType, gbsA.transform, gbsA.GetPieceType().m_effectColor);
+        yield return board.StartCoroutine(damagePatterns.DoDestroyStyle(board, m_destroyStyle, m_width, m_audioEvent, gbsA, scoringData.GetScoreFor(m_scoreType), m_delay, gbsA, gbsB, effect));
     }
 }

@@ -1,8 +1,5 @@
 using UnityEngine;
 
-/// <summary>
-/// Shows and hides the status bar's gems and beans counters.
-/// </summary>
 public class StatusBarDisplayer : Singleton<StatusBarDisplayer>
 {
     [System.Flags]
@@ -30,9 +27,6 @@ public class StatusBarDisplayer : Singleton<StatusBarDisplayer>
         UpdateHierarchies();
     }
 
-    /// <summary>
-    /// True when every element of showType is showing.
-    /// </summary>
     public bool IsShowing(ShowType showType)
     {
         return (m_showing & showType) == showType;

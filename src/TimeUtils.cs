@@ -1,15 +1,9 @@
 using System;
 
-/// <summary>
-/// Formatting of times for display.
-/// </summary>
 public static class TimeUtils
 {
-    /// <summary>
-    /// The time left on an offer. From hoursDisplayCutoff hours up it shows days and hours
-    /// ("2d 05h", or "05h" under a day); below it a clock of hours and minutes ("04:07"), with
-    /// seconds when showSeconds is set ("04:07:09"). A negative time shows as zero.
-    /// </summary>
+    // From hoursDisplayCutoff hours up: "2d 05h" ("05h" under a day); below: "04:07", or "04:07:09" with
+    // showSeconds. A negative time shows as zero.
     public static string GetFormattedTimeStringForOffers(TimeSpan timeRemaining, int hoursDisplayCutoff, bool showSeconds)
     {
         if (timeRemaining < TimeSpan.Zero)

@@ -1,10 +1,7 @@
 using System;
 using Parse;
 
-/// <summary>
-/// A community counter on the server that all players add to during an event. The server sends
-/// its value and the rate at which it grows, so the value in between fetches is estimated.
-/// </summary>
+// A community counter on the server; between fetches its value is estimated from its growth rate.
 [ParseClassName("Totaliser")]
 public class Totaliser : ParseObject
 {
@@ -15,9 +12,6 @@ public class Totaliser : ParseObject
 		set { SetProperty<string>(value, "ReferenceName"); }
 	}
 
-	/// <summary>
-	/// The value when the server sent it.
-	/// </summary>
 	[ParseFieldName("value")]
 	public long Value
 	{
@@ -25,9 +19,7 @@ public class Totaliser : ParseObject
 		set { SetProperty<long>(value, "Value"); }
 	}
 
-	/// <summary>
-	/// How much the value grows each second.
-	/// </summary>
+	// Per second.
 	[ParseFieldName("rate")]
 	public double Rate
 	{
@@ -35,15 +27,9 @@ public class Totaliser : ParseObject
 		set { SetProperty<double>(value, "Rate"); }
 	}
 
-	/// <summary>
-	/// When this copy came from the server (UTC); kept on the device only.
-	/// </summary>
+	// Device only.
 	public DateTime LastFetchedUtc { get; set; }
 
-	/// <summary>
-	/// The server's value moved on by the rate for the time since the last fetch. Before any fetch
-	/// has been stamped, the server's value itself.
-	/// </summary>
 	public long GetEstimated()
 	{
 		if (LastFetchedUtc == default(DateTime))

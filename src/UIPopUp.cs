@@ -1,16 +1,14 @@
-using System;
 using UnityEngine;
 
-/// <summary>
-/// A popup made by UIPopupManager from a prefab. Popups that take data override SetupPopup.
-/// </summary>
+// A popup made by UIPopupManager from a prefab. Popups that take data override SetupPopup.
 public class UIPopUp : MonoBehaviour
 {
+    // Optional: a tap on it dismisses the popup.
+    [SerializeField]
+    private tk2dUIItem m_dismissButton;
+
     private UIPopupData m_data;
 
-    /// <summary>
-    /// The data the popup was shown with.
-    /// </summary>
     public UIPopupData Data
     {
         get
@@ -19,19 +17,28 @@ public class UIPopUp : MonoBehaviour
         }
     }
 
-    /// <summary>
-    /// Called by the manager with the popup's data before it is shown.
-    /// </summary>
     public virtual void SetupPopup(UIPopupData data)
     {
         m_data = data;
     }
 
-    /// <summary>
-    /// Closes this popup through the manager.
-    /// </summary>
+    private void Start()
+    {
+        if (m_dismissButton != null)
+        {
+            m_dismissButton.OnClick += DismissPopup;
+        }
+    }
+
     public void DismissPopup()
     {
-        throw new NotImplementedException();
+        if (Singleton<UIPopupManager>.Instance.CurrentPopup == this)
+        {
+            Singleton<UIPopupManager>.Instance.DismissCurrentPopup();
+        }
+        else
+        {
+            Destroy(gameObject);
+        }
     }
 }

@@ -1,12 +1,8 @@
 using UnityEngine;
 
-/// <summary>
-/// What a popup is shown with. Popups that need more derive their own data from it.
-/// </summary>
+// What a popup is shown with. Popups that need more derive their own data from it.
 public class UIPopupData
 {
-    /// <summary>
-    /// The prefab the popup was made from.
-    /// </summary>
+    // The prefab the popup was made from (set by UIPopupManager).
     public GameObject Prefab { get; set; }
 }

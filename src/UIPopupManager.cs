@@ -2,30 +2,21 @@ using System;
 using System.Collections.Generic;
 using UnityEngine;
 
-/// <summary>
-/// Shows popups one at a time from a queue: a popup is made from its prefab, set up with its data
-/// and shown; when it is dismissed the next one in the queue is shown.
-/// </summary>
+// Shows popups one at a time from a queue. A popup is made from its prefab under this object (so it
+// outlives scene loads), given a UIPopUp if the prefab has none, and set up with its data.
 public class UIPopupManager : Singleton<UIPopupManager>
 {
-    /// <summary>
-    /// A popup waiting to be shown.
-    /// </summary>
     public class QueuedPopup
     {
         public GameObject Prefab;
         public UIPopupData Data;
     }
 
-    /// <summary>Raised with the popup that was dismissed.</summary>
     public event Action<UIPopUp> PopupWasDismissed;
 
     private UIPopUp m_currentPopup;
     private List<QueuedPopup> m_queue = new List<QueuedPopup>();
 
-    /// <summary>
-    /// True while a popup is showing.
-    /// </summary>
     public bool IsCurrentlyShowingPopup
     {
         get
@@ -34,27 +25,67 @@ public class UIPopupManager : Singleton<UIPopupManager>
         }
     }
 
-    /// <summary>
-    /// Queues the popup at the back (shown at once when none is showing).
-    /// </summary>
+    // The popup showing, or null.
+    public UIPopUp CurrentPopup
+    {
+        get
+        {
+            return m_currentPopup;
+        }
+    }
+
     public void DisplayPopup(GameObject prefab, UIPopupData data = null)
     {
-        throw new NotImplementedException();
+        m_queue.Add(new QueuedPopup { Prefab = prefab, Data = data });
+        ShowNextPopup();
     }
 
-    /// <summary>
-    /// Queues the popup to be shown before every other waiting popup.
-    /// </summary>
+    // Before every other waiting popup (the one showing stays).
     public void AddPopupToFrontOfQueue(GameObject prefab)
     {
-        throw new NotImplementedException();
+        m_queue.Insert(0, new QueuedPopup { Prefab = prefab });
+        ShowNextPopup();
     }
 
-    /// <summary>
-    /// Closes the popup showing, raises PopupWasDismissed and shows the next queued one.
-    /// </summary>
     public void DismissCurrentPopup()
     {
-        throw new NotImplementedException();
+        UIPopUp popup = m_currentPopup;
+        if (popup == null)
+        {
+            return;
+        }
+
+        m_currentPopup = null;
+        Destroy(popup.gameObject);
+
+        if (PopupWasDismissed != null)
+        {
+            PopupWasDismissed(popup);
+        }
+
+        ShowNextPopup();
+    }
+
+    private void ShowNextPopup()
+    {
+        if (m_currentPopup != null || m_queue.Count == 0)
+        {
+            return;
+        }
+
+        QueuedPopup next = m_queue[0];
+        m_queue.RemoveAt(0);
+
+        GameObject instance = SpawningHelpers.InstantiateUnderWithPrefabTransforms(next.Prefab, transform);
+        instance.SetActive(true);
+        m_currentPopup = instance.GetComponent<UIPopUp>();
+        if (m_currentPopup == null)
+        {
+            m_currentPopup = instance.AddComponent<UIPopUp>();
+        }
+
+        UIPopupData data = next.Data != null ? next.Data : new UIPopupData();
+        data.Prefab = next.Prefab;
+        m_currentPopup.SetupPopup(data);
     }
 }

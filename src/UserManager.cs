@@ -1,17 +1,40 @@
 using System;
+using Facebook.Unity;
+using ZalviZo;
 
-/// <summary>
-/// The player's accounts: logs the player in to Facebook.
-/// </summary>
+// The player's accounts: starts Facebook and logs the player in to it.
 public class UserManager : Singleton<UserManager>
 {
-    /// <summary>
-    /// Starts the Facebook log-in (asking for publish permissions too when withPublishPermissions,
-    /// as sharing a picture needs them). FacebookManager reports it as logging in from this call
-    /// on until it ends; onComplete (may be null) receives whether the player is logged in.
-    /// </summary>
+    private void Start()
+    {
+        if (!FB.IsInitialized)
+        {
+            FB.Init();
+        }
+    }
+
+    // Publish permissions are needed to post (e.g. a shared picture). onComplete may be null.
     public void DoFacebookLogIn(Action<bool> onComplete, bool withPublishPermissions)
     {
-        throw new NotImplementedException();
+        FacebookManager.Instance.HandleLogInStarted();
+
+        FacebookDelegate<ILoginResult> callback = result =>
+        {
+            FacebookManager.Instance.HandleLogInFinished(FB.IsLoggedIn);
+
+            if (onComplete != null)
+            {
+                onComplete(FB.IsLoggedIn);
+            }
+        };
+
+        if (withPublishPermissions)
+        {
+            FB.LogInWithPublishPermissions(new[] { "publish_actions" }, callback);
+        }
+        else
+        {
+            FB.LogInWithReadPermissions(new[] { "public_profile", "user_friends" }, callback);
+        }
     }
 }

@@ -1,14 +1,9 @@
 using UnityEngine;
 
-/// <summary>
-/// The winter special combination's spinner. A tutorial can fix the result of its next spin.
-/// </summary>
+// The winter special combination's spinner. A tutorial can fix the result of its next spin.
 public class WinterSpecialComboReaction : MonoBehaviour
 {
-    /// <summary>
-    /// When set, the next spin lands on s_forceNextSpinIndex instead of a random result; the
-    /// spin that uses it clears it.
-    /// </summary>
+    // When set, the next spin lands on s_forceNextSpinIndex; the spin that uses it clears it.
     public static bool s_forceNextSpin;
 
     public static int s_forceNextSpinIndex;

@@ -3,16 +3,9 @@ using System;
 
 namespace ZalviZo
 {
-	/// <summary>
-	/// Base of the ad networks' managers. Each network says which kinds of ad it serves and whether
-	/// one is ready; the game asks through ShowInterstitial and ShowIncentivised, and the result of
-	/// a rewarded ad is handed back to whoever asked for it.
-	/// </summary>
+	// Base of the ad networks' managers; a rewarded ad's result goes back to whoever asked for it.
 	public abstract class AdProvider : MonoBehaviour
 	{
-		/// <summary>
-		/// The callback of the rewarded ad being shown, null when none is pending.
-		/// </summary>
 		private Action<bool, string, int>	m_incentivisedResultCallback;
 
 		public abstract bool AllowsIncentivised();
@@ -27,29 +20,18 @@ namespace ZalviZo
 
 		protected abstract void DoShowIncentivised(int zoneIndex);
 
-		/// <summary>
-		/// Callers check IsInterstitialReady first.
-		/// </summary>
 		public void ShowInterstitial(int zoneIndex)
 		{
 			DoShowInterstitial(zoneIndex);
 		}
 
-		/// <summary>
-		/// Shows a rewarded ad; onResult receives (success, reward name, reward amount) once the
-		/// network reports. Callers check IsIncentivisedReady first. A later request replaces the
-		/// callback of one still pending.
-		/// </summary>
+		// onResult gets (success, reward name, amount); a later request replaces a pending one.
 		public void ShowIncentivised(int zoneIndex, Action<bool, string, int> onResult)
 		{
 			m_incentivisedResultCallback = onResult;
 			DoShowIncentivised(zoneIndex);
 		}
 
-		/// <summary>
-		/// Called by the network's manager with the result of the rewarded ad. The callback is
-		/// cleared before it runs, so it is called once only.
-		/// </summary>
 		protected void IncentivisedCallback(bool success, string name, int amount)
 		{
 			Action<bool, string, int> callback = m_incentivisedResultCallback;

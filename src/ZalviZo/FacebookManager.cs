@@ -3,32 +3,26 @@ using Facebook.Unity;
 
 namespace ZalviZo
 {
-    /// <summary>
-    /// The player's Facebook state: whether a log-in is under way, whether the player is logged in
-    /// and the profile read after logging in.
-    /// </summary>
+    // The player's Facebook state: log-in under way, logged in, and the profile read after logging in.
     public class FacebookManager : Singleton<FacebookManager>
     {
-        /// <summary>
-        /// Fired with the new state when the player logs in or out.
-        /// </summary>
+        // Fired with the new state when the player logs in or out.
         public event Action<bool> OnLogInStateChanged;
 
         private bool m_isLoggingIn;
-        private bool m_wasLoggedIn;
+        private bool m_isLoggedIn;
         private FacebookProfile m_profile;
 
-        /// <summary>
-        /// The logged-in player's profile; null until it has been read.
-        /// </summary>
+        // Null until it has been read.
         public FacebookProfile Profile
         {
             get { return m_profile; }
         }
 
+        // The SDK's session, or the state the last log-in reported.
         public bool IsLoggedInToFacebook()
         {
-            return FB.IsLoggedIn;
+            return FB.IsLoggedIn || m_isLoggedIn;
         }
 
         public bool IsLoggingIn()
@@ -41,18 +35,13 @@ namespace ZalviZo
             return m_profile != null && m_profile.ProfileData != null;
         }
 
-        /// <summary>
-        /// Called when a log-in starts; IsLoggingIn is true from here on until HandleLogInFinished.
-        /// </summary>
+        // IsLoggingIn is true from here until HandleLogInFinished.
         public void HandleLogInStarted()
         {
             m_isLoggingIn = true;
         }
 
-        /// <summary>
-        /// Called when a log-in (or a log-out) ends. OnLogInStateChanged fires when the state
-        /// differs from the last one reported; a logged-out player has no profile.
-        /// </summary>
+        // The end of a log-in (or a log-out); a logged-out player has no profile.
         public void HandleLogInFinished(bool isLoggedIn)
         {
             m_isLoggingIn = false;
@@ -62,9 +51,9 @@ namespace ZalviZo
                 m_profile = null;
             }
 
-            if (isLoggedIn != m_wasLoggedIn)
+            if (isLoggedIn != m_isLoggedIn)
             {
-                m_wasLoggedIn = isLoggedIn;
+                m_isLoggedIn = isLoggedIn;
                 if (OnLogInStateChanged != null)
                 {
                     OnLogInStateChanged(isLoggedIn);
@@ -72,9 +61,6 @@ namespace ZalviZo
             }
         }
 
-        /// <summary>
-        /// Stores the profile read from Facebook for the logged-in player.
-        /// </summary>
         public void SetProfile(FacebookProfile profile)
         {
             m_profile = profile;

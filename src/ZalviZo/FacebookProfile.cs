@@ -1,8 +1,5 @@
 namespace ZalviZo
 {
-    /// <summary>
-    /// The logged-in player's Facebook profile.
-    /// </summary>
     public class FacebookProfile
     {
         public FacebookProfileData ProfileData { get; private set; }

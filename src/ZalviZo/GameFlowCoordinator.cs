@@ -1,47 +1,50 @@
 using System;
+using System.Collections;
 using UnityEngine;
 
 namespace ZalviZo
 {
-    /// <summary>
-    /// Leads the player from screen to screen: the map, the choice of a level, the round and its
-    /// end (won, out of moves, lost). Other parts follow the round through its events.
-    /// </summary>
+    // Leads the player from screen to screen: the map, the choice of a level, the round (in the game
+    // scene) and its end (won, out of moves, lost). Other parts follow the round through its events.
     public class GameFlowCoordinator : Singleton<GameFlowCoordinator>
     {
-        /// <summary>Raised when a round begins.</summary>
         public event Action OnRoundBegin;
-
-        /// <summary>Raised when the player leaves a round (back to the map).</summary>
         public event Action OnRoundExit;
-
-        /// <summary>Raised when the round's win conditions have been met.</summary>
         public event Action OnRoundWinConditionsMet;
+
+        [SerializeField]
+        private GameObject m_preGamePopupPrefab;
+        [SerializeField]
+        private GameObject m_outOfMovesPopupPrefab;
+        [SerializeField]
+        private GameObject m_levelLostPopupPrefab;
+        [SerializeField]
+        private string m_gameSceneName = "Game";
+        [SerializeField]
+        private float m_roundWonExitDelay = 1.5f;
 
         private bool m_isRoundRunning;
         private bool m_isMainPartOfRoundOver;
         private bool m_loadingAlreadyVisitedArea;
+        private bool m_showLevelComplete;
 
-        /// <summary>
-        /// True from the beginning of a round until the player leaves it.
-        /// </summary>
+        private void Start()
+        {
+            Singleton<UIPopupManager>.Instance.PopupWasDismissed += HandlePopupWasDismissed;
+        }
+
         public bool IsRoundRunning()
         {
             return m_isRoundRunning;
         }
 
-        /// <summary>
-        /// True once the round has been won or lost (its end sequence may still be playing).
-        /// </summary>
+        // True once the round has been won or lost (or ran out of moves until a continue).
         public bool IsMainPartOfRoundOver()
         {
             return m_isMainPartOfRoundOver;
         }
 
-        /// <summary>
-        /// Marks that the area about to be loaded has been visited before, so its map intro is not
-        /// played again.
-        /// </summary>
+        // The area about to be loaded has been visited before: its map intro is not played.
         public void SetLoadingAlreadyVisitedArea()
         {
             m_loadingAlreadyVisitedArea = true;
@@ -52,54 +55,200 @@ namespace ZalviZo
             return m_loadingAlreadyVisitedArea;
         }
 
-        /// <summary>
-        /// The player chose a level on the map: it becomes the selected level and its pre-game
-        /// popup is shown.
-        /// </summary>
-        public void SelectLevel(LevelReference levelReference, bool showPreGamePopup)
+        // skipPreGamePopup: begin the round at once instead of showing the pre-game popup.
+        public void SelectLevel(LevelReference levelReference, bool skipPreGamePopup)
         {
-            throw new NotImplementedException();
+            Singleton<SelectedLevel>.Instance.Set(levelReference);
+            LevelSessionData levelSession = Singleton<SessionData>.Instance.GetCurrentLevelSessionData();
+            levelSession.StartNewLevel(levelReference.GetBoard());
+            levelSession.ClearBoostData();
+
+            if (skipPreGamePopup)
+            {
+                BeginRound();
+            }
+            else
+            {
+                Singleton<UIPopupManager>.Instance.DisplayPopup(m_preGamePopupPrefab);
+            }
         }
 
-        /// <summary>
-        /// Leaves the start screen for the map of the current area (with its intro on a first
-        /// visit).
-        /// </summary>
+        // Shows the map of the area the player's progress is in (with its intro on a first visit).
         public void TryShowMapScreen()
         {
-            throw new NotImplementedException();
+            if (Singleton<SceneTransitionManager>.Instance.IsShowing())
+            {
+                return;
+            }
+
+            AreaSessionData areaSession = Singleton<SessionData>.Instance.GetCurrentAreaSessionData();
+            string levelSet = areaSession.GetCurrentLevelSet();
+            int progress = Singleton<AreaDataManager>.Instance.GetLevelProgressForLevelSet(levelSet);
+            areaSession.SetAreaDefinitionIndex(Singleton<AreaDataManager>.Instance.GetAllAreaData(levelSet).GetAreaIndexFor(progress));
+            LoadMap();
         }
 
-        /// <summary>
-        /// Begins the round of the selected level and raises OnRoundBegin.
-        /// </summary>
+        private void LoadMap()
+        {
+            string sceneName = Singleton<SessionData>.Instance.GetCurrentAreaSessionData().GetCurrentlySelectedAreaDefinition().GetSceneName();
+            Singleton<SceneTransitionManager>.Instance.LoadScene(sceneName, HandleMapLoaded);
+        }
+
+        private void HandleMapLoaded()
+        {
+            AreaSessionData areaSession = Singleton<SessionData>.Instance.GetCurrentAreaSessionData();
+            string visitedKey = "VisitedArea_" + areaSession.GetCurrentLevelSet() + "_" + areaSession.GetAreaDefinitionIndex();
+            bool firstVisit = !m_loadingAlreadyVisitedArea && PlayerPrefsWrapper.GetInt(visitedKey) == 0;
+            m_loadingAlreadyVisitedArea = false;
+            PlayerPrefsWrapper.SetInt(visitedKey, 1);
+            PlayerPrefsWrapper.Save();
+
+            MapSequenceController sequences = Singleton<MapSequenceController>.Instance;
+            if (sequences == null)
+            {
+                return;
+            }
+
+            if (m_showLevelComplete)
+            {
+                m_showLevelComplete = false;
+                sequences.StartCoroutine(DoLevelCompleteSequence(sequences, areaSession));
+            }
+            else if (firstVisit)
+            {
+                sequences.StartCoroutine(sequences.DoMapIntroSequence());
+            }
+        }
+
+        // The last level of an area plays the outro and then shows the next area's map.
+        private IEnumerator DoLevelCompleteSequence(MapSequenceController sequences, AreaSessionData areaSession)
+        {
+            string levelSet = areaSession.GetCurrentLevelSet();
+            AllAreaData allAreaData = Singleton<AreaDataManager>.Instance.GetAllAreaData(levelSet);
+            int nextLevel = Singleton<AreaDataManager>.Instance.GetLevelProgressForLevelSet(levelSet);
+            int nextArea = areaSession.GetAreaDefinitionIndex() + 1;
+            AreaMap areaMap = FindObjectOfType<AreaMap>();
+            areaMap.PlacePlayerAvatarAtLevel(nextLevel - 1);
+
+            if (nextArea < allAreaData.GetNumAreas() && allAreaData.GetAreaIndexFor(nextLevel) == nextArea && areaMap.GetNextWorldMarker() != null)
+            {
+                yield return sequences.StartCoroutine(sequences.DoMapOutroSequence(areaMap.GetNextWorldMarker()));
+                TryShowMapScreen();
+            }
+            else
+            {
+                yield return sequences.StartCoroutine(sequences.DoLevelCompleteSequence());
+            }
+        }
+
+        // Loads the game scene, raises OnRoundBegin and sets its board up for the selected level.
         public void BeginRound()
         {
-            throw new NotImplementedException();
+            m_isRoundRunning = true;
+            m_isMainPartOfRoundOver = false;
+            Singleton<SceneTransitionManager>.Instance.LoadScene(m_gameSceneName, HandleGameSceneLoaded);
         }
 
-        /// <summary>
-        /// A continue was used: the round goes on with the extra moves.
-        /// </summary>
+        private void HandleGameSceneLoaded()
+        {
+            // Raised before the board is set up: listeners stop what an earlier round left running.
+            if (OnRoundBegin != null)
+            {
+                OnRoundBegin();
+            }
+
+            FindObjectOfType<GameBoard>().SetUp();
+        }
+
+        // The rules found the level's goals met: stars from the score, progress saved, then the map.
+        public void HandleRoundWinConditionsMet()
+        {
+            if (m_isMainPartOfRoundOver)
+            {
+                return;
+            }
+            m_isMainPartOfRoundOver = true;
+
+            LevelReference level = Singleton<SelectedLevel>.Instance.Get();
+            BoardTemplate board = level.GetBoard();
+            int score = Singleton<SessionData>.Instance.GetCurrentLevelSessionData().GetScore();
+            int stars = 0;
+            foreach (int starScore in board.m_starScores ?? new int[0])
+            {
+                if (score >= starScore)
+                {
+                    stars++;
+                }
+            }
+
+            SaveData saveData = Singleton<SaveData>.Instance;
+            int progressBefore = saveData.ProgressModel.GetNextLevelToComplete(level.GetLevelSet());
+            saveData.ProgressModel.CompleteLevel(level, Math.Min(stars, 3));
+            m_showLevelComplete = saveData.ProgressModel.GetNextLevelToComplete(level.GetLevelSet()) > progressBefore;
+            if (board.m_boardTutorial != null && board.m_boardTutorial.GetId() != null)
+            {
+                saveData.TutorialProgressModel.SetIsTutorialComplete(board.m_boardTutorial.GetId(), true);
+            }
+            saveData.SaveModels(SaveData.SaveType.SyncUpToServer, false);
+
+            if (OnRoundWinConditionsMet != null)
+            {
+                OnRoundWinConditionsMet();
+            }
+
+            StartCoroutine(ExitRoundAfterWin());
+        }
+
+        private IEnumerator ExitRoundAfterWin()
+        {
+            yield return new WaitForSeconds(m_roundWonExitDelay);
+
+            while (Singleton<UIPopupManager>.Instance.IsCurrentlyShowingPopup)
+            {
+                yield return null;
+            }
+
+            ExitRound();
+        }
+
+        // A continue was used: the round goes on with the extra moves.
         public void HandleContinueUsed()
         {
-            throw new NotImplementedException();
+            m_isMainPartOfRoundOver = false;
         }
 
-        /// <summary>
-        /// Shows the out-of-moves popup (again).
-        /// </summary>
         public void ShowOutOfMovesPopup()
         {
-            throw new NotImplementedException();
+            m_isMainPartOfRoundOver = true;
+            Singleton<UIPopupManager>.Instance.DisplayPopup(m_outOfMovesPopupPrefab);
         }
 
-        /// <summary>
-        /// Shows the level-lost popup.
-        /// </summary>
+        // The round is lost; once the popup is dismissed the player goes back to the map.
         public void ShowLevelLostPopup()
         {
-            throw new NotImplementedException();
+            m_isMainPartOfRoundOver = true;
+            Singleton<UIPopupManager>.Instance.DisplayPopup(m_levelLostPopupPrefab);
+        }
+
+        private void HandlePopupWasDismissed(UIPopUp popup)
+        {
+            if (m_isRoundRunning && popup.Data.Prefab == m_levelLostPopupPrefab)
+            {
+                ExitRound();
+            }
+        }
+
+        private void ExitRound()
+        {
+            m_isRoundRunning = false;
+            Singleton<SessionData>.Instance.GetCurrentLevelSessionData().ClearBoostData();
+
+            if (OnRoundExit != null)
+            {
+                OnRoundExit();
+            }
+
+            LoadMap();
         }
     }
 }

@@ -2,34 +2,20 @@ using Newtonsoft.Json;
 
 namespace ZalviZo
 {
-    /// <summary>
-    /// An in-app purchase offer read from JSON: the store's product, its name text and its price.
-    /// Subclasses say what a successful purchase grants.
-    /// </summary>
+    // An in-app purchase offer read from JSON; subclasses grant what was bought.
     [JsonObject(MemberSerialization.OptIn)]
     public abstract class IAPOfferType
     {
-        /// <summary>
-        /// The store's product id.
-        /// </summary>
         [JsonProperty]
         public string ProductId;
 
-        /// <summary>
-        /// Named-text key of the offer's name.
-        /// </summary>
         [JsonProperty]
         public string OfferText;
 
-        /// <summary>
-        /// The price in IAPOffers' main currency.
-        /// </summary>
         [JsonProperty]
         public double Price;
 
-        /// <summary>
-        /// The price as the store shows it, with its currency sign.
-        /// </summary>
+        // As the store shows it, with its currency sign.
         [JsonProperty]
         public string PriceString;
 
@@ -38,9 +24,6 @@ namespace ZalviZo
             return Price;
         }
 
-        /// <summary>
-        /// The store's price text, or the price with two decimals when there is none.
-        /// </summary>
         public string GetPriceString()
         {
             if (!string.IsNullOrEmpty(PriceString))
@@ -50,9 +33,6 @@ namespace ZalviZo
             return Price.ToString("0.00", System.Globalization.CultureInfo.InvariantCulture);
         }
 
-        /// <summary>
-        /// Grants what was bought, once the store has confirmed the purchase.
-        /// </summary>
         public abstract void PurchaseSuccessHandler(IAPReceiptData data);
     }
 }

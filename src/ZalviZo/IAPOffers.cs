@@ -1,43 +1,57 @@
 using System;
+using System.Collections;
 using System.Collections.Generic;
 
 namespace ZalviZo
 {
-    /// <summary>
-    /// In-app purchases through the store: buys an offer and reports how each purchase ended.
-    /// </summary>
+    // In-app purchases through the store: buys an offer and reports how each purchase ended.
     public class IAPOffers : Singleton<IAPOffers>
     {
-        /// <summary>
-        /// Fired after the store has confirmed a purchase, with the offer and the receipt.
-        /// </summary>
         public event Action<IAPOfferType, IAPReceiptData> OnSuccessfulPurchaseMade;
-
-        /// <summary>
-        /// Fired when a purchase fails; the data may hold a "reason".
-        /// </summary>
+        // The data holds the store's "reason".
         public event Action<IAPOfferType, Dictionary<string, object>> OnPurchaseFailure;
-
-        /// <summary>
-        /// Fired when the player cancels a purchase; the data may hold a "reason".
-        /// </summary>
         public event Action<IAPOfferType, Dictionary<string, object>> OnPurchaseCancelled;
 
-        /// <summary>
-        /// ISO code of the currency that the store's prices are in.
-        /// </summary>
+        // ISO code of the currency that the store's prices are in.
         public string MainCurrencyType
         {
             get { return AppStore.CurrencyCode; }
         }
 
-        /// <summary>
-        /// Buys the offer's product through the store. On success the offer grants its contents
-        /// and OnSuccessfulPurchaseMade fires; otherwise OnPurchaseFailure or OnPurchaseCancelled.
-        /// </summary>
+        // The store answers on a later frame: on success the offer grants its contents first.
         public void PurchaseItem(IAPOfferType offer)
         {
-            throw new NotImplementedException();
+            StartCoroutine(Purchase(offer));
+        }
+
+        private IEnumerator Purchase(IAPOfferType offer)
+        {
+            AppStoreRequest request = AppStore.Purchase(offer.ProductId);
+            do
+            {
+                yield return null;
+            }
+            while (!request.IsDone);
+
+            if (request.Succeeded)
+            {
+                IAPReceiptData receipt = new IAPReceiptData(request.Receipt, request.TransactionId);
+                offer.PurchaseSuccessHandler(receipt);
+                if (OnSuccessfulPurchaseMade != null)
+                {
+                    OnSuccessfulPurchaseMade(offer, receipt);
+                }
+                yield break;
+            }
+
+            DebugLog.Log("[IAPOffers] Purchase of " + offer.ProductId + " ended: " + request.Error);
+            Dictionary<string, object> data = new Dictionary<string, object>();
+            data["reason"] = request.Error;
+            Action<IAPOfferType, Dictionary<string, object>> handler = request.Cancelled ? OnPurchaseCancelled : OnPurchaseFailure;
+            if (handler != null)
+            {
+                handler(offer, data);
+            }
         }
     }
 }

@@ -4,11 +4,7 @@ using UnityEngine;
 
 namespace ZalviZo
 {
-    /// <summary>
-    /// The texts of the game in the player's language, by name ("named texts"). The table is
-    /// filled from the serialized entries and by SetNamedText. A name that is not in the table
-    /// gives the name itself (and a warning), so a missing text shows its key.
-    /// </summary>
+    // Named texts in the player's language; a missing name gives the name itself (and a warning).
     public class LanguageProvider : Singleton<LanguageProvider>
     {
         [Serializable]
@@ -26,9 +22,6 @@ namespace ZalviZo
 
         private Dictionary<string, string> m_table;
 
-        /// <summary>
-        /// The text of the name, at once (it may hold format places such as {0}).
-        /// </summary>
         public string GetNamedTextImmediate(string name)
         {
             if (name == null)

@@ -2,6 +2,7 @@
 // object, with Unity's null semantics for destroyed objects, Destroy, Instantiate and the finder,
 // ScriptableObject, and the attributes scripts put on classes and fields.
 using System;
+using System.Collections.Generic;
 
 namespace UnityEngine
 {
@@ -100,6 +101,20 @@ namespace UnityEngine
                 }
             }
             return (T)(Object)EngineHost.s_scriptables.Find(so => so is T);
+        }
+
+        // Components on active objects, in creation order.
+        public static T[] FindObjectsOfType<T>() where T : Object
+        {
+            List<T> found = new List<T>();
+            foreach (GameObject go in EngineHost.s_gameObjects.ToArray())
+            {
+                if (go.activeInHierarchy)
+                {
+                    found.AddRange(go.GetComponents<T>());
+                }
+            }
+            return found.ToArray();
         }
     }
 

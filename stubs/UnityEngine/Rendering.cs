@@ -108,6 +108,7 @@ namespace UnityEngine
 
         public Shader shader { get; set; }
         public Color color { get { return m_props.TryGetValue("_Color", out object c) ? (Color)c : Color.white; } set { m_props["_Color"] = value; } }
+        public Texture2D mainTexture { get { return m_props.TryGetValue("_MainTex", out object t) ? (Texture2D)t : null; } set { m_props["_MainTex"] = value; } }
 
         public void SetFloat(string name, float value) => m_props[name] = value;
         public void SetInt(string name, int value) => m_props[name] = (float)value;

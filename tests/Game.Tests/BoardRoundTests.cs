@@ -1,0 +1,98 @@
+using System.Linq;
+using UnityEngine;
+using Xunit;
+using ZalviZo;
+
+public class BoardRoundTests : BoardTest
+{
+    private static string Popup()
+    {
+        UIPopUp popup = UIPopupManager.Instance.CurrentPopup;
+        return popup == null ? null : popup.name.Replace("(Clone)", "");
+    }
+
+    [Fact]
+    public void BoardWithNoMoveIsShuffled()
+    {
+        string[] rows = BoardPlayTests.NoMoves;
+        Play(Template(20, rows));
+
+        Assert.True(Board.EvaluatePossibleMovesInstantExist());
+        Assert.Empty(Lines());
+        Assert.Contains(Board.GetSpaces().Cast<GameBoardSpace>(), s => s.GetPieceType().name[0] != rows[4 - s.GetY()][s.GetX()]);
+    }
+
+    [Fact]
+    public void BoardThatCannotBeShuffledIsLostAfterTheFirstMove()
+    {
+        BoardTemplate template = Template(20, "BPRYG", "YGBPR", "PRYGB", "GBPRY", "RRRBP");
+        for (int x = 0; x < 3; x++)
+        {
+            template.m_spaceLayout[x].m_isFirstPieceLocked = true;
+        }
+        Play(template);
+        Assert.True(Session.GetDidRoundEndBecauseNoValidMoves());
+        Assert.Null(Popup());
+
+        Move(3, 4, 4, 4);
+
+        Assert.Equal("LevelLostPopup", Popup());
+    }
+
+    [Fact]
+    public void ClearingTheLastSpaceToBeClearedWinsTheRound()
+    {
+        Play(Template(20, "BPRYG", "YGBPR", "PRYGB", "GBRPY", "rRGBP"));
+
+        Move(2, 1, 2, 0);
+
+        Assert.True(GameFlowCoordinator.Instance.IsMainPartOfRoundOver());
+        Assert.Equal(1, SaveData.Instance.ProgressModel.GetNextLevelToComplete("main"));
+    }
+
+    [Fact]
+    public void LastMoveWithoutWinningShowsOutOfMoves()
+    {
+        Play(Template(1, "BPRYg", "YGBPR", "PRYGB", "GBRPY", "RRGBP"));
+
+        Move(2, 1, 2, 0);
+
+        Assert.Equal("OutOfMovesPopup", Popup());
+        Assert.Equal(0, SaveData.Instance.ProgressModel.GetNextLevelToComplete("main"));
+    }
+
+    [Fact]
+    public void BombThatGoesOffLosesTheRound()
+    {
+        BoardTemplate template = Template(20, BoardPlayTests.TwoMoves);
+        template.m_spaceLayout[24].m_behaviourModifierREF = Levels.Bomb;
+        EngineHost.SetField(Levels.Bomb, "m_countdown", 2);
+        Play(template);
+
+        Move(2, 1, 2, 0);
+        Assert.Null(Popup());
+        MakeAMove();
+
+        Assert.True(Session.GetDidRoundEndBecauseBombExploded());
+        Assert.Equal("LevelLostPopup", Popup());
+    }
+
+    [Fact]
+    public void TearDownLeavesNothingAndTheNextLevelCanBeBuilt()
+    {
+        Play(Levels.Boards[0]);
+        MakeAMove();
+        Transform grid = EngineHost.GetField<Transform>(Board, "m_gridLocationNode");
+
+        Board.TearDown();
+
+        Assert.Equal(0, grid.childCount);
+        Assert.Equal(0, Board.GetPieceCreator().GetPieceNode().childCount);
+        MapScene.Install(MapScene.AreaData("main", Levels.Boards, new[] { 3 }));
+        SelectedLevel.Instance.Set(new LevelReference("main", 1));
+        Board.SetUp();
+        Settle();
+        Assert.Equal(64, grid.GetComponentsInChildren<GameBoardSpace>().Length);
+        Assert.Equal(64, Board.GetPieceCreator().GetPieceNode().childCount);
+    }
+}

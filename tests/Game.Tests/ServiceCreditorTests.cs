@@ -1,0 +1,84 @@
+using System.Collections.Generic;
+using System.Linq;
+using Parse;
+using UnityEngine;
+using Xunit;
+using static ServiceFixture;
+
+public class ServiceCreditorTests : GameTest
+{
+	private ParseUser m_player;
+
+	public ServiceCreditorTests()
+	{
+		ParseUser.CurrentUser = m_player = new ParseUser { ObjectId = "player" };
+	}
+
+	private static ParseMessage Credit(ParseUser user, string type, object value, string eligibility = null)
+	{
+		Dictionary<string, object> data = new Dictionary<string, object> { { "MessageType", type }, { "MessageValue", value }, { "MessageText", "SORRY" } };
+		return ParseServer.Add(new ParseMessage { User = user, Eligibility = eligibility, MessageData = data });
+	}
+
+	// The server creditor with its message popup's prefab, as the scene holds them.
+	private static void Creditor()
+	{
+		Boot();
+		ZalviZo.LanguageProvider.Instance.SetNamedText("SORRY", "Sorry!");
+		GameObject prefab = Child(null, "CreditMessage", false);
+		Set(prefab.AddComponent<Message>(), "m_acceptButton", Child<tk2dUIItem>(prefab, "Accept"));
+		Set(prefab.AddComponent<ServerCreditorMessageHelper>(), "m_messageText", Child<tk2dTextMesh>(prefab, "Text"),
+			"m_valueText", Child<tk2dTextMesh>(prefab, "Value"), "m_softCurrencyIcon", Child(prefab, "Beans"), "m_hardCurrencyIcon", Child(prefab, "Gems"));
+		Add<ServerCreditor>("ServerCreditor", "m_messagePrefab", prefab);
+		Step(3);
+	}
+
+	private static GameObject Shown(string child)
+	{
+		Message message = Object.FindObjectOfType<Message>();
+		return message == null ? null : message.transform.Find(child).gameObject;
+	}
+
+	private static void Refresh()
+	{
+		ParseMessageManager.Instance.RefreshMessages();
+		Step(3);
+	}
+
+	[Fact]
+	public void AcceptingACreditAwardsItAndDismissesTheServerMessage()
+	{
+		Credit(m_player, "MESSAGE_GIVE_HARD_CURRENCY", -50);
+		Creditor();
+		Assert.Equal("Sorry! 50", Shown("Text").GetComponent<tk2dTextMesh>().text + " " + Shown("Value").GetComponent<tk2dTextMesh>().text);
+		Assert.True(Shown("Gems").activeSelf && !Shown("Beans").activeSelf);
+
+		Shown("Accept").GetComponent<tk2dUIItem>().SimulateClick();
+		Step(15);
+		Assert.Equal(50, CurrencyManager.Instance.GetCurrencyOwned(PurchaseCurrency.HardCurrency));
+		Assert.Equal("AcceptedServerCreditorMessage", AmplitudeAnalytics.Instance.Events.Last().Name);
+		Assert.True(new ParseQuery<ParseMessage>().FindAsync().Result.Single().Dismissed);
+		Assert.Empty(ParseMessageManager.Instance.AllMessages);
+		Refresh();
+		Assert.Null(Shown("Accept"));
+	}
+
+	[Fact]
+	public void OnlyCompleteEligibleCreditsOfThePlayerShowAndWithdrawnOnesClose()
+	{
+		Credit(m_player, "MESSAGE_GIVE_SOFT_CURRENCY", 20.5);
+		Credit(m_player, "MESSAGE_GIVE_LIVES", 20);
+		Credit(m_player, "MESSAGE_GIVE_SOFT_CURRENCY", 20, "[{Type:'Never'}]");
+		Credit(new ParseUser { ObjectId = "other" }, "MESSAGE_GIVE_SOFT_CURRENCY", 20);
+		Creditor();
+		Assert.Null(Shown("Accept"));
+
+		ParseMessage credit = Credit(m_player, "MESSAGE_GIVE_SOFT_CURRENCY", 20, "[{Type:'Always'}]");
+		Refresh();
+		Assert.True(Shown("Beans").activeSelf);
+		credit.Dismissed = true;
+		credit.SaveAsync();
+		Refresh();
+		Assert.False(UIPopupManager.Instance.IsCurrentlyShowingPopup);
+	}
+}

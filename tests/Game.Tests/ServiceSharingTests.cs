@@ -1,0 +1,54 @@
+using System.IO;
+using System.Linq;
+using Facebook.Unity;
+using UnityEngine;
+using Xunit;
+using ZalviZo;
+using static ServiceFixture;
+
+public class ServiceSharingTests : GameTest
+{
+	private static SocialSharer Sharer(Texture2D picture)
+	{
+		Boot();
+		Add<FunnyPictureLogoCompositer>("Compositer", "m_logo", Child(null, "Logo", false), "m_funnyPicture", picture);
+		SocialSharer sharer = Add<SocialSharer>("Sharer");
+		Step();
+		return sharer;
+	}
+
+	private static bool? Share(SocialSharer sharer, bool native)
+	{
+		bool? result = null;
+		sharer.StartCoroutine(sharer.ShareImageCoroutine("Look!", native, r => result = r));
+		Step(2);
+		return result;
+	}
+
+	[Fact]
+	public void NativeShareWritesSharesAndDeletesIt()
+	{
+		Assert.True(Share(Sharer(new Texture2D(4, 3, TextureFormat.RGB24, false)), true));
+		EtceteraAndroid.Share share = Assert.Single(EtceteraAndroid.Shares);
+		Assert.Equal(Application.persistentDataPath + "/TempFunnyPicture.png", share.Path);
+		Assert.True(share.Caption == "Look!" && share.FileExisted && !File.Exists(share.Path));
+	}
+
+	[Fact]
+	public void NoPictureOrNoFacebookLogInIsFalse()
+	{
+		SocialSharer sharer = Sharer(null);
+		Assert.False(Share(sharer, true));
+		Assert.Empty(EtceteraAndroid.Shares);
+
+		EngineHost.SetField(FunnyPictureLogoCompositer.Instance, "m_funnyPicture", new Texture2D(4, 3, TextureFormat.RGB24, false));
+		Assert.False(Share(sharer, false));
+		Assert.Contains("LogInWithPublishPermissions", FB.Calls);
+		Assert.DoesNotContain("API POST me/photos", FB.Calls);
+		Assert.False(FacebookManager.Instance.IsLoggingIn());
+
+		// The post itself (made only when logged in) fails while the player is not.
+		FacebookAPIWaiter post = new FacebookAPIWaiter("me/photos", new WWWForm());
+		Assert.True(post.IsDone() && !post.WasSuccess() && FB.Calls.Last() == "API POST me/photos");
+	}
+}
