@@ -55,7 +55,11 @@ public static class MapScene
 			tk2dUIItem start = Button(root, "Start");
 			Set(screen, "m_startButton", start);
 			Set(screen, "m_startButtonsToShow", new[] { start.gameObject });
-			Set(screen, "m_dailyRewardPopup", Dismissable(Prefabs(root), "DailyRewardPopup", "Claim"));
+			GameObject daily = Child(Prefabs(root), "DailyRewardPopup");
+			DailyRewardPopup reward = daily.AddComponent<DailyRewardPopup>();
+			Set(reward, "m_claimButton", Button(daily, "Claim"));
+			Set(reward, "m_reward", new PlayerReward { m_rewardType = PlayerRewardType.SoftCurrency, m_rewardValue = 100 });
+			Set(screen, "m_dailyRewardPopup", daily);
 			root.SetActive(true);
 		}
 		else if (sceneName == "Game")

@@ -27,7 +27,7 @@ public static class Program
         s_logShown = 0;
         Boot.Build();
         LevelSet levels = LevelSet.Build();
-        MapScene.Install(MapScene.AreaData("Main", levels.Boards, new[] { levels.Boards.Length }));
+        MapScene.Install(MapScene.AreaData("main", levels.Boards, new[] { levels.Boards.Length }));
         MapScene.Configure();
         SceneManager.LoadScene("Start");
         EngineHost.Step(FrameTime);
@@ -155,11 +155,11 @@ public static class Program
 
     // What the screen shows: the scene, the popup on top, the map's levels, the board, the texts
     // and what can be tapped.
-    public static string Show()
+    private static string Show()
     {
         StringBuilder s = new StringBuilder();
         s.Append("== ").Append(SceneManager.GetActiveScene().name);
-        Object popup = UIPopupManager.Instance == null ? null : EngineHost.GetField<Object>(UIPopupManager.Instance, "m_currentPopup");
+        Object popup = UIPopupManager.Instance == null ? null : UIPopupManager.Instance.CurrentPopup;
         if (popup != null)
         {
             s.Append(" | popup: ").Append(popup.name.Replace("(Clone)", ""));
@@ -177,19 +177,14 @@ public static class Program
             s.AppendLine("score " + level.GetScore() + "  moves left " + level.GetMovesLeft());
             for (int y = board.GetHeight() - 1; y >= 0; y--)
             {
-                s.Append(y.ToString().PadLeft(2)).Append(' ');
+                string row = y.ToString().PadLeft(2) + " ";
                 for (int x = 0; x < board.GetWidth(); x++)
                 {
-                    s.Append(' ').Append(Cell(board.Get(x, y)));
+                    row += " " + Cell(board.Get(x, y));
                 }
-                s.AppendLine();
+                s.AppendLine(row.TrimEnd());
             }
-            s.Append("   ");
-            for (int x = 0; x < board.GetWidth(); x++)
-            {
-                s.Append(' ').Append(x).Append(' ');
-            }
-            s.AppendLine();
+            s.AppendLine("   " + string.Concat(Enumerable.Range(0, board.GetWidth()).Select(x => " " + x + " ")).TrimEnd());
         }
         List<string> texts = Object.FindObjectsOfType<tk2dTextMesh>().Where(t => !string.IsNullOrEmpty(t.text) && !InLevelNode(t.transform)).Select(t => t.name + " \"" + t.text + "\"").ToList();
         if (texts.Count > 0)
@@ -217,8 +212,8 @@ public static class Program
         return (node.GetLevelIndex() + 1) + " " + state + new string('*', stars) + " (tap " + node.name + ")";
     }
 
-    // A piece is its colour's initial (lower case when it carries a special modification); a space
-    // still to be cleared is marked with *, a hole is blank.
+    // A piece is its colour's initial (lower case when it carries a special modification), then its
+    // bomb's countdown, ! for another behaviour, or * on a space still to be cleared; a hole is blank.
     private static string Cell(GameBoardSpace space)
     {
         if (space == null || space.GetSpaceType() == null)
@@ -230,6 +225,11 @@ public static class Program
         if (piece == null || piece.GetPieceType() == null)
         {
             return "." + mark;
+        }
+        BehaviourModification behaviour = piece.GetBehaviourModification();
+        if (behaviour != null)
+        {
+            mark = behaviour.GetCountdown() > 0 ? Math.Clamp(EngineHost.GetField<int>(piece, "m_bombCountdown"), 0, 9).ToString() : "!";
         }
         char letter = piece.GetPieceType().name.FirstOrDefault(char.IsLetter);
         return (space.GetPieceModification() != null ? char.ToLowerInvariant(letter) : char.ToUpperInvariant(letter)) + mark;

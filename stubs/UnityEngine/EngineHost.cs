@@ -325,7 +325,7 @@ namespace UnityEngine
         {
             c.m_destroyed = true;
             MonoBehaviour b = c as MonoBehaviour;
-            if (b != null)
+            if ((object)b != null)
             {
                 s_behaviours.Remove(b);
                 CoroutineRunner.StopWhere(r => r.m_owner == b);

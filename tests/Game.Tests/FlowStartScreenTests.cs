@@ -29,6 +29,8 @@ public class FlowStartScreenTests : GameTest
 
 		FlowFixture.Tap("Claim");
 		FlowFixture.Step(3);
+		Assert.Equal(DateTime.Now.Date, SaveData.Instance.ProgressModel.DailyRewardLastClaimedDate.ToLocalTime().Date);
+		Assert.Equal(100, CurrencyManager.Instance.GetCurrencyOwned(PurchaseCurrency.SoftCurrency));
 		Assert.Equal("MAP_BGM_INITIAL_LOAD", WingroveRoot.Instance.PostedEvents[0]);
 		Assert.Equal("Area1", SceneManager.GetActiveScene().name);
 		Assert.NotNull(FlowFixture.Node(2));
