@@ -33,7 +33,7 @@ public static class BoardScene
             "m_combinationData", levels.Combinations, "m_matchConsequences", levels.Consequences, "m_searchTools", Add<SearchTools>(go, "m_gameBoard", board),
             "m_scoreCalculator", Add<ScoreCalculator>(go, "m_scoringData", levels.Scoring), "m_digger", go.AddComponent<Digger>(),
             "m_gameScreen", Add<GameScreen>(go, "m_movesText", Child(root, "MovesCounter").AddComponent<tk2dTextMesh>(), "m_scoreText", Child(root, "ScoreCounter").AddComponent<tk2dTextMesh>()),
-            "m_boardSpeechTriggers", go.AddComponent<BoardSpeechTriggers>(), "m_boosts", new InGameBoost[0], "m_avoidOffsets", new GameBoard.Offset[0]);
+            "m_boardSpeechTriggers", go.AddComponent<BoardSpeechTriggers>(), "m_boosts", new InGameBoost[0]);
         TutorialScene.Build(root.GetComponent<BoardTutorialRunner>(), null, new InGameBoost[0]);
         root.SetActive(true);
         return board;

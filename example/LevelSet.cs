@@ -14,7 +14,6 @@ public class LevelSet
     public PieceType[] Colours;
     // A blocker, gone after a match beside it.
     public PieceType Crate;
-    public SpaceType Plain, Uncleared;
     public PieceModification LineHorizontal, LineVertical, Area, AllOfType;
     public BehaviourModification Bomb;
     public MatchConsequence[] Consequences;
@@ -22,6 +21,7 @@ public class LevelSet
     public ScoringData Scoring;
     public BoardTemplate[] Boards;
 
+    private SpaceType m_plain, m_uncleared;
     private List<ScriptableObject> m_assets = new List<ScriptableObject>();
 
     public static LevelSet Build()
@@ -38,8 +38,8 @@ public class LevelSet
     {
         Colours = new[] { "Red", "Yellow", "Green", "Blue", "Purple" }.Select(n => Make<PieceType>(n, "m_effectColor", Enum.Parse(typeof(BoardEffects.EffectColor), n))).ToArray();
         Crate = Make<PieceType>("Crate", "m_userMoveable", false, "m_matchable", false);
-        Plain = Make<SpaceType>("Plain");
-        Uncleared = Make<SpaceType>("Uncleared", "m_countsAsUncleared", true, "m_changeToTypeREF", new SpaceTypeReference(Plain), "m_effectType", Effect.SpaceChanged);
+        m_plain = Make<SpaceType>("Plain");
+        m_uncleared = Make<SpaceType>("Uncleared", "m_countsAsUncleared", true, "m_changeToTypeREF", new SpaceTypeReference(m_plain), "m_effectType", Effect.SpaceChanged);
         LineHorizontal = Modification("LineHorizontal", Score.LineSpecialBase);
         LineVertical = Modification("LineVertical", Score.LineSpecialBase);
         Area = Modification("Area", Score.AreaSpecialBase);
@@ -59,7 +59,7 @@ public class LevelSet
             Combination("AreaArea", Style.Area, 2, Area, Area),
             Combination("AllOfTypePiece", Style.AllOfType, 1, AllOfType, null),
         };
-        int[] points = { 0, 50, 40, 20, 60, 120, 200, 150, 60, 20, 80, 20, 100, 20, 30, 500 };
+        int[] points = { 0, 50, 40, 20, 60, 120, 200, 150, 60, 20, 80, 20, 100, 20, 30 };
         Scoring = Make<ScoringData>("Scoring", "m_scores", points.Select((p, i) => new ScoringData.ScoreEntry { m_scoreType = (Score)i, m_score = p }).ToArray());
 
         string row = "........", u = "..uuuu..";
@@ -82,7 +82,7 @@ public class LevelSet
         {
             char c = rows[board.m_height - 1 - i / board.m_width][i % board.m_width];
             BoardTemplate.SetUpSpace space = board.m_spaceLayout[i] = new BoardTemplate.SetUpSpace();
-            space.m_typeREF = c == '#' ? null : char.IsLower(c) ? Uncleared : Plain;
+            space.m_typeREF = c == '#' ? null : char.IsLower(c) ? m_uncleared : m_plain;
             int colour = "RYGBP".IndexOf(char.ToUpper(c));
             space.m_filledWithPieceREF = colour >= 0 ? Colours[colour] : c == 'X' ? Crate : null;
         }

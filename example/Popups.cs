@@ -1,7 +1,7 @@
 using UnityEngine;
 using ZalviZo;
 
-// The flow's popup prefabs (each with its UIPopUp), kept for the whole run, and the builders' helpers.
+// The flow's popup prefabs, kept for the whole run, and the builders' helpers.
 public static class Popups
 {
 	public static void Build(GameObject boot)
@@ -25,7 +25,6 @@ public static class Popups
 	private static GameObject PreGame(GameObject holder)
 	{
 		GameObject popup = Child(holder, "PreGamePopup");
-		popup.AddComponent<UIPopUp>();
 		PreGamePopup preGame = popup.AddComponent<PreGamePopup>();
 		Set(preGame, "m_playButton", Button(popup, "Play"));
 		Set(preGame, "m_closeButton", Button(popup, "Close"));
@@ -36,7 +35,6 @@ public static class Popups
 	private static GameObject OutOfMoves(GameObject holder)
 	{
 		GameObject popup = Child(holder, "OutOfMovesPopup");
-		popup.AddComponent<UIPopUp>();
 		OutOfMovesPopup outOfMoves = popup.AddComponent<OutOfMovesPopup>();
 		Set(outOfMoves, "m_fxPrefab", Child(holder, "MovesFX"));
 		Set(outOfMoves, "m_giveUpButton", Button(popup, "GiveUp"));

@@ -1,6 +1,7 @@
 using System;
 using System.Reflection;
 using UnityEngine;
+using static Popups;
 
 // The tutorial's part of the game scene, set on the runner: character, text and Continue button,
 // finger pointers, camera switcher, HUD hooks (the boost buttons, by BoostType name).
@@ -8,37 +9,37 @@ public static class TutorialScene
 {
     public static void Build(BoardTutorialRunner runner, tk2dCamera camera, InGameBoost[] boosts)
     {
-        GameObject layer = Child("TutorialsEnabled", runner.gameObject);
+        GameObject layer = Child(runner.gameObject, "TutorialsEnabled");
         layer.SetActive(false);
-        GameObject character = Child("Character", layer);
-        GameObject continueButton = Child("Continue", layer);
+        GameObject character = Child(layer, "Character");
+        GameObject continueButton = Child(layer, "Continue");
         character.SetActive(false);
         continueButton.SetActive(false);
-        CharacterDisplayController display = Child("CharacterDisplay", layer).AddComponent<CharacterDisplayController>();
-        EngineHost.SetField(display, "m_character", character);
-        EngineHost.SetField(display, "m_text", Child("Text", character).AddComponent<tk2dTextMesh>());
-        EngineHost.SetField(display, "m_continueButton", continueButton);
-        EngineHost.SetField(display, "m_landscapePositions", new[] { -Vector3.right, Vector3.zero, Vector3.right });
-        EngineHost.SetField(display, "m_portraitPositions", new[] { Vector3.down, Vector3.zero, Vector3.up });
+        CharacterDisplayController display = Child(layer, "CharacterDisplay").AddComponent<CharacterDisplayController>();
+        Set(display, "m_character", character);
+        Set(display, "m_text", Child(character, "Text").AddComponent<tk2dTextMesh>());
+        Set(display, "m_continueButton", continueButton);
+        Set(display, "m_landscapePositions", new[] { -Vector3.right, Vector3.zero, Vector3.right });
+        Set(display, "m_portraitPositions", new[] { Vector3.down, Vector3.zero, Vector3.up });
 
-        GameObject switcherObject = Child("CameraSwitcher", runner.gameObject);
+        GameObject switcherObject = Child(runner.gameObject, "CameraSwitcher");
         switcherObject.SetActive(false);
         CameraSwitcher switcher = switcherObject.AddComponent<CameraSwitcher>();
-        EngineHost.SetField(switcher, "m_2dCamera", camera ?? Child("Camera", runner.gameObject).AddComponent<tk2dCamera>());
+        Set(switcher, "m_2dCamera", camera ?? Child(runner.gameObject, "Camera").AddComponent<tk2dCamera>());
         Type zoomSetting = typeof(CameraSwitcher).GetNestedType("ZoomSetting", BindingFlags.NonPublic);
-        EngineHost.SetField(switcher, "m_zoomSettings", Array.CreateInstance(zoomSetting, 0));
+        Set(switcher, "m_zoomSettings", Array.CreateInstance(zoomSetting, 0));
         switcherObject.SetActive(true);
 
-        HighlightableUI highlight = Child("HighlightableUI", runner.gameObject).AddComponent<HighlightableUI>();
-        EngineHost.SetField(highlight, "m_hookNames", Array.ConvertAll(boosts, b => b.GetBoostData().GetBoostType().ToString()));
-        EngineHost.SetField(highlight, "m_hookedElements", Array.ConvertAll(boosts, b => b.gameObject));
+        HighlightableUI highlight = Child(runner.gameObject, "HighlightableUI").AddComponent<HighlightableUI>();
+        Set(highlight, "m_hookNames", Array.ConvertAll(boosts, b => b.GetBoostData().GetBoostType().ToString()));
+        Set(highlight, "m_hookedElements", Array.ConvertAll(boosts, b => b.gameObject));
 
-        EngineHost.SetField(runner, "m_tutorialCharacter", display);
-        EngineHost.SetField(runner, "m_cameraSwitcher", switcher);
-        EngineHost.SetField(runner, "m_boardFingerPointer", Pointer("BoardFinger", layer));
-        EngineHost.SetField(runner, "m_uiFingerPointer", Pointer("UIFinger", layer));
-        EngineHost.SetField(runner, "m_continueButton", continueButton.AddComponent<tk2dUIItem>());
-        EngineHost.SetField(runner, "m_tutorialsEnabledHierarchy", layer);
+        Set(runner, "m_tutorialCharacter", display);
+        Set(runner, "m_cameraSwitcher", switcher);
+        Set(runner, "m_boardFingerPointer", Pointer("BoardFinger", layer));
+        Set(runner, "m_uiFingerPointer", Pointer("UIFinger", layer));
+        Set(runner, "m_continueButton", continueButton.AddComponent<tk2dUIItem>());
+        Set(runner, "m_tutorialsEnabledHierarchy", layer);
     }
 
     // A step with what Unity gives an asset's unset fields (empty references, texts and reward).
@@ -62,17 +63,11 @@ public static class TutorialScene
         return tutorial;
     }
 
-    private static GameObject Child(string name, GameObject parent)
-    {
-        GameObject go = new GameObject(name);
-        go.transform.SetParent(parent.transform);
-        return go;
-    }
-
     private static FingerPointer Pointer(string name, GameObject layer)
     {
-        GameObject go = Child(name, layer);
-        EngineHost.SetField(go.AddComponent<FingerPointer>(), "m_touchArea", go.AddComponent<tk2dUIItem>());
-        return go.GetComponent<FingerPointer>();
+        GameObject go = Child(layer, name);
+        FingerPointer pointer = go.AddComponent<FingerPointer>();
+        Set(pointer, "m_touchArea", go.AddComponent<tk2dUIItem>());
+        return pointer;
     }
 }

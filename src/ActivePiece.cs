@@ -143,11 +143,13 @@ public class ActivePiece : MonoBehaviour
 
     public bool IsSwappable()
     {
-        if (m_pieceType == null || !m_pieceType.IsUserMoveable() || m_damageDestroyed)
-        {
-            return false;
-        }
-        return m_behaviourModification == null || !m_behaviourModification.LocksPiece();
+        return !m_damageDestroyed && !IsHeldInPlace();
+    }
+
+    // Stays where it is: not user moveable, or locked by its behaviour.
+    public bool IsHeldInPlace()
+    {
+        return m_pieceType == null || !m_pieceType.IsUserMoveable() || (m_behaviourModification != null && m_behaviourModification.LocksPiece());
     }
 
     public bool MatchesCurrently(ActivePiece other)

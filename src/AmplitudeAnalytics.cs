@@ -7,17 +7,17 @@ public class AmplitudeAnalytics : Singleton<AmplitudeAnalytics>
     public class RecordedEvent
     {
         public string Name { get; private set; }
-        public object[] Arguments { get; private set; }
+        private readonly object[] m_arguments;
 
         public RecordedEvent(string name, object[] arguments)
         {
             Name = name;
-            Arguments = arguments;
+            m_arguments = arguments;
         }
 
         public override string ToString()
         {
-            return Name + "(" + string.Join(", ", Arguments.Select(a => a == null ? "null" : a.ToString()).ToArray()) + ")";
+            return Name + "(" + string.Join(", ", m_arguments.Select(a => a == null ? "null" : a.ToString()).ToArray()) + ")";
         }
     }
 
@@ -26,11 +26,6 @@ public class AmplitudeAnalytics : Singleton<AmplitudeAnalytics>
     public IList<RecordedEvent> Events
     {
         get { return m_events.AsReadOnly(); }
-    }
-
-    public void ClearEvents()
-    {
-        m_events.Clear();
     }
 
     private void Record(string name, params object[] arguments)

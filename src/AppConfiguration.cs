@@ -19,65 +19,41 @@ public class AppConfiguration : Singleton<AppConfiguration>
 
     public void SetConfiguration(IDictionary<string, object> values)
     {
-        m_values = values != null ? new Dictionary<string, object>(values) : new Dictionary<string, object>();
+        m_values = new Dictionary<string, object>(values);
         m_initialised = true;
     }
 
     // Numbers are converted and text parsed; null when the value is not a number.
     public int? GetConfigurationInteger(string key)
     {
-        object value;
-        if (!m_values.TryGetValue(key, out value) || value == null)
+        object value = GetValue(key);
+        if (value == null || value is bool)
         {
             return null;
         }
 
-        if (value is string)
+        try
         {
-            int parsed;
-            if (int.TryParse((string)value, NumberStyles.Integer, CultureInfo.InvariantCulture, out parsed))
-            {
-                return parsed;
-            }
+            return Convert.ToInt32(value, CultureInfo.InvariantCulture);
+        }
+        catch (Exception)
+        {
             return null;
         }
-
-        if (value is IConvertible && !(value is bool))
-        {
-            try
-            {
-                return Convert.ToInt32(value, CultureInfo.InvariantCulture);
-            }
-            catch (Exception)
-            {
-                return null;
-            }
-        }
-
-        return null;
     }
 
     // Text "true"/"false" is parsed; null when the value is not a bool.
     public bool? GetConfigurationBool(string key)
     {
-        object value;
-        if (!m_values.TryGetValue(key, out value) || value == null)
-        {
-            return null;
-        }
-
+        object value = GetValue(key);
+        bool parsed;
         if (value is bool)
         {
             return (bool)value;
         }
-
-        if (value is string)
+        if (value is string && bool.TryParse((string)value, out parsed))
         {
-            bool parsed;
-            if (bool.TryParse((string)value, out parsed))
-            {
-                return parsed;
-            }
+            return parsed;
         }
 
         return null;
@@ -85,17 +61,14 @@ public class AppConfiguration : Singleton<AppConfiguration>
 
     public string GetConfigurationString(string key)
     {
+        object value = GetValue(key);
+        return value != null ? Convert.ToString(value, CultureInfo.InvariantCulture) : null;
+    }
+
+    private object GetValue(string key)
+    {
         object value;
-        if (!m_values.TryGetValue(key, out value) || value == null)
-        {
-            return null;
-        }
-
-        if (value is IFormattable)
-        {
-            return ((IFormattable)value).ToString(null, CultureInfo.InvariantCulture);
-        }
-
-        return value.ToString();
+        m_values.TryGetValue(key, out value);
+        return value;
     }
 }

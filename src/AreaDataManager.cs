@@ -1,3 +1,4 @@
+using System;
 using UnityEngine;
 
 // The area data of every level set; the first entry is the default set.
@@ -11,18 +12,7 @@ public class AreaDataManager : Singleton<AreaDataManager>
     {
         string resolvedLevelSet = LevelReference.ResolveLevelSet(levelSet);
 
-        if (m_allAreaData != null)
-        {
-            foreach (AllAreaData allAreaData in m_allAreaData)
-            {
-                if (allAreaData != null && allAreaData.GetLevelSetReference() == resolvedLevelSet)
-                {
-                    return allAreaData;
-                }
-            }
-        }
-
-        return null;
+        return m_allAreaData != null ? Array.Find(m_allAreaData, allAreaData => allAreaData.GetLevelSetReference() == resolvedLevelSet) : null;
     }
 
     public int GetLevelProgressForLevelSet(string levelSet)
@@ -32,11 +22,6 @@ public class AreaDataManager : Singleton<AreaDataManager>
 
     public string GetDefaultLevelSet()
     {
-        if (m_allAreaData != null && m_allAreaData.Length > 0 && m_allAreaData[0] != null)
-        {
-            return m_allAreaData[0].GetLevelSetReference();
-        }
-
-        return null;
+        return m_allAreaData != null && m_allAreaData.Length > 0 ? m_allAreaData[0].GetLevelSetReference() : null;
     }
 }

@@ -56,7 +56,7 @@ public class AreaMap : MonoBehaviour
     }
 
     // The global index of the area's first level in the current level set.
-    public int GetFirstLevelIndex()
+    private int GetFirstLevelIndex()
     {
         AreaSessionData areaSessionData = Singleton<SessionData>.Instance.GetCurrentAreaSessionData();
         AllAreaData allAreaData = Singleton<AreaDataManager>.Instance.GetAllAreaData(areaSessionData.GetCurrentLevelSet());
@@ -94,7 +94,7 @@ public class AreaMap : MonoBehaviour
     {
         foreach (LevelNode levelNode in m_levelNodes)
         {
-            if (levelNode != null && levelNode.GetLevelIndex() == levelIndex)
+            if (levelNode.GetLevelIndex() == levelIndex)
             {
                 return levelNode;
             }
@@ -108,7 +108,7 @@ public class AreaMap : MonoBehaviour
     {
         foreach (LevelNode levelNode in m_levelNodes)
         {
-            if (levelNode == null || (excludedNodes != null && excludedNodes.Contains(levelNode)))
+            if (excludedNodes != null && excludedNodes.Contains(levelNode))
             {
                 continue;
             }
@@ -138,7 +138,7 @@ public class AreaMap : MonoBehaviour
         int levelsDone = Singleton<AreaDataManager>.Instance.GetLevelProgressForLevelSet(null) - GetFirstLevelIndex();
         SetDarkness(m_maxDarkness * (1f - Mathf.Clamp01((float)levelsDone / m_levelNodeMarkers.Length)));
 
-        List<PlayerStatusModel> friends = Singleton<FriendData>.Instance != null ? Singleton<FriendData>.Instance.GetAllFriends() : null;
+        List<PlayerStatusModel> friends = Singleton<FriendData>.Instance.GetAllFriends();
         foreach (LevelNode levelNode in m_levelNodes)
         {
             levelNode.ClearFriends();

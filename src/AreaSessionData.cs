@@ -38,7 +38,6 @@ public class AreaSessionData
 
     public bool GetIsEventArea()
     {
-        AreaDefinition areaDefinition = GetCurrentlySelectedAreaDefinition();
-        return areaDefinition != null && areaDefinition.GetIsEventArea();
+        return GetCurrentlySelectedAreaDefinition().GetIsEventArea();
     }
 }

@@ -12,15 +12,11 @@ using ZalviZo;
 // withdrawn, file cached; the highest FileVersion wins.
 public class AssetVersionCatalogue : Singleton<AssetVersionCatalogue>
 {
-	public delegate bool AssetReceivedCallback(DownloadableAsset asset);
-
-	public delegate void AssetFailedCallback(DownloadableAsset asset);
-
 	private class Registration
 	{
 		public string m_fileIdentifier;
-		public AssetReceivedCallback m_onReceived;
-		public AssetFailedCallback m_onFailed;
+		public Func<DownloadableAsset, bool> m_onReceived;
+		public Action<DownloadableAsset> m_onFailed;
 		public bool m_hasReceived;
 		public int m_receivedFileVersion;
 	}
@@ -59,7 +55,7 @@ public class AssetVersionCatalogue : Singleton<AssetVersionCatalogue>
 		}
 	}
 
-	public void RequestRefresh()
+	private void RequestRefresh()
 	{
 		if(!m_isRefreshing)
 		{
@@ -68,14 +64,8 @@ public class AssetVersionCatalogue : Singleton<AssetVersionCatalogue>
 	}
 
 	// onReceived hears the current record now and each newer one; one it does not handle goes to onFailed.
-	public void RegisterForAsset(string fileIdentifier, AssetReceivedCallback onReceived, AssetFailedCallback onFailed = null)
+	public void RegisterForAsset(string fileIdentifier, Func<DownloadableAsset, bool> onReceived, Action<DownloadableAsset> onFailed = null)
 	{
-		if(string.IsNullOrEmpty(fileIdentifier) || onReceived == null)
-		{
-			DebugLog.LogError("[AssetVersionCatalogue] RegisterForAsset needs a file identifier and a callback");
-			return;
-		}
-
 		Initialise();
 
 		Registration registration = new Registration();
@@ -112,7 +102,7 @@ public class AssetVersionCatalogue : Singleton<AssetVersionCatalogue>
 
 		LoadedBundle loadedBundle = new LoadedBundle();
 		loadedBundle.m_name = bundleName;
-		loadedBundle.m_contents = contents ?? new UnityEngine.Object[0];
+		loadedBundle.m_contents = contents;
 		m_loadedBundles.Add(loadedBundle);
 
 		DebugLog.Log("[AssetVersionCatalogue] Loaded asset bundle " + bundleName + " with " + loadedBundle.m_contents.Length + " objects");
@@ -169,12 +159,7 @@ public class AssetVersionCatalogue : Singleton<AssetVersionCatalogue>
 			if(FileSystem.Provider.Exists(cachePath, FileSystem.FileType.FileCacheHighImportance))
 			{
 				string json = FileSystem.Provider.ReadAllText(cachePath, FileSystem.FileType.FileCacheHighImportance);
-				List<DownloadableAsset> cached = JsonConvert.DeserializeObject<List<DownloadableAsset>>(json);
-				if(cached != null)
-				{
-					m_records = cached;
-					m_records.RemoveAll(record => record == null);
-				}
+				m_records = JsonConvert.DeserializeObject<List<DownloadableAsset>>(json);
 			}
 		}
 		catch(Exception e)
@@ -190,38 +175,21 @@ public class AssetVersionCatalogue : Singleton<AssetVersionCatalogue>
 		m_isRefreshing = true;
 		Initialise();
 
-		Task<IEnumerable<DownloadableAsset>> task = null;
-		try
-		{
-			task = new ParseQuery<DownloadableAsset>().FindAsync();
-		}
-		catch(Exception e)
-		{
-			DebugLog.LogWarning("[AssetVersionCatalogue] Could not start the catalogue query: " + e.Message);
-		}
-
-		while(task != null && !task.IsCompleted)
+		Task<IEnumerable<DownloadableAsset>> task = new ParseQuery<DownloadableAsset>().FindAsync();
+		while(!task.IsCompleted)
 		{
 			yield return null;
 		}
 
 		m_isRefreshing = false;
 
-		if(task == null || task.IsFaulted || task.IsCanceled || task.Result == null)
+		if(task.IsFaulted || task.IsCanceled)
 		{
 			DebugLog.LogWarning("[AssetVersionCatalogue] Fetching the catalogue failed, keeping " + m_records.Count + " known records");
 			yield break;
 		}
 
-		List<DownloadableAsset> records = new List<DownloadableAsset>();
-		foreach(DownloadableAsset record in task.Result)
-		{
-			if(record != null)
-			{
-				records.Add(record);
-			}
-		}
-
+		List<DownloadableAsset> records = new List<DownloadableAsset>(task.Result);
 		DebugLog.Log("[AssetVersionCatalogue] Fetched " + records.Count + " records");
 		SetRecords(records);
 	}
@@ -291,20 +259,8 @@ public class AssetVersionCatalogue : Singleton<AssetVersionCatalogue>
 
 	private bool IsUsable(DownloadableAsset record)
 	{
-		if(record.HasBeenWithdrawn() || !record.IsValidForCurrentDate())
-		{
-			return false;
-		}
-		if(VersionNumber.Instance == null)
-		{
-			DebugLog.LogWarning("[AssetVersionCatalogue] No VersionNumber, so no record supports this version");
-			return false;
-		}
-		if(!record.SupportsCurrentVersion())
-		{
-			return false;
-		}
-		return FileSystem.Provider.Exists(record.GetPath(), FileSystem.FileType.FileCacheHighImportance);
+		return !record.HasBeenWithdrawn() && record.IsValidForCurrentDate() && record.SupportsCurrentVersion()
+			&& FileSystem.Provider.Exists(record.GetPath(), FileSystem.FileType.FileCacheHighImportance);
 	}
 
 	private Dictionary<string, int> GetCurrentFileVersions()

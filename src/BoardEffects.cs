@@ -22,8 +22,6 @@ public class BoardEffects : Singleton<BoardEffects>
         LineVertical,
         Area,
         AllOfType,
-        PieceCreated,
-        PieceUpgraded,
         SpaceChanged,
         SpecialCombination,
     }
@@ -47,11 +45,7 @@ public class BoardEffects : Singleton<BoardEffects>
     public GameObject DoEffect(EffectType effectType, Transform origin, EffectColor effectColor)
     {
         EffectSetup setup = GetSetup(effectType);
-        if (setup == null)
-        {
-            return null;
-        }
-        return DoEffect(effectType, origin, null, effectColor, EffectHelper.GameLayerType.GameLayer, setup.m_time);
+        return setup == null ? null : DoEffect(effectType, origin, null, effectColor, EffectHelper.GameLayerType.GameLayer, setup.m_time);
     }
 
     // Shows the effect from origin towards target (null: on origin) on the layer given, for time
@@ -59,23 +53,14 @@ public class BoardEffects : Singleton<BoardEffects>
     public GameObject DoEffect(EffectType effectType, Transform origin, Transform target, EffectColor effectColor, EffectHelper.GameLayerType layer, float time)
     {
         EffectSetup setup = GetSetup(effectType);
-        if (setup == null || setup.m_prefab == null || EffectHelper.Instance == null)
-        {
-            return null;
-        }
-        return EffectHelper.Instance.SpawnFX(setup.m_prefab, origin, target, effectColor, time, layer, 0);
+        return setup == null ? null : EffectHelper.Instance.SpawnFX(setup.m_prefab, origin, target, effectColor, time, layer, 0);
     }
 
     private EffectSetup GetSetup(EffectType effectType)
     {
-        if (effectType == EffectType.None || m_effects == null)
-        {
-            return null;
-        }
-
         foreach (EffectSetup setup in m_effects)
         {
-            if (setup != null && setup.m_effectType == effectType)
+            if (setup.m_effectType == effectType)
             {
                 return setup;
             }

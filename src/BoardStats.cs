@@ -12,37 +12,18 @@ public class BoardStats : Singleton<BoardStats>
 
     public void Add(PieceType pieceType)
     {
-        if (pieceType == null)
-        {
-            return;
-        }
-
-        int count = 0;
-        m_pieceCounts.TryGetValue(pieceType, out count);
-        m_pieceCounts[pieceType] = count + 1;
+        m_pieceCounts[pieceType] = GetCount(pieceType) + 1;
     }
 
     public void Remove(PieceType pieceType)
     {
-        if (pieceType == null)
-        {
-            return;
-        }
-
-        int count = 0;
-        if (m_pieceCounts.TryGetValue(pieceType, out count) && count > 0)
-        {
-            m_pieceCounts[pieceType] = count - 1;
-        }
+        m_pieceCounts[pieceType] = GetCount(pieceType) - 1;
     }
 
     public int GetCount(PieceType pieceType)
     {
-        int count = 0;
-        if (pieceType != null)
-        {
-            m_pieceCounts.TryGetValue(pieceType, out count);
-        }
+        int count;
+        m_pieceCounts.TryGetValue(pieceType, out count);
         return count;
     }
 }

@@ -135,17 +135,7 @@ public class BoardTemplate : ScriptableObject
     // Entries keep their index; new and empty entries get a default space (a hole).
     public void EnsureMatchesDimensions()
     {
-        int size = m_width * m_height;
-
-        if (m_spaceLayout == null)
-        {
-            m_spaceLayout = new SetUpSpace[size];
-        }
-        else if (m_spaceLayout.Length != size)
-        {
-            Array.Resize(ref m_spaceLayout, size);
-        }
-
+        Array.Resize(ref m_spaceLayout, m_width * m_height);
         for (int i = 0; i < m_spaceLayout.Length; i++)
         {
             if (m_spaceLayout[i] == null)
@@ -154,40 +144,15 @@ public class BoardTemplate : ScriptableObject
             }
         }
 
-        m_topDropSlots = Resized(m_topDropSlots, m_width);
-        m_lowRiseSlots = Resized(m_lowRiseSlots, m_width);
-
+        Array.Resize(ref m_topDropSlots, m_width);
+        Array.Resize(ref m_lowRiseSlots, m_width);
         if (m_leftDropSlots != null)
         {
-            m_leftDropSlots = Resized(m_leftDropSlots, m_height);
+            Array.Resize(ref m_leftDropSlots, m_height);
         }
-
         if (m_rightDropSlots != null)
         {
-            m_rightDropSlots = Resized(m_rightDropSlots, m_height);
+            Array.Resize(ref m_rightDropSlots, m_height);
         }
-
-        if (m_spawnRules == null)
-        {
-            m_spawnRules = new SpawnRule[0];
-        }
-
-        if (m_digPieceBiases == null)
-        {
-            m_digPieceBiases = new DropBiasSetup[0];
-        }
-    }
-
-    private static bool[] Resized(bool[] slots, int length)
-    {
-        if (slots == null)
-        {
-            return new bool[length];
-        }
-        if (slots.Length != length)
-        {
-            Array.Resize(ref slots, length);
-        }
-        return slots;
     }
 }

@@ -27,16 +27,12 @@ public class BorderRenderer : MonoBehaviour
     [SerializeField]
     private GameObject m_cornerBottomRight;
 
-    private int m_x;
-    private int m_y;
     private int m_width;
     private int m_height;
     private FilledMapWrapper m_filledMap;
 
     public void SetUp(int x, int y, FilledMapWrapper filledMap, int width, int height)
     {
-        m_x = x;
-        m_y = y;
         m_filledMap = filledMap;
         m_width = width;
         m_height = height;
@@ -61,15 +57,7 @@ public class BorderRenderer : MonoBehaviour
 
     private bool IsFilled(int x, int y)
     {
-        if (m_filledMap == null || m_filledMap.filledMap == null)
-        {
-            return false;
-        }
-        if (x < 0 || y < 0 || x >= m_width || y >= m_height)
-        {
-            return false;
-        }
-        return m_filledMap.filledMap[x, y];
+        return x >= 0 && y >= 0 && x < m_width && y < m_height && m_filledMap.filledMap[x, y];
     }
 
     private static void SetShown(GameObject go, bool shown)

@@ -13,9 +13,6 @@ public class BuildConfig : Singleton<BuildConfig>
     public class BuildProfile
     {
         [SerializeField]
-        public string m_name;
-
-        [SerializeField]
         public bool m_useAdjustSandbox;
 
         [SerializeField]
@@ -40,6 +37,6 @@ public class BuildConfig : Singleton<BuildConfig>
 
     public bool GetAreIAPsEnabled()
     {
-        return m_currentBuildProfile != null && m_currentBuildProfile.m_enableIAPs;
+        return m_currentBuildProfile.m_enableIAPs;
     }
 }

@@ -39,13 +39,8 @@ public class CharacterDisplayController : MonoBehaviour
 
     private void Place(CharacterLandscapePositions landscapePosition, CharacterPortraitPositions portraitPosition)
     {
-        bool landscape = Screen.width > Screen.height;
-        Vector3[] positions = landscape ? m_landscapePositions : m_portraitPositions;
-        int index = landscape ? (int)landscapePosition : (int)portraitPosition;
-
-        if (positions != null && index < positions.Length)
-        {
-            m_character.transform.localPosition = positions[index];
-        }
+        m_character.transform.localPosition = Screen.width > Screen.height
+            ? m_landscapePositions[(int)landscapePosition]
+            : m_portraitPositions[(int)portraitPosition];
     }
 }

@@ -16,31 +16,14 @@ public class ComboTracker : MonoBehaviour
         [SerializeField]
         public ScoringData.ScoreType m_scoreType;
 
-        private int m_step;
+        // The steps matched so far.
+        [NonSerialized]
+        public int m_step;
 
         // The piece type the next move has to match; null once the combo is complete.
         public PieceType GetPieceForComboStep()
         {
-            if (m_steps == null || m_step >= m_steps.Length || m_steps[m_step] == null)
-            {
-                return null;
-            }
-            return m_steps[m_step].Get();
-        }
-
-        public int GetStep()
-        {
-            return m_step;
-        }
-
-        public void SetStep(int step)
-        {
-            m_step = step;
-        }
-
-        public bool IsComplete()
-        {
-            return m_steps == null || m_step >= m_steps.Length;
+            return m_step < m_steps.Length ? m_steps[m_step].Get() : null;
         }
     }
 
@@ -76,7 +59,7 @@ public class ComboTracker : MonoBehaviour
 
         if (m_combo.m_comboType != null)
         {
-            m_combo.m_comboType.SetStep(0);
+            m_combo.m_comboType.m_step = 0;
         }
         m_combo.m_comboType = null;
     }
@@ -87,63 +70,34 @@ public class ComboTracker : MonoBehaviour
     {
         ComboType current = m_combo.m_comboType;
 
-        if (current != null)
+        if (current == null || !IsNextStep(current, a, b))
         {
-            PieceType wanted = current.GetPieceForComboStep();
-
-            if (wanted != null && (wanted == a || wanted == b))
-            {
-                current.SetStep(current.GetStep() + 1);
-                if (current.IsComplete())
-                {
-                    Complete(current);
-                }
-                return;
-            }
-
             // The move did not continue the combo, which is broken; the move may start another.
-            current.SetStep(0);
-            m_combo.m_comboType = null;
-        }
-
-        if (m_comboTypes == null)
-        {
-            return;
-        }
-
-        foreach (ComboType comboType in m_comboTypes)
-        {
-            if (comboType == null)
+            if (current != null)
             {
-                continue;
+                current.m_step = 0;
             }
-
-            comboType.SetStep(0);
-            PieceType first = comboType.GetPieceForComboStep();
-
-            if (first != null && (first == a || first == b))
+            current = m_combo.m_comboType = Array.Find(m_comboTypes, c => IsNextStep(c, a, b));
+            if (current == null)
             {
-                comboType.SetStep(1);
-                m_combo.m_comboType = comboType;
-
-                if (comboType.IsComplete())
-                {
-                    Complete(comboType);
-                }
                 return;
             }
+        }
+
+        current.m_step++;
+        if (current.m_step >= current.m_steps.Length)
+        {
+            current.m_step = 0;
+            m_combo.m_comboType = null;
+            SessionData.Instance.GetCurrentLevelSessionData().ScorePoints(m_scoringData.GetScoreFor(current.m_scoreType), null, BoardEffects.EffectColor.None);
+            StartCoroutine(ShowComplete());
         }
     }
 
-    private void Complete(ComboType comboType)
+    private static bool IsNextStep(ComboType comboType, PieceType a, PieceType b)
     {
-        comboType.SetStep(0);
-        m_combo.m_comboType = null;
-
-        int points = m_scoringData == null ? 0 : m_scoringData.GetScoreFor(comboType.m_scoreType);
-        SessionData.Instance.GetCurrentLevelSessionData().ScorePoints(points, null, BoardEffects.EffectColor.None);
-
-        StartCoroutine(ShowComplete());
+        PieceType wanted = comboType.GetPieceForComboStep();
+        return wanted != null && (wanted == a || wanted == b);
     }
 
     private IEnumerator ShowComplete()

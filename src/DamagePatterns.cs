@@ -6,9 +6,9 @@ using WingroveAudio;
 
 public class DamagePatterns : MonoBehaviour
 {
-    // Horizontal/Vertical: width rows/columns centred on the origin; Cross: both; Area: the square
-    // of width spaces around the origin; AllOfType: every piece of the combined partner's type (the
-    // most common type without one).
+    // Horizontal/Vertical: width rows/columns centred on the origin; Cross: both; Area: every space
+    // within width of the origin (width 1: 3x3); AllOfType: every piece of the combined partner's
+    // type (the most common type without one).
     public enum DestroyStyle
     {
         None,
@@ -75,10 +75,9 @@ public class DamagePatterns : MonoBehaviour
         return m_runningPatterns > 0;
     }
 
-    // The board has stopped the patterns' coroutines.
+    // The board has stopped the patterns' coroutines (they run on the board).
     public void TearDown()
     {
-        StopAllCoroutines();
         m_runningPatterns = 0;
     }
 }

@@ -20,6 +20,10 @@ public class Digger : MonoBehaviour
         {
             total += bias.m_weight;
         }
+        if (total <= 0)
+        {
+            return;
+        }
         foreach (GameBoardSpace gbs in board.GetSpaces())
         {
             foreach (BoardTemplate.DropBiasSetup bias in biases)
@@ -29,10 +33,6 @@ public class Digger : MonoBehaviour
                     return;
                 }
             }
-        }
-        if (total <= 0)
-        {
-            return;
         }
         m_layersDug++;
         for (int x = 0; x < board.GetWidth(); x++)

@@ -18,17 +18,7 @@ public class EligibilityConclusionInt
 
         public bool GetApplies()
         {
-            if (Conditions != null)
-            {
-                foreach (EligibilityCondition condition in Conditions)
-                {
-                    if (!condition.GetIsValid())
-                    {
-                        return false;
-                    }
-                }
-            }
-            return true;
+            return Conditions == null || Conditions.TrueForAll(condition => condition.GetIsValid());
         }
     }
 

@@ -10,11 +10,6 @@ public class EventTracker : Singleton<EventTracker>
 		m_events = events != null ? new List<ActiveEvent>(events) : new List<ActiveEvent>();
 	}
 
-	public List<ActiveEvent> GetEvents()
-	{
-		return m_events;
-	}
-
 	public ActiveEvent GetCurrentEvent()
 	{
 		DateTime now = DateTime.UtcNow;

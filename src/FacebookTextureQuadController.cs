@@ -7,11 +7,8 @@ public class FacebookTextureQuadController : MonoBehaviour
 	[SerializeField] private Renderer m_renderer;
 	[SerializeField] private Texture2D m_placeholderTexture;
 
-	private string m_facebookId;
-
 	public void SetUp(string facebookId)
 	{
-		m_facebookId = facebookId;
 		AssetCatalogueUtils.SetTexture(m_renderer, m_placeholderTexture);
 		if (string.IsNullOrEmpty(facebookId))
 		{
@@ -20,7 +17,7 @@ public class FacebookTextureQuadController : MonoBehaviour
 
 		FB.API(facebookId + "/picture?type=square", HttpMethod.GET, result =>
 		{
-			if (result.Error != null && facebookId == m_facebookId)
+			if (result.Error != null)
 			{
 				DebugLog.LogWarning("[FacebookTextureQuadController] No picture for " + facebookId + ": " + result.Error);
 			}

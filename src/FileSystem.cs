@@ -7,22 +7,5 @@ public static class FileSystem
 		FileCacheHighImportance
 	}
 
-	private static FileSystemProvider s_provider;
-
-	// Setting null goes back to a plain file provider.
-	public static FileSystemProvider Provider
-	{
-		get
-		{
-			if(s_provider == null)
-			{
-				s_provider = new FileSystemProvider();
-			}
-			return s_provider;
-		}
-		set
-		{
-			s_provider = value;
-		}
-	}
+	public static FileSystemProvider Provider { get; } = new FileSystemProvider();
 }

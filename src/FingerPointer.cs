@@ -30,7 +30,7 @@ public class FingerPointer : MonoBehaviour
     // button itself.
     public void HighlightButtonToPress(string hookName)
     {
-        GameObject button = HighlightableUI.Instance != null ? HighlightableUI.Instance.GetElement(hookName) : null;
+        GameObject button = HighlightableUI.Instance.GetElement(hookName);
 
         if (button == null)
         {
@@ -38,6 +38,11 @@ public class FingerPointer : MonoBehaviour
         }
 
         PointAt(button, null);
+    }
+
+    private void Awake()
+    {
+        m_touchArea.OnClick += HandleTouched;
     }
 
     private void PointAt(GameObject target, Action onTouched)
@@ -50,12 +55,6 @@ public class FingerPointer : MonoBehaviour
         if (m_from != null)
         {
             transform.position = m_from.position;
-        }
-
-        if (m_touchArea != null)
-        {
-            m_touchArea.OnClick -= HandleTouched;
-            m_touchArea.OnClick += HandleTouched;
         }
     }
 

@@ -4,7 +4,6 @@ using UnityEngine;
 public class GameBoardSpace : MonoBehaviour
 {
     private SpaceType m_spaceType;
-    private GameBoard m_gameBoard;
     private int m_x;
     private int m_y;
 
@@ -24,7 +23,6 @@ public class GameBoardSpace : MonoBehaviour
     public void SetUp(SpaceType spaceType, GameBoard board, int x, int y)
     {
         m_spaceType = spaceType;
-        m_gameBoard = board;
         m_x = x;
         m_y = y;
     }
@@ -72,16 +70,16 @@ public class GameBoardSpace : MonoBehaviour
         return m_activePiece.GetModification();
     }
 
-    // Whatever piece is on it now.
+    // The space type takes pieces, whatever piece is on it now.
     public bool IsFillableSpaceIfEmpty()
     {
         return m_spaceType != null && m_spaceType.IsFillable();
     }
 
-    // Pieces move through it now: no piece on it stays put (not user moveable, or locked).
+    // Pieces move through it now: no piece on it stays put.
     public bool IsFillableSpace()
     {
-        return IsFillableSpaceIfEmpty() && !HoldsStaticPiece();
+        return IsFillableSpaceIfEmpty() && (m_activePiece == null || !m_activePiece.IsHeldInPlace());
     }
 
     public bool IsFilled()
@@ -96,29 +94,7 @@ public class GameBoardSpace : MonoBehaviour
 
     public bool DoesDrop()
     {
-        if (!IsFilled() || HoldsStaticPiece())
-        {
-            return false;
-        }
-        PieceType pieceType = m_activePiece.GetPieceType();
-        return pieceType != null && !pieceType.RisesOffBoard();
-    }
-
-    private bool HoldsStaticPiece()
-    {
-        if (m_activePiece == null)
-        {
-            return false;
-        }
-
-        PieceType pieceType = m_activePiece.GetPieceType();
-        if (pieceType == null || !pieceType.IsUserMoveable())
-        {
-            return true;
-        }
-
-        BehaviourModification behaviour = m_activePiece.GetBehaviourModification();
-        return behaviour != null && behaviour.LocksPiece();
+        return IsFilled() && !m_activePiece.IsHeldInPlace() && !m_activePiece.GetPieceType().RisesOffBoard();
     }
 
     public void ClearSpecificDropFrom()
@@ -200,9 +176,6 @@ public class GameBoardSpace : MonoBehaviour
     // A tap goes to the in-game boost selection (ignored when no boost is choosing spaces).
     public void OnPress()
     {
-        if (InGameBoostController.Instance != null)
-        {
-            InGameBoostController.Instance.OnSpacePressed(this);
-        }
+        InGameBoostController.Instance.OnSpacePressed(this);
     }
 }

@@ -6,25 +6,27 @@ public class GameRuleClear : GameRule
     public override void SetUp(BoardTemplate board)
     {
         base.SetUp(board);
+        m_numberOfUnclearedPieces = CountUnclearedSpaces(board);
+    }
 
-        m_numberOfUnclearedPieces = 0;
+    public static int CountUnclearedSpaces(BoardTemplate board)
+    {
+        int count = 0;
         foreach (BoardTemplate.SetUpSpace space in board.m_spaceLayout)
         {
-            SpaceType spaceType = space == null ? null : space.m_typeREF.Get();
+            SpaceType spaceType = space.m_typeREF.Get();
             if (spaceType != null && spaceType.CountsAsUncleared())
             {
-                m_numberOfUnclearedPieces++;
+                count++;
             }
         }
+        return count;
     }
 
     // A space stopped counting as uncleared during a move; the board is counted again after it.
     public void TemporaryDecreaseNumberOfUnclearedPieces()
     {
-        if (m_numberOfUnclearedPieces > 0)
-        {
-            m_numberOfUnclearedPieces--;
-        }
+        m_numberOfUnclearedPieces--;
     }
 
     public override void OnPostMove(GameBoard board)

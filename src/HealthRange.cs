@@ -11,17 +11,6 @@ public class HealthRange
     [SerializeField]
     public int m_max;
 
-    public HealthRange()
-    {
-
-    }
-
-    public HealthRange(int min, int max)
-    {
-        m_min = min;
-        m_max = max;
-    }
-
     public int GetRandomHealth()
     {
         if (m_max <= m_min)

@@ -19,22 +19,11 @@ public class HighlightableUI : Singleton<HighlightableUI>
         return index >= 0 ? m_hookedElements[index] : null;
     }
 
+    // The runner is in the same scene and goes with it.
     void Start()
     {
-        if (BoardTutorialRunner.Instance != null)
-        {
-            BoardTutorialRunner.Instance.OnHighlightBoardStart += HandleHighlightBoardStart;
-            BoardTutorialRunner.Instance.OnHighlightBoardComplete += HandleHighlightBoardComplete;
-        }
-    }
-
-    void OnDestroy()
-    {
-        if (BoardTutorialRunner.Instance != null)
-        {
-            BoardTutorialRunner.Instance.OnHighlightBoardStart -= HandleHighlightBoardStart;
-            BoardTutorialRunner.Instance.OnHighlightBoardComplete -= HandleHighlightBoardComplete;
-        }
+        BoardTutorialRunner.Instance.OnHighlightBoardStart += HandleHighlightBoardStart;
+        BoardTutorialRunner.Instance.OnHighlightBoardComplete += HandleHighlightBoardComplete;
     }
 
     // Lays the step's mask over the highlighted cell until the highlight completes.

@@ -9,9 +9,4 @@ public class IAPReceiptData
         ReceiptInfo = receiptInfo;
         TransactionIdentifier = transactionIdentifier;
     }
-
-    public override string ToString()
-    {
-        return string.Format("[IAPReceiptData TransactionIdentifier={0}]", TransactionIdentifier);
-    }
 }

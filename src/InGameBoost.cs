@@ -49,7 +49,6 @@ public class InGameBoost : MonoBehaviour
         }
     }
 
-    // Called when the board is torn down at the end of a round.
     public void TearDown()
     {
         StopAllCoroutines();

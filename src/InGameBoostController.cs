@@ -58,16 +58,10 @@ public class InGameBoostController : Singleton<InGameBoostController>
         }
     }
 
-    public void CancelSpaceSelection()
-    {
-        m_spaceSelectionState = SpaceSelectionStates.Unknown;
-        m_needsSecondSpace = false;
-        m_firstSpace = null;
-    }
-
     private void CompleteSelection(GameBoardSpace first, GameBoardSpace second)
     {
-        CancelSpaceSelection();
+        m_spaceSelectionState = SpaceSelectionStates.Unknown;
+        m_firstSpace = null;
 
         if (OnSpacesSelected != null)
             OnSpacesSelected(first, second);

@@ -1,4 +1,3 @@
-using System.Collections.Generic;
 using UnityEngine;
 
 // Lays its active children out in a grid from the top left, m_columns to a row.
@@ -32,15 +31,9 @@ public class LayoutGrid : MonoBehaviour
 	// The children leave the grid at the end of the frame.
 	public void ClearChildren()
 	{
-		List<GameObject> children = new List<GameObject>();
 		foreach (Transform child in transform)
 		{
-			children.Add(child.gameObject);
-		}
-
-		foreach (GameObject child in children)
-		{
-			Destroy(child);
+			Destroy(child.gameObject);
 		}
 	}
 }

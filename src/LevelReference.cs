@@ -1,7 +1,7 @@
 using System;
 
 // A level set and a level's index in it; a null set is resolved to the current one when it is made.
-public class LevelReference : IEquatable<LevelReference>
+public class LevelReference
 {
     private readonly string m_levelSet;
     private readonly int m_index;
@@ -12,35 +12,15 @@ public class LevelReference : IEquatable<LevelReference>
         m_index = index;
     }
 
-    // The name, else the session's current set, else the default set, else "".
+    // The name, else the session's current set (the default set until one is chosen), else "".
     public static string ResolveLevelSet(string levelSet)
     {
-        if (levelSet != null)
+        if (levelSet == null && SessionData.Instance != null)
         {
-            return levelSet;
+            levelSet = SessionData.Instance.GetCurrentAreaSessionData().GetCurrentLevelSet();
         }
 
-        SessionData sessionData = SessionData.Instance;
-        if (sessionData != null)
-        {
-            string current = sessionData.GetCurrentAreaSessionData().GetCurrentLevelSet();
-            if (current != null)
-            {
-                return current;
-            }
-        }
-
-        AreaDataManager areaDataManager = AreaDataManager.Instance;
-        if (areaDataManager != null)
-        {
-            string defaultLevelSet = areaDataManager.GetDefaultLevelSet();
-            if (defaultLevelSet != null)
-            {
-                return defaultLevelSet;
-            }
-        }
-
-        return string.Empty;
+        return levelSet ?? string.Empty;
     }
 
     public string GetLevelSet()
@@ -57,12 +37,7 @@ public class LevelReference : IEquatable<LevelReference>
     public BoardTemplate GetBoard()
     {
         AllAreaData allAreaData = AreaDataManager.Instance.GetAllAreaData(m_levelSet);
-        if (allAreaData == null || allAreaData.GetMapTemplate() == null)
-        {
-            return null;
-        }
-
-        return allAreaData.GetMapTemplate().GetBoardForLevelIndex(m_index);
+        return allAreaData != null ? allAreaData.GetMapTemplate().GetBoardForLevelIndex(m_index) : null;
     }
 
     public string GetId()
@@ -75,43 +50,14 @@ public class LevelReference : IEquatable<LevelReference>
         return m_levelSet + "_" + m_index;
     }
 
-    public bool Equals(LevelReference other)
-    {
-        if (ReferenceEquals(other, null))
-        {
-            return false;
-        }
-
-        return m_index == other.m_index && string.Equals(m_levelSet, other.m_levelSet, StringComparison.Ordinal);
-    }
-
     public override bool Equals(object obj)
     {
-        return Equals(obj as LevelReference);
+        LevelReference other = obj as LevelReference;
+        return other != null && m_index == other.m_index && m_levelSet == other.m_levelSet;
     }
 
     public override int GetHashCode()
     {
-        return HashCode.Combine(StringComparer.Ordinal.GetHashCode(m_levelSet), m_index);
-    }
-
-    public static bool operator ==(LevelReference a, LevelReference b)
-    {
-        if (ReferenceEquals(a, null))
-        {
-            return ReferenceEquals(b, null);
-        }
-
-        return a.Equals(b);
-    }
-
-    public static bool operator !=(LevelReference a, LevelReference b)
-    {
-        return !(a == b);
-    }
-
-    public override string ToString()
-    {
-        return "[LevelReference " + GetId() + "]";
+        return HashCode.Combine(m_levelSet, m_index);
     }
 }

@@ -20,7 +20,6 @@ public class LevelSessionData
     private List<SpecialCombination> m_specialMatches = new List<SpecialCombination>();
 
     private int m_piecesClearedDuringCurrentMove;
-    private int m_totalPiecesCleared;
 
     private int m_continuesUsed;
     private int m_freeContinuesFromInvitingFriends;
@@ -44,7 +43,6 @@ public class LevelSessionData
         m_specialMatches.Clear();
 
         m_piecesClearedDuringCurrentMove = 0;
-        m_totalPiecesCleared = 0;
 
         m_continuesUsed = 0;
         m_freeContinuesFromInvitingFriends = 0;
@@ -62,11 +60,6 @@ public class LevelSessionData
     public void SetNumberOfMovesForLevel(int numberOfMoves)
     {
         m_movesForLevel = numberOfMoves;
-    }
-
-    public int GetNumberOfMovesForLevel()
-    {
-        return m_movesForLevel;
     }
 
     public int GetMovesLeft()
@@ -102,12 +95,6 @@ public class LevelSessionData
     public int GetExtraMoves()
     {
         return m_extraMoves;
-    }
-
-    // Extreme moves: the first clear of a move also destroys the pieces beside the matched lines.
-    public void AddExtremeMoves(int numberOfMoves)
-    {
-        m_extremeMoveCount += numberOfMoves;
     }
 
     public int GetExtremeMoveCount()
@@ -151,17 +138,11 @@ public class LevelSessionData
     public void AddPiecesClearedDuringCurrentMove(int numberOfPieces)
     {
         m_piecesClearedDuringCurrentMove += numberOfPieces;
-        m_totalPiecesCleared += numberOfPieces;
     }
 
     public int GetTotalPiecesClearedDuringCurrentMove()
     {
         return m_piecesClearedDuringCurrentMove;
-    }
-
-    public int GetTotalPiecesCleared()
-    {
-        return m_totalPiecesCleared;
     }
 
     public void ClearCurrentMoveData()
@@ -184,11 +165,6 @@ public class LevelSessionData
     public void InvitedFriendsForFreeContinue()
     {
         m_freeContinuesFromInvitingFriends++;
-    }
-
-    public int GetNumberOfInvitedFriendsContinues()
-    {
-        return m_freeContinuesFromInvitingFriends;
     }
 
     public void SetDidRoundEndBecauseNoValidMoves(bool didRoundEnd)
@@ -223,22 +199,17 @@ public class LevelSessionData
 
     public int GetSelectedPreGameBoostCostInBeans()
     {
-        if (m_preGameBoost != null && m_preGameBoost.GetPurchaseCurrency() == PurchaseCurrency.SoftCurrency)
-        {
-            return m_preGameBoost.GetCost();
-        }
-
-        return 0;
+        return GetSelectedPreGameBoostCostIn(PurchaseCurrency.SoftCurrency);
     }
 
     public int GetSelectedPreGameBoostCostInGems()
     {
-        if (m_preGameBoost != null && m_preGameBoost.GetPurchaseCurrency() == PurchaseCurrency.HardCurrency)
-        {
-            return m_preGameBoost.GetCost();
-        }
+        return GetSelectedPreGameBoostCostIn(PurchaseCurrency.HardCurrency);
+    }
 
-        return 0;
+    private int GetSelectedPreGameBoostCostIn(PurchaseCurrency currency)
+    {
+        return m_preGameBoost != null && m_preGameBoost.GetPurchaseCurrency() == currency ? m_preGameBoost.GetCost() : 0;
     }
 
     public void ClearBoostData()

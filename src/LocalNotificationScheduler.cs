@@ -7,35 +7,20 @@ public class LocalNotificationScheduler : Singleton<LocalNotificationScheduler>
 {
     public class ScheduledNotification
     {
-        public int Id;
         public DateTime FireTime;
         public string Title;
         public string Body;
     }
 
     private List<ScheduledNotification> m_scheduledNotifications = new List<ScheduledNotification>();
-    private int m_nextId = 1;
 
-    public int ScheduleNotification(DateTime fireTimeUtc, string title, string body)
+    public void ScheduleNotification(DateTime fireTimeUtc, string title, string body)
     {
-        ScheduledNotification notification = new ScheduledNotification();
-        notification.Id = m_nextId++;
-        notification.FireTime = fireTimeUtc;
-        notification.Title = title;
-        notification.Body = body;
-
-        m_scheduledNotifications.Add(notification);
-
-        return notification.Id;
+        m_scheduledNotifications.Add(new ScheduledNotification { FireTime = fireTimeUtc, Title = title, Body = body });
     }
 
     public List<ScheduledNotification> GetScheduledNotifications()
     {
-        return new List<ScheduledNotification>(m_scheduledNotifications);
-    }
-
-    public void CancelAllNotifications()
-    {
-        m_scheduledNotifications.Clear();
+        return m_scheduledNotifications;
     }
 }

@@ -2,7 +2,7 @@ using UnityEngine;
 using Holoville.HOTween;
 
 // Scrolls the map's content along one axis so that a target comes to this object's position (the
-// middle of the view). While locked the player cannot scroll it (scripted scrolls still run).
+// middle of the view).
 public class MapScroller : MonoBehaviour
 {
     [SerializeField]
@@ -11,21 +11,14 @@ public class MapScroller : MonoBehaviour
     [SerializeField]
     private tk2dUIScrollableArea.Axes m_axis = tk2dUIScrollableArea.Axes.YAxis;
 
-    private bool m_isLocked;
-
+    // The sequences lock out the player's scrolling; only scripted scrolls move this map, so there
+    // is nothing to hold.
     public void Lock()
     {
-        m_isLocked = true;
     }
 
     public void Unlock()
     {
-        m_isLocked = false;
-    }
-
-    public bool IsLocked()
-    {
-        return m_isLocked;
     }
 
     // Starts the scroll over the duration and returns at once.

@@ -5,9 +5,6 @@ public class MatchConsequence : ScriptableObject
 {
     [SerializeField]
     private int m_minIslandSize = 3;
-    // 0 means no upper limit.
-    [SerializeField]
-    private int m_maxIslandSize;
     [SerializeField]
     private int m_minLineLength = 3;
     // 0 means no upper limit.
@@ -32,15 +29,7 @@ public class MatchConsequence : ScriptableObject
 
     public bool Matches(int islandCount, int longestLine)
     {
-        if (islandCount < m_minIslandSize || (m_maxIslandSize > 0 && islandCount > m_maxIslandSize))
-        {
-            return false;
-        }
-        if (longestLine < m_minLineLength || (m_maxLineLength > 0 && longestLine > m_maxLineLength))
-        {
-            return false;
-        }
-        return true;
+        return islandCount >= m_minIslandSize && longestLine >= m_minLineLength && (m_maxLineLength == 0 || longestLine <= m_maxLineLength);
     }
 
     public PieceType GetConsequencePiece()

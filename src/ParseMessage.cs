@@ -6,13 +6,33 @@ using Parse;
 [ParseClassName("Message")]
 public class ParseMessage : ParseObject
 {
-    [ParseFieldName("messageData")] public Dictionary<string, object> MessageData { get { return GetProperty<Dictionary<string, object>>("MessageData") ?? new Dictionary<string, object>(); } set { SetProperty<Dictionary<string, object>>(value, "MessageData"); } }
+    [ParseFieldName("messageData")]
+    public Dictionary<string, object> MessageData
+    {
+        get { return GetProperty<Dictionary<string, object>>("MessageData") ?? new Dictionary<string, object>(); }
+        set { SetProperty<Dictionary<string, object>>(value, "MessageData"); }
+    }
 
-    [ParseFieldName("eligibility")] public string Eligibility { get { return GetProperty<string>("Eligibility"); } set { SetProperty<string>(value, "Eligibility"); } }
+    [ParseFieldName("eligibility")]
+    public string Eligibility
+    {
+        get { return GetProperty<string>("Eligibility"); }
+        set { SetProperty<string>(value, "Eligibility"); }
+    }
 
-    [ParseFieldName("user")] public ParseUser User { get { return GetProperty<ParseUser>("User"); } set { SetProperty<ParseUser>(value, "User"); } }
+    [ParseFieldName("user")]
+    public ParseUser User
+    {
+        get { return GetProperty<ParseUser>("User"); }
+        set { SetProperty<ParseUser>(value, "User"); }
+    }
 
-    [ParseFieldName("dismissed")] public bool Dismissed { get { return GetProperty<bool>("Dismissed"); } set { SetProperty<bool>(value, "Dismissed"); } }
+    [ParseFieldName("dismissed")]
+    public bool Dismissed
+    {
+        get { return GetProperty<bool>("Dismissed"); }
+        set { SetProperty<bool>(value, "Dismissed"); }
+    }
 
     // Unreadable conditions count as not passed.
     public bool PassesEligibilityIfExists()
@@ -24,7 +44,7 @@ public class ParseMessage : ParseObject
             return true;
         }
 
-        List<EligibilityCondition> conditions = null;
+        List<EligibilityCondition> conditions;
 
         try
         {
@@ -36,18 +56,7 @@ public class ParseMessage : ParseObject
             return false;
         }
 
-        if (conditions != null)
-        {
-            foreach (EligibilityCondition condition in conditions)
-            {
-                if (condition != null && !condition.GetIsValid())
-                {
-                    return false;
-                }
-            }
-        }
-
-        return true;
+        return conditions == null || conditions.TrueForAll(condition => condition == null || condition.GetIsValid());
     }
 
     // Saved as dismissed, so later refreshes don't fetch it, and dropped from the messages held now.

@@ -1,7 +1,6 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using System.Threading.Tasks;
 using Parse;
 
 // The current player's undismissed messages, fetched on start and when the app resumes.
@@ -33,25 +32,26 @@ public class ParseMessageManager : Singleton<ParseMessageManager>
     {
         if (ParseUser.CurrentUser != null)
         {
-            StartCoroutine(Refresh(new ParseQuery<ParseMessage>().WhereEqualTo("user", ParseUser.CurrentUser).WhereNotEqualTo("dismissed", true).FindAsync()));
+            ParseQuery<ParseMessage> query = new ParseQuery<ParseMessage>().WhereEqualTo("user", ParseUser.CurrentUser).WhereNotEqualTo("dismissed", true);
+            StartCoroutine(Refresh(new ParseQueryWaiter<ParseMessage>(query, 10f, false, false)));
         }
     }
 
-    private IEnumerator Refresh(Task<IEnumerable<ParseMessage>> task)
+    private IEnumerator Refresh(ParseQueryWaiter<ParseMessage> waiter)
     {
         do
         {
             yield return null;
         }
-        while (!task.IsCompleted);
+        while (!waiter.IsDone());
 
-        if (task.IsFaulted || task.IsCanceled)
+        if (waiter.IsError())
         {
             DebugLog.LogWarning("[ParseMessageManager] Messages could not be fetched");
             yield break;
         }
 
-        m_allMessages = new List<ParseMessage>(task.Result);
+        m_allMessages = waiter.GetResult();
 
         if (OnAllMessagesRefreshed != null)
         {

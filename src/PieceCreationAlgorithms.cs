@@ -7,7 +7,6 @@ public class PieceCreationAlgorithms : MonoBehaviour
 {
     [SerializeField]
     private GameBoard m_gameBoard;
-    // This object's own transform when unset.
     [SerializeField]
     private Transform m_pieceNode;
     // A prefab with an ActivePiece.
@@ -22,10 +21,6 @@ public class PieceCreationAlgorithms : MonoBehaviour
 
     public Transform GetPieceNode()
     {
-        if (m_pieceNode == null)
-        {
-            return transform;
-        }
         return m_pieceNode;
     }
 
@@ -46,7 +41,6 @@ public class PieceCreationAlgorithms : MonoBehaviour
         ActivePiece ap = Instantiate(m_piecePrefab).GetComponent<ActivePiece>();
         ap.transform.SetParent(GetPieceNode());
         ap.gameObject.name = pieceType.name;
-        ap.gameObject.SetActive(true);
         ap.SetUp(pieceType, m_gridSpacing);
         if (!showBoostIndicator)
         {

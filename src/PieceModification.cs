@@ -32,10 +32,6 @@ public class PieceModification : Harvestable
 
     public DestroySettings GetDestroySettings()
     {
-        if (m_destroySettings == null || m_destroySettings.m_destroyStyle == DamagePatterns.DestroyStyle.None)
-        {
-            return null;
-        }
-        return m_destroySettings;
+        return m_destroySettings.m_destroyStyle == DamagePatterns.DestroyStyle.None ? null : m_destroySettings;
     }
 }

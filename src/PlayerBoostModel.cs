@@ -13,7 +13,7 @@ public class PlayerBoostModel
     private Dictionary<BoostType, DateTime> m_rechargeFinishTimes = new Dictionary<BoostType, DateTime>();
 
     [JsonProperty("PermanentUpgrades")]
-    private List<string> m_permanentUpgrades = new List<string>();
+    private HashSet<string> m_permanentUpgrades = new HashSet<string>();
 
     public int FreeContinues
     {
@@ -44,11 +44,6 @@ public class PlayerBoostModel
         m_rechargeFinishTimes[boostType] = utcFinishTime;
     }
 
-    public void ClearBoostRecharge(BoostType boostType)
-    {
-        m_rechargeFinishTimes.Remove(boostType);
-    }
-
     public bool GetHasPurchasedPermanentUpgrade(string upgradeId)
     {
         return m_permanentUpgrades.Contains(upgradeId);
@@ -58,10 +53,7 @@ public class PlayerBoostModel
     {
         if (hasPurchased)
         {
-            if (!m_permanentUpgrades.Contains(upgradeId))
-            {
-                m_permanentUpgrades.Add(upgradeId);
-            }
+            m_permanentUpgrades.Add(upgradeId);
         }
         else
         {

@@ -52,10 +52,10 @@ public class PlayerProgressModel
     private DateTime m_lastInvitedFriendsForFreeContinueDate;
 
     [JsonProperty("FriendsRewardedFor")]
-    private List<string> m_friendsRewardedFor = new List<string>();
+    private HashSet<string> m_friendsRewardedFor = new HashSet<string>();
 
     [JsonProperty("EventRewardsClaimed")]
-    private Dictionary<string, List<string>> m_eventRewardsClaimed = new Dictionary<string, List<string>>();
+    private Dictionary<string, HashSet<string>> m_eventRewardsClaimed = new Dictionary<string, HashSet<string>>();
 
     [JsonProperty("ActionsPerformed")]
     private Dictionary<string, DateTime> m_actionsPerformed = new Dictionary<string, DateTime>();
@@ -103,7 +103,7 @@ public class PlayerProgressModel
         return record != null ? record.FirstCompletedTime : null;
     }
 
-    public bool GetHasCompletedAnyLevel()
+    private bool GetHasCompletedAnyLevel()
     {
         foreach (LevelSetProgress levelSetProgress in m_levelSets.Values)
         {
@@ -118,11 +118,6 @@ public class PlayerProgressModel
 
     private LevelRecord GetLevelRecord(LevelReference level)
     {
-        if (level == null)
-        {
-            return null;
-        }
-
         LevelSetProgress levelSetProgress = GetLevelSetProgress(level.GetLevelSet(), false);
         if (levelSetProgress == null)
         {
@@ -233,10 +228,7 @@ public class PlayerProgressModel
 
     public void MarkFriendAsRewardedFor(string friendObjectId)
     {
-        if (!m_friendsRewardedFor.Contains(friendObjectId))
-        {
-            m_friendsRewardedFor.Add(friendObjectId);
-        }
+        m_friendsRewardedFor.Add(friendObjectId);
     }
 
     public bool HasFriendBeenRewardedFor(string friendObjectId)
@@ -246,23 +238,20 @@ public class PlayerProgressModel
 
     public bool HasEventRewardBeenClaimed(string eventName, string rewardId)
     {
-        List<string> claimed;
+        HashSet<string> claimed;
         return m_eventRewardsClaimed.TryGetValue(eventName, out claimed) && claimed.Contains(rewardId);
     }
 
     public void SetEventRewardClaimed(string eventName, string rewardId)
     {
-        List<string> claimed;
+        HashSet<string> claimed;
         if (!m_eventRewardsClaimed.TryGetValue(eventName, out claimed))
         {
-            claimed = new List<string>();
+            claimed = new HashSet<string>();
             m_eventRewardsClaimed[eventName] = claimed;
         }
 
-        if (!claimed.Contains(rewardId))
-        {
-            claimed.Add(rewardId);
-        }
+        claimed.Add(rewardId);
     }
 
     public DateTime? GetActionPerformedTime(string actionKey)

@@ -5,7 +5,7 @@ using Newtonsoft.Json;
 public class PlayerTutorialProgressModel
 {
     [JsonProperty("CompletedTutorials")]
-    private List<string> m_completedTutorials = new List<string>();
+    private HashSet<string> m_completedTutorials = new HashSet<string>();
 
     public bool GetIsTutorialComplete(string tutorialId)
     {
@@ -16,10 +16,7 @@ public class PlayerTutorialProgressModel
     {
         if (isComplete)
         {
-            if (!m_completedTutorials.Contains(tutorialId))
-            {
-                m_completedTutorials.Add(tutorialId);
-            }
+            m_completedTutorials.Add(tutorialId);
         }
         else
         {

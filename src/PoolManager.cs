@@ -21,21 +21,12 @@ public class PoolManager : Singleton<PoolManager>
         }
 
         List<GameObject> pool;
-        if (m_pools.TryGetValue(prefab, out pool))
+        if (m_pools.TryGetValue(prefab, out pool) && pool.Count > 0)
         {
-            // Destroyed pooled instances are skipped and forgotten.
-            while (pool.Count > 0)
-            {
-                GameObject pooled = pool[pool.Count - 1];
-                pool.RemoveAt(pool.Count - 1);
-
-                if (pooled != null)
-                {
-                    pooled.SetActive(true);
-                    return pooled;
-                }
-                m_instancePrefabs.Remove(pooled);
-            }
+            GameObject pooled = pool[pool.Count - 1];
+            pool.RemoveAt(pool.Count - 1);
+            pooled.SetActive(true);
+            return pooled;
         }
 
         GameObject instance = (GameObject)Instantiate(prefab);
@@ -49,11 +40,6 @@ public class PoolManager : Singleton<PoolManager>
     // An object the pool did not make is only deactivated.
     public void ReturnToPool(GameObject instance)
     {
-        if (instance == null)
-        {
-            return;
-        }
-
         instance.SetActive(false);
 
         GameObject prefab;
@@ -87,29 +73,11 @@ public class PoolManager : Singleton<PoolManager>
         {
             for (int i = 0; i < pool.Count; ++i)
             {
-                GameObject pooled = pool[i];
-                m_instancePrefabs.Remove(pooled);
-                if (pooled != null)
-                {
-                    Destroy(pooled);
-                }
+                m_instancePrefabs.Remove(pool[i]);
+                Destroy(pool[i]);
             }
         }
         m_pools.Clear();
-
-        // Forget instances that were destroyed while in use.
-        List<GameObject> destroyed = new List<GameObject>();
-        foreach (GameObject instance in m_instancePrefabs.Keys)
-        {
-            if (instance == null)
-            {
-                destroyed.Add(instance);
-            }
-        }
-        for (int i = 0; i < destroyed.Count; ++i)
-        {
-            m_instancePrefabs.Remove(destroyed[i]);
-        }
     }
 
     //------------------------------------------------------------------------

@@ -8,7 +8,7 @@ public class PostGameHintProvider : Singleton<PostGameHintProvider>
 
     private readonly List<string> m_seenHints = new List<string>();
 
-    public string GetCurrentHint()
+    private string GetCurrentHint()
     {
         if (m_hintTextKeys != null)
         {
@@ -21,11 +21,6 @@ public class PostGameHintProvider : Singleton<PostGameHintProvider>
             }
         }
         return null;
-    }
-
-    public bool HasSeenHint(string hintTextKey)
-    {
-        return m_seenHints.Contains(hintTextKey);
     }
 
     public void MarkCurrentHintAsSeen()

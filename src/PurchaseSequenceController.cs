@@ -5,7 +5,6 @@ using System.Collections;
 // that starts it dismisses itself first).
 public class PurchaseSequenceController : Singleton<PurchaseSequenceController>
 {
-    // item is null for a purchase that is not a shop item, such as a continue.
     public void BeginPurchaseSequence(ShopItemPack item, PurchaseCurrency currency, int cost, Action<CompletedPurchaseData> onSuccess, Action onFailure)
     {
         StartCoroutine(PurchaseSequence(item, currency, cost, onSuccess, onFailure));
@@ -17,7 +16,7 @@ public class PurchaseSequenceController : Singleton<PurchaseSequenceController>
 
         if (!Singleton<CurrencyManager>.Instance.SpendCurrency(currency, cost))
         {
-            DebugLog.Log("[PurchaseSequenceController] Not enough " + currency + " for " + (item != null ? item.ToString() : cost.ToString()));
+            DebugLog.Log("[PurchaseSequenceController] Not enough " + currency + " for " + cost);
             if (onFailure != null)
             {
                 onFailure();

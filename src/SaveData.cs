@@ -34,7 +34,7 @@ public class SaveData : Singleton<SaveData>
         public string FacebookId;
 
         [JsonProperty]
-        public Dictionary<string, object> HighScores;
+        public IDictionary<string, object> HighScores;
     }
 
     private static readonly JsonSerializerSettings s_jsonSettings = new JsonSerializerSettings
@@ -110,47 +110,24 @@ public class SaveData : Singleton<SaveData>
 
     private void Awake()
     {
-        LoadModels();
-    }
-
-    // A missing or unreadable file leaves that model fresh.
-    private void LoadModels()
-    {
         m_progressModel = LoadModel<PlayerProgressModel>(k_progressFileName);
         m_settingsModel = LoadModel<PlayerSettingsModel>(k_settingsFileName);
         m_boostModel = LoadModel<PlayerBoostModel>(k_boostFileName);
         m_tutorialProgressModel = LoadModel<PlayerTutorialProgressModel>(k_tutorialProgressFileName);
 
-        LoadStatusModel();
+        SavedStatus savedStatus = LoadModel<SavedStatus>(k_statusFileName);
+        m_statusModel = new PlayerStatusModel();
+        m_statusModel.ObjectId = savedStatus.ObjectId;
+        m_statusModel.PlayerName = savedStatus.PlayerName;
+        m_statusModel.FacebookId = savedStatus.FacebookId;
+        m_statusModel.HighScores = savedStatus.HighScores;
 
         m_progressModel.BeginNewSession(DateTime.UtcNow);
 
         m_initialised = true;
     }
 
-    private void LoadStatusModel()
-    {
-        SavedStatus savedStatus = LoadModel<SavedStatus>(k_statusFileName);
-
-        m_statusModel = new PlayerStatusModel();
-        if (!string.IsNullOrEmpty(savedStatus.ObjectId))
-        {
-            m_statusModel.ObjectId = savedStatus.ObjectId;
-        }
-        if (savedStatus.PlayerName != null)
-        {
-            m_statusModel.PlayerName = savedStatus.PlayerName;
-        }
-        if (savedStatus.FacebookId != null)
-        {
-            m_statusModel.FacebookId = savedStatus.FacebookId;
-        }
-        if (savedStatus.HighScores != null)
-        {
-            m_statusModel.HighScores = savedStatus.HighScores;
-        }
-    }
-
+    // A missing or unreadable file leaves that model fresh.
     private T LoadModel<T>(string fileName) where T : class, new()
     {
         string path = GetPath(fileName);
@@ -228,11 +205,12 @@ public class SaveData : Singleton<SaveData>
 
     private SavedStatus MakeSavedStatus()
     {
+        PlayerStatusModel status = StatusModel;
         SavedStatus savedStatus = new SavedStatus();
-        savedStatus.ObjectId = StatusModel.ObjectId;
-        savedStatus.PlayerName = StatusModel.PlayerName;
-        savedStatus.FacebookId = StatusModel.FacebookId;
-        savedStatus.HighScores = StatusModel.HighScores != null ? new Dictionary<string, object>(StatusModel.HighScores) : null;
+        savedStatus.ObjectId = status.ObjectId;
+        savedStatus.PlayerName = status.PlayerName;
+        savedStatus.FacebookId = status.FacebookId;
+        savedStatus.HighScores = status.HighScores;
         return savedStatus;
     }
 

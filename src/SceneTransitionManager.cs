@@ -6,10 +6,6 @@ using UnityEngine.SceneManagement;
 // Loads scenes behind a transition (loading) screen.
 public class SceneTransitionManager : Singleton<SceneTransitionManager>
 {
-    // Optional: the loading screen, shown while IsShowing.
-    [SerializeField]
-    private GameObject m_transitionScreen;
-
     private bool m_isShowing;
 
     public bool IsShowing()
@@ -25,7 +21,7 @@ public class SceneTransitionManager : Singleton<SceneTransitionManager>
 
     private IEnumerator DoLoadScene(string sceneName, Action onLoaded)
     {
-        SetShowing(true);
+        m_isShowing = true;
 
         // A root of the scene being left: it goes when the new scene is loaded.
         GameObject oldSceneMarker = new GameObject("SceneTransitionMarker");
@@ -44,16 +40,7 @@ public class SceneTransitionManager : Singleton<SceneTransitionManager>
         }
         finally
         {
-            SetShowing(false);
-        }
-    }
-
-    private void SetShowing(bool showing)
-    {
-        m_isShowing = showing;
-        if (m_transitionScreen != null)
-        {
-            m_transitionScreen.SetActive(showing);
+            m_isShowing = false;
         }
     }
 }

@@ -20,7 +20,6 @@ public class ScoringData : ScriptableObject
         ColourSpecialBase,
         ColourSpecialPiece,
         SpecialCombination,
-        ComboComplete,
     }
 
     [Serializable]
@@ -37,14 +36,11 @@ public class ScoringData : ScriptableObject
 
     public int GetScoreFor(ScoreType scoreType)
     {
-        if (m_scores != null)
+        foreach (ScoreEntry entry in m_scores)
         {
-            foreach (ScoreEntry entry in m_scores)
+            if (entry.m_scoreType == scoreType)
             {
-                if (entry != null && entry.m_scoreType == scoreType)
-                {
-                    return entry.m_score;
-                }
+                return entry.m_score;
             }
         }
         return 0;

@@ -11,11 +11,6 @@ public class ShopDataProvider : Singleton<ShopDataProvider>
         m_shopItems = shopItems != null ? new List<ShopItemPack>(shopItems) : new List<ShopItemPack>();
     }
 
-    public List<ShopItemPack> GetShopItems()
-    {
-        return m_shopItems;
-    }
-
     // The offer to show on the map now: eligible, running and not all owned; null when none is.
     public ShopItemPack GetFirstEligibleOffer()
     {

@@ -54,23 +54,12 @@ public class ShopItemPack
 
     public bool GetIsEligible()
     {
-        if (EligibilityConditions != null)
-        {
-            foreach (EligibilityCondition condition in EligibilityConditions)
-            {
-                if (!condition.GetIsValid())
-                {
-                    return false;
-                }
-            }
-        }
-
-        if (IsOffer && GetOfferTimeRemaining() <= TimeSpan.Zero)
+        if (EligibilityConditions != null && !EligibilityConditions.TrueForAll(condition => condition.GetIsValid()))
         {
             return false;
         }
 
-        return true;
+        return !IsOffer || GetOfferTimeRemaining() > TimeSpan.Zero;
     }
 
     public TimeSpan GetOfferTimeRemaining()
@@ -82,23 +71,7 @@ public class ShopItemPack
     // A pack without upgrades is never fully owned.
     public bool GetDoesPlayerOwnAllNonconsumablesFromThisPack()
     {
-        if (NonConsumableItems == null || NonConsumableItems.Count == 0)
-        {
-            return false;
-        }
-
-        foreach (NonConsumableItem item in NonConsumableItems)
-        {
-            if (!Singleton<SaveData>.Instance.BoostModel.GetHasPurchasedPermanentUpgrade(item.UpgradeID))
-            {
-                return false;
-            }
-        }
-        return true;
-    }
-
-    public override string ToString()
-    {
-        return string.Format("[ShopItemPack ID={0} Cost={1} {2}]", ID, Cost, CurrencyType);
+        return NonConsumableItems != null && NonConsumableItems.Count > 0
+            && NonConsumableItems.TrueForAll(item => Singleton<SaveData>.Instance.BoostModel.GetHasPurchasedPermanentUpgrade(item.UpgradeID));
     }
 }

@@ -34,10 +34,6 @@ public class SpecialCombination : Harvestable
 
     public IEnumerable<Combination> GetCombinations()
     {
-        if (m_combinations == null)
-        {
-            return new Combination[0];
-        }
         return m_combinations;
     }
 

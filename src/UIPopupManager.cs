@@ -6,7 +6,7 @@ using UnityEngine;
 // outlives scene loads), given a UIPopUp if the prefab has none, and set up with its data.
 public class UIPopupManager : Singleton<UIPopupManager>
 {
-    public class QueuedPopup
+    private class QueuedPopup
     {
         public GameObject Prefab;
         public UIPopupData Data;
@@ -25,7 +25,6 @@ public class UIPopupManager : Singleton<UIPopupManager>
         }
     }
 
-    // The popup showing, or null.
     public UIPopUp CurrentPopup
     {
         get
@@ -84,7 +83,7 @@ public class UIPopupManager : Singleton<UIPopupManager>
             m_currentPopup = instance.AddComponent<UIPopUp>();
         }
 
-        UIPopupData data = next.Data != null ? next.Data : new UIPopupData();
+        UIPopupData data = next.Data ?? new UIPopupData();
         data.Prefab = next.Prefab;
         m_currentPopup.SetupPopup(data);
     }

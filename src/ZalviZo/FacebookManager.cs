@@ -6,7 +6,6 @@ namespace ZalviZo
     // The player's Facebook state: log-in under way, logged in, and the profile read after logging in.
     public class FacebookManager : Singleton<FacebookManager>
     {
-        // Fired with the new state when the player logs in or out.
         public event Action<bool> OnLogInStateChanged;
 
         private bool m_isLoggingIn;
@@ -35,7 +34,6 @@ namespace ZalviZo
             return m_profile != null && m_profile.ProfileData != null;
         }
 
-        // IsLoggingIn is true from here until HandleLogInFinished.
         public void HandleLogInStarted()
         {
             m_isLoggingIn = true;
@@ -59,11 +57,6 @@ namespace ZalviZo
                     OnLogInStateChanged(isLoggedIn);
                 }
             }
-        }
-
-        public void SetProfile(FacebookProfile profile)
-        {
-            m_profile = profile;
         }
     }
 }

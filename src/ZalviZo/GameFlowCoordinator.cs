@@ -55,7 +55,6 @@ namespace ZalviZo
             return m_loadingAlreadyVisitedArea;
         }
 
-        // skipPreGamePopup: begin the round at once instead of showing the pre-game popup.
         public void SelectLevel(LevelReference levelReference, bool skipPreGamePopup)
         {
             Singleton<SelectedLevel>.Instance.Set(levelReference);
@@ -104,11 +103,6 @@ namespace ZalviZo
             PlayerPrefsWrapper.Save();
 
             MapSequenceController sequences = Singleton<MapSequenceController>.Instance;
-            if (sequences == null)
-            {
-                return;
-            }
-
             if (m_showLevelComplete)
             {
                 m_showLevelComplete = false;
@@ -185,7 +179,7 @@ namespace ZalviZo
             int progressBefore = saveData.ProgressModel.GetNextLevelToComplete(level.GetLevelSet());
             saveData.ProgressModel.CompleteLevel(level, Math.Min(stars, 3));
             m_showLevelComplete = saveData.ProgressModel.GetNextLevelToComplete(level.GetLevelSet()) > progressBefore;
-            if (board.m_boardTutorial != null && board.m_boardTutorial.GetId() != null)
+            if (board.m_boardTutorial != null)
             {
                 saveData.TutorialProgressModel.SetIsTutorialComplete(board.m_boardTutorial.GetId(), true);
             }
@@ -211,7 +205,6 @@ namespace ZalviZo
             ExitRound();
         }
 
-        // A continue was used: the round goes on with the extra moves.
         public void HandleContinueUsed()
         {
             m_isMainPartOfRoundOver = false;

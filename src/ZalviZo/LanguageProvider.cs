@@ -39,11 +39,6 @@ namespace ZalviZo
             return name;
         }
 
-        public bool HasNamedText(string name)
-        {
-            return name != null && GetTable().ContainsKey(name);
-        }
-
         public void SetNamedText(string name, string text)
         {
             GetTable()[name] = text;
@@ -54,15 +49,9 @@ namespace ZalviZo
             if (m_table == null)
             {
                 m_table = new Dictionary<string, string>();
-                if (m_namedTexts != null)
+                foreach (NamedTextEntry entry in m_namedTexts ?? new NamedTextEntry[0])
                 {
-                    foreach (NamedTextEntry entry in m_namedTexts)
-                    {
-                        if (entry != null && entry.m_name != null)
-                        {
-                            m_table[entry.m_name] = entry.m_text;
-                        }
-                    }
+                    m_table[entry.m_name] = entry.m_text;
                 }
             }
             return m_table;

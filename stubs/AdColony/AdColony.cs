@@ -8,15 +8,11 @@ public static class AdColony
     public delegate void V4VCResultDelegate(bool success, string name, int amount);
 
     private static readonly Dictionary<string, KeyValuePair<string, int>> s_available = new Dictionary<string, KeyValuePair<string, int>>();
-    private static readonly List<string> s_shownZones = new List<string>();
 
     public static V4VCResultDelegate OnV4VCResult;
 
     // Host/tests: the zone ids Configure was given.
     public static string[] ConfiguredZoneIds { get; private set; }
-
-    // Host/tests: the zones ShowV4VC was asked for, oldest first.
-    public static IList<string> ShownZones => s_shownZones.AsReadOnly();
 
     public static void Configure(string appVersion, string appId, params string[] zoneIds)
     {
@@ -28,11 +24,10 @@ public static class AdColony
         return zoneId != null && s_available.ContainsKey(zoneId);
     }
 
-    // Recorded. An available zone plays its ad and is used up: OnV4VCResult(true, reward name,
-    // amount), returns true. Otherwise nothing is shown: false, no callback.
+    // An available zone plays its ad and is used up: OnV4VCResult(true, reward name, amount),
+    // returns true. Otherwise nothing is shown: false, no callback.
     public static bool ShowV4VC(bool popupResult, string zoneId)
     {
-        s_shownZones.Add(zoneId);
         KeyValuePair<string, int> reward;
         if (zoneId == null || !s_available.TryGetValue(zoneId, out reward))
         {
@@ -52,7 +47,6 @@ public static class AdColony
     public static void Reset()
     {
         s_available.Clear();
-        s_shownZones.Clear();
         OnV4VCResult = null;
         ConfiguredZoneIds = null;
     }

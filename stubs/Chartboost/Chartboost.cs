@@ -9,8 +9,6 @@ namespace ChartboostSDK
 {
     public enum CBImpressionError
     {
-        Internal,
-        InternetUnavailable,
         NetworkFailure,
         NoAdFound
     }
@@ -74,9 +72,10 @@ namespace ChartboostSDK
         public static void showInterstitial(CBLocation location)
         {
             s_calls.Add("showInterstitial " + location);
-            if (s_cached.Contains(location))
+            if (s_cached.Remove(location))
             {
-                SimulateDisplay(location);
+                IsShowing = true;
+                didDisplayInterstitial?.Invoke(location);
             }
             else
             {
@@ -100,13 +99,6 @@ namespace ChartboostSDK
         {
             s_cached.Remove(location);
             didFailToLoadInterstitial?.Invoke(location, error);
-        }
-
-        public static void SimulateDisplay(CBLocation location)
-        {
-            s_cached.Remove(location);
-            IsShowing = true;
-            didDisplayInterstitial?.Invoke(location);
         }
 
         // Host: the player closes the ad (dismiss, then close).

@@ -16,8 +16,7 @@ namespace Facebook.Unity
     public enum HttpMethod
     {
         GET,
-        POST,
-        DELETE
+        POST
     }
 
     public interface IResult
@@ -46,7 +45,7 @@ namespace Facebook.Unity
 
     public static class FB
     {
-        public const string NotLoggedInError = "not logged in";
+        private const string NotLoggedInError = "not logged in";
 
         private static readonly List<string> s_calls = new List<string>();
 

@@ -1,5 +1,5 @@
-// Stand-in for HOTween (namespace Holoville.HOTween): HOTween.To really tweens the named float,
-// Vector3 or Color property or field of its target, eased; a hidden MonoBehaviour on a
+// Stand-in for HOTween (namespace Holoville.HOTween): HOTween.To really tweens the named float or
+// Vector3 property of its target, eased; a hidden MonoBehaviour on a
 // GameObject named "HOTween" (made when needed, again after EngineHost.Reset destroyed it) advances
 // the tweens by Time.deltaTime each frame. Written for this project, not HOTween's code.
 using System;
@@ -10,22 +10,10 @@ using Object = UnityEngine.Object;
 
 namespace Holoville.HOTween
 {
-    // HOTween's first values, in its order.
     public enum EaseType
     {
         Linear,
-        EaseInSine,
-        EaseOutSine,
-        EaseInOutSine,
-        EaseInQuad,
-        EaseOutQuad,
-        EaseInOutQuad,
-        EaseInCubic,
-        EaseOutCubic,
-        EaseInOutCubic,
-        EaseInQuart,
-        EaseOutQuart,
-        EaseInOutQuart
+        EaseInOutQuad
     }
 
     public static class HOTween
@@ -100,9 +88,9 @@ namespace Holoville.HOTween
     public class TweenParms
     {
         internal readonly List<KeyValuePair<string, object>> Props = new List<KeyValuePair<string, object>>();
-        internal EaseType EaseType = EaseType.EaseOutQuad;
+        internal EaseType EaseType;
 
-        // endValue: what the target's property or field named propName reaches at the end.
+        // endValue: what the target's property named propName reaches at the end.
         public TweenParms Prop(string propName, object endValue)
         {
             Props.Add(new KeyValuePair<string, object>(propName, endValue));
@@ -133,28 +121,21 @@ namespace Holoville.HOTween
             foreach (KeyValuePair<string, object> prop in parms.Props)
             {
                 PropertyInfo property = target.GetType().GetProperty(prop.Key, Flags);
-                if (property != null && !property.CanWrite)
-                {
-                    property = null;
-                }
-                FieldInfo field = target.GetType().GetField(prop.Key, Flags);
-                Type type = property != null ? property.PropertyType : field?.FieldType;
+                Type type = property != null && property.CanWrite ? property.PropertyType : null;
                 object end = type == typeof(float) && prop.Value is IConvertible ? Convert.ToSingle(prop.Value) : prop.Value;
-                if (end != null && end.GetType() == type
-                    && (type == typeof(float) || type == typeof(Vector3) || type == typeof(Color)))
+                if (end != null && end.GetType() == type && (type == typeof(float) || type == typeof(Vector3)))
                 {
-                    m_props.Add(new TweenProp { Property = property, Field = field, To = end });
+                    m_props.Add(new TweenProp { Property = property, To = end });
                 }
                 else
                 {
-                    Debug.LogWarning("HOTween: " + target.GetType().Name + " has no writable float, Vector3 or Color named " + prop.Key + " for " + prop.Value);
+                    Debug.LogWarning("HOTween: " + target.GetType().Name + " has no writable float or Vector3 property named " + prop.Key + " for " + prop.Value);
                 }
             }
         }
 
         public object target { get; private set; }
         public float duration { get; private set; }
-        public bool isComplete { get; private set; }
         // Killed or complete.
         public bool destroyed { get; private set; }
 
@@ -177,7 +158,7 @@ namespace Holoville.HOTween
                 m_started = true;
                 foreach (TweenProp prop in m_props)
                 {
-                    prop.From = prop.Property != null ? prop.Property.GetValue(target) : prop.Field.GetValue(target);
+                    prop.From = prop.Property.GetValue(target);
                 }
             }
             m_elapsed += deltaTime;
@@ -185,68 +166,36 @@ namespace Holoville.HOTween
             float t = done ? 1f : Ease(m_easeType, m_elapsed / duration);
             foreach (TweenProp prop in m_props)
             {
-                object value = Lerp(prop.From, prop.To, t);
-                if (prop.Property != null)
-                {
-                    prop.Property.SetValue(target, value);
-                }
-                else
-                {
-                    prop.Field.SetValue(target, value);
-                }
+                prop.Property.SetValue(target, Lerp(prop.From, prop.To, t));
             }
             if (done)
             {
-                isComplete = true;
                 Kill();
             }
         }
 
-        // Progress 0..1 eased: the In curve f, Out = 1 - f(1 - t), InOut = each half of them.
+        // Progress 0..1 eased: InOutQuad is t² over the first half and its mirror over the second.
         internal static float Ease(EaseType ease, float t)
         {
             if (ease == EaseType.Linear)
             {
                 return t;
             }
-            int kind = ((int)ease - 1) % 3;
-            int power = ((int)ease - 1) / 3 + 1;
-            Func<double, double> f = x => power == 1 ? 1.0 - Math.Cos(x * Math.PI / 2.0) : Math.Pow(x, power);
-            if (kind == 0)
-            {
-                return (float)f(t);
-            }
-            if (kind == 1)
-            {
-                return (float)(1.0 - f(1.0 - t));
-            }
-            return (float)(t < 0.5f ? f(2.0 * t) / 2.0 : 1.0 - f(2.0 - 2.0 * t) / 2.0);
+            return (float)(t < 0.5f ? 2.0 * t * t : 1.0 - 2.0 * (1.0 - t) * (1.0 - t));
         }
 
         private static object Lerp(object from, object to, float t)
         {
             if (from is float)
             {
-                return Mix((float)from, (float)to, t);
+                return (float)from + ((float)to - (float)from) * t;
             }
-            if (from is Vector3)
-            {
-                return (Vector3)from + ((Vector3)to - (Vector3)from) * t;
-            }
-            Color a = (Color)from;
-            Color b = (Color)to;
-            return new Color(Mix(a.r, b.r, t), Mix(a.g, b.g, t), Mix(a.b, b.b, t), Mix(a.a, b.a, t));
-        }
-
-        private static float Mix(float a, float b, float t)
-        {
-            return a + (b - a) * t;
+            return (Vector3)from + ((Vector3)to - (Vector3)from) * t;
         }
 
         private class TweenProp
         {
             public PropertyInfo Property;
-            public FieldInfo Field;
             public object From;
             public object To;
         }

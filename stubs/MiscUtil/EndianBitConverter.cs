@@ -24,18 +24,12 @@ namespace MiscUtil.Conversion
         protected abstract long FromBytes(byte[] buffer, int startIndex, int bytesToConvert);
 
         public short ToInt16(byte[] value, int startIndex) => unchecked((short)Read(value, startIndex, 2));
-        public ushort ToUInt16(byte[] value, int startIndex) => unchecked((ushort)Read(value, startIndex, 2));
         public int ToInt32(byte[] value, int startIndex) => unchecked((int)Read(value, startIndex, 4));
-        public uint ToUInt32(byte[] value, int startIndex) => unchecked((uint)Read(value, startIndex, 4));
         public long ToInt64(byte[] value, int startIndex) => Read(value, startIndex, 8);
-        public ulong ToUInt64(byte[] value, int startIndex) => unchecked((ulong)Read(value, startIndex, 8));
 
         public byte[] GetBytes(short value) => Bytes(value, 2);
-        public byte[] GetBytes(ushort value) => Bytes(value, 2);
         public byte[] GetBytes(int value) => Bytes(value, 4);
-        public byte[] GetBytes(uint value) => Bytes(value, 4);
         public byte[] GetBytes(long value) => Bytes(value, 8);
-        public byte[] GetBytes(ulong value) => Bytes(unchecked((long)value), 8);
 
         // Null value -> ArgumentNullException; startIndex < 0 or too few bytes -> ArgumentOutOfRangeException.
         private long Read(byte[] value, int startIndex, int bytes)

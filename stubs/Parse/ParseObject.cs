@@ -107,29 +107,18 @@ namespace Parse
         // Host/tests: a file already on the server at url.
         public ParseFile(string name, Uri url)
         {
-            Name = name;
             Url = url;
         }
 
-        public string Name { get; private set; }
         public Uri Url { get; private set; }
     }
 
+    // What a failed cloud call faults with.
     public class ParseException : Exception
     {
-        public enum ErrorCode
-        {
-            OtherCause = -1,
-            ObjectNotFound = 101,
-            ScriptFailed = 141
-        }
-
-        public ParseException(ErrorCode code, string message, Exception cause = null)
+        public ParseException(string message, Exception cause = null)
             : base(message, cause)
         {
-            Code = code;
         }
-
-        public ErrorCode Code { get; private set; }
     }
 }

@@ -76,13 +76,10 @@ namespace Parse
         }
     }
 
-    // As in the SDK a query is immutable: every Where/Order/Limit call returns a changed copy.
+    // As in the SDK a query is immutable: every Where call returns a changed copy.
     public class ParseQuery<T> where T : ParseObject
     {
         private Func<ParseObject, bool> m_filter = obj => true;
-        private Func<ParseObject, object> m_orderKey;
-        private bool m_descending;
-        private int m_limit = -1;
 
         // key: a field name, or "objectId". Numbers match by value, objects by class and id.
         public ParseQuery<T> WhereEqualTo(string key, object value)
@@ -93,22 +90,6 @@ namespace Parse
         public ParseQuery<T> WhereNotEqualTo(string key, object value)
         {
             return Where(key, stored => !Same(stored, value));
-        }
-
-        // Missing values first, then numbers by value, other values of one type by their order.
-        public ParseQuery<T> OrderBy(string key)
-        {
-            return With(q => { q.m_orderKey = obj => ValueOf(obj, key); q.m_descending = false; });
-        }
-
-        public ParseQuery<T> OrderByDescending(string key)
-        {
-            return With(q => { q.m_orderKey = obj => ValueOf(obj, key); q.m_descending = true; });
-        }
-
-        public ParseQuery<T> Limit(int count)
-        {
-            return With(q => q.m_limit = count);
         }
 
         // Pointed-to objects always come back whole here: there is nothing to include.
@@ -122,15 +103,6 @@ namespace Parse
         {
             string className = ParseObject.ClassNameOf(typeof(T));
             IEnumerable<ParseObject> found = ParseServer.Saved.Where(obj => obj.ClassName == className && m_filter(obj));
-            if (m_orderKey != null)
-            {
-                Comparer<object> comparer = Comparer<object>.Create(Compare);
-                found = m_descending ? found.OrderByDescending(m_orderKey, comparer) : found.OrderBy(m_orderKey, comparer);
-            }
-            if (m_limit >= 0)
-            {
-                found = found.Take(m_limit);
-            }
             List<T> result = found.Select(obj => (T)ParseServer.Copy(obj, obj is T ? obj.GetType() : typeof(T))).ToList();
             return Task.FromResult<IEnumerable<T>>(result);
         }
@@ -173,26 +145,12 @@ namespace Parse
             }
             return Equals(a, b);
         }
-
-        private static int Compare(object a, object b)
-        {
-            if (IsNumber(a) && IsNumber(b))
-            {
-                return Convert.ToDouble(a).CompareTo(Convert.ToDouble(b));
-            }
-            if (a == null || b == null)
-            {
-                return (a == null ? 0 : 1) - (b == null ? 0 : 1);
-            }
-            return a.GetType() == b.GetType() && a is IComparable ? ((IComparable)a).CompareTo(b) : 0;
-        }
     }
 
     public static class ParseCloud
     {
         public class Call
         {
-            public string Name;
             public IDictionary<string, object> Parameters;
         }
 
@@ -209,15 +167,15 @@ namespace Parse
             s_functions[name] = body;
         }
 
-        // Faulted (ScriptFailed) unless registered; else the body's result converted to T as
+        // Faulted unless registered; else the body's result converted to T as
         // GetProperty converts, or faulted with what the body threw.
         public static Task<T> CallFunctionAsync<T>(string name, IDictionary<string, object> parameters)
         {
-            s_calls.Add(new Call { Name = name, Parameters = parameters });
+            s_calls.Add(new Call { Parameters = parameters });
             Func<IDictionary<string, object>, object> body;
             if (name == null || !s_functions.TryGetValue(name, out body))
             {
-                return Task.FromException<T>(new ParseException(ParseException.ErrorCode.ScriptFailed, "Invalid function: \"" + name + "\""));
+                return Task.FromException<T>(new ParseException("Invalid function: \"" + name + "\""));
             }
             try
             {
@@ -225,7 +183,7 @@ namespace Parse
             }
             catch (Exception e)
             {
-                return Task.FromException<T>(e as ParseException ?? new ParseException(ParseException.ErrorCode.ScriptFailed, e.Message, e));
+                return Task.FromException<T>(e as ParseException ?? new ParseException(e.Message, e));
             }
         }
 

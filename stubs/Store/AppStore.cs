@@ -3,11 +3,9 @@
 // next one succeed. Nothing else (no key, setting or environment) can make a purchase succeed.
 // Written for this project; no store's code.
 using System;
-using System.Collections.Generic;
 
 public class AppStoreRequest
 {
-    public string ProductId { get; internal set; }
     public bool IsDone => true;
     public bool Succeeded { get; internal set; }
     public bool Cancelled { get; internal set; }
@@ -18,22 +16,15 @@ public class AppStoreRequest
 
 public static class AppStore
 {
-    public const string UnpaidError = "unpaid";
-    public const string CancelledError = "cancelled";
-
-    private static readonly List<AppStoreRequest> s_requests = new List<AppStoreRequest>();
     private static bool s_approveNext;
     private static bool s_cancelNext;
 
     // The currency the store's prices are in.
     public static string CurrencyCode => "USD";
 
-    // Host/tests: every request made, oldest first.
-    public static IList<AppStoreRequest> Requests => s_requests.AsReadOnly();
-
     public static AppStoreRequest Purchase(string productId)
     {
-        AppStoreRequest request = new AppStoreRequest { ProductId = productId, Error = UnpaidError };
+        AppStoreRequest request = new AppStoreRequest { Error = "unpaid" };
         if (s_approveNext && !string.IsNullOrEmpty(productId))
         {
             s_approveNext = false;
@@ -46,9 +37,8 @@ public static class AppStore
         {
             s_cancelNext = false;
             request.Cancelled = true;
-            request.Error = CancelledError;
+            request.Error = "cancelled";
         }
-        s_requests.Add(request);
         return request;
     }
 
@@ -66,7 +56,6 @@ public static class AppStore
 
     public static void Reset()
     {
-        s_requests.Clear();
         s_approveNext = false;
         s_cancelNext = false;
     }

@@ -16,22 +16,15 @@ public class tk2dBaseSprite : MonoBehaviour
     [SerializeField]
     private Color m_color = Color.white;
 
-    [SerializeField]
-    private string m_spriteName;
-
     public Color color
     {
         get { return m_color; }
         set { m_color = value; }
     }
 
-    // Host: the last name given to SetSprite.
-    public string CurrentSpriteName => m_spriteName;
-
-    // There is no sprite collection here, so every name is taken.
+    // There is no sprite collection here, so every name is taken (and nothing is drawn with it).
     public bool SetSprite(string spriteName)
     {
-        m_spriteName = spriteName;
         return true;
     }
 }
@@ -72,13 +65,11 @@ public class tk2dCamera : MonoBehaviour
 [Serializable]
 public class tk2dSpriteAnimationFrame
 {
-    public int spriteId;
 }
 
 [Serializable]
 public class tk2dSpriteAnimationClip
 {
-    public string name = "";
     public tk2dSpriteAnimationFrame[] frames = new tk2dSpriteAnimationFrame[0];
 }
 

@@ -8,14 +8,6 @@ using System.Linq;
 
 namespace UnityEngine
 {
-    public enum RuntimePlatform
-    {
-        OSXEditor = 0,
-        WindowsEditor = 7,
-        IPhonePlayer = 8,
-        Android = 11
-    }
-
     public enum LogType
     {
         Error = 0,
@@ -31,7 +23,6 @@ namespace UnityEngine
 
         internal static string s_persistentDataPath;
         private static string s_autoDataPath;
-        internal static RuntimePlatform s_platform = RuntimePlatform.Android;
 
         public static event LogCallback logMessageReceived;
 
@@ -51,8 +42,6 @@ namespace UnityEngine
             }
         }
 
-        public static RuntimePlatform platform => s_platform;
-
         internal static void Reset()
         {
             if (s_autoDataPath != null && Directory.Exists(s_autoDataPath))
@@ -60,7 +49,6 @@ namespace UnityEngine
                 Directory.Delete(s_autoDataPath, true);
             }
             s_autoDataPath = s_persistentDataPath = null;
-            s_platform = RuntimePlatform.Android;
             logMessageReceived = null;
         }
     }
@@ -75,17 +63,14 @@ namespace UnityEngine
         public static float time => s_time;
         public static float deltaTime => s_deltaTime;
         public static float realtimeSinceStartup => s_time;
-        public static int frameCount => s_frameCount;
     }
 
     public enum ScreenOrientation
     {
-        Unknown = 0,
         Portrait = 1,
         PortraitUpsideDown = 2,
         LandscapeLeft = 3,
-        LandscapeRight = 4,
-        AutoRotation = 5
+        LandscapeRight = 4
     }
 
     public static class Screen

@@ -1,5 +1,5 @@
 // Stand-in for Unity's engine (UnityEngine), written for this project: Component, Behaviour and
-// MonoBehaviour (coroutines, Invoke, the enabled state).
+// MonoBehaviour (coroutines, Invoke).
 using System;
 using System.Collections;
 using System.Reflection;
@@ -28,7 +28,6 @@ namespace UnityEngine
         }
 
         public T GetComponent<T>() => m_gameObject.GetComponent<T>();
-        public T[] GetComponents<T>() => m_gameObject.GetComponents<T>();
         public T GetComponentInChildren<T>(bool includeInactive = false) => m_gameObject.GetComponentInChildren<T>(includeInactive);
         public T[] GetComponentsInChildren<T>(bool includeInactive = false) => m_gameObject.GetComponentsInChildren<T>(includeInactive);
 
@@ -47,22 +46,10 @@ namespace UnityEngine
 
     public class Behaviour : Component
     {
-        internal bool m_enabled = true;
+        // Nothing here disables a behaviour.
+        public bool enabled => true;
 
-        public bool enabled
-        {
-            get { return m_enabled; }
-            set
-            {
-                if (m_enabled != value)
-                {
-                    m_enabled = value;
-                    EngineHost.RefreshActivation(m_gameObject);
-                }
-            }
-        }
-
-        public bool isActiveAndEnabled => m_enabled && !m_destroyed && m_gameObject.activeInHierarchy;
+        public bool isActiveAndEnabled => !m_destroyed && m_gameObject.activeInHierarchy;
     }
 
     public class MonoBehaviour : Behaviour

@@ -6,11 +6,7 @@ using System.Collections.Generic;
 
 namespace UnityEngine
 {
-    public class YieldInstruction
-    {
-    }
-
-    public sealed class WaitForSeconds : YieldInstruction
+    public sealed class WaitForSeconds
     {
         internal readonly float m_Seconds;
 
@@ -20,17 +16,16 @@ namespace UnityEngine
         }
     }
 
-    public sealed class WaitForEndOfFrame : YieldInstruction
+    public sealed class WaitForEndOfFrame
     {
     }
 
     // Always done at once here.
-    public class AsyncOperation : YieldInstruction
+    public class AsyncOperation
     {
-        public bool isDone => true;
     }
 
-    public sealed class Coroutine : YieldInstruction
+    public sealed class Coroutine
     {
         internal enum Wait
         {
@@ -95,10 +90,10 @@ namespace UnityEngine
                     return;
                 }
                 object y = c.m_routine.Current;
-                c.m_waitFrame = Time.frameCount;
+                c.m_waitFrame = Time.s_frameCount;
                 c.m_wait = y is WaitForSeconds ? Coroutine.Wait.Seconds : y is WaitForEndOfFrame ? Coroutine.Wait.EndOfFrame : Coroutine.Wait.NextFrame;
                 c.m_until = y is WaitForSeconds ? Time.time + ((WaitForSeconds)y).m_Seconds : 0f;
-                if (y is WaitForEndOfFrame && s_endOfFramePhase == Time.frameCount)
+                if (y is WaitForEndOfFrame && s_endOfFramePhase == Time.s_frameCount)
                 {
                     // Yielded while this frame's end-of-frame coroutines run: the next frame's.
                     c.m_until = 1f;
@@ -137,7 +132,7 @@ namespace UnityEngine
                 else
                 {
                     w.m_wait = Coroutine.Wait.NextFrame;
-                    w.m_waitFrame = Time.frameCount;
+                    w.m_waitFrame = Time.s_frameCount;
                 }
             }
         }
@@ -165,9 +160,9 @@ namespace UnityEngine
             }
             if (phase == Coroutine.Wait.EndOfFrame)
             {
-                return !(c.m_until > 0f && c.m_waitFrame == Time.frameCount);
+                return !(c.m_until > 0f && c.m_waitFrame == Time.s_frameCount);
             }
-            return c.m_waitFrame < Time.frameCount && Time.time >= c.m_until;
+            return c.m_waitFrame < Time.s_frameCount && Time.time >= c.m_until;
         }
 
         // Next-frame ones and timed ones after Update, end-of-frame ones after OnGUI.
@@ -175,7 +170,7 @@ namespace UnityEngine
         {
             if (phase == Coroutine.Wait.EndOfFrame)
             {
-                s_endOfFramePhase = Time.frameCount;
+                s_endOfFramePhase = Time.s_frameCount;
             }
             foreach (Coroutine c in s_live.ToArray())
             {

@@ -1,6 +1,6 @@
 // The engine stand-in's own frame driver and host API: this is not part of Unity. The example and
 // the tests use it to run frames, reset the engine between runs, fill serialized fields and feed
-// what Unity would get from the device (screen, input, platform, GUI presses, scene loads).
+// what Unity would get from the device (screen, input, GUI presses, scene loads).
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -28,16 +28,9 @@ namespace UnityEngine
         /// <summary>Every Debug message since the last Reset: its type and text.</summary>
         public static readonly List<(LogType type, string message)> LogMessages = new List<(LogType, string)>();
 
-        /// <summary>Writes Debug messages to the console as well (default false).</summary>
-        public static bool EchoLog { get; set; }
-
         internal static void AddLog(LogType type, string message, string stackTrace)
         {
             LogMessages.Add((type, message));
-            if (EchoLog)
-            {
-                Console.WriteLine("[" + type + "] " + message + (type == LogType.Exception ? "\n" + stackTrace : ""));
-            }
             Application.RaiseLog(message, stackTrace, type);
         }
 
@@ -50,15 +43,12 @@ namespace UnityEngine
             set { Application.s_persistentDataPath = value; Directory.CreateDirectory(value); }
         }
 
-        public static RuntimePlatform Platform { get { return Application.s_platform; } set { Application.s_platform = value; } }
         public static int ScreenWidth { get { return Screen.s_width; } set { Screen.s_width = value; } }
         public static int ScreenHeight { get { return Screen.s_height; } set { Screen.s_height = value; } }
         public static ScreenOrientation ScreenOrientation { get { return Screen.s_orientation; } set { Screen.s_orientation = value; } }
 
-        public static void SetKey(KeyCode key, bool down) => Input.s_pending[key] = down ? 1 : 0;
-
         /// <summary>The key is down during the next frame only (GetKeyDown then), and up in the one after.</summary>
-        public static void PressKey(KeyCode key) => Input.s_pending[key] = 2;
+        public static void PressKey(KeyCode key) => Input.s_pending[key] = true;
 
         public static Vector3 Acceleration { get { return Input.s_acceleration; } set { Input.s_acceleration = value; } }
         public static Vector3 GyroGravity { get { return Input.gyro.m_gravity; } set { Input.gyro.m_gravity = value; } }
@@ -161,7 +151,7 @@ namespace UnityEngine
             foreach (MonoBehaviour b in s_behaviours.ToArray())
             {
                 Camera cam = b.m_started && b.isActiveAndEnabled ? b.GetComponent<Camera>() : null;
-                if (cam != null && cam.enabled)
+                if (cam != null)
                 {
                     Call(b, Message(b, "OnPreCull"), null);
                 }

@@ -41,8 +41,6 @@ namespace UnityEngine
 
         public static bool operator !=(Object x, Object y) => !(x == y);
 
-        public static implicit operator bool(Object exists) => !IsNull(exists);
-
         // A copy of an asset (not a GameObject); the holders with data of their own override it.
         internal virtual Object CloneAsset()
         {

@@ -31,11 +31,6 @@ namespace UnityEngine
                 }
                 return m_material;
             }
-            set
-            {
-                m_material = value;
-                m_ownsMaterial = true;
-            }
         }
     }
 
@@ -71,7 +66,6 @@ namespace UnityEngine
                 }
                 return m_mesh;
             }
-            set { m_mesh = value; m_ownsMesh = true; }
         }
     }
 
@@ -94,26 +88,22 @@ namespace UnityEngine
     {
         private readonly Dictionary<string, object> m_props = new Dictionary<string, object>();
 
+        // Nothing is drawn, so the shader is not kept.
         public Material(Shader shader)
         {
-            this.shader = shader;
         }
 
         public Material(Material source)
         {
-            shader = source.shader;
             name = source.name;
             m_props = new Dictionary<string, object>(source.m_props);
         }
 
-        public Shader shader { get; set; }
         public Color color { get { return m_props.TryGetValue("_Color", out object c) ? (Color)c : Color.white; } set { m_props["_Color"] = value; } }
         public Texture2D mainTexture { get { return m_props.TryGetValue("_MainTex", out object t) ? (Texture2D)t : null; } set { m_props["_MainTex"] = value; } }
 
         public void SetFloat(string name, float value) => m_props[name] = value;
         public void SetInt(string name, int value) => m_props[name] = (float)value;
-        public float GetFloat(string name) => m_props.TryGetValue(name, out object v) ? (float)v : 0f;
-        public int GetInt(string name) => (int)GetFloat(name);
 
         internal override Object CloneAsset() => new Material(this);
     }
@@ -165,31 +155,10 @@ namespace UnityEngine
         public void Emit(int count) => particleCount += count;
     }
 
-    public sealed class AnimationClip : Object
-    {
-        // Unity works it out from the clip's curves; a host sets it with EngineHost.SetField(clip, "m_length", seconds).
-        internal float m_length = 0f;
-
-        public float length => m_length;
-    }
-
-    // Play() plays `clip` for its length.
+    // Nothing here gives an Animation a clip, so Play() has nothing to play: false, as Unity answers then.
     public sealed class Animation : Behaviour
     {
-        private float m_end = -1f;
-
-        public AnimationClip clip { get; set; }
-        public bool isPlaying => Time.time < m_end;
-
-        public bool Play()
-        {
-            if (clip == null || !isActiveAndEnabled)
-            {
-                return false;
-            }
-            m_end = Time.time + clip.length;
-            return true;
-        }
+        public bool Play() => false;
     }
 
     public class Collider : Component

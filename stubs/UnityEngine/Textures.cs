@@ -1,7 +1,7 @@
 // Stand-in for Unity's engine (UnityEngine), written for this project: Texture2D and WWWForm.
 // A texture's pixels are white and EncodeToPNG writes them as a real PNG; LoadImage keeps the bytes
-// and reads the image's size (PNG or JPEG) without decoding its pixels. A form keeps its fields.
-using System.Collections.Generic;
+// and reads the image's size (PNG or JPEG) without decoding its pixels. A form is sent nowhere, so
+// its fields are not kept.
 using System.IO;
 using System.IO.Compression;
 using System.Linq;
@@ -12,9 +12,7 @@ namespace UnityEngine
     public enum TextureFormat
     {
         RGB24 = 3,
-        RGBA32 = 4,
-        DXT1 = 10,
-        DXT5 = 12
+        RGBA32 = 4
     }
 
     public sealed class Texture2D : Object
@@ -26,14 +24,15 @@ namespace UnityEngine
         {
             this.width = width;
             this.height = height;
-            format = textureFormat;
         }
 
         public int width { get; private set; }
         public int height { get; private set; }
-        public TextureFormat format { get; private set; }
 
-        public void Compress(bool highQuality) => format = format == TextureFormat.RGB24 ? TextureFormat.DXT1 : TextureFormat.DXT5;
+        // Nothing reads a texture's format here, so compressing changes nothing.
+        public void Compress(bool highQuality)
+        {
+        }
 
         // A PNG's size from its IHDR; a JPEG's from its first start-of-frame marker.
         public bool LoadImage(byte[] data)
@@ -52,7 +51,6 @@ namespace UnityEngine
                     read = true;
                 }
             }
-            format = TextureFormat.RGBA32;
             return read;
         }
 
@@ -126,13 +124,12 @@ namespace UnityEngine
 
     public class WWWForm
     {
-        internal readonly List<(string name, byte[] value, string fileName)> m_fields = new List<(string, byte[], string)>();
-
-        public void AddField(string fieldName, string value) => m_fields.Add((fieldName, Encoding.UTF8.GetBytes(value ?? ""), null));
+        public void AddField(string fieldName, string value)
+        {
+        }
 
         public void AddBinaryData(string fieldName, byte[] contents, string fileName = null, string mimeType = null)
         {
-            m_fields.Add((fieldName, contents, fileName ?? fieldName + ".dat"));
         }
     }
 }

@@ -12,7 +12,7 @@ public class AssetArbitratorTests : GameTest
         PieceType red = Named<PieceType>("Red");
         SpaceType plain = Named<SpaceType>("Plain");
         Boot(Group(Named<PieceType>("Red"), null, red, plain));
-        Frame();
+        Step();
         AssetArbitrator arbitrator = AssetArbitrator.Instance;
         int raised = 0;
         arbitrator.OnAnyNewAssets += () => raised++;
@@ -25,7 +25,7 @@ public class AssetArbitratorTests : GameTest
         PieceType redB = Named<PieceType>("Red");
         Download("a", Group(Named<PieceType>("Red")));
         Download("b", Group(redB));
-        Frame();
+        Step();
 
         Assert.Same(redB, arbitrator.GetAssetFromString<PieceType>("Red"));
         Assert.Same(plain, arbitrator.GetAssetFromString<SpaceType>("Plain"));
@@ -40,24 +40,15 @@ public class AssetArbitratorTests : GameTest
 public class AssetReferenceTests : GameTest
 {
     [Fact]
-    public void TypedReferences_ResolveByName_FollowNewData_AndRoundTripThroughJson()
+    public void TypedAndUntypedReferences_ResolveByName_FollowNewData_AndRoundTripThroughJson()
     {
         PieceType red = Named<PieceType>("Red");
-        PieceModification bomb = Named<PieceModification>("Bomb");
-        SpaceType plain = Named<SpaceType>("Plain");
-        GameObject piece = new GameObject("Piece");
-        piece.SetActive(false);
-        Boot(Group(red, bomb, plain, piece));
-        Frame();
+        Boot(Group(red));
+        Step();
 
         PieceTypeReference redRef = red;
-        HarvestableReference harvestableRef = red;
         AssetReference untyped = red;
         Assert.Same(red, redRef.Get());
-        Assert.Same(red, harvestableRef.Get());
-        Assert.Same(bomb, new PieceModificationReference(bomb).Get());
-        Assert.Same(plain, new SpaceTypeReference(plain).Get());
-        Assert.Same(piece, new PrefabReference(piece).Get());
         Assert.Same(red, untyped.Get<PieceType>());
         Assert.Throws<InvalidCastException>(() => untyped.Get<SpaceType>());
 

@@ -16,7 +16,7 @@ public class AssetDownloadableTests : GameTest
         byte[] png = new Texture2D(2, 3, TextureFormat.RGBA32, false).EncodeToPNG();
         Publish("Banner", 1, png);
         Boot();
-        Frame();
+        Step();
         DownloadableAsset text = null;
         DownloadableAsset image = null;
         AssetVersionCatalogue.Instance.RegisterForAsset("Offer", da => { text = da; return true; });
@@ -29,10 +29,10 @@ public class AssetDownloadableTests : GameTest
         Assert.Equal(3, texture.height);
         Assert.Same(texture, image.RegisterLoadAsTexture());
         image.DeRegisterLoadAsTexture();
-        Frame();
+        Step();
         Assert.False(texture == null);
         image.DeRegisterLoadAsTexture();
-        Frame();
+        Step();
         Assert.True(texture == null);
         Assert.NotSame(texture, image.RegisterLoadAsTexture());
         Assert.Null(new DownloadableAsset { FileIdentifier = "Missing" }.GetBytes());
@@ -48,7 +48,7 @@ public class AssetDownloadableTests : GameTest
         Publish("Map", 4, "for 0.9", da => da.MaxVersion = 0.9);
         Publish("Map", 5, (byte[])null);
         Boot();
-        Frame();
+        Step();
         List<string> heard = new List<string>();
         AssetVersionCatalogue.Instance.RegisterForAsset("Map", da => { heard.Add(da.GetText()); return true; });
 
@@ -74,7 +74,7 @@ public class AssetDownloadableTests : GameTest
         VersionNumber version = Version(1, 0);
         bool[] taken = new[] { 19, 20, 50, 51 }.Select(minor =>
         {
-            EngineHost.SetField(version, "m_versionNumberMinor", minor);
+            Set(version, "m_versionNumberMinor", minor);
             return record.SupportsCurrentVersion();
         }).ToArray();
 

@@ -21,12 +21,7 @@ public static class AssetFixture
     // The boot scene with the arbitrator's built-in groups filled; Start runs in the next Step.
     public static void Boot(params AssetGroup[] builtIn)
     {
-        EngineHost.SetField(global::Boot.Build().GetComponent<AssetArbitrator>(), "m_assetGroupBuiltIn", builtIn);
-    }
-
-    public static void Frame()
-    {
-        EngineHost.Step(1f / 30f);
+        GameTest.Set(global::Boot.Build().GetComponent<AssetArbitrator>(), "m_assetGroupBuiltIn", builtIn);
     }
 
     public static T Named<T>(string name) where T : ScriptableObject
@@ -38,9 +33,7 @@ public static class AssetFixture
 
     public static AssetGroup Group(params Object[] assets)
     {
-        AssetGroup group = Named<AssetGroup>("Group");
-        EngineHost.SetField(group, "m_assetList", assets);
-        return group;
+        return GameTest.Set(Named<AssetGroup>("Group"), "m_assetList", assets);
     }
 
     public static void Download(string bundle, params AssetGroup[] groups)
@@ -77,9 +70,6 @@ public static class AssetFixture
 
     public static VersionNumber Version(int major, int minor)
     {
-        VersionNumber version = new GameObject("Version").AddComponent<VersionNumber>();
-        EngineHost.SetField(version, "m_versionNumber", major);
-        EngineHost.SetField(version, "m_versionNumberMinor", minor);
-        return version;
+        return GameTest.Set(new GameObject("Version").AddComponent<VersionNumber>(), "m_versionNumber", major, "m_versionNumberMinor", minor);
     }
 }

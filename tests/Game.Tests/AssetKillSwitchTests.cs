@@ -6,13 +6,13 @@ using static AssetFixture;
 public class AssetKillSwitchTests : GameTest
 {
     [Fact]
-    public void KillSwitchData_ReachesEveryCallback_NowAndOnEveryLaterLoad()
+    public void KillSwitchData_ReachesEveryCallback_NowAndOnEveryLaterLoad_AndBadJsonIsLoggedAndChangesNothing()
     {
         Publish("KillSwitchData", 1, "{\"m_data\":{\"HELPSHIFT_ENABLED\":false}}");
         Boot();
         List<bool> early = new List<bool>();
         KillSwitchManager.Instance.GetIsEnabled("HELPSHIFT_ENABLED", early.Add);
-        Frame();
+        Step();
         List<bool> late = new List<bool>();
         KillSwitchManager.Instance.GetIsEnabled("HELPSHIFT_ENABLED", late.Add);
         List<bool> unknown = new List<bool>();
@@ -20,28 +20,15 @@ public class AssetKillSwitchTests : GameTest
 
         Publish("KillSwitchData", 2, "{\"m_data\":{\"HELPSHIFT_ENABLED\":true}}");
         EngineHost.SendApplicationPause(false);
-        Frame();
+        Step();
+        Publish("KillSwitchData", 3, "{\"m_data\":{\"HELPSHIFT_ENABLED\":fals");
+        EngineHost.SendApplicationPause(false);
+        Step();
+        KillSwitchManager.Instance.GetIsEnabled("HELPSHIFT_ENABLED", late.Add);
 
         Assert.Equal(new[] { false, true }, early);
-        Assert.Equal(new[] { false, true }, late);
+        Assert.Equal(new[] { false, true, true }, late);
         Assert.Equal(new[] { true, true }, unknown);
-    }
-
-    [Fact]
-    public void BadKillSwitchJson_IsLoggedAndChangesNothing()
-    {
-        Publish("KillSwitchData", 1, "{\"m_data\":{\"ADS\":false}}");
-        Boot();
-        Frame();
-        List<bool> heard = new List<bool>();
-        KillSwitchManager.Instance.GetIsEnabled("ADS", heard.Add);
-
-        Publish("KillSwitchData", 2, "{\"m_data\":{\"ADS\":tru");
-        EngineHost.SendApplicationPause(false);
-        Frame();
-        KillSwitchManager.Instance.GetIsEnabled("ADS", heard.Add);
-
-        Assert.Equal(new[] { false, false }, heard);
         Assert.Contains(EngineHost.LogMessages, m => m.type == LogType.Error && m.message.Contains("Failed to load kill switch"));
     }
 }

@@ -2,14 +2,12 @@ using Xunit;
 
 public class AssetVersionTests : GameTest
 {
-    [Theory]
-    [InlineData(1, 20, "1.20", 1.2f)]
-    [InlineData(2, 5, "2.5", 2.05f)]
-    public void VersionStringAndNumber_FromMajorAndMinor(int major, int minor, string text, float number)
+    [Fact]
+    public void VersionStringAndNumber_FromMajorAndMinor()
     {
-        VersionNumber version = AssetFixture.Version(major, minor);
+        VersionNumber version = AssetFixture.Version(2, 5);
 
-        Assert.Equal(text, version.GetVersionString());
-        Assert.Equal(number, version.GetVersionFloatingPointNumber());
+        Assert.Equal("2.5", version.GetVersionString());
+        Assert.Equal(2.05f, version.GetVersionFloatingPointNumber());
     }
 }

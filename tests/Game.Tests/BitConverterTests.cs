@@ -3,23 +3,13 @@ using Xunit;
 
 public class BitConverterTests
 {
-    private readonly EndianBitConverter m_converter = new BigEndianBitConverter();
-
     [Fact]
-    public void WritesMostSignificantByteFirst()
+    public void ConvertsMostSignificantByteFirstThroughThePublicBase()
     {
-        Assert.Equal(new byte[] { 0x12, 0x34 }, m_converter.GetBytes((short)0x1234));
-    }
+        EndianBitConverter converter = new BigEndianBitConverter();
 
-    [Fact]
-    public void ReadsFourBytesWithoutSignExtension()
-    {
-        Assert.Equal(65535, m_converter.ToInt32(new byte[] { 0x00, 0x00, 0xFF, 0xFF }, 0));
-    }
-
-    [Fact]
-    public void NegativeInt32RoundTrips()
-    {
-        Assert.Equal(-123456789, m_converter.ToInt32(m_converter.GetBytes(-123456789), 0));
+        Assert.Equal(new byte[] { 0x12, 0x34 }, converter.GetBytes((short)0x1234));
+        Assert.Equal(65535, converter.ToInt32(new byte[] { 0x00, 0x00, 0xFF, 0xFF }, 0));
+        Assert.Equal(-123456789, converter.ToInt32(converter.GetBytes(-123456789), 0));
     }
 }

@@ -12,11 +12,10 @@ public abstract class BoardTest : GameTest
     protected BoardTest()
     {
         Boot.Build();
-        Configuration.Current = new Configuration();
         MapScene.Configure();
         Levels = LevelSet.Build();
         Board = BoardScene.Build(Levels);
-        EngineHost.Step(1f / 30f);
+        Step();
     }
 
     protected static LevelSessionData Session
@@ -29,12 +28,18 @@ public abstract class BoardTest : GameTest
         return Levels.Board("Test", moves, new[] { 100 }, rows);
     }
 
-    // The board plays the template as the selected level, until it is idle.
-    protected void Play(BoardTemplate template)
+    // The board sets the template up as the selected level.
+    protected void SetUp(BoardTemplate template)
     {
         MapScene.Install(MapScene.AreaData("main", new[] { template }, new[] { 1 }));
         SelectedLevel.Instance.Set(new LevelReference("main", 0));
         Board.SetUp();
+    }
+
+    // ... and plays it until it is idle.
+    protected void Play(BoardTemplate template)
+    {
+        SetUp(template);
         Settle();
     }
 

@@ -68,29 +68,20 @@ public class BoardPlayTests : BoardTest
     }
 
     [Fact]
-    public void LineOfFourBecomesTheModificationItsConsequenceNames()
+    public void LineOfFourBecomesTheModificationItsConsequenceNamesAndADestroyedLineSpecialClearsItsRow()
     {
-        Play(Template(20, "BPRYG", "YGBPR", "PRYGB", "GBRPY", "RRGRP"));
+        BoardTemplate template = Template(20, "BPRYG", "YGBPR", "PRYGB", "GBRPY", "RRGRP");
+        template.m_spaceLayout[0].m_pieceModificationREF = Levels.LineHorizontal;
+        Play(template);
+        ActivePiece outside = Piece(4, 0);
 
         Move(2, 1, 2, 0);
 
         Assert.Same(Levels.Colours[0], Board.Get(2, 0).GetPieceType());
         Assert.Same(Levels.LineVertical, Board.Get(2, 0).GetPieceModification());
-        Assert.Equal(120, Session.GetScore());
-    }
-
-    [Fact]
-    public void DestroyedLineSpecialClearsItsRow()
-    {
-        BoardTemplate template = Template(20, TwoMoves);
-        template.m_spaceLayout[0].m_pieceModificationREF = Levels.LineHorizontal;
-        Play(template);
-        ActivePiece[] rest = { Piece(3, 0), Piece(4, 0) };
-
-        Move(2, 1, 2, 0);
-
-        Assert.True(rest[0] == null && rest[1] == null);
-        Assert.True(Session.GetScore() >= 60 + 60 + 2 * 20);
+        Assert.True(outside == null);
+        // The four, the special's base and the one piece its row took.
+        Assert.Equal(120 + 60 + 20, Session.GetScore());
     }
 
     [Fact]

@@ -5,12 +5,6 @@ using ZalviZo;
 
 public class BoardRoundTests : BoardTest
 {
-    private static string Popup()
-    {
-        UIPopUp popup = UIPopupManager.Instance.CurrentPopup;
-        return popup == null ? null : popup.name.Replace("(Clone)", "");
-    }
-
     [Fact]
     public void BoardWithNoMoveIsShuffled()
     {
@@ -66,7 +60,7 @@ public class BoardRoundTests : BoardTest
     {
         BoardTemplate template = Template(20, BoardPlayTests.TwoMoves);
         template.m_spaceLayout[24].m_behaviourModifierREF = Levels.Bomb;
-        EngineHost.SetField(Levels.Bomb, "m_countdown", 2);
+        Set(Levels.Bomb, "m_countdown", 2);
         Play(template);
 
         Move(2, 1, 2, 0);
@@ -88,10 +82,7 @@ public class BoardRoundTests : BoardTest
 
         Assert.Equal(0, grid.childCount);
         Assert.Equal(0, Board.GetPieceCreator().GetPieceNode().childCount);
-        MapScene.Install(MapScene.AreaData("main", Levels.Boards, new[] { 3 }));
-        SelectedLevel.Instance.Set(new LevelReference("main", 1));
-        Board.SetUp();
-        Settle();
+        Play(Levels.Boards[1]);
         Assert.Equal(64, grid.GetComponentsInChildren<GameBoardSpace>().Length);
         Assert.Equal(64, Board.GetPieceCreator().GetPieceNode().childCount);
     }

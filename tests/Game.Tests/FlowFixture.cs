@@ -11,14 +11,13 @@ public static class FlowFixture
 	public static AllAreaData Boot(int[] levelsPerArea, bool configure = true, params MapTemplateLockCondition[] gates)
 	{
 		global::Boot.Build();
-		Configuration.Current = new Configuration();
 		AllAreaData data = AreaData("main", levelsPerArea, gates);
 		MapScene.Install(data);
 		if (configure)
 		{
 			MapScene.Configure();
 		}
-		Step();
+		GameTest.Step();
 		return data;
 	}
 
@@ -33,18 +32,10 @@ public static class FlowFixture
 		return MapScene.AreaData(levelSet, boards, levelsPerArea, gates);
 	}
 
-	public static void Step(int frames = 1)
-	{
-		for (int i = 0; i < frames; i++)
-		{
-			EngineHost.Step(1f / 30f);
-		}
-	}
-
 	public static void Load(string scene)
 	{
 		SceneManager.LoadScene(scene);
-		Step(2);
+		GameTest.Step(2);
 	}
 
 	// The last made (topmost) item of that name.
@@ -68,12 +59,6 @@ public static class FlowFixture
 		return EngineHost.GetField<GameObject[]>(Node(levelIndex), "m_stars").Count(s => s.activeSelf);
 	}
 
-	public static string Popup()
-	{
-		UIPopUp popup = UIPopupManager.Instance.CurrentPopup;
-		return popup == null ? null : popup.name.Replace("(Clone)", "");
-	}
-
 	// Levels 0 to count-1 of "main" completed (i%3+1 stars), the last one `ago` before now.
 	public static void Complete(int count, TimeSpan ago = default(TimeSpan))
 	{
@@ -91,16 +76,10 @@ public static class FlowFixture
 
 	public static MapTemplateLockCondition Gate(int atLevel, int waitMinutes, EligibilityCondition.ConditionType condition)
 	{
-		GameObject holder = Popups.Prefabs(null);
-		Object.DontDestroyOnLoad(holder);
-		GameObject gate = Popups.Child(holder, "Gate");
+		GameObject gate = Popups.Child(GameTest.Prefabs(), "Gate");
 		GameObject explanation = Popups.Child(gate, "Explanation");
-		Popups.Set(gate.AddComponent<LevelEligibilityNodeView>(), "m_timeRemainingText", Popups.Text(gate, "TimeRemaining"));
-		Popups.Set(gate.GetComponent<LevelEligibilityNodeView>(), "m_explanationHierarchy", explanation);
-		Popups.Set(gate.GetComponent<LevelEligibilityNodeView>(), "m_explanationText", Popups.Text(explanation, "Text"));
-		MapTemplateLockCondition lockCondition = new MapTemplateLockCondition { m_atLevel = atLevel, m_visualPrefab = gate, m_eligibilityConditions = new[] { Condition(condition) } };
-		Popups.Set(lockCondition, "m_waitTimeMinutes", waitMinutes);
-		return lockCondition;
+		GameTest.Set(gate.AddComponent<LevelEligibilityNodeView>(), "m_timeRemainingText", Popups.Text(gate, "TimeRemaining"), "m_explanationHierarchy", explanation, "m_explanationText", Popups.Text(explanation, "Text"));
+		return GameTest.Set(new MapTemplateLockCondition { m_atLevel = atLevel, m_visualPrefab = gate, m_eligibilityConditions = new[] { Condition(condition) } }, "m_waitTimeMinutes", waitMinutes);
 	}
 
 	public static EligibilityCondition Condition(EligibilityCondition.ConditionType type)

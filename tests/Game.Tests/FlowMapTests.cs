@@ -9,10 +9,10 @@ using static EligibilityCondition.ConditionType;
 public class FlowMapTests : GameTest
 {
 	[Fact]
-	public void NodesShowTheProgressTheirStarsAndUnlockAll()
+	public void NodesShowTheProgressTheirStarsAGateAndUnlockAll()
 	{
-		FlowFixture.Boot(new[] { 8 });
-		FlowFixture.Complete(5);
+		FlowFixture.Boot(new[] { 8 }, true, FlowFixture.Gate(5, 30, Never));
+		FlowFixture.Complete(5, TimeSpan.FromMinutes(10));
 		FlowFixture.Load("Area1");
 
 		for (int i = 0; i < 5; i++)
@@ -20,11 +20,21 @@ public class FlowMapTests : GameTest
 			Assert.Equal("Unlocked", FlowFixture.State(i));
 			Assert.Equal(i % 3 + 1, FlowFixture.Stars(i));
 		}
+		Assert.Equal(new[] { "Locked", "Locked" }, new[] { FlowFixture.State(6), FlowFixture.State(7) });
+		Assert.True(FlowFixture.Node(7).transform.Find("Locked").gameObject.activeSelf);
+
+		// The gate holds the next node until its wait is over.
+		Assert.Equal("NextLevelEligibilityLocked", FlowFixture.State(5));
+		Transform gate = FlowFixture.Node(5).transform.Find("Gated/Gate(Clone)");
+		Assert.StartsWith("00:19:", gate.Find("TimeRemaining").GetComponent<tk2dTextMesh>().text);
+		FlowFixture.Tap("5");
+		Assert.True(gate.Find("Explanation").gameObject.activeSelf);
+		Assert.False(UIPopupManager.Instance.IsCurrentlyShowingPopup);
+		FlowFixture.CompletedAt(4, DateTime.UtcNow.AddMinutes(-31));
+		Step();
 		Assert.Equal("IsNextLevel", FlowFixture.State(5));
 		Assert.True(FlowFixture.Node(5).transform.Find("Next").gameObject.activeSelf);
 		Assert.Equal("6", FlowFixture.Node(5).transform.Find("Number").GetComponent<tk2dTextMesh>().text);
-		Assert.Equal(new[] { "Locked", "Locked" }, new[] { FlowFixture.State(6), FlowFixture.State(7) });
-		Assert.True(FlowFixture.Node(7).transform.Find("Locked").gameObject.activeSelf);
 
 		SaveData.Instance.SettingsModel.UnlockAllLevels = true;
 		UnityEngine.Object.FindObjectOfType<AreaMap>().RefreshLevelNodes(null);
@@ -32,30 +42,18 @@ public class FlowMapTests : GameTest
 	}
 
 	[Fact]
-	public void AGateHoldsTheNextNodeUntilItsWaitIsOver()
+	public void AGatePassesByConfigurationSpendOrWaitElseByItsConditionsAndPausingSchedulesItsOpening()
 	{
-		FlowFixture.Boot(new[] { 4 }, true, FlowFixture.Gate(2, 30, Never));
-		FlowFixture.Complete(2, TimeSpan.FromMinutes(10));
-		FlowFixture.Load("Area1");
-		Assert.Equal("NextLevelEligibilityLocked", FlowFixture.State(2));
-		Transform gate = FlowFixture.Node(2).transform.Find("Gated/Gate(Clone)");
-		Assert.StartsWith("00:19:", gate.Find("TimeRemaining").GetComponent<tk2dTextMesh>().text);
-
-		FlowFixture.Tap("2");
-		Assert.True(gate.Find("Explanation").gameObject.activeSelf);
-		Assert.False(UIPopupManager.Instance.IsCurrentlyShowingPopup);
-
-		FlowFixture.CompletedAt(1, DateTime.UtcNow.AddMinutes(-31));
-		FlowFixture.Step();
-		Assert.Equal("IsNextLevel", FlowFixture.State(2));
-	}
-
-	[Fact]
-	public void AGatePassesByConfigurationSpendOrWaitElseByItsConditions()
-	{
-		FlowFixture.Boot(new[] { 4 });
-		FlowFixture.Complete(2, TimeSpan.FromMinutes(45));
 		MapTemplateLockCondition gate = FlowFixture.Gate(2, 60, Never);
+		FlowFixture.Boot(new[] { 4 }, true, gate);
+		FlowFixture.Complete(2, TimeSpan.FromMinutes(45));
+		FlowFixture.Load("Area1");
+
+		EngineHost.SendApplicationPause(true);
+		LocalNotificationScheduler.ScheduledNotification notification = Assert.Single(LocalNotificationScheduler.Instance.GetScheduledNotifications());
+		Assert.InRange((notification.FireTime - DateTime.UtcNow).TotalMinutes, 14.9, 15.1);
+		Assert.Equal("notification_gate_open", notification.Title);
+
 		Assert.False(gate.Passes("main"));
 		Assert.InRange(gate.GetTimeRemaining("main").TotalMinutes, 14.9, 15.1);
 		Assert.True(FlowFixture.Gate(2, 60, Always).Passes("main"));
@@ -66,31 +64,18 @@ public class FlowMapTests : GameTest
 		Assert.True(gate.Passes("main"));
 		Configuration.Current.MiscData.FriendGatesEnabledConditions = null;
 
-		Popups.Set(gate, "m_skipIfSpender", true);
+		Set(gate, "m_skipIfSpender", true);
 		Assert.False(gate.Passes("main"));
 		SaveData.Instance.ProgressModel.TrackPlayerSpend(0.99);
 		Assert.True(gate.Passes("main"));
-		Popups.Set(gate, "m_skipIfSpender", false);
+		Set(gate, "m_skipIfSpender", false);
 
 		FlowFixture.CompletedAt(1, DateTime.UtcNow.AddMinutes(-61));
 		Assert.True(gate.Passes("main"));
 	}
 
 	[Fact]
-	public void PausingTheAppSchedulesTheGateOpenNotification()
-	{
-		FlowFixture.Boot(new[] { 4 }, true, FlowFixture.Gate(2, 60, Never));
-		FlowFixture.Complete(2, TimeSpan.FromMinutes(45));
-		FlowFixture.Load("Area1");
-
-		EngineHost.SendApplicationPause(true);
-		LocalNotificationScheduler.ScheduledNotification notification = Assert.Single(LocalNotificationScheduler.Instance.GetScheduledNotifications());
-		Assert.InRange((notification.FireTime - DateTime.UtcNow).TotalMinutes, 14.9, 15.1);
-		Assert.Equal("notification_gate_open", notification.Title);
-	}
-
-	[Fact]
-	public void ALevelSetButtonLoadsTheFirstAreaOfItsSetAsVisited()
+	public void ALevelSetButtonLoadsTheFirstAreaOfItsSetAndALevelsBoardIsADownloadedOneOfTheSameNameFirst()
 	{
 		AllAreaData main = FlowFixture.Boot(new[] { 3 });
 		MapScene.Install(main, FlowFixture.AreaData("event", new[] { 2, 2 }));
@@ -98,53 +83,44 @@ public class FlowMapTests : GameTest
 		area.SetAreaDefinitionIndex(1);
 		GameObject go = new GameObject("EventButton");
 		go.SetActive(false);
-		Popups.Set(go.AddComponent<LevelSetSelectButton>(), "m_levelSetToSwitchTo", "event");
-		Popups.Set(go.GetComponent<LevelSetSelectButton>(), "m_uiItem", go.AddComponent<tk2dUIItem>());
+		Set(go.AddComponent<LevelSetSelectButton>(), "m_levelSetToSwitchTo", "event", "m_uiItem", go.AddComponent<tk2dUIItem>());
 		go.SetActive(true);
-		FlowFixture.Step();
+		Step();
 
 		FlowFixture.Tap("EventButton");
-		FlowFixture.Step(2);
+		Step(2);
 		Assert.Equal("event", area.GetCurrentLevelSet());
 		Assert.Equal(0, area.GetAreaDefinitionIndex());
 		Assert.True(GameFlowCoordinator.Instance.GetIsLoadingAlreadyVisitedArea());
 		Assert.Equal("Area1", SceneManager.GetActiveScene().name);
 		Assert.NotNull(FlowFixture.Node(1));
 		Assert.Null(FlowFixture.Node(2));
-	}
 
-	[Fact]
-	public void TheBoardOfALevelIsADownloadedOneOfTheSameNameFirst()
-	{
-		MapTemplate template = FlowFixture.Boot(new[] { 3 }).GetMapTemplate();
+		MapTemplate template = main.GetMapTemplate();
 		BoardTemplate downloaded = ScriptableObject.CreateInstance<BoardTemplate>();
 		downloaded.name = "main1";
 		AssetVersionCatalogue.Instance.AddLoadedAssetBundle("levels", new UnityEngine.Object[] { downloaded });
-
 		Assert.Same(downloaded, template.GetBoardForLevelIndex(1));
 		Assert.Same(template.m_boardTemplates[0], template.GetBoardForLevelIndex(0));
 		Assert.Null(template.GetBoardForLevelIndex(3));
 	}
 
 	[Fact]
-	public void TheScrollLimiterKeepsTheContentInsideItsBounds()
+	public void TheScrollLimiterKeepsTheMapInsideItsBounds()
 	{
-		GameObject go = new GameObject("Limiter");
-		Transform content = new GameObject("Content").transform;
-		tk2dScrollAreaLimiter limiter = go.AddComponent<tk2dScrollAreaLimiter>();
-		Popups.Set(limiter, "m_contentTransform", content);
-		Popups.Set(limiter, "m_scrollMinPosition", -100f);
-		Popups.Set(limiter, "m_axis", tk2dUIScrollableArea.Axes.YAxis);
+		FlowFixture.Boot(new[] { 3 });
+		FlowFixture.Load("Area1");
+		Transform content = GameObject.Find("MapContent").transform;
 
-		content.localPosition = new Vector3(600, 600, 0);
-		FlowFixture.Step();
-		Assert.Equal(new Vector3(600, 510, 0), content.localPosition);
-		content.localPosition = new Vector3(-700, -150, 0);
-		FlowFixture.Step();
-		Assert.Equal(new Vector3(-700, -100, 0), content.localPosition);
+		content.localPosition = new Vector3(600, 100, 0);
+		Step();
+		Assert.Equal(new Vector3(600, 0, 0), content.localPosition);
+		content.localPosition = new Vector3(-700, -700, 0);
+		Step();
+		Assert.Equal(new Vector3(-700, -600, 0), content.localPosition);
 
-		Popups.Set(limiter, "m_axis", tk2dUIScrollableArea.Axes.XAxis);
-		FlowFixture.Step();
-		Assert.Equal(new Vector3(-100, -100, 0), content.localPosition);
+		Set(content.parent.GetComponent<tk2dScrollAreaLimiter>(), "m_axis", tk2dUIScrollableArea.Axes.XAxis);
+		Step();
+		Assert.Equal(new Vector3(-600, -600, 0), content.localPosition);
 	}
 }

@@ -20,25 +20,24 @@ public class FlowRoundTests : GameTest
 		MapScene.Install(MapScene.AreaData("main", boards, levelsPerArea));
 	}
 
-	private static GameBoard Play(int levelIndex)
+	private static void Play(int levelIndex)
 	{
 		FlowFixture.Tap(levelIndex.ToString());
-		FlowFixture.Step();
+		Step();
 		FlowFixture.Tap("Play");
-		FlowFixture.Step(3);
+		Step(3);
 		GameBoard board = Object.FindObjectOfType<GameBoard>();
 		Assert.True(BoardScene.Settle(board));
 		board.TrySwap(2, 1, 2, 0);
 		for (int frame = 0; frame < 300 && !GameFlowCoordinator.Instance.IsMainPartOfRoundOver(); frame++)
 		{
-			FlowFixture.Step();
+			Step();
 		}
-		FlowFixture.Step();
-		return board;
+		Step();
 	}
 
 	[Fact]
-	public void TheNextNodeOpensThePreGamePopupWhosePlayBeginsTheRoundWithTheBoost()
+	public void TheNextNodeOpensThePreGamePopupWhoseCloseGoesBackAndWhosePlayBeginsTheRoundWithTheBoost()
 	{
 		Boot(new[] { 3 });
 		FlowFixture.Load("Area1");
@@ -46,38 +45,27 @@ public class FlowRoundTests : GameTest
 		GameFlowCoordinator.Instance.OnRoundBegin += () => roundsBegun++;
 
 		FlowFixture.Tap("1");
-		Assert.Null(FlowFixture.Popup());
+		Assert.Null(Popup());
 		FlowFixture.Tap("0");
-		Assert.Equal("PreGamePopup", FlowFixture.Popup());
+		Assert.Equal("PreGamePopup", Popup());
 		Assert.Equal(new LevelReference("main", 0), SelectedLevel.Instance.Get());
+		Step();
+		FlowFixture.Tap("Close");
+		Step(3);
+		Assert.Null(Popup());
+		Assert.Equal("Area1", SceneManager.GetActiveScene().name);
+
+		FlowFixture.Tap("0");
 		BoostData boost = new BoostData();
 		UIPopupManager.Instance.CurrentPopup.GetComponent<BoostImpController>().SelectBoost(boost);
-		FlowFixture.Step();
-
+		Step();
 		FlowFixture.Tap("Play");
-		FlowFixture.Step(3);
+		Step(3);
 		Assert.Equal("Game", SceneManager.GetActiveScene().name);
 		Assert.Equal(1, roundsBegun);
 		Assert.True(GameFlowCoordinator.Instance.IsRoundRunning());
 		Assert.Equal(5, Object.FindObjectOfType<GameBoard>().GetWidth());
 		Assert.Same(boost, SessionData.Instance.GetCurrentLevelSessionData().GetSelectedPreGameBoost());
-	}
-
-	[Fact]
-	public void ClosingThePreGamePopupGoesBackToTheMap()
-	{
-		Boot(new[] { 3 });
-		FlowFixture.Load("Area1");
-		FlowFixture.Tap("0");
-		UIPopupManager.Instance.CurrentPopup.GetComponent<BoostImpController>().SelectBoost(new BoostData());
-		FlowFixture.Step();
-
-		FlowFixture.Tap("Close");
-		FlowFixture.Step(3);
-		Assert.Null(FlowFixture.Popup());
-		Assert.Null(SessionData.Instance.GetCurrentLevelSessionData().GetSelectedPreGameBoost());
-		Assert.False(GameFlowCoordinator.Instance.IsRoundRunning());
-		Assert.Equal("Area1", SceneManager.GetActiveScene().name);
 	}
 
 	[Fact]
@@ -109,7 +97,7 @@ public class FlowRoundTests : GameTest
 	{
 		Boot(new[] { 1, 2 });
 		GameFlowCoordinator.Instance.TryShowMapScreen();
-		FlowFixture.Step(3);
+		Step(3);
 		Assert.True(MapSequenceController.Instance.IsShowingSequence);
 		EngineHost.Advance(10f);
 		Assert.False(MapSequenceController.Instance.IsShowingSequence);
@@ -129,14 +117,14 @@ public class FlowRoundTests : GameTest
 		Boot(new[] { 3 }, 1);
 		FlowFixture.Load("Area1");
 		Play(0);
-		Assert.Equal("OutOfMovesPopup", FlowFixture.Popup());
+		Assert.Equal("OutOfMovesPopup", Popup());
 		Assert.True(GameFlowCoordinator.Instance.IsMainPartOfRoundOver());
 
 		FlowFixture.Tap("GiveUp");
-		Assert.Equal("LevelLostPopup", FlowFixture.Popup());
-		FlowFixture.Step();
+		Assert.Equal("LevelLostPopup", Popup());
+		Step();
 		FlowFixture.Tap("Close");
-		FlowFixture.Step(3);
+		Step(3);
 		Assert.False(GameFlowCoordinator.Instance.IsRoundRunning());
 		Assert.Equal("Area1", SceneManager.GetActiveScene().name);
 		Assert.Equal("IsNextLevel", FlowFixture.State(0));

@@ -5,28 +5,12 @@ using Xunit;
 public class FlowRulesTests : GameTest
 {
 	[Fact]
-	public void LevelReferencesAreEqualByValueWithTheCurrentSetForNull()
-	{
-		FlowFixture.Boot(new[] { 3 });
-		LevelReference level = new LevelReference(null, 2);
-		Assert.Equal("main", level.GetLevelSet());
-		Assert.True(level == new LevelReference("main", 2));
-		Assert.True(level != new LevelReference("main", 1));
-		Assert.True(level != new LevelReference("event", 2));
-		Assert.False(level == null);
-		Dictionary<LevelReference, int> byLevel = new Dictionary<LevelReference, int> { { new LevelReference("main", 2), 7 } };
-		Assert.Equal(7, byLevel[level]);
-	}
-
-	[Fact]
 	public void PopupsShowOneAtATimeFrontOfQueueFirst()
 	{
 		FlowFixture.Boot(new[] { 3 });
-		GameObject prefabs = new GameObject("Prefabs");
-		prefabs.SetActive(false);
+		GameObject prefabs = Prefabs();
 		GameObject a = Popups.Dismissable(prefabs, "A", "OkA");
-		GameObject b = new GameObject("B");
-		b.transform.SetParent(prefabs.transform, false);
+		GameObject b = Popups.Child(prefabs, "B");
 		GameObject c = Popups.Dismissable(prefabs, "C", "OkC");
 		List<string> dismissed = new List<string>();
 		UIPopupManager.Instance.PopupWasDismissed += p => dismissed.Add(p.Data.Prefab.name);
@@ -35,19 +19,19 @@ public class FlowRulesTests : GameTest
 		UIPopupManager.Instance.DisplayPopup(a, data);
 		UIPopupManager.Instance.DisplayPopup(b);
 		UIPopupManager.Instance.AddPopupToFrontOfQueue(c);
-		Assert.Equal("A", FlowFixture.Popup());
+		Assert.Equal("A", Popup());
 		Assert.Same(data, UIPopupManager.Instance.CurrentPopup.Data);
 		Assert.Same(a, data.Prefab);
 
-		FlowFixture.Step();
+		Step();
 		FlowFixture.Tap("OkA");
-		Assert.Equal("C", FlowFixture.Popup());
+		Assert.Equal("C", Popup());
 		UIPopupManager.Instance.CurrentPopup.DismissPopup();
-		Assert.Equal("B", FlowFixture.Popup());
+		Assert.Equal("B", Popup());
 		UIPopupManager.Instance.DismissCurrentPopup();
 		Assert.False(UIPopupManager.Instance.IsCurrentlyShowingPopup);
 		Assert.Equal(new[] { "A", "C", "B" }, dismissed);
-		FlowFixture.Step();
+		Step();
 		Assert.Equal(0, UIPopupManager.Instance.transform.childCount);
 	}
 

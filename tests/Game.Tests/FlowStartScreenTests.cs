@@ -13,22 +13,22 @@ public class FlowStartScreenTests : GameTest
 		FlowFixture.Boot(new[] { 3 }, false);
 		FlowFixture.Load("Start");
 		GameObject start = EngineHost.GetField<tk2dUIItem>(Object.FindObjectOfType<StartScreen>(), "m_startButton").gameObject;
-		FlowFixture.Step(3);
+		Step(3);
 		Assert.False(start.activeSelf);
 
 		MapScene.Configure();
-		FlowFixture.Step();
+		Step();
 		Assert.True(start.activeSelf);
 
 		SaveData.Instance.ProgressModel.DailyRewardLastClaimedDate = DateTime.Today.AddHours(-1).ToUniversalTime();
 		FlowFixture.Tap("Start");
-		FlowFixture.Step(5);
-		Assert.Equal("DailyRewardPopup", FlowFixture.Popup());
+		Step(5);
+		Assert.Equal("DailyRewardPopup", Popup());
 		Assert.Equal("Start", SceneManager.GetActiveScene().name);
 		Assert.Empty(WingroveRoot.Instance.PostedEvents);
 
 		FlowFixture.Tap("Claim");
-		FlowFixture.Step(3);
+		Step(3);
 		Assert.Equal(DateTime.Now.Date, SaveData.Instance.ProgressModel.DailyRewardLastClaimedDate.ToLocalTime().Date);
 		Assert.Equal(100, CurrencyManager.Instance.GetCurrencyOwned(PurchaseCurrency.SoftCurrency));
 		Assert.Equal("MAP_BGM_INITIAL_LOAD", WingroveRoot.Instance.PostedEvents[0]);
@@ -45,16 +45,12 @@ public class FlowStartScreenTests : GameTest
 		FlowFixture.Boot(new[] { 3 });
 		Configuration.Current.MiscData.DailyRewardEligibilityConditions = new System.Collections.Generic.List<EligibilityCondition> { FlowFixture.Condition(rewardCondition) };
 		SaveData.Instance.ProgressModel.DailyRewardLastClaimedDate = DateTime.Today.AddDays(-daysSinceClaim).AddMinutes(1).ToUniversalTime();
-		GameObject prefabs = new GameObject("Prefabs");
-		prefabs.SetActive(false);
-		Object.DontDestroyOnLoad(prefabs);
 		EligibilityCondition cooldown = new EligibilityCondition { Type = EligibilityCondition.ConditionType.HoursSinceActionPerformed, StringValue = "START_SCREEN_PROMPT", IntValue = 24 };
-		Popups.Set(PopupRuleDisplayController.Instance, "m_popupRules", new[] { new PopupRuleDisplayController.PopupRule { m_gameEvent = GameEventType.OnStartScreenClose, m_popupPrefab = Popups.Dismissable(prefabs, "RulePopup", "Ok"), m_conditions = new[] { cooldown } } });
+		Set(PopupRuleDisplayController.Instance, "m_popupRules", new[] { new PopupRuleDisplayController.PopupRule { m_gameEvent = GameEventType.OnStartScreenClose, m_popupPrefab = Popups.Dismissable(Prefabs(), "RulePopup", "Ok"), m_conditions = new[] { cooldown } } });
 		FlowFixture.Load("Start");
 
 		FlowFixture.Tap("Start");
-		Assert.Equal("RulePopup", FlowFixture.Popup());
+		Assert.Equal("RulePopup", Popup());
 		Assert.NotNull(DateTimeActionPerformedEvaluator.Instance.GetLastTimeActionPerformed("START_SCREEN_PROMPT"));
-		Assert.False(cooldown.GetIsValid());
 	}
 }

@@ -29,7 +29,7 @@ public class FxBottleTests : GameTest
 		Material m = new Material(Shader.Find("Stencil"));
 		Set(holder, "m_sourceMaterialStencil", m, "m_sourceMaterialLiquid", m, "m_sourceMaterialLiquidComplex", m, "m_bubbleMaterial", m);
 		holder.gameObject.SetActive(true);
-		Step(Frame);
+		Step();
 		BottleLiquidController bottle = Bottle(0f);
 		Advance(2f);
 		return bottle;
@@ -44,24 +44,24 @@ public class FxBottleTests : GameTest
 	{
 		SetLiquidAngle device = Device();
 		GyroGravity = new Vector3(0.6f, -0.8f);
-		Step(Frame);
+		Step();
 		Near(new Vector3(0.6f, -0.8f), device.GetGravPos());
 
 		// Flat: straight down. A push along gravity is a vertical bump, across it a horizontal one.
 		GyroGravity = new Vector3(0.1f, -0.1f, -0.99f);
 		Acceleration = new Vector3(0f, -2f);
-		Step(Frame);
+		Step();
 		Assert.Equal(Vector3.down, device.GetGravPos());
 		Assert.True(device.WasVerticalBump() && !device.WasHorizontalBump());
 		Acceleration = new Vector3(2f, 0f);
 		GyroRotationRate = new Vector3(0f, -5f);
-		Step(Frame);
+		Step();
 		Assert.True(device.WasHorizontalBump() && !device.WasVerticalBump());
 
 		Advance(124 * Frame, Frame);
 		Assert.Equal(0.01f, device.GetGlintDirectionNormalized());
 		Assert.Equal(127, device.GetFrameCount());
-		Step(Frame);
+		Step();
 		Assert.Equal(0, device.GetFrameCount());
 	}
 
@@ -71,14 +71,14 @@ public class FxBottleTests : GameTest
 		BottleLiquidController bottle = MapBottle(), neighbour = Bottle(92f), second = Bottle(0f);
 		bottle.SetLiquidAlphaVal(0.7f);
 		GyroGravity = new Vector3(0.6f, -0.8f);
-		Step(Frame);
+		Step();
 		Assert.InRange(LiquidUp(bottle).x, -0.4f, -0.01f);
 		Assert.NotEqual(0.5f, Colour(bottle).b);
 		Advance(3f);
 		Near(new Vector3(-0.6f, 0.8f), LiquidUp(bottle), 0.01f);
 
 		Acceleration = new Vector3(1.2f, -1.6f);
-		Step(Frame);
+		Step();
 		Acceleration = Vector3.down;
 		Advance(0.3f);
 		Color c = Colour(bottle);
@@ -98,13 +98,13 @@ public class FxBottleTests : GameTest
 		bottle.KickAny();
 		Advance(0.2f);
 		bottle.KickAny();
-		Step(Frame);
+		Step();
 		Assert.InRange(Colour(bottle).r, 0.2f, 0.3f);
 		Assert.InRange(Colour(bottle).g, 0.02f, 0.05f);
 
 		// None idle: the first early wave starts over.
 		bottle.KickAny();
-		Step(Frame);
+		Step();
 		Assert.InRange(Colour(bottle).r, 0f, 0.05f);
 	}
 
@@ -133,7 +133,7 @@ public class FxBottleTests : GameTest
 		Camera cam = Make<Camera>("Camera", null, true);
 		cam.gameObject.AddComponent<Camera2WorldMatrix>();
 
-		Step(Frame);
+		Step();
 		Assert.Equal(8, glint.CurrentFrame);
 		Assert.Equal(cam.cameraToWorldMatrix, Shader.GetGlobalMatrix("_Camera2World"));
 

@@ -34,7 +34,7 @@ public class FxEffectTests : GameTest
         Set(harness, "m_startPos", At(0f, 0f), "m_endPos", At(1f, 1f));
         FXTextFloater[] floaters = { Floater(harness.transform), Floater(harness.transform) };
         harness.gameObject.SetActive(true);
-        Step(Frame);
+        Step();
 
         GameObject[] fx =
         {

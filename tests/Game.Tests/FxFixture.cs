@@ -6,15 +6,6 @@ public static class FxFixture
 {
     public const float Frame = 1f / 30f;
 
-    public static T Set<T>(T target, params object[] fields)
-    {
-        for (int i = 0; i < fields.Length; i += 2)
-        {
-            EngineHost.SetField(target, (string)fields[i], fields[i + 1]);
-        }
-        return target;
-    }
-
     public static T Make<T>(string name, Transform parent = null, bool active = false) where T : Component
     {
         GameObject go = new GameObject(name);
@@ -27,7 +18,7 @@ public static class FxFixture
     {
         ParticleSystem ps = Make<ParticleSystem>(name, parent, true);
         ps.startLifetime = lifeTime;
-        return new[] { Set(ps.gameObject.AddComponent<ParticleSystemHelper>(), "m_particleSystems", new[] { ps }) };
+        return new[] { GameTest.Set(ps.gameObject.AddComponent<ParticleSystemHelper>(), "m_particleSystems", new[] { ps }) };
     }
 
     public static ParticleSystem Ps(GameObject fx, string name) => fx.transform.Find(name).GetComponent<ParticleSystem>();
@@ -43,8 +34,8 @@ public static class FxFixture
     {
         FXTextFloater floater = Make<FXTextFloater>("Floater", parent, parent != null);
         SetFXProperty label = Make<SetFXProperty>("Label", floater.transform, true);
-        Set(label, "m_valueTexts", new[] { label.gameObject.AddComponent<tk2dTextMesh>() }, "m_sprites", new tk2dBaseSprite[] { label.gameObject.AddComponent<tk2dSprite>() });
-        return Set(floater, "m_valueSetters", new[] { label });
+        GameTest.Set(label, "m_valueTexts", new[] { label.gameObject.AddComponent<tk2dTextMesh>() }, "m_sprites", new tk2dBaseSprite[] { label.gameObject.AddComponent<tk2dSprite>() });
+        return GameTest.Set(floater, "m_valueSetters", new[] { label });
     }
 
     public static void Near(Vector3 expected, Vector3 actual, float tolerance = 1e-3f)

@@ -9,7 +9,7 @@ using WingroveAudio;
 
 /// <summary>
 /// Base of every test: each starts from a clean engine and clean SDK stand-ins, and the game's own
-/// statics back at their start values.
+/// statics back at their start values. The helpers every area's tests share are here too.
 /// </summary>
 public abstract class GameTest
 {
@@ -27,6 +27,43 @@ public abstract class GameTest
         AdColony.Reset();
         EtceteraAndroid.Reset();
         ActivePiece.s_lastMovedNum = 0;
+        WinterSpecialComboReaction.s_forceNextSpin = false;
+        WinterSpecialComboReaction.s_forceNextSpinIndex = 0;
+        Configuration.Current = new Configuration();
         Random.InitState(1);
+    }
+
+    // Frames of 1/30 s, as the example runs them.
+    public static void Step(int frames = 1)
+    {
+        for (int i = 0; i < frames; i++)
+        {
+            EngineHost.Step(1f / 30f);
+        }
+    }
+
+    // Fills serialized fields as the editor would: name, value, name, value...
+    public static T Set<T>(T target, params object[] fields)
+    {
+        for (int i = 0; i < fields.Length; i += 2)
+        {
+            EngineHost.SetField(target, (string)fields[i], fields[i + 1]);
+        }
+        return target;
+    }
+
+    // An inactive holder of prefabs, kept across scene loads.
+    public static GameObject Prefabs()
+    {
+        GameObject holder = Popups.Prefabs(null);
+        Object.DontDestroyOnLoad(holder);
+        return holder;
+    }
+
+    // The name of the popup on top, without "(Clone)"; null when none shows.
+    public static string Popup()
+    {
+        UIPopUp popup = UIPopupManager.Instance.CurrentPopup;
+        return popup == null ? null : popup.name.Replace("(Clone)", "");
     }
 }

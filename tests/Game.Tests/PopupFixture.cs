@@ -2,7 +2,6 @@ using System;
 using System.Linq;
 using System.Reflection;
 using UnityEngine;
-using Object = UnityEngine.Object;
 
 public static class PopupFixture
 {
@@ -11,44 +10,17 @@ public static class PopupFixture
     public static void Boot()
     {
         global::Boot.Build();
-        Configuration.Current = new Configuration();
-        s_prefabs = new GameObject("Prefabs");
-        s_prefabs.SetActive(false);
-        Object.DontDestroyOnLoad(s_prefabs);
-        Step();
+        s_prefabs = GameTest.Prefabs();
+        GameTest.Step();
     }
 
-    public static void Step(int frames = 1)
-    {
-        for (int i = 0; i < frames; i++)
-        {
-            EngineHost.Step(1f / 30f);
-        }
-    }
-
-    public static T Prefab<T>(string name, params object[] fields) where T : Component => Wire(Child(s_prefabs, name).AddComponent<T>(), fields);
-
-    public static GameObject Child(GameObject parent, string name)
-    {
-        GameObject go = new GameObject(name);
-        go.transform.SetParent(parent.transform, false);
-        return go;
-    }
-
-    public static T Set<T>(T target, params object[] fields)
-    {
-        for (int i = 0; i < fields.Length; i += 2)
-        {
-            EngineHost.SetField(target, (string)fields[i], fields[i + 1]);
-        }
-        return target;
-    }
+    public static T Prefab<T>(string name, params object[] fields) where T : Component => Wire(Popups.Child(s_prefabs, name).AddComponent<T>(), fields);
 
     // Sets the fields given, then fills the other empty serialized ones as a scene would: text keys
     // named after the field, UI parts on children named after it (without "m_"), wired in turn.
     public static T Wire<T>(T target, params object[] fields) where T : Component
     {
-        Set(target, fields);
+        GameTest.Set(target, fields);
         for (Type type = target.GetType(); type != typeof(MonoBehaviour); type = type.BaseType)
         {
             foreach (FieldInfo f in type.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
@@ -77,7 +49,7 @@ public static class PopupFixture
         {
             return type == typeof(string) ? name : null;
         }
-        GameObject go = type == typeof(UIPopUp) ? parent : Child(parent, name);
+        GameObject go = type == typeof(UIPopUp) ? parent : Popups.Child(parent, name);
         if (type == typeof(GameObject) || type == typeof(Transform))
         {
             return type == typeof(GameObject) ? go : go.transform;

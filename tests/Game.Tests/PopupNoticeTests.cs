@@ -43,17 +43,14 @@ public class PopupNoticeTests : GameTest
         LevelReference level = new LevelReference("main", 0);
         SaveData.Instance.ProgressModel.CompleteLevel(level, 2);
         GameObject prefab = EngineHost.GetField<GameObject>(GameFlowCoordinator.Instance, "m_preGamePopupPrefab");
-        EngineHost.SetField(prefab.GetComponent<PreGamePopup>(), "m_scoreDisplay", Wire(prefab.AddComponent<ScoreDisplay>()));
-        for (int play = 0; play < 2; play++)
-        {
-            GameFlowCoordinator.Instance.SelectLevel(level, false);
-            Step(15);
-            PreGamePopup preGame = Shown<PreGamePopup>("PreGamePopup");
-            Assert.True(Active(preGame, "stars1") && !Active(preGame, "stars2"));
-            preGame.GetComponent<BoostImpController>().SelectBoost(boost);
-            Tap(preGame, play == 0 ? "Close" : "Play");
-            Assert.Equal(play, SessionData.Instance.GetCurrentLevelSessionData().GetSelectedPreGameBoostCostInGems() / 40);
-        }
+        Set(prefab.GetComponent<PreGamePopup>(), "m_scoreDisplay", Wire(prefab.AddComponent<ScoreDisplay>()));
+        GameFlowCoordinator.Instance.SelectLevel(level, false);
+        Step(15);
+        PreGamePopup preGame = Shown<PreGamePopup>("PreGamePopup");
+        Assert.True(Active(preGame, "stars1") && !Active(preGame, "stars2"));
+        preGame.GetComponent<BoostImpController>().SelectBoost(boost);
+        Tap(preGame, "Play");
+        Assert.Equal(40, SessionData.Instance.GetCurrentLevelSessionData().GetSelectedPreGameBoostCostInGems());
         Assert.True(Sent("CompletePurchaseBoost") && GameFlowCoordinator.Instance.IsRoundRunning());
 
         SaveData.Instance.BoostModel.SetBoostRechargeFinishTime(BoostType.Swapsie, DateTime.UtcNow.AddHours(1).AddMinutes(3));

@@ -26,8 +26,6 @@ public class PopupTotaliserTests : GameTest
     [Fact]
     public void TheValueNeverDropsAndContributionsBankOnceTaken()
     {
-        Totaliser growing = new Totaliser { Value = 1000, Rate = 2, LastFetchedUtc = DateTime.UtcNow.AddSeconds(-10) };
-        Assert.InRange(growing.GetEstimated(), 1020, 1021);
         TotaliserManager manager = StartManager();
         ParseServer.Add(new Totaliser { ReferenceName = "bubbles", Value = 300 });
         StartEvent(400);

@@ -33,7 +33,7 @@ public class ServiceAdTests : GameTest
 	{
 		Boot(new Dictionary<string, object> { { "CHARTBOOST_APP_ID_ANDROID", "id" }, { "CHARTBOOST_APP_SECRET_ANDROID", "secret" } });
 		CBSettings settings = ScriptableObject.CreateInstance<CBSettings>();
-		ChartboostManager ads = Add<ChartboostManager>("Chartboost", "m_chartboostPrefab", Child(null, "Prefab", false), "m_chartboostSettingsScriptableObject", settings);
+		ChartboostManager ads = Add<ChartboostManager>("Chartboost", "m_chartboostPrefab", Hidden(null, "Prefab"), "m_chartboostSettingsScriptableObject", settings);
 		Step();
 		Assert.Equal("id secret 0", settings.androidAppId + " " + settings.androidAppSecret + " " + settings.AndroidPlatformIndex);
 		Assert.Equal(1, ads.transform.childCount);

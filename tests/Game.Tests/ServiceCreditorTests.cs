@@ -25,10 +25,10 @@ public class ServiceCreditorTests : GameTest
 	{
 		Boot();
 		ZalviZo.LanguageProvider.Instance.SetNamedText("SORRY", "Sorry!");
-		GameObject prefab = Child(null, "CreditMessage", false);
-		Set(prefab.AddComponent<Message>(), "m_acceptButton", Child<tk2dUIItem>(prefab, "Accept"));
-		Set(prefab.AddComponent<ServerCreditorMessageHelper>(), "m_messageText", Child<tk2dTextMesh>(prefab, "Text"),
-			"m_valueText", Child<tk2dTextMesh>(prefab, "Value"), "m_softCurrencyIcon", Child(prefab, "Beans"), "m_hardCurrencyIcon", Child(prefab, "Gems"));
+		GameObject prefab = Hidden(null, "CreditMessage");
+		Set(prefab.AddComponent<Message>(), "m_acceptButton", Popups.Button(prefab, "Accept"));
+		Set(prefab.AddComponent<ServerCreditorMessageHelper>(), "m_messageText", Popups.Text(prefab, "Text"),
+			"m_valueText", Popups.Text(prefab, "Value"), "m_softCurrencyIcon", Popups.Child(prefab, "Beans"), "m_hardCurrencyIcon", Popups.Child(prefab, "Gems"));
 		Add<ServerCreditor>("ServerCreditor", "m_messagePrefab", prefab);
 		Step(3);
 	}

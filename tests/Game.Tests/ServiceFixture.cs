@@ -14,35 +14,22 @@ public static class ServiceFixture
 		}
 	}
 
-	public static void Step(int frames = 1) => EngineHost.Advance(frames / 30f);
-
 	// A new object with the component, its serialized fields filled: name, value, name, value...
-	public static T Add<T>(string name, params object[] fields) where T : Component => Set(new GameObject(name).AddComponent<T>(), fields);
+	public static T Add<T>(string name, params object[] fields) where T : Component => GameTest.Set(new GameObject(name).AddComponent<T>(), fields);
 
-	public static T Set<T>(T target, params object[] fields)
+	// An inactive object, as a prefab or a part hidden until shown is.
+	public static GameObject Hidden(GameObject parent, string name)
 	{
-		for (int i = 0; i < fields.Length; i += 2)
-		{
-			EngineHost.SetField(target, (string)fields[i], fields[i + 1]);
-		}
-		return target;
-	}
-
-	public static GameObject Child(GameObject parent, string name, bool active = true)
-	{
-		GameObject go = new GameObject(name);
-		go.transform.SetParent(parent == null ? null : parent.transform, false);
-		go.SetActive(active);
+		GameObject go = Popups.Child(parent, name);
+		go.SetActive(false);
 		return go;
 	}
-
-	public static T Child<T>(GameObject parent, string name) where T : Component => Child(parent, name).AddComponent<T>();
 
 	// Buys a gems offer through the store, paid or not as the store is set.
 	public static void Buy()
 	{
 		ZalviZo.IAPOffers.Instance.PurchaseItem(JsonConvert.DeserializeObject<PotionPopOfferType>("{ProductId:'gems', OfferText:'Gems', CurrencyAmountConclusion:{DefaultValue:50}}"));
-		Step(2);
+		GameTest.Step(2);
 	}
 
 	public static void KillSwitch(bool helpshift) => KillSwitchManager.Instance.HandleModelLoaded(JsonConvert.DeserializeObject<KillSwitchModel>("{m_data:{HELPSHIFT_ENABLED:" + helpshift.ToString().ToLower() + "}}"));

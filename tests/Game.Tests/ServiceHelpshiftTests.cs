@@ -60,7 +60,7 @@ public class ServiceHelpshiftTests : GameTest
 	public void TierTagsFollowTheSpendThresholds()
 	{
 		HelpshiftManager support = Support();
-		EngineHost.SetField(SaveData.Instance.ProgressModel, "m_numberOfSessions", 4);
+		Set(SaveData.Instance.ProgressModel, "m_numberOfSessions", 4);
 		support.ShowConversation();
 		Assert.Equal("free", Tags());
 		Assert.Equal("after_viewing_faqs", support.CreateFaqConfig(true, true, false, false)["enableContactUs"]);
@@ -82,8 +82,8 @@ public class ServiceHelpshiftTests : GameTest
 		KillSwitch(true);
 		Add<HelpshiftBreadcrumbProvider>("Breadcrumbs");
 		GameObject holder = new GameObject("Toaster");
-		GameObject toaster = Child(holder, "Badge", false);
-		tk2dTextMesh count = Child<tk2dTextMesh>(holder, "Count");
+		GameObject toaster = Hidden(holder, "Badge");
+		tk2dTextMesh count = Popups.Text(holder, "Count");
 		Set(holder.AddComponent<HelpshiftToasterController>(), "m_toasterToActivate", toaster, "m_numberToShow", count);
 		Step();
 		AppStore.CancelNextPurchase();

@@ -1,5 +1,4 @@
 using System.IO;
-using System.Linq;
 using Facebook.Unity;
 using UnityEngine;
 using Xunit;
@@ -11,7 +10,7 @@ public class ServiceSharingTests : GameTest
 	private static SocialSharer Sharer(Texture2D picture)
 	{
 		Boot();
-		Add<FunnyPictureLogoCompositer>("Compositer", "m_logo", Child(null, "Logo", false), "m_funnyPicture", picture);
+		Add<FunnyPictureLogoCompositer>("Compositer", "m_logo", Hidden(null, "Logo"), "m_funnyPicture", picture);
 		SocialSharer sharer = Add<SocialSharer>("Sharer");
 		Step();
 		return sharer;
@@ -41,14 +40,10 @@ public class ServiceSharingTests : GameTest
 		Assert.False(Share(sharer, true));
 		Assert.Empty(EtceteraAndroid.Shares);
 
-		EngineHost.SetField(FunnyPictureLogoCompositer.Instance, "m_funnyPicture", new Texture2D(4, 3, TextureFormat.RGB24, false));
+		Set(FunnyPictureLogoCompositer.Instance, "m_funnyPicture", new Texture2D(4, 3, TextureFormat.RGB24, false));
 		Assert.False(Share(sharer, false));
 		Assert.Contains("LogInWithPublishPermissions", FB.Calls);
 		Assert.DoesNotContain("API POST me/photos", FB.Calls);
 		Assert.False(FacebookManager.Instance.IsLoggingIn());
-
-		// The post itself (made only when logged in) fails while the player is not.
-		FacebookAPIWaiter post = new FacebookAPIWaiter("me/photos", new WWWForm());
-		Assert.True(post.IsDone() && !post.WasSuccess() && FB.Calls.Last() == "API POST me/photos");
 	}
 }

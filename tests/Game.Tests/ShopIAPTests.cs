@@ -19,7 +19,7 @@ public class ShopIAPTests : GameTest
         BuildConfig.Instance.GetCurrentBuildProfile().m_enableIAPs = true;
         LanguageProvider.Instance.SetNamedText("gems_name", "Pile of gems");
         var popup = Show<BuyHardCurrencyPopup>();
-        var item = Wire(Child(popup.gameObject, "Item").AddComponent<IAPProductItem>());
+        var item = Wire(Popups.Child(popup.gameObject, "Item").AddComponent<IAPProductItem>());
         item.Initialise(Offer(), popup);
         Step();
         Assert.Equal("Pile of gems$1.99gems_desc", Text(item, "nameLabel") + Text(item, "costLabel") + Text(item, "text01"));

@@ -16,8 +16,6 @@ public abstract class TutorialTest : BoardTest
         Runner.OnTutorialStart += () => Starts++;
         Runner.OnTutorialComplete += () => Completes++;
         InGameBoostController.Instance.OnSpacesSelected += (a, b) => Selected.Add(Cell(a) + " " + Cell(b));
-        WinterSpecialComboReaction.s_forceNextSpin = false;
-        WinterSpecialComboReaction.s_forceNextSpinIndex = 0;
     }
 
     protected static BoardTutorialRunner Runner => BoardTutorialRunner.Instance;
@@ -33,26 +31,16 @@ public abstract class TutorialTest : BoardTest
     private static T F<T>(object target, string field) => EngineHost.GetField<T>(target, field);
     protected static bool Tap(Component item) => item.GetComponent<tk2dUIItem>().SimulateClick();
 
-    protected static void Frames(int count = 1)
-    {
-        for (int i = 0; i < count; i++)
-        {
-            EngineHost.Step(1f / 30f);
-        }
-    }
-
     // Sets the level up with the tutorial (on BoardPlayTests.TwoMoves) and steps past its opening.
     protected void Begin(params Act[] steps)
     {
         BoardTemplate template = Template(20, BoardPlayTests.TwoMoves);
         template.m_boardTutorial = TutorialScene.Tutorial("tutorial", steps);
-        MapScene.Install(MapScene.AreaData("main", new[] { template }, new[] { 1 }));
-        SelectedLevel.Instance.Set(new LevelReference("main", 0));
-        Board.SetUp();
-        Frames(6);
+        SetUp(template);
+        Step(6);
     }
 
-    protected static Act Step(Kind kind, int xA = 0, int yA = 0, int xB = 0, int yB = 0, string hook = null)
+    protected static Act Action(Kind kind, int xA = 0, int yA = 0, int xB = 0, int yB = 0, string hook = null)
     {
         Act step = TutorialScene.Step(kind);
         step.m_uiElementHookName = hook;
@@ -65,7 +53,7 @@ public abstract class TutorialTest : BoardTest
 
     protected static Act Text(bool useContinue, params string[] keys)
     {
-        Act step = Step(Kind.ShowTutorialText);
+        Act step = Action(Kind.ShowTutorialText);
         step.m_textKeys = keys;
         step.m_useContinueButton = useContinue;
         return step;
@@ -73,7 +61,7 @@ public abstract class TutorialTest : BoardTest
 
     protected static Act Wait(float seconds)
     {
-        Act step = Step(Kind.Wait);
+        Act step = Action(Kind.Wait);
         step.m_waitTime = seconds;
         return step;
     }
@@ -81,11 +69,10 @@ public abstract class TutorialTest : BoardTest
     // The HUD's boost buttons (remove piece, swap), hooked by their BoostType names.
     protected static InGameBoost[] Boosts()
     {
-        InGameBoost[] boosts = Array.ConvertAll(new[] { BoostType.RemovePiece, BoostType.Swapsie }, t => PopupFixture.Wire(new GameObject(t.ToString()).AddComponent<InGameBoost>(), "m_boostData", PopupFixture.Set(new BoostData(), "m_boostType", t)));
-        EngineHost.SetField(HighlightableUI.Instance, "m_hookNames", new[] { "RemovePiece", "Swapsie" });
-        EngineHost.SetField(HighlightableUI.Instance, "m_hookedElements", Array.ConvertAll(boosts, b => b.gameObject));
+        InGameBoost[] boosts = Array.ConvertAll(new[] { BoostType.RemovePiece, BoostType.Swapsie }, t => PopupFixture.Wire(new GameObject(t.ToString()).AddComponent<InGameBoost>(), "m_boostData", Set(new BoostData(), "m_boostType", t)));
+        Set(HighlightableUI.Instance, "m_hookNames", new[] { "RemovePiece", "Swapsie" }, "m_hookedElements", Array.ConvertAll(boosts, b => b.gameObject));
         boosts[1].transform.position = Vector3.right;
-        Frames();
+        Step();
         return boosts;
     }
 

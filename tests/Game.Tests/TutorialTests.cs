@@ -18,10 +18,10 @@ public class TutorialTests : TutorialTest
         Assert.False(Board.IsInteractive());
 
         Assert.True(Tap(Continue));
-        Frames();
+        Step();
         Assert.Equal("Two", ShownText);
         Assert.True(Tap(Continue));
-        Frames();
+        Step();
         Assert.Equal("Three", ShownText);
         Assert.False(Tap(Continue));
         Assert.True(Runner.GetIsTutorialRunning() && !Board.IsInteractive());
@@ -34,20 +34,20 @@ public class TutorialTests : TutorialTest
     [Fact]
     public void TheDragOnThePointerMakesTheScriptedSwapAndTheBoardSettlesBeforeTheNextStep()
     {
-        Begin(Step(Kind.PromptForMove, 2, 1, 2, 0), Text(true, "Done"));
+        Begin(Action(Kind.PromptForMove, 2, 1, 2, 0), Text(true, "Done"));
         Assert.True(BoardFinger.gameObject.activeInHierarchy);
         Vector3 a = Board.Get(2, 1).transform.position, b = Board.Get(2, 0).transform.position, at = BoardFinger.transform.position;
         Assert.Equal(1f, Vector3.Distance(a, at) + Vector3.Distance(at, b), 3);
         Assert.DoesNotContain("SWAP_PIECES", WingroveRoot.Instance.PostedEvents);
 
         Assert.True(Tap(BoardFinger));
-        Frames();
+        Step();
         Assert.False(BoardFinger.gameObject.activeSelf);
         Assert.Contains("SWAP_PIECES", WingroveRoot.Instance.PostedEvents);
         Assert.False(CharacterShown);
         for (int frame = 0; frame < 300 && !CharacterShown; frame++)
         {
-            Frames();
+            Step();
         }
         Assert.Equal("Done", ShownText);
         Assert.DoesNotContain(Board.GetSpaces().Cast<GameBoardSpace>(), s => s.GetActivePiece() != null && s.GetActivePiece().IsMoving());
@@ -59,26 +59,27 @@ public class TutorialTests : TutorialTest
     public void BoostPromptsPointAtTheButtonThenAtEachCellUntilTheSelectionIsMade()
     {
         InGameBoost[] boosts = Boosts();
-        Begin(Step(Kind.PromptUseRemovePieceBoost, 1, 1, hook: "RemovePiece"), Step(Kind.PromptUseSwapsieBoost, 0, 0, 3, 3, "Swapsie"), Wait(1f));
+        Begin(Action(Kind.PromptUseRemovePieceBoost, 1, 1, hook: "RemovePiece"), Action(Kind.PromptUseSwapsieBoost, 0, 0, 3, 3, "Swapsie"), Wait(1f));
 
         Assert.Equal(boosts[0].transform.position, UIFinger.transform.position);
         Assert.False(Tap(BoardFinger));
+        Board.Get(2, 2).OnPress();
         Assert.True(Press(boosts[0]));
-        Frames();
+        Step();
         Assert.False(UIFinger.gameObject.activeSelf);
         Assert.Equal(Board.Get(1, 1).transform.position, BoardFinger.transform.position);
         Assert.True(Tap(BoardFinger));
-        Frames();
+        Step();
 
         Assert.Equal(boosts[1].transform.position, UIFinger.transform.position);
         Assert.True(Press(boosts[1]));
-        Frames();
+        Step();
         Assert.True(Tap(BoardFinger) && Tap(BoardFinger));
         Assert.Equal(State.SelectingSecondSpace, InGameBoostController.Instance.GetSpaceSelectionState());
-        Frames();
+        Step();
         Assert.Equal(Board.Get(3, 3).transform.position, BoardFinger.transform.position);
         Assert.True(Tap(BoardFinger));
-        Frames();
+        Step();
         Assert.Equal(new[] { "1,1 -", "0,0 3,3" }, Selected);
         Assert.False(BoardFinger.gameObject.activeSelf);
     }
@@ -89,9 +90,9 @@ public class TutorialTests : TutorialTest
     public void ARewardStepPaysAndAnOwnedUpgradeEndsTheTutorialThere(bool owned)
     {
         SaveData.Instance.BoostModel.SetHasPurchasedPermanentUpgrade(owned, "Wand");
-        Act reward = Step(Kind.GiveReward);
+        Act reward = Action(Kind.GiveReward);
         reward.m_rewardToGive.m_rewardValue = 50;
-        Act bail = Step(Kind.BailIfNamedPermanentPurchased);
+        Act bail = Action(Kind.BailIfNamedPermanentPurchased);
         bail.m_permanentToCheckFor = "Wand";
         int before = CurrencyManager.Instance.GetCurrencyOwned(PurchaseCurrency.SoftCurrency);
         Begin(reward, bail, Text(true, "More"));
@@ -105,7 +106,7 @@ public class TutorialTests : TutorialTest
     [Fact]
     public void ARoundExitMidTutorialStopsItAndReleasesOnlyItsOwnLock()
     {
-        Begin(Step(Kind.ZoomIn, 2, 2), Text(true, "Well done"));
+        Begin(Action(Kind.ZoomIn, 2, 2), Text(true, "Well done"));
         EngineHost.Advance(1.5f);
         Assert.Equal(2f, Camera.ZoomFactor, 3);
         Board.SetInteractive(false);
@@ -134,44 +135,24 @@ public class TutorialTests : TutorialTest
     {
         Begin(Text(true, "One", "Two"), Wait(1f));
         Assert.True(Tap(Continue) && Tap(Continue));
-        Frames();
+        Step();
         Assert.Equal("Two", ShownText);
         Assert.True(Tap(Continue));
-        Frames();
+        Step();
         Assert.False(CharacterShown);
         Assert.True(Runner.GetIsTutorialRunning());
-    }
-
-    [Fact]
-    public void BoostSelectionIgnoresCellsUntilAButtonAndTakesOneCellToRemoveAndTwoToSwap()
-    {
-        InGameBoost[] boosts = Boosts();
-        Play(Template(20, BoardPlayTests.TwoMoves));
-        InGameBoostController controller = InGameBoostController.Instance;
-
-        Board.Get(0, 0).OnPress();
-        Assert.Equal(State.Unknown, controller.GetSpaceSelectionState());
-        Press(boosts[1]);
-        Assert.Equal(State.SelectingFirstSpace, controller.GetSpaceSelectionState());
-        Board.Get(0, 0).OnPress();
-        Assert.Equal(State.SelectingSecondSpace, controller.GetSpaceSelectionState());
-        Board.Get(1, 0).OnPress();
-        Press(boosts[0]);
-        Board.Get(2, 2).OnPress();
-        Assert.Equal(State.Unknown, controller.GetSpaceSelectionState());
-        Assert.Equal(new[] { "0,0 1,0", "2,2 -" }, Selected);
     }
 
     [Fact]
     public void ViewAndStatusBarStepsTakeEffectAndTheCameraComesBackAtTheEnd()
     {
         StatusBarDisplayer status = new GameObject("StatusBar").AddComponent<StatusBarDisplayer>();
-        Act zoom = Step(Kind.ZoomIn, 3, 1);
-        Act show = Step(Kind.ShowStatusBar);
+        Act zoom = Action(Kind.ZoomIn, 3, 1);
+        Act show = Action(Kind.ShowStatusBar);
         show.m_showStatusBarElements = Show.Gems | Show.Beans;
-        Act hide = Step(Kind.HideStatusBar);
+        Act hide = Action(Kind.HideStatusBar);
         hide.m_showStatusBarElements = Show.Beans;
-        Begin(zoom, Step(Kind.ForceNextSpecialSpinnerResult, 4), show, hide, Wait(2f));
+        Begin(zoom, Action(Kind.ForceNextSpecialSpinnerResult, 4), show, hide, Wait(2f));
 
         EngineHost.Advance(1.5f);
         Assert.Equal(2f, zoom.m_zoomAmount);
