@@ -48,6 +48,10 @@ namespace ZalviZo
             {
                 m_profile = null;
             }
+            else if (m_profile == null)
+            {
+                FB.API("me?fields=id", HttpMethod.GET, ReadProfile);
+            }
 
             if (isLoggedIn != m_isLoggedIn)
             {
@@ -56,6 +60,15 @@ namespace ZalviZo
                 {
                     OnLogInStateChanged(isLoggedIn);
                 }
+            }
+        }
+
+        private void ReadProfile(IGraphResult result)
+        {
+            object id;
+            if (string.IsNullOrEmpty(result.Error) && result.ResultDictionary != null && result.ResultDictionary.TryGetValue("id", out id))
+            {
+                m_profile = new FacebookProfile(new FacebookProfileData((string)id));
             }
         }
     }

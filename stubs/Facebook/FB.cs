@@ -23,6 +23,7 @@ namespace Facebook.Unity
     {
         string Error { get; }
         bool Cancelled { get; }
+        IDictionary<string, object> ResultDictionary { get; }
     }
 
     public interface ILoginResult : IResult
@@ -41,6 +42,7 @@ namespace Facebook.Unity
     {
         public string Error { get; set; }
         public bool Cancelled { get; set; }
+        public IDictionary<string, object> ResultDictionary => null;
     }
 
     public static class FB

@@ -37,7 +37,7 @@ public class ServiceAttributionTests : GameTest
 		}
 		FacebookManager.Instance.HandleLogInFinished(true);
 		Assert.Equal("FIRST_RUN_EVENT_TOKEN FIRST_PURCHASE_EVENT_TOKEN FACEBOOK_EVENT_TOKEN", Tokens());
-		Assert.Equal(new[] { "ActivateApp", "LogAppEvent AppFirstPurchaseMade", "LogAppEvent ConnectedToFacebook" }, FB.Calls.Where(c => c != "Init"));
+		Assert.Equal(new[] { "ActivateApp", "LogAppEvent AppFirstPurchaseMade", "LogAppEvent ConnectedToFacebook" }, FB.Calls.Where(c => c == "ActivateApp" || c.StartsWith("LogAppEvent")));
 	}
 
 	[Fact]
