@@ -7,9 +7,10 @@ using Parse;
 using UnityEngine;
 using ZalviZo;
 
-// The server's downloadable-asset records (fetched on Start and on resume, cached in a file) and the
-// contents of loaded asset bundles. A file's current record: valid today and for this version, not
-// withdrawn, file cached; the highest FileVersion wins.
+// The server's downloadable-asset records (fetched on Start and on resume, cached in a file), their
+// files (downloaded into the cache) and the contents of loaded asset bundles. A file's current record:
+// valid today and for this version, not withdrawn, file cached; the highest FileVersion wins. A current
+// asset-bundle record's file is loaded as a bundle named after its FileIdentifier.
 public class AssetVersionCatalogue : Singleton<AssetVersionCatalogue>
 {
 	private class Registration
@@ -36,6 +37,9 @@ public class AssetVersionCatalogue : Singleton<AssetVersionCatalogue>
 	// Each file's current FileVersion, to tell whether a fetch brought anything new.
 	private Dictionary<string, int> m_currentFileVersions = new Dictionary<string, int>();
 
+	// The FileVersion of each asset bundle loaded from a record, by FileIdentifier.
+	private Dictionary<string, int> m_loadedBundleVersions = new Dictionary<string, int>();
+
 	private bool m_isInitialised;
 	private bool m_isRefreshing;
 
@@ -44,6 +48,7 @@ public class AssetVersionCatalogue : Singleton<AssetVersionCatalogue>
 	private void Start()
 	{
 		Initialise();
+		LoadAssetBundles();
 		RequestRefresh();
 	}
 
@@ -181,16 +186,46 @@ public class AssetVersionCatalogue : Singleton<AssetVersionCatalogue>
 			yield return null;
 		}
 
-		m_isRefreshing = false;
-
 		if(task.IsFaulted || task.IsCanceled)
 		{
+			m_isRefreshing = false;
 			DebugLog.LogWarning("[AssetVersionCatalogue] Fetching the catalogue failed, keeping " + m_records.Count + " known records");
 			yield break;
 		}
 
 		List<DownloadableAsset> records = new List<DownloadableAsset>(task.Result);
 		DebugLog.Log("[AssetVersionCatalogue] Fetched " + records.Count + " records");
+
+		// A failed download leaves the file uncached, so the next refresh tries it again.
+		foreach(DownloadableAsset record in records)
+		{
+			if(IsWanted(record) && !IsCached(record) && record.GetCorrectURL() != null)
+			{
+				WWW download = new WWW(record.GetCorrectURL());
+				while(!download.isDone)
+				{
+					yield return null;
+				}
+				string error = download.error;
+				try
+				{
+					if(string.IsNullOrEmpty(error))
+					{
+						FileSystem.Provider.WriteAllBytes(record.GetPath(), FileSystem.FileType.FileCacheHighImportance, download.bytes);
+					}
+				}
+				catch(Exception e)
+				{
+					error = e.Message;
+				}
+				if(!string.IsNullOrEmpty(error))
+				{
+					DebugLog.LogWarning("[AssetVersionCatalogue] Downloading " + record.FileIdentifier + " version " + record.FileVersion + " failed: " + error);
+				}
+			}
+		}
+
+		m_isRefreshing = false;
 		SetRecords(records);
 	}
 
@@ -198,6 +233,7 @@ public class AssetVersionCatalogue : Singleton<AssetVersionCatalogue>
 	{
 		m_records = records;
 		SaveCatalogueCache();
+		LoadAssetBundles();
 
 		foreach(Registration registration in new List<Registration>(m_registrations))
 		{
@@ -257,10 +293,40 @@ public class AssetVersionCatalogue : Singleton<AssetVersionCatalogue>
 		}
 	}
 
+	// Each current asset-bundle record not yet loaded at its FileVersion; one that does not load is tried again later.
+	private void LoadAssetBundles()
+	{
+		foreach(DownloadableAsset record in m_records)
+		{
+			int loadedVersion;
+			if(record.IsAssetBundle && GetCurrentAsset(record.FileIdentifier) == record
+				&& !(m_loadedBundleVersions.TryGetValue(record.FileIdentifier, out loadedVersion) && loadedVersion == record.FileVersion))
+			{
+				AssetBundle bundle = AssetBundle.LoadFromFile(record.GetPath());
+				if(bundle == null)
+				{
+					DebugLog.LogWarning("[AssetVersionCatalogue] Could not load the asset bundle " + record.GetPath());
+					continue;
+				}
+				m_loadedBundleVersions[record.FileIdentifier] = record.FileVersion;
+				AddLoadedAssetBundle(record.FileIdentifier, bundle.LoadAllAssets());
+			}
+		}
+	}
+
 	private bool IsUsable(DownloadableAsset record)
 	{
-		return !record.HasBeenWithdrawn() && record.IsValidForCurrentDate() && record.SupportsCurrentVersion()
-			&& FileSystem.Provider.Exists(record.GetPath(), FileSystem.FileType.FileCacheHighImportance);
+		return IsWanted(record) && IsCached(record);
+	}
+
+	private bool IsWanted(DownloadableAsset record)
+	{
+		return !record.HasBeenWithdrawn() && record.IsValidForCurrentDate() && record.SupportsCurrentVersion();
+	}
+
+	private bool IsCached(DownloadableAsset record)
+	{
+		return FileSystem.Provider.Exists(record.GetPath(), FileSystem.FileType.FileCacheHighImportance);
 	}
 
 	private Dictionary<string, int> GetCurrentFileVersions()

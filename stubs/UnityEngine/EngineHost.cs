@@ -60,6 +60,9 @@ namespace UnityEngine
         /// <summary>Calls OnApplicationPause(paused) on every awake behaviour, as the device does.</summary>
         public static void SendApplicationPause(bool paused) => Broadcast("OnApplicationPause", false, paused);
 
+        /// <summary>The objects AssetBundle.LoadFromFile gives for an existing file of this name.</summary>
+        public static void RegisterAssetBundle(string fileName, params Object[] assets) => AssetBundle.s_registered[fileName] = assets;
+
         // ---- Scenes ----
 
         /// <summary>Builds a scene's objects by name; SceneManager.LoadScene calls it at the end of the frame.</summary>
@@ -206,6 +209,7 @@ namespace UnityEngine
             GUILayout.s_pressed.Clear();
             PlayerPrefs.s_loadedFrom = null;
             Shader.s_globals.Clear();
+            AssetBundle.s_registered.Clear();
             Screen.s_width = 640;
             Screen.s_height = 1136;
             Screen.s_orientation = ScreenOrientation.Portrait;
