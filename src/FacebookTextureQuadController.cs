@@ -21,6 +21,10 @@ public class FacebookTextureQuadController : MonoBehaviour
 			{
 				DebugLog.LogWarning("[FacebookTextureQuadController] No picture for " + facebookId + ": " + result.Error);
 			}
+			else
+			{
+				AssetCatalogueUtils.SetTexture(m_renderer, result.Texture);
+			}
 		});
 	}
 }

@@ -1,7 +1,8 @@
 // Stand-in for Unity's engine (UnityEngine), written for this project: Texture2D and WWWForm.
 // A texture's pixels are white and EncodeToPNG writes them as a real PNG; LoadImage keeps the bytes
-// and reads the image's size (PNG or JPEG) without decoding its pixels. A form is sent nowhere, so
-// its fields are not kept.
+// and reads the image's size (PNG or JPEG) without decoding its pixels. A form keeps its fields
+// (text or bytes) by name for whatever it is posted to.
+using System.Collections.Generic;
 using System.IO;
 using System.IO.Compression;
 using System.Linq;
@@ -124,12 +125,17 @@ namespace UnityEngine
 
     public class WWWForm
     {
+        // Host/tests: the fields added, by name.
+        public readonly Dictionary<string, object> Fields = new Dictionary<string, object>();
+
         public void AddField(string fieldName, string value)
         {
+            Fields[fieldName] = value;
         }
 
         public void AddBinaryData(string fieldName, byte[] contents, string fileName = null, string mimeType = null)
         {
+            Fields[fieldName] = contents;
         }
     }
 }

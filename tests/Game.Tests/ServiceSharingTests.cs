@@ -34,6 +34,16 @@ public class ServiceSharingTests : GameTest
 	}
 
 	[Fact]
+	public void FacebookShareLogsInAndUploadsThePicture()
+	{
+		FB.AcceptNextLogIn("5", "Ann");
+		Assert.True(Share(Sharer(new Texture2D(4, 3, TextureFormat.RGB24, false)), false));
+		WWWForm photo = Assert.Single(FB.Photos.Values);
+		Texture2D uploaded = new Texture2D(1, 1, TextureFormat.RGB24, false);
+		Assert.True(uploaded.LoadImage((byte[])photo.Fields["image"]) && uploaded.width == 4 && (string)photo.Fields["caption"] == "Look!");
+	}
+
+	[Fact]
 	public void NoPictureOrNoFacebookLogInIsFalse()
 	{
 		SocialSharer sharer = Sharer(null);
