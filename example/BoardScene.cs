@@ -12,7 +12,7 @@ public static class BoardScene
         root.SetActive(false);
         root.AddComponent<BoardStats>();
         root.AddComponent<BoardEffects>();
-        root.AddComponent<AchievementUpdater>();
+        Add<AchievementUpdater>(root, "m_movesMadeAchievementId", "moves_made", "m_bigMoveAchievementId", "big_move");
         root.AddComponent<BoardTutorialRunner>();
         root.AddComponent<InGameBoostController>();
         GameObject prefabs = Child(root, "Prefabs");
@@ -33,7 +33,7 @@ public static class BoardScene
             "m_combinationData", levels.Combinations, "m_matchConsequences", levels.Consequences, "m_searchTools", Add<SearchTools>(go, "m_gameBoard", board),
             "m_scoreCalculator", Add<ScoreCalculator>(go, "m_scoringData", levels.Scoring), "m_digger", go.AddComponent<Digger>(),
             "m_gameScreen", Add<GameScreen>(go, "m_movesText", Child(root, "MovesCounter").AddComponent<tk2dTextMesh>(), "m_scoreText", Child(root, "ScoreCounter").AddComponent<tk2dTextMesh>()),
-            "m_boardSpeechTriggers", go.AddComponent<BoardSpeechTriggers>(), "m_boosts", new InGameBoost[0]);
+            "m_boardSpeechTriggers", Add<BoardSpeechTriggers>(go, "m_character", Speech(root), "m_commentTextKey", "BIG_MOVE"), "m_boosts", new InGameBoost[0]);
         TutorialScene.Build(root.GetComponent<BoardTutorialRunner>(), null, new InGameBoost[0]);
         root.SetActive(true);
         return board;
@@ -87,6 +87,15 @@ public static class BoardScene
         {
             EngineHost.SetField(target, (string)fields[i], fields[i + 1]);
         }
+    }
+
+    // The character that comments on a big move: hidden, with its line of text.
+    private static CharacterDisplayController Speech(GameObject root)
+    {
+        GameObject character = Child(root, "SpeechCharacter");
+        character.SetActive(false);
+        return Add<CharacterDisplayController>(Child(root, "SpeechDisplay"), "m_character", character, "m_text", Child(character, "Comment").AddComponent<tk2dTextMesh>(),
+            "m_continueButton", Child(character, "SpeechContinue"), "m_landscapePositions", new[] { Vector3.zero }, "m_portraitPositions", new[] { Vector3.zero });
     }
 
     private static GameObject Child(GameObject parent, string name)

@@ -107,6 +107,7 @@ public static class MapScene
 		}
 		MapScroller scroller = view.AddComponent<MapScroller>();
 		Set(scroller, "m_content", content.transform);
+		Set(scroller, "m_scrollArea", view.AddComponent<tk2dUIScrollableArea>());
 		tk2dScrollAreaLimiter limiter = view.AddComponent<tk2dScrollAreaLimiter>();
 		Set(limiter, "m_contentTransform", content.transform);
 		Set(limiter, "m_axis", tk2dUIScrollableArea.Axes.YAxis);

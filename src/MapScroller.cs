@@ -11,14 +11,18 @@ public class MapScroller : MonoBehaviour
     [SerializeField]
     private tk2dUIScrollableArea.Axes m_axis = tk2dUIScrollableArea.Axes.YAxis;
 
-    // The sequences lock out the player's scrolling; only scripted scrolls move this map, so there
-    // is nothing to hold.
+    // The player's scrolling, switched off while a sequence moves the map.
+    [SerializeField]
+    private tk2dUIScrollableArea m_scrollArea;
+
     public void Lock()
     {
+        m_scrollArea.enabled = false;
     }
 
     public void Unlock()
     {
+        m_scrollArea.enabled = true;
     }
 
     // Starts the scroll over the duration and returns at once.

@@ -151,7 +151,10 @@ namespace ZalviZo
                 OnRoundBegin();
             }
 
-            FindObjectOfType<GameBoard>().SetUp();
+            GameBoard board = FindObjectOfType<GameBoard>();
+            board.SetUp();
+            // An idle player is shown a move from the start, as after every move.
+            board.ShowHints();
         }
 
         // The rules found the level's goals met: stars from the score, progress saved, then the map.
@@ -182,6 +185,10 @@ namespace ZalviZo
             if (board.m_boardTutorial != null)
             {
                 saveData.TutorialProgressModel.SetIsTutorialComplete(board.m_boardTutorial.GetId(), true);
+            }
+            if (score > (saveData.StatusModel.GetHighScoreForLevel(level.GetHighScoreTableName()) ?? 0))
+            {
+                saveData.StatusModel.SetHighScoreForLevel(level.GetHighScoreTableName(), score);
             }
             saveData.SaveModels(SaveData.SaveType.SyncUpToServer, false);
 
@@ -241,6 +248,7 @@ namespace ZalviZo
                 OnRoundExit();
             }
 
+            FindObjectOfType<GameBoard>().TearDown();
             LoadMap();
         }
     }

@@ -46,10 +46,20 @@ namespace UnityEngine
 
     public class Behaviour : Component
     {
-        // Nothing here disables a behaviour.
-        public bool enabled => true;
+        internal bool m_enabled = true;
 
-        public bool isActiveAndEnabled => !m_destroyed && m_gameObject.activeInHierarchy;
+        // Off: no Start, Update or LateUpdate; OnDisable and OnEnable are sent as it changes.
+        public bool enabled
+        {
+            get { return m_enabled; }
+            set
+            {
+                m_enabled = value;
+                EngineHost.RefreshActivation(m_gameObject);
+            }
+        }
+
+        public bool isActiveAndEnabled => m_enabled && !m_destroyed && m_gameObject.activeInHierarchy;
     }
 
     public class MonoBehaviour : Behaviour

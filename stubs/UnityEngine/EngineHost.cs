@@ -210,6 +210,7 @@ namespace UnityEngine
             Screen.s_height = 1136;
             Screen.s_orientation = ScreenOrientation.Portrait;
             Application.Reset();
+            Social.s_reported.Clear();
             Random.InitState(Environment.TickCount);
             LogMessages.Clear();
         }

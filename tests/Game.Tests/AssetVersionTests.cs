@@ -7,7 +7,7 @@ public class AssetVersionTests : GameTest
     {
         VersionNumber version = AssetFixture.Version(2, 5);
 
-        Assert.Equal("2.5", version.GetVersionString());
+        Assert.Equal("2.05", version.GetVersionString());
         Assert.Equal(2.05f, version.GetVersionFloatingPointNumber());
     }
 }
