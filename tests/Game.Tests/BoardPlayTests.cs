@@ -130,6 +130,21 @@ public class BoardPlayTests : BoardTest
     }
 
     [Fact]
+    public void BigMoveShowsTheCharactersCommentAndEveryMoveReportsTheAchievements()
+    {
+        Play(Template(20, TwoMoves));
+        Set(Board.GetComponent<BoardSpeechTriggers>(), "m_piecesForComment", 3);
+
+        Board.TrySwap(2, 1, 2, 0);
+        EngineHost.Advance(2f);
+        Assert.Equal("BIG_MOVE", GameObject.Find("Comment").GetComponent<tk2dTextMesh>().text);
+        Settle();
+
+        Assert.Null(GameObject.Find("Comment"));
+        Assert.Equal(new[] { ("moves_made", 1.0), ("big_move", 15.0) }, Social.Reported);
+    }
+
+    [Fact]
     public void HintBumpsThePiecesOfAMoveAfterTheIdleTime()
     {
         Play(Template(20, TwoMoves));

@@ -34,14 +34,15 @@ public class BoardRoundTests : BoardTest
     }
 
     [Fact]
-    public void ClearingTheLastSpaceToBeClearedWinsTheRound()
+    public void ReachingTheFirstStarsScoreWithTheLastMoveWinsTheRoundAndKeepsTheHighScore()
     {
-        Play(Template(20, "BPRYG", "YGBPR", "PRYGB", "GBRPY", "rRGBP"));
+        Play(Levels.Board("Test", 1, new[] { 60 }, BoardPlayTests.TwoMoves));
 
         Move(2, 1, 2, 0);
 
         Assert.True(GameFlowCoordinator.Instance.IsMainPartOfRoundOver());
         Assert.Equal(1, SaveData.Instance.ProgressModel.GetNextLevelToComplete("main"));
+        Assert.Equal(60, SaveData.Instance.StatusModel.GetHighScoreForLevel("main_0"));
     }
 
     [Fact]

@@ -64,8 +64,11 @@ public class FlowRoundTests : GameTest
 		Assert.Equal("Game", SceneManager.GetActiveScene().name);
 		Assert.Equal(1, roundsBegun);
 		Assert.True(GameFlowCoordinator.Instance.IsRoundRunning());
-		Assert.Equal(5, Object.FindObjectOfType<GameBoard>().GetWidth());
+		GameBoard board = Object.FindObjectOfType<GameBoard>();
+		Assert.Equal(5, board.GetWidth());
 		Assert.Same(boost, SessionData.Instance.GetCurrentLevelSessionData().GetSelectedPreGameBoost());
+		EngineHost.Advance(6f);
+		Assert.Contains(board.GetSpaces().Cast<GameBoardSpace>(), s => s.GetActivePiece().IsBumping());
 	}
 
 	[Fact]
@@ -81,10 +84,13 @@ public class FlowRoundTests : GameTest
 		Assert.Equal("Area1", SceneManager.GetActiveScene().name);
 		Assert.True(MapSequenceController.Instance.IsShowingSequence);
 		Assert.False(InputLayerInterface.Instance.AreAllLayersEnabled());
+		tk2dUIScrollableArea scrolling = GameObject.Find("MapView").GetComponent<tk2dUIScrollableArea>();
+		Assert.False(scrolling.enabled);
 		Transform avatar = GameObject.Find("PlayerAvatar(Clone)").transform;
 		Assert.Equal(FlowFixture.Node(0).transform.position, avatar.position);
 		EngineHost.Advance(5f);
 		Assert.False(MapSequenceController.Instance.IsShowingSequence);
+		Assert.True(scrolling.enabled);
 		Assert.Equal(2, FlowFixture.Stars(0));
 		Assert.Equal("IsNextLevel", FlowFixture.State(1));
 		Assert.Equal(FlowFixture.Node(1).transform.position, avatar.position);
@@ -126,6 +132,7 @@ public class FlowRoundTests : GameTest
 		FlowFixture.Tap("Close");
 		Step(3);
 		Assert.False(GameFlowCoordinator.Instance.IsRoundRunning());
+		Assert.Equal(0, ActivePiece.s_lastMovedNum);
 		Assert.Equal("Area1", SceneManager.GetActiveScene().name);
 		Assert.Equal("IsNextLevel", FlowFixture.State(0));
 	}
