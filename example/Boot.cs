@@ -1,5 +1,8 @@
+using System;
+using System.Collections.Generic;
 using UnityEngine;
 using ZalviZo;
+using Object = UnityEngine.Object;
 
 /// <summary>
 /// Unity's part: the boot scene's managers, which live for the whole run. Their serialized fields are
@@ -43,6 +46,14 @@ public static class Boot
         boot.AddComponent<FriendData>();
         boot.AddComponent<EventTracker>();
         boot.AddComponent<ShopDataProvider>();
+        // A regular item and the offer that stands in for it for three days.
+        EngineHost.SetField(boot.GetComponent<ShopDataProvider>(), "m_shopItems", new List<ShopItemPack>
+        {
+            new ShopItemPack { ID = "Music", NameText = "Music", Cost = 100, CurrencyType = PurchaseCurrency.HardCurrency },
+            new ShopItemPack { ID = "MusicOffer", NameText = "Music", DescriptionText = "Play the music box", Cost = 75, CurrencyType = PurchaseCurrency.HardCurrency,
+                IsOffer = true, OfferEndTimeUtc = DateTime.UtcNow.AddDays(3), ReplacesShopItemID = "Music", ShowOfferDiscountBanner = true, DiscountOfferBannerText = "{0}% off",
+                NonConsumableItems = new List<NonConsumableItem> { new NonConsumableItem { UpgradeID = "music" } } },
+        });
         boot.AddComponent<IAPOffers>();
         boot.AddComponent<IAPCurrencyConverter>();
         boot.AddComponent<TotaliserManager>();

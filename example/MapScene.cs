@@ -113,6 +113,17 @@ public static class MapScene
 		Set(limiter, "m_scrollMinPosition", -200f * levels);
 		Set(limiter, "m_scrollMaxPosition", 0f);
 
+		MapOfferButton offer = Child(root, "OfferButton").AddComponent<MapOfferButton>();
+		GameObject shown = Child(offer.gameObject, "Shown");
+		GameObject banner = Child(shown, "DiscountBanner");
+		Set(offer, "m_hierarchy", shown);
+		Set(offer, "m_uiItem", Button(shown, "Offer"));
+		Set(offer, "m_offerCountdown", Text(shown, "OfferTimeLeft"));
+		Set(offer, "m_discountBannerHierarchy", banner);
+		Set(offer, "m_discountBannerText", Text(banner, "Discount"));
+		Set(offer, "m_discountBannerSprite", banner.AddComponent<MeshRenderer>());
+		Set(offer, "m_offerPopupPrefab", ShopOffer(prefabs));
+
 		MapSequenceController sequences = Child(root, "MapSequences").AddComponent<MapSequenceController>();
 		Set(sequences, "m_mapScroller", scroller);
 		Set(sequences, "m_areaMap", map);

@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using UnityEngine;
 using ZalviZo;
 
@@ -12,6 +13,49 @@ public static class Popups
 		Set(flow, "m_preGamePopupPrefab", PreGame(holder));
 		Set(flow, "m_outOfMovesPopupPrefab", OutOfMoves(holder));
 		Set(flow, "m_levelLostPopupPrefab", Dismissable(holder, "LevelLostPopup", "Close"));
+		Set(boot.GetComponent<PurchaseSequenceController>(), "m_buyHardCurrencyPopupPrefab", GemStore(holder));
+	}
+
+	// The time-limited offer's popup: the offer's panel, its price and buy button.
+	public static GameObject ShopOffer(GameObject holder)
+	{
+		GameObject popup = Child(holder, "ShopOfferPopup");
+		ShopOfferPopUp offer = popup.AddComponent<ShopOfferPopUp>();
+		GameObject panel = Child(holder, "OfferPanel");
+		OfferDetailDisplay display = panel.AddComponent<OfferDetailDisplay>();
+		Set(display, "m_nameText", Text(panel, "OfferName"));
+		Set(display, "m_descriptionText", Text(panel, "Description"));
+		Set(display, "m_countdownText", Text(panel, "TimeLeft"));
+		Set(display, "m_costLabel", Cost(panel));
+		Set(display, "m_buyButton", Button(panel, "Buy"));
+		Set(offer, "m_offerItemPrefab", panel);
+		Set(offer, "m_layoutGrid", Child(popup, "Grid").AddComponent<LayoutGrid>());
+		Set(offer, "m_dismissUiItem", Button(popup, "Close"));
+		return popup;
+	}
+
+	// The gem store: a tile for its one offer (its button buys it from the store); the views while
+	// the store works and after it failed.
+	private static GameObject GemStore(GameObject holder)
+	{
+		GameObject popup = Dismissable(holder, "GemStorePopup", "Close");
+		BuyHardCurrencyPopup store = popup.AddComponent<BuyHardCurrencyPopup>();
+		Set(store, "m_popup", popup.GetComponent<UIPopUp>());
+		Set(store, "m_purchasingHierarchy", View(popup, "Purchasing", "Waiting for the store"));
+		Set(store, "m_failedHierarchy", View(popup, "Failed", "The purchase failed"));
+		Set(store, "m_layoutGrid", Child(popup, "Grid").AddComponent<LayoutGrid>());
+		Set(store, "m_offers", new List<PotionPopOfferType> { new PotionPopOfferType { ProductId = "gems50", OfferText = "50 gems", PriceString = "$1.99", CurrencyType = PurchaseCurrency.HardCurrency, CurrencyAmountConclusion = new EligibilityConclusionInt { DefaultValue = 50 } } });
+		GameObject tile = Child(holder, "GemTile");
+		IAPProductItem item = tile.AddComponent<IAPProductItem>();
+		Set(item, "m_uiItem", Button(tile, "BuyGems"));
+		Set(item, "m_iconSprite", tile.AddComponent<MeshRenderer>());
+		Set(item, "m_bannerHierarchy", Child(tile, "Banner"));
+		foreach (string label in new[] { "nameLabel", "costLabel", "text01", "text02", "text03", "bannerText" })
+		{
+			Set(item, "m_" + label, Text(tile, label));
+		}
+		Set(store, "m_productItemPrefab", tile);
+		return popup;
 	}
 
 	// A popup that a tap on its one button dismisses.
@@ -50,10 +94,24 @@ public static class Popups
 		Set(popup, "m_" + field + "Hierarchy", layout);
 		Set(popup, "m_" + field + "MoreMovesButton", Button(layout, "MoreMoves"));
 		Set(popup, "m_" + field + "UseFreeContinueButton", Button(layout, "UseFreeContinue"));
-		CostLabelDisplayController cost = Child(layout, "Cost").AddComponent<CostLabelDisplayController>();
-		Set(cost, "m_amountText", cost.gameObject.AddComponent<tk2dTextMesh>());
-		Set(popup, costField, cost);
+		Set(popup, costField, Cost(layout));
 		return layout;
+	}
+
+	// A hidden view with a line of text.
+	private static GameObject View(GameObject parent, string name, string text)
+	{
+		GameObject view = Child(parent, name);
+		Text(view, name + "Text").text = text;
+		view.SetActive(false);
+		return view;
+	}
+
+	private static CostLabelDisplayController Cost(GameObject parent)
+	{
+		CostLabelDisplayController cost = Child(parent, "Cost").AddComponent<CostLabelDisplayController>();
+		Set(cost, "m_amountText", cost.gameObject.AddComponent<tk2dTextMesh>());
+		return cost;
 	}
 
 	// An inactive holder of prefabs.

@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using UnityEngine;
 
 // The popup that sells gems for real money, one IAPProductItem a store offer. The items report
@@ -7,6 +8,19 @@ public class BuyHardCurrencyPopup : MonoBehaviour
     [SerializeField] private UIPopUp m_popup;
     [SerializeField] private GameObject m_purchasingHierarchy;
     [SerializeField] private GameObject m_failedHierarchy;
+    [SerializeField] private List<PotionPopOfferType> m_offers = new List<PotionPopOfferType>();
+    [SerializeField] private GameObject m_productItemPrefab;
+    [SerializeField] private LayoutGrid m_layoutGrid;
+
+    private void Start()
+    {
+        foreach (PotionPopOfferType offer in m_offers)
+        {
+            GameObject item = SpawningHelpers.InstantiateUnderWithIdentityTransforms(m_productItemPrefab, m_layoutGrid.transform);
+            item.GetComponent<IAPProductItem>().Initialise(offer, this);
+        }
+        m_layoutGrid.RepositionChildren();
+    }
 
     public void HandlePurchaseStarted()
     {

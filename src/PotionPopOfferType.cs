@@ -2,6 +2,7 @@ using Newtonsoft.Json;
 using System.Collections.Generic;
 using ZalviZo;
 
+[System.Serializable]
 [JsonObject(MemberSerialization.OptIn)]
 public class PotionPopOfferType : IAPOfferType
 {

@@ -1,10 +1,13 @@
 using System;
 using System.Collections;
+using UnityEngine;
 
 // Runs a purchase with the game's currencies and reports the outcome on a later frame (the popup
-// that starts it dismisses itself first).
+// that starts it dismisses itself first). Short of gems, it opens the gem store.
 public class PurchaseSequenceController : Singleton<PurchaseSequenceController>
 {
+    [SerializeField] private GameObject m_buyHardCurrencyPopupPrefab;
+
     public void BeginPurchaseSequence(ShopItemPack item, PurchaseCurrency currency, int cost, Action<CompletedPurchaseData> onSuccess, Action onFailure)
     {
         StartCoroutine(PurchaseSequence(item, currency, cost, onSuccess, onFailure));
@@ -17,6 +20,12 @@ public class PurchaseSequenceController : Singleton<PurchaseSequenceController>
         if (!Singleton<CurrencyManager>.Instance.SpendCurrency(currency, cost))
         {
             DebugLog.Log("[PurchaseSequenceController] Not enough " + currency + " for " + cost);
+            if (currency == PurchaseCurrency.HardCurrency)
+            {
+                // The gem store takes the place of a popup that is still showing.
+                Singleton<UIPopupManager>.Instance.DismissCurrentPopup();
+                Singleton<UIPopupManager>.Instance.DisplayPopup(m_buyHardCurrencyPopupPrefab);
+            }
             if (onFailure != null)
             {
                 onFailure();

@@ -1,15 +1,11 @@
 using System.Collections.Generic;
+using UnityEngine;
 
 // The shop's items and time-limited offers, and which offer to show.
 public class ShopDataProvider : Singleton<ShopDataProvider>
 {
-    private List<ShopItemPack> m_shopItems = new List<ShopItemPack>();
-
-    // Regular items and offers alike (null clears them).
-    public void SetShopItems(IEnumerable<ShopItemPack> shopItems)
-    {
-        m_shopItems = shopItems != null ? new List<ShopItemPack>(shopItems) : new List<ShopItemPack>();
-    }
+    // Regular items and offers alike.
+    [SerializeField] private List<ShopItemPack> m_shopItems = new List<ShopItemPack>();
 
     // The offer to show on the map now: eligible, running and not all owned; null when none is.
     public ShopItemPack GetFirstEligibleOffer()

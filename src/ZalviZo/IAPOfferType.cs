@@ -3,6 +3,7 @@ using Newtonsoft.Json;
 namespace ZalviZo
 {
     // An in-app purchase offer read from JSON; subclasses grant what was bought.
+    [System.Serializable]
     [JsonObject(MemberSerialization.OptIn)]
     public abstract class IAPOfferType
     {

@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using Newtonsoft.Json;
 using Parse;
+using UnityEngine;
 using WingroveAudio;
 using Xunit;
 using ZalviZo;
@@ -12,24 +13,27 @@ public class ShopIAPTests : GameTest
     private static PotionPopOfferType Offer() => JsonConvert.DeserializeObject<PotionPopOfferType>("{ProductId:'gems', OfferText:'gems_name', Price:1.99, PriceString:'$1.99', CurrencyType:'HardCurrency', Description:'gems_desc', CurrencyAmountConclusion:{DefaultValue:50, Conclusions:[{Conditions:[{Type:'Never'}], Value:80}]}}");
 
     [Fact]
-    public void AProductItemBuysItsOfferAndTheSpendIsTracked()
+    public void ShortOfGemsTheGemStoreOpensAndItsTileBuysTheOfferAndTheSpendIsTracked()
     {
         Boot();
         AppConfiguration.Instance.SetConfiguration(new Dictionary<string, object>());
         BuildConfig.Instance.GetCurrentBuildProfile().m_enableIAPs = true;
         LanguageProvider.Instance.SetNamedText("gems_name", "Pile of gems");
-        var popup = Show<BuyHardCurrencyPopup>();
-        var item = Wire(Popups.Child(popup.gameObject, "Item").AddComponent<IAPProductItem>());
-        item.Initialise(Offer(), popup);
-        Step();
+        Set(EngineHost.GetField<GameObject>(PurchaseSequenceController.Instance, "m_buyHardCurrencyPopupPrefab").GetComponent<BuyHardCurrencyPopup>(), "m_offers", new List<PotionPopOfferType> { Offer() });
+        bool failed = false;
+        PurchaseSequenceController.Instance.BeginPurchaseSequence(null, PurchaseCurrency.HardCurrency, 10, null, () => failed = true);
+        Step(2);
+        var popup = Shown<BuyHardCurrencyPopup>("GemStorePopup");
+        var item = popup.GetComponentInChildren<IAPProductItem>();
+        Assert.True(failed);
         Assert.Equal("Pile of gems$1.99gems_desc", Text(item, "nameLabel") + Text(item, "costLabel") + Text(item, "text01"));
 
-        Assert.True(Tap(item, "uiItem"));
-        Assert.True(Active(popup, "purchasingHierarchy"));
+        Assert.True(Tap(item, "BuyGems"));
+        Assert.True(Active(popup, "Purchasing"));
         Step();
-        Assert.True(Active(popup, "failedHierarchy") && !Active(popup, "purchasingHierarchy"));
+        Assert.True(Active(popup, "Failed") && !Active(popup, "Purchasing"));
         AppStore.ApproveNextPurchase();
-        Tap(item, "uiItem");
+        Tap(item, "BuyGems");
         Step(11);
         Assert.Equal(50, Wallet(PurchaseCurrency.HardCurrency));
         Assert.True(popup == null);
@@ -48,7 +52,7 @@ public class ShopIAPTests : GameTest
         Boot();
         List<ShopItemPack> items = JsonConvert.DeserializeObject<List<ShopItemPack>>("[{ID:'ended', IsOffer:true}, {ID:'never', IsOffer:true, OfferEndTimeUtc:'2100-01-01', EligibilityConditions:[{Type:'Never'}]}, " +
             "{ID:'music', IsOffer:true, OfferEndTimeUtc:'2100-01-01', NonConsumableItems:[{UpgradeID:'music', EligibilityConditions:[{Type:'NotHasPermanentUpgrade', StringValue:'music'}]}]}, {ID:'later', IsOffer:true, OfferEndTimeUtc:'2100-01-01'}]");
-        ShopDataProvider.Instance.SetShopItems(items);
+        Set(ShopDataProvider.Instance, "m_shopItems", items);
         Assert.Equal("music", ShopDataProvider.Instance.GetFirstEligibleOffer().ID);
 
         NonConsumableItem upgrade = items[2].NonConsumableItems[0];

@@ -22,7 +22,7 @@ public class ShopOfferTests : GameTest
             ShowOfferDiscountBanner = true, DiscountOfferBannerText = "banner",
             NonConsumableItems = new List<NonConsumableItem> { new NonConsumableItem { UpgradeID = "music" } },
         };
-        ShopDataProvider.Instance.SetShopItems(new[] { new ShopItemPack { ID = "regular", Cost = 100 }, offer });
+        Set(ShopDataProvider.Instance, "m_shopItems", new List<ShopItemPack> { new ShopItemPack { ID = "regular", Cost = 100 }, offer });
 
         ShopOfferPopUp offerPopup = Prefab<ShopOfferPopUp>("OfferPopup", "m_offerItemPrefab", Prefab<OfferDetailDisplay>("OfferItem").gameObject);
         MapOfferButton button = Object.Instantiate(Prefab<MapOfferButton>("OfferButton", "m_offerPopupPrefab", offerPopup.gameObject));
