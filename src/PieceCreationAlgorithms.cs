@@ -72,6 +72,8 @@ public class PieceCreationAlgorithms : MonoBehaviour
         types.RemoveAll(t => MakesLine(x, y, t, null) || !(Swappable(x - 1, y, t, gbs) || Swappable(x + 1, y, t, gbs) || Swappable(x, y - 1, t, gbs) || Swappable(x, y + 1, t, gbs)));
         if (types.Count == 0)
         {
+            // The board still needs a piece there: one that makes no line.
+            CreatePieceWithoutMakingMatch(gbs, offset, isDrop);
             return false;
         }
         CreateOneOf(types, gbs, offset, isDrop);
