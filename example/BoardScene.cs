@@ -1,6 +1,7 @@
 using System.Collections;
 using System.Linq;
 using UnityEngine;
+using Effect = BoardEffects.EffectType;
 
 // The game scene as its scene file holds it: the board's managers, HUD, GameBoard and prefabs.
 public static class BoardScene
@@ -17,6 +18,9 @@ public static class BoardScene
         root.AddComponent<InGameBoostController>();
         GameObject prefabs = Child(root, "Prefabs");
         prefabs.SetActive(false);
+        // One effect for each type the levels use: a burst of particles.
+        Set(root.GetComponent<BoardEffects>(), "m_effects", new[] { Effect.LineHorizontal, Effect.LineVertical, Effect.Area, Effect.AllOfType, Effect.SpaceChanged, Effect.SpecialCombination }
+            .Select(t => new BoardEffects.EffectSetup { m_effectType = t, m_prefab = Burst(Child(prefabs, t + "FX")) }).ToArray());
         GameObject piece = Child(prefabs, "Piece");
         Add<ActivePiece>(piece, "m_boostIndicator", Child(piece, "BoostIndicator"));
 
@@ -71,6 +75,14 @@ public static class BoardScene
     private static GameBoard.MatchableIsland Island(int xA, int yA, int xB, int yB)
     {
         return new GameBoard.MatchableIsland { m_offsets = new[] { new GameBoard.Offset(xA, yA), new GameBoard.Offset(xB, yB) } };
+    }
+
+    private static GameObject Burst(GameObject fx)
+    {
+        ParticleSystemHelper[] particles = { Add<ParticleSystemHelper>(fx, "m_particleSystems", new[] { fx.AddComponent<ParticleSystem>() }) };
+        Add<FXBurst>(fx, "m_particlesChargeBurst", new ParticleSystemHelper[0], "m_particlesChargeLoop", new ParticleSystemHelper[0], "m_particlesBurst", particles,
+            "m_fxPropertySetters", new SetFXProperty[0], "m_animationsToPlay", new Animation[0]);
+        return fx;
     }
 
     private static T Add<T>(GameObject go, params object[] fields) where T : Component

@@ -1,7 +1,9 @@
 using System;
 using System.Collections.Generic;
+using ChartboostSDK;
 using UnityEngine;
 using ZalviZo;
+using static Popups;
 using Object = UnityEngine.Object;
 
 /// <summary>
@@ -19,7 +21,7 @@ public static class Boot
         boot.AddComponent<AppConfiguration>();
         boot.AddComponent<BuildConfig>();
         boot.AddComponent<VersionNumber>();
-        EngineHost.SetField(boot.GetComponent<VersionNumber>(), "m_versionNumber", 1);
+        Set(boot.GetComponent<VersionNumber>(), "m_versionNumber", 1);
         boot.AddComponent<SaveData>();
         boot.AddComponent<SessionData>();
         boot.AddComponent<SelectedLevel>();
@@ -47,7 +49,7 @@ public static class Boot
         boot.AddComponent<EventTracker>();
         boot.AddComponent<ShopDataProvider>();
         // A regular item and the offer that stands in for it for three days.
-        EngineHost.SetField(boot.GetComponent<ShopDataProvider>(), "m_shopItems", new List<ShopItemPack>
+        Set(boot.GetComponent<ShopDataProvider>(), "m_shopItems", new List<ShopItemPack>
         {
             new ShopItemPack { ID = "Music", NameText = "Music", Cost = 100, CurrencyType = PurchaseCurrency.HardCurrency },
             new ShopItemPack { ID = "MusicOffer", NameText = "Music", DescriptionText = "Play the music box", Cost = 75, CurrencyType = PurchaseCurrency.HardCurrency,
@@ -64,9 +66,29 @@ public static class Boot
         boot.AddComponent<ParseMessageManager>();
         boot.AddComponent<MessageManager>();
 
+        // The services, on their own object; their keys are placeholders (the SDK stand-ins record them).
+        GameObject services = new GameObject("Services");
+        services.SetActive(false);
+        Object.DontDestroyOnLoad(services);
+        GameObject prefabs = Prefabs(services);
+        Set(services.AddComponent<AdColonyManager>(), "m_adColonyConfigKey_appKey_iOS", "ADCOLONY_APP_KEY_IOS", "m_adColonyConfigKey_appKey_android", "ADCOLONY_APP_KEY_ANDROID",
+            "m_adColonyConfigKey_adZones_iOS", "ADCOLONY_ZONES_IOS", "m_adColonyConfigKey_adZones_android", "ADCOLONY_ZONES_ANDROID");
+        Set(Child(services, "Chartboost").AddComponent<ChartboostManager>(), "m_chartboostPrefab", Child(prefabs, "Chartboost"), "m_chartboostSettingsScriptableObject", ScriptableObject.CreateInstance<CBSettings>());
+        Set(services.AddComponent<HelpshiftManager>(), "m_apiKey", "helpshift-api-key", "m_domain", "helpshift-domain", "m_appId", "helpshift-app-id");
+        services.AddComponent<HelpshiftBreadcrumbProvider>();
+        GameObject badge = Child(services, "SupportBadge");
+        Set(services.AddComponent<HelpshiftToasterController>(), "m_toasterToActivate", badge, "m_numberToShow", Text(badge, "Unread"));
+        services.AddComponent<AttributionManager>();
+        services.AddComponent<SocialSharer>();
+        GameObject logo = Child(services, "Logo");
+        logo.SetActive(false);
+        Set(services.AddComponent<FunnyPictureLogoCompositer>(), "m_funnyPicture", new Texture2D(64, 64, TextureFormat.RGB24, false), "m_logo", logo);
+        Set(services.AddComponent<ServerCreditor>(), "m_messagePrefab", CreditMessage(prefabs));
+
         Popups.Build(boot);
 
         boot.SetActive(true);
+        services.SetActive(true);
         return boot;
     }
 }

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 using Effect = BoardEffects.EffectType;
+using Kind = BoardTutorial.SequenceAction;
 using Score = ScoringData.ScoreType;
 using Style = DamagePatterns.DestroyStyle;
 
@@ -65,11 +66,25 @@ public class LevelSet
         string row = "........", u = "..uuuu..";
         Boards = new[]
         {
-            Board("Level1", 20, new[] { 1500, 3000, 5000 }, row, row, row, row, row, row, row, row),
+            Board("Level1", 20, new[] { 1500, 3000, 5000 }, "YPYRPYPY", "GYRYRGGB", "RRPGGRYB", "GBRPBYGG", "GYBRGYBY", "BYPRRPYR", "PBBGYBGP", "BGGBGPBG"),
             Board("Level2", 25, new[] { 2000, 4000, 6000 }, row, row, u, u, u, u, row, row),
             Board("Level3", 25, new[] { 2000, 4000, 6000 }, "#......#", row, "..X..X..", row, row, "..X..X..", row, "#......#"),
         };
+        Boards[0].m_boardTutorial = Tutorial();
         Boards[2].m_spawnRules = new[] { new BoardTemplate.SpawnRule { m_ruleType = BoardTemplate.SpawnRule.RuleType.EveryNTurnsDontExceed, m_value = 6, m_valueTwo = 1, m_behaviourREF = Bomb } };
+    }
+
+    // Level 1's: a line to read, the move that the finger shows (making two lines), a reward and its line.
+    private static BoardTutorial Tutorial()
+    {
+        BoardTutorial.BoardSequenceAction[] steps = Array.ConvertAll(new[] { Kind.ShowTutorialText, Kind.PromptForMove, Kind.GiveReward, Kind.ShowTutorialText }, TutorialScene.Step);
+        steps[0].m_textKeys = new[] { "Swap two neighbours to line up three of a colour." };
+        steps[1].m_swapHintXA = steps[1].m_swapHintXB = 3;
+        steps[1].m_swapHintYA = 1;
+        steps[2].m_rewardToGive = new PlayerReward { m_rewardType = PlayerRewardType.SoftCurrency, m_rewardValue = 50 };
+        steps[3].m_textKeys = new[] { "Well done! Here are 50 beans." };
+        steps[0].m_useContinueButton = steps[3].m_useContinueButton = true;
+        return TutorialScene.Tutorial("Level1Tutorial", steps);
     }
 
     // A board from its rows, top row first: '.' plain, 'u' to be cleared, '#' hole, R Y G B P a fixed

@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using System.Reflection;
+using Newtonsoft.Json;
 using UnityEngine;
 using ZalviZo;
 using static Popups;
@@ -37,7 +38,9 @@ public static class MapScene
 	// What the server would send.
 	public static void Configure()
 	{
-		Singleton<AppConfiguration>.Instance.SetConfiguration(new Dictionary<string, object> { { "HOURS_DISPLAY_CUTOFF", 24 } });
+		Singleton<AppConfiguration>.Instance.SetConfiguration(new Dictionary<string, object> { { "HOURS_DISPLAY_CUTOFF", 24 }, { "ADCOLONY_APP_KEY_ANDROID", "adcolony-app-key" }, { "ADCOLONY_ZONES_ANDROID", "zone1,zone2" } });
+		// The kill switch file: nothing switched off.
+		Singleton<KillSwitchManager>.Instance.HandleModelLoaded(JsonConvert.DeserializeObject<KillSwitchModel>("{m_data:{}}"));
 		List<Continue> continues = Configuration.Current.MiscData.Continues = new List<Continue>();
 		for (int i = 0; i < 10; i++)
 		{

@@ -16,6 +16,26 @@ public static class Popups
 		Set(boot.GetComponent<PurchaseSequenceController>(), "m_buyHardCurrencyPopupPrefab", GemStore(holder));
 	}
 
+	// The server's credit: its text and amount, the currency's icon and Accept.
+	public static GameObject CreditMessage(GameObject holder)
+	{
+		GameObject popup = Child(holder, "CreditMessage");
+		Set(popup.AddComponent<Message>(), "m_acceptButton", Button(popup, "Accept"));
+		Set(popup.AddComponent<ServerCreditorMessageHelper>(), "m_messageText", Text(popup, "Text"), "m_valueText", Text(popup, "Value"),
+			"m_softCurrencyIcon", Child(popup, "Beans"), "m_hardCurrencyIcon", Child(popup, "Gems"));
+		return popup;
+	}
+
+	// A text showing the value it is given ("+5") until it goes back to the pool.
+	private static GameObject Floater(GameObject holder, string name)
+	{
+		GameObject fx = Child(holder, name);
+		SetFXProperty label = fx.AddComponent<SetFXProperty>();
+		Set(label, "m_valueTexts", new[] { fx.AddComponent<tk2dTextMesh>() });
+		Set(fx.AddComponent<FXTextFloater>(), "m_valueSetters", new[] { label });
+		return fx;
+	}
+
 	// The time-limited offer's popup: the offer's panel, its price and buy button.
 	public static GameObject ShopOffer(GameObject holder)
 	{
@@ -80,7 +100,7 @@ public static class Popups
 	{
 		GameObject popup = Child(holder, "OutOfMovesPopup");
 		OutOfMovesPopup outOfMoves = popup.AddComponent<OutOfMovesPopup>();
-		Set(outOfMoves, "m_fxPrefab", Child(holder, "MovesFX"));
+		Set(outOfMoves, "m_fxPrefab", Floater(holder, "MovesFX"));
 		Set(outOfMoves, "m_giveUpButton", Button(popup, "GiveUp"));
 		Set(outOfMoves, "m_inviteFriendsButton", Button(Layout(outOfMoves, popup, "InviteFriends", "inviteFriends", "m_inviteFriendscostLabelDisplay"), "Invite"));
 		Layout(outOfMoves, popup, "NoFriends", "noFriends", "m_noFriendsCostLabelDisplay");
@@ -122,9 +142,13 @@ public static class Popups
 		return holder;
 	}
 
-	public static void Set(object target, string field, object value)
+	// Fills serialized fields as the editor would: name, value, name, value...
+	public static void Set(object target, params object[] fields)
 	{
-		EngineHost.SetField(target, field, value);
+		for (int i = 0; i < fields.Length; i += 2)
+		{
+			EngineHost.SetField(target, (string)fields[i], fields[i + 1]);
+		}
 	}
 
 	public static GameObject Child(GameObject parent, string name)

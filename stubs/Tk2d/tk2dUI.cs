@@ -9,14 +9,22 @@ public class tk2dUIItem : MonoBehaviour
     public event Action OnClick;
 
     // Host: a tap. Like a real one it reaches only an item that is alive, enabled and active in the
-    // hierarchy; returns whether OnClick was raised.
+    // hierarchy; returns whether OnClick was raised. A handler's exception is logged (as Unity does)
+    // and the program goes on.
     public bool SimulateClick()
     {
         if (this == null || !enabled || !gameObject.activeInHierarchy)
         {
             return false;
         }
-        OnClick?.Invoke();
+        try
+        {
+            OnClick?.Invoke();
+        }
+        catch (Exception e)
+        {
+            Debug.LogException(e);
+        }
         return true;
     }
 }

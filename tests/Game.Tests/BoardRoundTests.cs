@@ -74,7 +74,7 @@ public class BoardRoundTests : BoardTest
     [Fact]
     public void TearDownLeavesNothingAndTheNextLevelCanBeBuilt()
     {
-        Play(Levels.Boards[0]);
+        Play(Levels.Boards[2]);
         MakeAMove();
         Transform grid = EngineHost.GetField<Transform>(Board, "m_gridLocationNode");
 

@@ -4,7 +4,8 @@ using System.Linq;
 using System.Text.RegularExpressions;
 using Xunit;
 
-// The start as a player types it: the scenes joined by the start, from the start screen into a round.
+// The start as a player types it: the scenes joined by the start, from the start screen into a round
+// through level 1's tutorial, with the boot's services started.
 public class ExampleTests : GameTest
 {
 	[Fact]
@@ -14,7 +15,7 @@ public class ExampleTests : GameTest
 		StringWriter output = new StringWriter();
 		try
 		{
-			Program.Run(new StringReader("tap Start\ntap Claim\ntap 0\ntap Play\nswap 0 0 2 0\njump\nquit\ntap Start\n"), output, save, true);
+			Program.Run(new StringReader("tap Start\ntap Claim\ntap 0\ntap Play\nswap 0 0 2 0\ntap Continue\ntap BoardFinger\njump\nquit\ntap Start\n"), output, save, true);
 		}
 		finally
 		{
@@ -28,7 +29,11 @@ public class ExampleTests : GameTest
 		Assert.StartsWith("tap Play\n== Game\nscore 0  moves left 20\n", round);
 		Assert.Equal(8, round.Split('\n').Count(row => Regex.IsMatch(row, @"^ [0-7] ( [RYGBP][ *]?){8}$")));
 		Assert.Equal("swap 0 0 2 0\na swap is between two neighbouring spaces\n", screens[5]);
-		Assert.StartsWith("jump\ncommands:", screens[6]);
-		Assert.Equal("quit\n", screens[7]);
+		Assert.Contains("score 0  moves left 20", screens[6]);
+		Assert.Contains("moves left 19", screens[7]);
+		Assert.StartsWith("jump\ncommands:", screens[8]);
+		Assert.Equal("quit\n", screens[9]);
+		Assert.DoesNotContain("\n!", output.ToString());
+		Assert.True(Helpshift.HelpshiftSdk.Calls.Contains("install helpshift-app-id") && AdColony.ConfiguredZoneIds.Length == 2);
 	}
 }

@@ -14,12 +14,12 @@ public class ServiceAdTests : GameTest
 	public void RewardedVideoIsShownByZoneIndexAfterConfiguration()
 	{
 		Boot();
-		AdColonyManager ads = Add<AdColonyManager>("AdColony", "m_adColonyConfigKey_appKey_android", "KEY", "m_adColonyConfigKey_adZones_android", "ZONES");
+		AdColonyManager ads = Object.FindObjectOfType<AdColonyManager>();
 		AdColony.SetZoneAvailable("z2", "Gems", 5);
 		Step(2);
 		Assert.False(ads.IsIncentivisedReady(1));
 
-		AppConfiguration.Instance.SetConfiguration(new Dictionary<string, object> { { "KEY", "key" }, { "ZONES", "z1,z2" } });
+		AppConfiguration.Instance.SetConfiguration(new Dictionary<string, object> { { "ADCOLONY_APP_KEY_ANDROID", "key" }, { "ADCOLONY_ZONES_ANDROID", "z1,z2" } });
 		Step();
 		Assert.Equal(new[] { "z1", "z2" }, AdColony.ConfiguredZoneIds);
 		Assert.Equal(new[] { false, true, false }, new[] { 0, 1, 2 }.Select(ads.IsIncentivisedReady));
@@ -32,8 +32,8 @@ public class ServiceAdTests : GameTest
 	public void InterstitialsAreCachedShownWithInputLockedAndCachedAgainOrRetried()
 	{
 		Boot(new Dictionary<string, object> { { "CHARTBOOST_APP_ID_ANDROID", "id" }, { "CHARTBOOST_APP_SECRET_ANDROID", "secret" } });
-		CBSettings settings = ScriptableObject.CreateInstance<CBSettings>();
-		ChartboostManager ads = Add<ChartboostManager>("Chartboost", "m_chartboostPrefab", Hidden(null, "Prefab"), "m_chartboostSettingsScriptableObject", settings);
+		ChartboostManager ads = Object.FindObjectOfType<ChartboostManager>();
+		CBSettings settings = EngineHost.GetField<CBSettings>(ads, "m_chartboostSettingsScriptableObject");
 		Step();
 		Assert.Equal("id secret 0", settings.androidAppId + " " + settings.androidAppSecret + " " + settings.AndroidPlatformIndex);
 		Assert.Equal(1, ads.transform.childCount);

@@ -13,9 +13,8 @@ public class ServiceAttributionTests : GameTest
 {
 	private static AttributionManager Attribution()
 	{
-		AttributionManager attribution = Add<AttributionManager>("Attribution");
 		Step();
-		return attribution;
+		return AttributionManager.Instance;
 	}
 
 	private static string Start() => Adjust.Starts[0].AppToken + " " + Adjust.Starts[0].Environment;

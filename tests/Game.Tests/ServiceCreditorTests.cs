@@ -20,16 +20,11 @@ public class ServiceCreditorTests : GameTest
 		return ParseServer.Add(new ParseMessage { User = user, Eligibility = eligibility, MessageData = data });
 	}
 
-	// The server creditor with its message popup's prefab, as the scene holds them.
+	// The boot's server creditor with its message popup.
 	private static void Creditor()
 	{
 		Boot();
 		ZalviZo.LanguageProvider.Instance.SetNamedText("SORRY", "Sorry!");
-		GameObject prefab = Hidden(null, "CreditMessage");
-		Set(prefab.AddComponent<Message>(), "m_acceptButton", Popups.Button(prefab, "Accept"));
-		Set(prefab.AddComponent<ServerCreditorMessageHelper>(), "m_messageText", Popups.Text(prefab, "Text"),
-			"m_valueText", Popups.Text(prefab, "Value"), "m_softCurrencyIcon", Popups.Child(prefab, "Beans"), "m_hardCurrencyIcon", Popups.Child(prefab, "Gems"));
-		Add<ServerCreditor>("ServerCreditor", "m_messagePrefab", prefab);
 		Step(3);
 	}
 

@@ -18,7 +18,7 @@ public class ServiceHelpshiftTests : GameTest
 	private static HelpshiftManager Support(bool configured = true)
 	{
 		Boot(configured ? s_config : null);
-		HelpshiftManager support = Add<HelpshiftManager>("Helpshift", "m_appId", "app");
+		HelpshiftManager support = Set(HelpshiftManager.Instance, "m_appId", "app");
 		KillSwitch(true);
 		Step(2);
 		return support;
@@ -78,9 +78,7 @@ public class ServiceHelpshiftTests : GameTest
 	{
 		FlowFixture.Boot(new[] { 1 });
 		MapScene.Install(MapScene.AreaData("main", LevelSet.Build().Boards, new[] { 1 }));
-		Add<HelpshiftManager>("Helpshift");
 		KillSwitch(true);
-		Add<HelpshiftBreadcrumbProvider>("Breadcrumbs");
 		GameObject holder = new GameObject("Toaster");
 		GameObject toaster = Hidden(holder, "Badge");
 		tk2dTextMesh count = Popups.Text(holder, "Count");

@@ -10,10 +10,9 @@ public class ServiceSharingTests : GameTest
 	private static SocialSharer Sharer(Texture2D picture)
 	{
 		Boot();
-		Add<FunnyPictureLogoCompositer>("Compositer", "m_logo", Hidden(null, "Logo"), "m_funnyPicture", picture);
-		SocialSharer sharer = Add<SocialSharer>("Sharer");
+		Set(FunnyPictureLogoCompositer.Instance, "m_funnyPicture", picture);
 		Step();
-		return sharer;
+		return SocialSharer.Instance;
 	}
 
 	private static bool? Share(SocialSharer sharer, bool native)
