@@ -150,7 +150,14 @@ public static class Program
         return (SceneTransitionManager.Instance != null && SceneTransitionManager.Instance.IsShowing())
             || (InputLayerInterface.Instance != null && !InputLayerInterface.Instance.AreAllLayersEnabled())
             || (MapSequenceController.Instance != null && MapSequenceController.Instance.IsShowingSequence)
-            || (board != null && (!board.IsInteractive() || GameFlowCoordinator.Instance.IsMainPartOfRoundOver()) && !UIPopupManager.Instance.IsCurrentlyShowingPopup);
+            || (board != null && (!board.IsInteractive() && !TutorialWaits() || GameFlowCoordinator.Instance.IsMainPartOfRoundOver()) && !UIPopupManager.Instance.IsCurrentlyShowingPopup);
+    }
+
+    // The level's tutorial waits for the player: its Continue button or its finger shows.
+    private static bool TutorialWaits()
+    {
+        BoardTutorialRunner runner = BoardTutorialRunner.Instance;
+        return runner != null && runner.GetIsTutorialRunning() && new[] { "m_continueButton", "m_boardFingerPointer" }.Any(f => EngineHost.GetField<Component>(runner, f).gameObject.activeInHierarchy);
     }
 
     // What the screen shows: the scene, the popup on top, the map's levels, the board, the texts
