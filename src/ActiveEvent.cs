@@ -10,8 +10,6 @@ public class ActiveEvent
 		public PlayerReward m_playerReward;
 	}
 
-	public string m_eventName;
-	public string m_totaliserName;
 	public DateTime m_startTimeUtc;
 	public DateTime m_endTimeUtc;
 

@@ -36,9 +36,7 @@ public class ActivePiece : MonoBehaviour
     private bool m_damageDestroyed;
 
     private bool m_shuffleLocked;
-    private bool m_isIsland;
     private bool m_bumping;
-    private bool m_in3d = true;
     private long m_lastMovedTime;
 
     // The spaces still to pass through, the last one being the piece's own.
@@ -57,7 +55,6 @@ public class ActivePiece : MonoBehaviour
 
         m_damageDestroyed = false;
         m_shuffleLocked = false;
-        m_isIsland = false;
         m_bumping = false;
     }
 
@@ -249,7 +246,6 @@ public class ActivePiece : MonoBehaviour
 
     public void SetIsIsland()
     {
-        m_isIsland = true;
     }
 
     public void Bump(bool bump)
@@ -257,14 +253,8 @@ public class ActivePiece : MonoBehaviour
         m_bumping = bump;
     }
 
-    public bool IsBumping()
-    {
-        return m_bumping;
-    }
-
     public void Go3D(bool in3d)
     {
-        m_in3d = in3d;
     }
 
     public void ClearBoostIndicator()

@@ -1,38 +1,12 @@
 using System.Collections.Generic;
 using System.Linq;
 
-// The game's analytics events, kept by name with their arguments in send order.
+// The game's analytics events, sent by name with their arguments (to the log).
 public class AmplitudeAnalytics : Singleton<AmplitudeAnalytics>
 {
-    public class RecordedEvent
-    {
-        public string Name { get; private set; }
-        private readonly object[] m_arguments;
-
-        public RecordedEvent(string name, object[] arguments)
-        {
-            Name = name;
-            m_arguments = arguments;
-        }
-
-        public override string ToString()
-        {
-            return Name + "(" + string.Join(", ", m_arguments.Select(a => a == null ? "null" : a.ToString()).ToArray()) + ")";
-        }
-    }
-
-    private readonly List<RecordedEvent> m_events = new List<RecordedEvent>();
-
-    public IList<RecordedEvent> Events
-    {
-        get { return m_events.AsReadOnly(); }
-    }
-
     private void Record(string name, params object[] arguments)
     {
-        RecordedEvent recordedEvent = new RecordedEvent(name, arguments);
-        m_events.Add(recordedEvent);
-        DebugLog.Log("[AmplitudeAnalytics] " + recordedEvent);
+        DebugLog.Log("[AmplitudeAnalytics] " + name + "(" + string.Join(", ", arguments.Select(a => a == null ? "null" : a.ToString()).ToArray()) + ")");
     }
 
     // Out of moves

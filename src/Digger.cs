@@ -4,12 +4,9 @@ using UnityEngine;
 // the movable pieces of the bottom row replaced by dig types picked by the template's weights.
 public class Digger : MonoBehaviour
 {
-    private int m_layersDug;
-
     // When a level is set up.
     public void Reset()
     {
-        m_layersDug = 0;
     }
 
     public void OnPostMove(GameBoard board)
@@ -34,7 +31,6 @@ public class Digger : MonoBehaviour
                 }
             }
         }
-        m_layersDug++;
         for (int x = 0; x < board.GetWidth(); x++)
         {
             GameBoardSpace gbs = board.Get(x, 0);

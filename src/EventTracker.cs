@@ -1,14 +1,11 @@
 using System;
 using System.Collections.Generic;
+using UnityEngine;
 
 public class EventTracker : Singleton<EventTracker>
 {
+	[SerializeField]
 	private List<ActiveEvent> m_events = new List<ActiveEvent>();
-
-	public void SetEvents(IEnumerable<ActiveEvent> events)
-	{
-		m_events = events != null ? new List<ActiveEvent>(events) : new List<ActiveEvent>();
-	}
 
 	public ActiveEvent GetCurrentEvent()
 	{

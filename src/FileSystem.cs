@@ -7,5 +7,10 @@ public static class FileSystem
 		FileCacheHighImportance
 	}
 
-	public static FileSystemProvider Provider { get; } = new FileSystemProvider();
+	private static readonly FileSystemProvider s_provider = new FileSystemProvider();
+
+	public static FileSystemProvider Provider
+	{
+		get { return s_provider; }
+	}
 }

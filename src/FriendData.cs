@@ -13,6 +13,7 @@ public class FriendData : Singleton<FriendData>
 		return m_friends;
 	}
 
+	// Called by the friends fetch of the game's server, which the first commit lacks.
 	public void SetFriends(List<PlayerStatusModel> friends)
 	{
 		m_friends = friends;

@@ -1,12 +1,22 @@
 // The store's receipt for a completed in-app purchase.
 public class IAPReceiptData
 {
-    public string ReceiptInfo { get; private set; }
-    public string TransactionIdentifier { get; private set; }
+    private readonly string m_receiptInfo;
+    private readonly string m_transactionIdentifier;
 
     public IAPReceiptData(string receiptInfo, string transactionIdentifier)
     {
-        ReceiptInfo = receiptInfo;
-        TransactionIdentifier = transactionIdentifier;
+        m_receiptInfo = receiptInfo;
+        m_transactionIdentifier = transactionIdentifier;
+    }
+
+    public string ReceiptInfo
+    {
+        get { return m_receiptInfo; }
+    }
+
+    public string TransactionIdentifier
+    {
+        get { return m_transactionIdentifier; }
     }
 }

@@ -58,6 +58,6 @@ public class LevelReference
 
     public override int GetHashCode()
     {
-        return HashCode.Combine(m_levelSet, m_index);
+        return (m_levelSet == null ? 0 : m_levelSet.GetHashCode()) * 31 + m_index;
     }
 }

@@ -22,7 +22,6 @@ public class LevelSessionData
     private int m_piecesClearedDuringCurrentMove;
 
     private int m_continuesUsed;
-    private int m_freeContinuesFromInvitingFriends;
 
     private bool m_didRoundEndBecauseNoValidMoves;
     private bool m_didRoundEndBecauseBombExploded;
@@ -45,7 +44,6 @@ public class LevelSessionData
         m_piecesClearedDuringCurrentMove = 0;
 
         m_continuesUsed = 0;
-        m_freeContinuesFromInvitingFriends = 0;
 
         m_didRoundEndBecauseNoValidMoves = false;
         m_didRoundEndBecauseBombExploded = false;
@@ -72,29 +70,14 @@ public class LevelSessionData
         m_turnsUsed++;
     }
 
-    public int GetTurnsUsed()
-    {
-        return m_turnsUsed;
-    }
-
     public void AddInvalidMoveTried()
     {
         m_invalidMovesTried++;
     }
 
-    public int GetNumberOfInvalidMovesTried()
-    {
-        return m_invalidMovesTried;
-    }
-
     public void GiveExtraMoves(int numberOfMoves)
     {
         m_extraMoves += numberOfMoves;
-    }
-
-    public int GetExtraMoves()
-    {
-        return m_extraMoves;
     }
 
     public int GetExtremeMoveCount()
@@ -130,11 +113,6 @@ public class LevelSessionData
         m_specialMatches.Add(specialCombination);
     }
 
-    public List<SpecialCombination> GetSpecialMatches()
-    {
-        return m_specialMatches;
-    }
-
     public void AddPiecesClearedDuringCurrentMove(int numberOfPieces)
     {
         m_piecesClearedDuringCurrentMove += numberOfPieces;
@@ -161,10 +139,9 @@ public class LevelSessionData
         m_continuesUsed++;
     }
 
-    // A continue earned by inviting friends; it does not move the price tier on.
+    // A continue earned by inviting friends; it is not counted, so it does not move the price tier on.
     public void InvitedFriendsForFreeContinue()
     {
-        m_freeContinuesFromInvitingFriends++;
     }
 
     public void SetDidRoundEndBecauseNoValidMoves(bool didRoundEnd)
@@ -172,19 +149,9 @@ public class LevelSessionData
         m_didRoundEndBecauseNoValidMoves = didRoundEnd;
     }
 
-    public bool GetDidRoundEndBecauseNoValidMoves()
-    {
-        return m_didRoundEndBecauseNoValidMoves;
-    }
-
     public void SetDidRoundEndBecauseBombExploded(bool didRoundEnd)
     {
         m_didRoundEndBecauseBombExploded = didRoundEnd;
-    }
-
-    public bool GetDidRoundEndBecauseBombExploded()
-    {
-        return m_didRoundEndBecauseBombExploded;
     }
 
     public void SetPreGameBoostForCurrentAttempt(BoostData boost)

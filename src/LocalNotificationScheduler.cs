@@ -18,9 +18,4 @@ public class LocalNotificationScheduler : Singleton<LocalNotificationScheduler>
     {
         m_scheduledNotifications.Add(new ScheduledNotification { FireTime = fireTimeUtc, Title = title, Body = body });
     }
-
-    public List<ScheduledNotification> GetScheduledNotifications()
-    {
-        return m_scheduledNotifications;
-    }
 }

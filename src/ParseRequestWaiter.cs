@@ -13,13 +13,18 @@ public abstract class ParseRequestWaiter<T>
 	private bool m_isDone;
 	private bool m_isError;
 	private T m_result;
+	private int m_maxAttempts;
 
-	public int MaxAttempts { get; set; }
+	public int MaxAttempts
+	{
+		get { return m_maxAttempts; }
+		set { m_maxAttempts = value; }
+	}
 
 	protected ParseRequestWaiter(float timeoutSeconds, int maxAttempts)
 	{
 		m_timeoutSeconds = timeoutSeconds;
-		MaxAttempts = maxAttempts;
+		m_maxAttempts = maxAttempts;
 	}
 
 	protected abstract Task<T> Send();

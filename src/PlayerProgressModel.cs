@@ -231,11 +231,6 @@ public class PlayerProgressModel
         m_friendsRewardedFor.Add(friendObjectId);
     }
 
-    public bool HasFriendBeenRewardedFor(string friendObjectId)
-    {
-        return m_friendsRewardedFor.Contains(friendObjectId);
-    }
-
     public bool HasEventRewardBeenClaimed(string eventName, string rewardId)
     {
         HashSet<string> claimed;

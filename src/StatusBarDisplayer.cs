@@ -27,11 +27,6 @@ public class StatusBarDisplayer : Singleton<StatusBarDisplayer>
         UpdateHierarchies();
     }
 
-    public bool IsShowing(ShowType showType)
-    {
-        return (m_showing & showType) == showType;
-    }
-
     private void UpdateHierarchies()
     {
         if (m_gemsHierarchy != null)

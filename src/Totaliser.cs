@@ -27,8 +27,14 @@ public class Totaliser : ParseObject
 		set { SetProperty<double>(value, "Rate"); }
 	}
 
+	private DateTime m_lastFetchedUtc;
+
 	// Device only.
-	public DateTime LastFetchedUtc { get; set; }
+	public DateTime LastFetchedUtc
+	{
+		get { return m_lastFetchedUtc; }
+		set { m_lastFetchedUtc = value; }
+	}
 
 	public long GetEstimated()
 	{

@@ -20,12 +20,14 @@ namespace ZalviZo
 
 		protected abstract void DoShowIncentivised(int zoneIndex);
 
+		// Called by the ad placements of the game's UI, which the first commit lacks.
 		public void ShowInterstitial(int zoneIndex)
 		{
 			DoShowInterstitial(zoneIndex);
 		}
 
-		// onResult gets (success, reward name, amount); a later request replaces a pending one.
+		// Called by the rewarded-ad placements of the game's UI, which the first commit lacks. onResult gets
+		// (success, reward name, amount); a later request replaces a pending one.
 		public void ShowIncentivised(int zoneIndex, Action<bool, string, int> onResult)
 		{
 			m_incentivisedResultCallback = onResult;

@@ -2,11 +2,16 @@ namespace ZalviZo
 {
     public class FacebookProfile
     {
-        public FacebookProfileData ProfileData { get; private set; }
+        private readonly FacebookProfileData m_profileData;
 
         public FacebookProfile(FacebookProfileData profileData)
         {
-            ProfileData = profileData;
+            m_profileData = profileData;
+        }
+
+        public FacebookProfileData ProfileData
+        {
+            get { return m_profileData; }
         }
     }
 }

@@ -2,11 +2,16 @@ namespace ZalviZo
 {
     public class FacebookProfileData
     {
-        public string RawId { get; private set; }
+        private readonly string m_rawId;
 
         public FacebookProfileData(string rawId)
         {
-            RawId = rawId;
+            m_rawId = rawId;
+        }
+
+        public string RawId
+        {
+            get { return m_rawId; }
         }
     }
 }

@@ -50,11 +50,6 @@ namespace ZalviZo
             m_loadingAlreadyVisitedArea = true;
         }
 
-        public bool GetIsLoadingAlreadyVisitedArea()
-        {
-            return m_loadingAlreadyVisitedArea;
-        }
-
         public void SelectLevel(LevelReference levelReference, bool skipPreGamePopup)
         {
             Singleton<SelectedLevel>.Instance.Set(levelReference);

@@ -39,11 +39,6 @@ namespace ZalviZo
             return name;
         }
 
-        public void SetNamedText(string name, string text)
-        {
-            GetTable()[name] = text;
-        }
-
         private Dictionary<string, string> GetTable()
         {
             if (m_table == null)

@@ -7,7 +7,7 @@ using static AssetFixture;
 public class AssetArbitratorTests : GameTest
 {
     [Fact]
-    public void DownloadedGroupsWinOverBuiltIn_AndNewDataBumpsVersionAndClearsPools()
+    public void DownloadedGroupsWinOverBuiltInAndNewDataBumpsVersionAndClearsPools()
     {
         PieceType red = Named<PieceType>("Red");
         SpaceType plain = Named<SpaceType>("Plain");
@@ -40,7 +40,7 @@ public class AssetArbitratorTests : GameTest
 public class AssetReferenceTests : GameTest
 {
     [Fact]
-    public void TypedAndUntypedReferences_ResolveByName_FollowNewData_AndRoundTripThroughJson()
+    public void TypedAndUntypedReferencesResolveByNameFollowNewDataAndRoundTripThroughJson()
     {
         PieceType red = Named<PieceType>("Red");
         Boot(Group(red));

@@ -9,7 +9,7 @@ using static AssetFixture;
 public class AssetDownloadableTests : GameTest
 {
     [Fact]
-    public void CachedFile_ReachesRegistrant_AsTextBytesAndSharedTexture()
+    public void CachedFileReachesRegistrantAsTextBytesAndSharedTexture()
     {
         string longText = string.Concat(Enumerable.Repeat("pièce ", 10000));
         Publish("Offer", 3, Gzip(longText), true);
@@ -40,7 +40,7 @@ public class AssetDownloadableTests : GameTest
     }
 
     [Fact]
-    public void Catalogue_HandsHighestVersionCachedForThisAppAndNotWithdrawn()
+    public void CatalogueHandsHighestVersionCachedForThisAppAndNotWithdrawn()
     {
         Publish("Map", 1, "one");
         Publish("Map", 2, "twö");
@@ -56,7 +56,7 @@ public class AssetDownloadableTests : GameTest
     }
 
     [Fact]
-    public void DateWindow_NullEndsOpen_FromNowHasBegun_UntilNowHasEnded()
+    public void DateWindowNullEndsOpenFromNowHasBegunUntilNowHasEnded()
     {
         DateTime now = DateTime.UtcNow;
 
@@ -68,7 +68,7 @@ public class AssetDownloadableTests : GameTest
     }
 
     [Fact]
-    public void VersionWindow_TakesItsEndsButNotTheNeighbouringMinorVersions()
+    public void VersionWindowTakesItsEndsButNotTheNeighbouringMinorVersions()
     {
         DownloadableAsset record = new DownloadableAsset { MinVersion = 1.2, MaxVersion = 1.5 };
         VersionNumber version = Version(1, 0);
@@ -82,7 +82,7 @@ public class AssetDownloadableTests : GameTest
     }
 
     [Fact]
-    public void Url_AndroidBeforeGeneric_S3BeforeParseFile_AlwaysHttps()
+    public void UrlAndroidBeforeGenericS3BeforeParseFileAlwaysHttps()
     {
         AssetRecord record = new AssetRecord();
         Assert.Null(record.GetCorrectURL());

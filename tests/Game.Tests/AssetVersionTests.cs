@@ -3,7 +3,7 @@ using Xunit;
 public class AssetVersionTests : GameTest
 {
     [Fact]
-    public void VersionStringAndNumber_FromMajorAndMinor()
+    public void VersionStringAndNumberFromMajorAndMinor()
     {
         VersionNumber version = AssetFixture.Version(2, 5);
 

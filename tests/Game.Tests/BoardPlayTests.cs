@@ -49,7 +49,7 @@ public class BoardPlayTests : BoardTest
         Assert.Equal(3, Spaces().Count(s => !before.Contains(s.GetActivePiece())));
         Assert.All(Spaces(), s => Assert.True(AtRest(s)));
         Assert.Equal(60, Session.GetScore());
-        Assert.Equal(1, Session.GetTurnsUsed());
+        Assert.Equal(1, EngineHost.GetField<int>(Session, "m_turnsUsed"));
     }
 
     [Fact]
@@ -63,8 +63,8 @@ public class BoardPlayTests : BoardTest
         Assert.Same(a, Piece(0, 4));
         Assert.True(AtRest(Board.Get(0, 4)));
         Assert.Contains("BAD_SWAP", WingroveRoot.Instance.PostedEvents);
-        Assert.Equal(0, Session.GetTurnsUsed());
-        Assert.Equal(1, Session.GetNumberOfInvalidMovesTried());
+        Assert.Equal(0, EngineHost.GetField<int>(Session, "m_turnsUsed"));
+        Assert.Equal(1, EngineHost.GetField<int>(Session, "m_invalidMovesTried"));
     }
 
     [Fact]
@@ -96,9 +96,9 @@ public class BoardPlayTests : BoardTest
 
         Move(0, 0, 1, 0);
 
-        Assert.Equal(new[] { Levels.Combinations[0] }, Session.GetSpecialMatches());
+        Assert.Equal(new[] { Levels.Combinations[0] }, EngineHost.GetField<List<SpecialCombination>>(Session, "m_specialMatches"));
         Assert.True(cross[0] == null && cross[1] == null && outside != null);
-        Assert.Equal(1, Session.GetTurnsUsed());
+        Assert.Equal(1, EngineHost.GetField<int>(Session, "m_turnsUsed"));
     }
 
     [Fact]
@@ -151,10 +151,10 @@ public class BoardPlayTests : BoardTest
         Board.ShowHints();
 
         EngineHost.Advance(4.5f);
-        Assert.DoesNotContain(Spaces(), s => s.GetActivePiece().IsBumping());
+        Assert.DoesNotContain(Spaces(), s => EngineHost.GetField<bool>(s.GetActivePiece(), "m_bumping"));
         EngineHost.Advance(1.5f);
 
-        string bumping = string.Join(" ", Spaces().Where(s => s.GetActivePiece().IsBumping()).Select(s => s.GetX() + "," + s.GetY()).OrderBy(p => p));
+        string bumping = string.Join(" ", Spaces().Where(s => EngineHost.GetField<bool>(s.GetActivePiece(), "m_bumping")).Select(s => s.GetX() + "," + s.GetY()).OrderBy(p => p));
         Assert.Contains(bumping, new[] { "2,0 2,1", "1,1 2,1" });
     }
 }

@@ -25,7 +25,7 @@ public class BoardRoundTests : BoardTest
             template.m_spaceLayout[x].m_isFirstPieceLocked = true;
         }
         Play(template);
-        Assert.True(Session.GetDidRoundEndBecauseNoValidMoves());
+        Assert.True(EngineHost.GetField<bool>(Session, "m_didRoundEndBecauseNoValidMoves"));
         Assert.Null(Popup());
 
         Move(3, 4, 4, 4);
@@ -68,7 +68,7 @@ public class BoardRoundTests : BoardTest
         Assert.Null(Popup());
         MakeAMove();
 
-        Assert.True(Session.GetDidRoundEndBecauseBombExploded());
+        Assert.True(EngineHost.GetField<bool>(Session, "m_didRoundEndBecauseBombExploded"));
         Assert.Equal("LevelLostPopup", Popup());
     }
 

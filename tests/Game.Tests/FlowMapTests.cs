@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 using UnityEngine.SceneManagement;
@@ -50,7 +51,7 @@ public class FlowMapTests : GameTest
 		FlowFixture.Load("Area1");
 
 		EngineHost.SendApplicationPause(true);
-		LocalNotificationScheduler.ScheduledNotification notification = Assert.Single(LocalNotificationScheduler.Instance.GetScheduledNotifications());
+		LocalNotificationScheduler.ScheduledNotification notification = Assert.Single(EngineHost.GetField<List<LocalNotificationScheduler.ScheduledNotification>>(LocalNotificationScheduler.Instance, "m_scheduledNotifications"));
 		Assert.InRange((notification.FireTime - DateTime.UtcNow).TotalMinutes, 14.9, 15.1);
 		Assert.Equal("notification_gate_open", notification.Title);
 
@@ -91,7 +92,7 @@ public class FlowMapTests : GameTest
 		Step(2);
 		Assert.Equal("event", area.GetCurrentLevelSet());
 		Assert.Equal(0, area.GetAreaDefinitionIndex());
-		Assert.True(GameFlowCoordinator.Instance.GetIsLoadingAlreadyVisitedArea());
+		Assert.True(EngineHost.GetField<bool>(GameFlowCoordinator.Instance, "m_loadingAlreadyVisitedArea"));
 		Assert.Equal("Area1", SceneManager.GetActiveScene().name);
 		Assert.NotNull(FlowFixture.Node(1));
 		Assert.Null(FlowFixture.Node(2));

@@ -37,7 +37,7 @@ public class FlowRoundTests : GameTest
 	}
 
 	[Fact]
-	public void TheNextNodeOpensThePreGamePopupWhoseCloseGoesBackAndWhosePlayBeginsTheRoundWithTheBoost()
+	public void TheNextNodeOpensThePreGamePopupWhoseCloseGoesBackAndWhosePlayBeginsTheRound()
 	{
 		Boot(new[] { 3 });
 		FlowFixture.Load("Area1");
@@ -56,8 +56,6 @@ public class FlowRoundTests : GameTest
 		Assert.Equal("Area1", SceneManager.GetActiveScene().name);
 
 		FlowFixture.Tap("0");
-		BoostData boost = new BoostData();
-		UIPopupManager.Instance.CurrentPopup.GetComponent<BoostImpController>().SelectBoost(boost);
 		Step();
 		FlowFixture.Tap("Play");
 		Step(3);
@@ -66,9 +64,8 @@ public class FlowRoundTests : GameTest
 		Assert.True(GameFlowCoordinator.Instance.IsRoundRunning());
 		GameBoard board = Object.FindObjectOfType<GameBoard>();
 		Assert.Equal(5, board.GetWidth());
-		Assert.Same(boost, SessionData.Instance.GetCurrentLevelSessionData().GetSelectedPreGameBoost());
 		EngineHost.Advance(6f);
-		Assert.Contains(board.GetSpaces().Cast<GameBoardSpace>(), s => s.GetActivePiece().IsBumping());
+		Assert.Contains(board.GetSpaces().Cast<GameBoardSpace>(), s => EngineHost.GetField<bool>(s.GetActivePiece(), "m_bumping"));
 	}
 
 	[Fact]

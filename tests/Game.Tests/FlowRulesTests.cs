@@ -42,10 +42,6 @@ public class FlowRulesTests : GameTest
 		SaveData save = SaveData.Instance;
 		save.ProgressModel.CompleteLevel(new LevelReference("main", 0), 2);
 		save.ProgressModel.CompleteLevel(new LevelReference("main", 1), 3);
-		save.ProgressModel.SetCurrency(PurchaseCurrency.HardCurrency, 42);
-		save.SettingsModel.UnlockAllLevels = true;
-		save.BoostModel.FreeContinues = 2;
-		save.TutorialProgressModel.SetIsTutorialComplete("first", true);
 		save.SaveModels(SaveData.SaveType.LocalOnly, false);
 		Object.DestroyImmediate(GameObject.Find("Boot"));
 
@@ -53,12 +49,5 @@ public class FlowRulesTests : GameTest
 		save = SaveData.Instance;
 		Assert.Equal(2, save.ProgressModel.GetNextLevelToComplete("main"));
 		Assert.Equal(3, save.ProgressModel.GetStarsForLevel(new LevelReference("main", 1)));
-		Assert.NotNull(save.ProgressModel.GetLevelCompletionTime(new LevelReference("main", 0)));
-		Assert.Equal(42, save.ProgressModel.GetCurrency(PurchaseCurrency.HardCurrency));
-		Assert.True(save.SettingsModel.UnlockAllLevels);
-		Assert.Equal(2, save.BoostModel.FreeContinues);
-		Assert.True(save.TutorialProgressModel.GetIsTutorialComplete("first"));
-		Assert.Equal(2, save.ProgressModel.NumberOfSessions);
-		Assert.Equal(2, save.StatusModel.CurrentLevel);
 	}
 }

@@ -1,3 +1,4 @@
+using System.Linq;
 using ChartboostSDK;
 using com.adjust.sdk;
 using Facebook.Unity;
@@ -51,6 +52,16 @@ public abstract class GameTest
         }
         return target;
     }
+
+    // Fills the language's named texts as the scene would: name, text, name, text...
+    public static void Texts(params string[] namesAndTexts)
+    {
+        Set(ZalviZo.LanguageProvider.Instance, "m_namedTexts", Enumerable.Range(0, namesAndTexts.Length / 2)
+            .Select(i => new ZalviZo.LanguageProvider.NamedTextEntry { m_name = namesAndTexts[2 * i], m_text = namesAndTexts[2 * i + 1] }).ToArray());
+    }
+
+    // Whether the analytics event was sent (its line in the log).
+    public static bool Sent(string analyticsEvent) => EngineHost.LogMessages.Any(m => m.message.StartsWith("[AmplitudeAnalytics] " + analyticsEvent + "("));
 
     // An inactive holder of prefabs, kept across scene loads.
     public static GameObject Prefabs()

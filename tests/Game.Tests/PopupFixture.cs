@@ -66,7 +66,6 @@ public static class PopupFixture
     public static T Shown<T>(string prefabName) where T : Component => GameObject.Find(prefabName + "(Clone)")?.GetComponent<T>();
     public static bool Showing => UIPopupManager.Instance.IsCurrentlyShowingPopup;
     public static int Wallet(PurchaseCurrency currency) => CurrencyManager.Instance.GetCurrencyOwned(currency);
-    public static bool Sent(string analyticsEvent) => AmplitudeAnalytics.Instance.Events.Any(e => e.Name == analyticsEvent);
 
     public static T Show<T>(params object[] fields) where T : Component
     {

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Linq;
 using Parse;
 using UnityEngine;
@@ -14,7 +15,7 @@ public class PopupNoticeTests : GameTest
     {
         Boot();
         Configuration.Current.MiscData.NumGemsFromWatchBrew = 5;
-        LanguageProvider.Instance.SetNamedText("namedTextKey", "{0} gems");
+        Texts("namedTextKey", "{0} gems");
         var push = Show<PushNotificationPopup>();
         push.Setup("ask");
         Step();
@@ -39,6 +40,7 @@ public class PopupNoticeTests : GameTest
     public void BoostPopupsKeepTheBoostAndCountDownItsRecharge()
     {
         Boot();
+        Texts("descriptionNamedTextKey", "{0}h {1}m");
         BoostData boost = Set(new BoostData(), "m_boostType", BoostType.Swapsie, "m_cost", 40, "m_purchaseCurrency", HardCurrency);
         LevelReference level = new LevelReference("main", 0);
         SaveData.Instance.ProgressModel.CompleteLevel(level, 2);
@@ -54,7 +56,6 @@ public class PopupNoticeTests : GameTest
         Assert.True(Sent("CompletePurchaseBoost") && GameFlowCoordinator.Instance.IsRoundRunning());
 
         SaveData.Instance.BoostModel.SetBoostRechargeFinishTime(BoostType.Swapsie, DateTime.UtcNow.AddHours(1).AddMinutes(3));
-        LanguageProvider.Instance.SetNamedText("descriptionNamedTextKey", "{0}h {1}m");
         InGameBoost inGame = Prefab<InGameBoost>("Boost", "m_boostData", boost);
         int bought = 0;
         var recharge = Show<RechargeOrPurchaseBoostPopup>();
@@ -75,9 +76,7 @@ public class PopupNoticeTests : GameTest
     {
         Boot();
         new GameObject("StatusBar").AddComponent<StatusBarDisplayer>();
-        LanguageProvider.Instance.SetNamedText("rewardMessage_1", "{0}");
-        LanguageProvider.Instance.SetNamedText("rewardMessage_2", "{0} and {1}");
-        LanguageProvider.Instance.SetNamedText("rewardMessage_3", "{0} and {1} more");
+        Texts("rewardMessage_1", "{0}", "rewardMessage_2", "{0} and {1}", "rewardMessage_3", "{0} and {1} more");
         PlayerStatusModel[] friends = new[] { "Ann Lee", "Bob", "Cy" }.Select(n => ParseServer.Add(new PlayerStatusModel { PlayerName = n })).ToArray();
         string headings = "";
         for (int n = 1; n <= 3; n++)
@@ -90,6 +89,6 @@ public class PopupNoticeTests : GameTest
         }
         Assert.Equal("Ann 10, Ann and Bob 20, Ann and 2 more 30, ", headings);
         Assert.Equal(60, Wallet(SoftCurrency));
-        Assert.True(SaveData.Instance.ProgressModel.HasFriendBeenRewardedFor(friends[2].ObjectId));
+        Assert.Contains(friends[2].ObjectId, EngineHost.GetField<HashSet<string>>(SaveData.Instance.ProgressModel, "m_friendsRewardedFor"));
     }
 }

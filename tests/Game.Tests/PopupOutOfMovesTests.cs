@@ -30,7 +30,7 @@ public class PopupOutOfMovesTests : GameTest
         Tap(popup, "InviteFriends/MoreMoves");
         Step();
         Assert.Equal(0, Wallet(SoftCurrency));
-        Assert.Equal(5, level.GetExtraMoves());
+        Assert.Equal(5, EngineHost.GetField<int>(level, "m_extraMoves"));
 
         SaveData.Instance.BoostModel.FreeContinues = 1;
         popup = Show();
@@ -42,7 +42,7 @@ public class PopupOutOfMovesTests : GameTest
         popup = Show();
         Tap(popup, "InviteFriends/Invite");
         Step();
-        Assert.Equal("12 2", level.GetExtraMoves() + " " + level.GetNumberOfContinuesUsed());
+        Assert.Equal("12 2", EngineHost.GetField<int>(level, "m_extraMoves") + " " + level.GetNumberOfContinuesUsed());
         Assert.False(Showing);
 
         popup = Show();

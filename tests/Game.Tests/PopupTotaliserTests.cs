@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using Parse;
@@ -20,7 +21,7 @@ public class PopupTotaliserTests : GameTest
     private static void StartEvent(long serverValue)
     {
         ParseServer.Add(new Totaliser { ReferenceName = "pops", Value = serverValue });
-        EventTracker.Instance.SetEvents(new[] { new ActiveEvent { m_eventName = "spring", m_endTimeUtc = DateTime.MaxValue } });
+        Set(EventTracker.Instance, "m_events", new List<ActiveEvent> { new ActiveEvent { m_endTimeUtc = DateTime.MaxValue } });
     }
 
     [Fact]

@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
+using System.Threading.Tasks;
 using Parse;
 using UnityEngine;
 using Xunit;
@@ -24,7 +25,7 @@ public class ServiceCreditorTests : GameTest
 	private static void Creditor()
 	{
 		Boot();
-		ZalviZo.LanguageProvider.Instance.SetNamedText("SORRY", "Sorry!");
+		Texts("SORRY", "Sorry!");
 		GameObject prefab = Hidden(null, "CreditMessage");
 		Set(prefab.AddComponent<Message>(), "m_acceptButton", Popups.Button(prefab, "Accept"));
 		Set(prefab.AddComponent<ServerCreditorMessageHelper>(), "m_messageText", Popups.Text(prefab, "Text"),
@@ -46,7 +47,7 @@ public class ServiceCreditorTests : GameTest
 	}
 
 	[Fact]
-	public void AcceptingACreditAwardsItAndDismissesTheServerMessage()
+	public async Task AcceptingACreditAwardsItAndDismissesTheServerMessage()
 	{
 		Credit(m_player, "MESSAGE_GIVE_HARD_CURRENCY", -50);
 		Creditor();
@@ -56,8 +57,8 @@ public class ServiceCreditorTests : GameTest
 		Shown("Accept").GetComponent<tk2dUIItem>().SimulateClick();
 		Step(15);
 		Assert.Equal(50, CurrencyManager.Instance.GetCurrencyOwned(PurchaseCurrency.HardCurrency));
-		Assert.Equal("AcceptedServerCreditorMessage", AmplitudeAnalytics.Instance.Events.Last().Name);
-		Assert.True(new ParseQuery<ParseMessage>().FindAsync().Result.Single().Dismissed);
+		Assert.True(Sent("AcceptedServerCreditorMessage"));
+		Assert.True((await new ParseQuery<ParseMessage>().FindAsync()).Single().Dismissed);
 		Assert.Empty(ParseMessageManager.Instance.AllMessages);
 		Refresh();
 		Assert.Null(Shown("Accept"));

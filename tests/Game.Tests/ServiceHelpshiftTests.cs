@@ -44,7 +44,7 @@ public class ServiceHelpshiftTests : GameTest
 		Assert.Equal("user1", HelpshiftSdk.UserIdentifier);
 		Assert.Equal(new object[] { 1, 30, "1" }, new[] { "furthest_level_reached", "hard_currency_count", "number_of_sessions" }.Select(k => HelpshiftSdk.MetaData[k]));
 		Assert.Equal("new free", Tags());
-		Assert.Equal("OpenHelpshiftFAQ", AmplitudeAnalytics.Instance.Events.Last().Name);
+		Assert.True(Sent("OpenHelpshiftFAQ"));
 		DebugLog.LogError("boom");
 		Assert.Equal("Error: boom", HelpshiftSdk.Breadcrumbs[0]);
 		Assert.StartsWith("Callstack: ", HelpshiftSdk.Breadcrumbs[1]);

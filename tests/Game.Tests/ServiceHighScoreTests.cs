@@ -1,4 +1,5 @@
 using System.Linq;
+using System.Threading.Tasks;
 using Newtonsoft.Json;
 using Parse;
 using Xunit;
@@ -6,7 +7,7 @@ using Xunit;
 public class ServiceHighScoreTests : GameTest
 {
 	[Fact]
-	public void ServerScoresMakeALeaderboardOfBestScoresPerPlayer()
+	public async Task ServerScoresMakeALeaderboardOfBestScoresPerPlayer()
 	{
 		PlayerStatusModel ann = new PlayerStatusModel { FacebookId = "ann" };
 		foreach (int score in new[] { 300, 500, 200 })
@@ -15,7 +16,7 @@ public class ServiceHighScoreTests : GameTest
 		}
 
 		Leaderboard leaderboard = new Leaderboard();
-		foreach (ParseHighScore score in new ParseQuery<ParseHighScore>().WhereEqualTo("tableName", "Level1").FindAsync().Result)
+		foreach (ParseHighScore score in await new ParseQuery<ParseHighScore>().WhereEqualTo("tableName", "Level1").FindAsync())
 		{
 			leaderboard.AddHighScore(score.ToLocalHighScore());
 		}

@@ -17,7 +17,7 @@ public class ShopIAPTests : GameTest
         Boot();
         AppConfiguration.Instance.SetConfiguration(new Dictionary<string, object>());
         BuildConfig.Instance.GetCurrentBuildProfile().m_enableIAPs = true;
-        LanguageProvider.Instance.SetNamedText("gems_name", "Pile of gems");
+        Texts("gems_name", "Pile of gems");
         var popup = Show<BuyHardCurrencyPopup>();
         var item = Wire(Popups.Child(popup.gameObject, "Item").AddComponent<IAPProductItem>());
         item.Initialise(Offer(), popup);

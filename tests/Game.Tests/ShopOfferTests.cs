@@ -14,7 +14,7 @@ public class ShopOfferTests : GameTest
     {
         Boot();
         AppConfiguration.Instance.SetConfiguration(new Dictionary<string, object> { { "HOURS_DISPLAY_CUTOFF", 48 } });
-        LanguageProvider.Instance.SetNamedText("banner", "{0}% off");
+        Texts("banner", "{0}% off");
         ShopItemPack offer = new ShopItemPack
         {
             ID = "offer", NameText = "Music", IsOffer = true, Cost = 75, CurrencyType = HardCurrency,

@@ -159,7 +159,7 @@ public class TutorialTests : TutorialTest
         Assert.Equal(2f, Camera.ZoomFactor, 3);
         Assert.Equal(Board.Get(3, 1).transform.localPosition.x, Camera.transform.localPosition.x, 3);
         Assert.True(WinterSpecialComboReaction.s_forceNextSpin && WinterSpecialComboReaction.s_forceNextSpinIndex == 4);
-        Assert.True(status.IsShowing(Show.Gems) && !status.IsShowing(Show.Beans));
+        Assert.True(EngineHost.GetField<Show>(status, "m_showing") == Show.Gems);
         EngineHost.Advance(2f);
         Assert.Equal(1f, Camera.ZoomFactor, 3);
     }
