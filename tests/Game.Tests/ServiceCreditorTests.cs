@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
+using System.Threading.Tasks;
 using Parse;
 using UnityEngine;
 using Xunit;
@@ -24,7 +25,7 @@ public class ServiceCreditorTests : GameTest
 	private static void Creditor()
 	{
 		Boot();
-		ZalviZo.LanguageProvider.Instance.SetNamedText("SORRY", "Sorry!");
+		Texts("SORRY", "Sorry!");
 		Step(3);
 	}
 
@@ -41,7 +42,7 @@ public class ServiceCreditorTests : GameTest
 	}
 
 	[Fact]
-	public void AcceptingACreditAwardsItAndDismissesTheServerMessage()
+	public async Task AcceptingACreditAwardsItAndDismissesTheServerMessage()
 	{
 		Credit(m_player, "MESSAGE_GIVE_HARD_CURRENCY", -50);
 		Creditor();
@@ -51,8 +52,8 @@ public class ServiceCreditorTests : GameTest
 		Shown("Accept").GetComponent<tk2dUIItem>().SimulateClick();
 		Step(15);
 		Assert.Equal(50, CurrencyManager.Instance.GetCurrencyOwned(PurchaseCurrency.HardCurrency));
-		Assert.Equal("AcceptedServerCreditorMessage", AmplitudeAnalytics.Instance.Events.Last().Name);
-		Assert.True(new ParseQuery<ParseMessage>().FindAsync().Result.Single().Dismissed);
+		Assert.True(Sent("AcceptedServerCreditorMessage"));
+		Assert.True((await new ParseQuery<ParseMessage>().FindAsync()).Single().Dismissed);
 		Assert.Empty(ParseMessageManager.Instance.AllMessages);
 		Refresh();
 		Assert.Null(Shown("Accept"));

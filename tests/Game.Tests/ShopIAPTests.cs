@@ -18,7 +18,7 @@ public class ShopIAPTests : GameTest
         Boot();
         AppConfiguration.Instance.SetConfiguration(new Dictionary<string, object>());
         BuildConfig.Instance.GetCurrentBuildProfile().m_enableIAPs = true;
-        LanguageProvider.Instance.SetNamedText("gems_name", "Pile of gems");
+        Texts("gems_name", "Pile of gems");
         Set(EngineHost.GetField<GameObject>(PurchaseSequenceController.Instance, "m_buyHardCurrencyPopupPrefab").GetComponent<BuyHardCurrencyPopup>(), "m_offers", new List<PotionPopOfferType> { Offer() });
         bool failed = false;
         PurchaseSequenceController.Instance.BeginPurchaseSequence(null, PurchaseCurrency.HardCurrency, 10, null, () => failed = true);
