@@ -1,6 +1,7 @@
 using System.Collections;
 using System.Linq;
 using UnityEngine;
+using static Popups;
 using Effect = BoardEffects.EffectType;
 
 // The game scene as its scene file holds it: the board's managers, HUD, GameBoard and prefabs.
@@ -92,15 +93,6 @@ public static class BoardScene
         return component;
     }
 
-    // Fills serialized fields as the editor would: name, value, name, value...
-    private static void Set(object target, params object[] fields)
-    {
-        for (int i = 0; i < fields.Length; i += 2)
-        {
-            EngineHost.SetField(target, (string)fields[i], fields[i + 1]);
-        }
-    }
-
     // The character that comments on a big move: hidden, with its line of text.
     private static CharacterDisplayController Speech(GameObject root)
     {
@@ -108,12 +100,5 @@ public static class BoardScene
         character.SetActive(false);
         return Add<CharacterDisplayController>(Child(root, "SpeechDisplay"), "m_character", character, "m_text", Child(character, "Comment").AddComponent<tk2dTextMesh>(),
             "m_continueButton", Child(character, "SpeechContinue"), "m_landscapePositions", new[] { Vector3.zero }, "m_portraitPositions", new[] { Vector3.zero });
-    }
-
-    private static GameObject Child(GameObject parent, string name)
-    {
-        GameObject child = new GameObject(name);
-        child.transform.SetParent(parent.transform, false);
-        return child;
     }
 }

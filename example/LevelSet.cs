@@ -110,10 +110,7 @@ public class LevelSet
     {
         T asset = ScriptableObject.CreateInstance<T>();
         asset.name = name;
-        for (int i = 0; i < fields.Length; i += 2)
-        {
-            EngineHost.SetField(asset, (string)fields[i], fields[i + 1]);
-        }
+        Popups.Set(asset, fields);
         m_assets.Add(asset);
         return asset;
     }

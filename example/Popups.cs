@@ -143,12 +143,13 @@ public static class Popups
 	}
 
 	// Fills serialized fields as the editor would: name, value, name, value...
-	public static void Set(object target, params object[] fields)
+	public static T Set<T>(T target, params object[] fields)
 	{
 		for (int i = 0; i < fields.Length; i += 2)
 		{
 			EngineHost.SetField(target, (string)fields[i], fields[i + 1]);
 		}
+		return target;
 	}
 
 	public static GameObject Child(GameObject parent, string name)

@@ -44,14 +44,7 @@ public abstract class GameTest
     }
 
     // Fills serialized fields as the editor would: name, value, name, value...
-    public static T Set<T>(T target, params object[] fields)
-    {
-        for (int i = 0; i < fields.Length; i += 2)
-        {
-            EngineHost.SetField(target, (string)fields[i], fields[i + 1]);
-        }
-        return target;
-    }
+    public static T Set<T>(T target, params object[] fields) => Popups.Set(target, fields);
 
     // Fills the language's named texts as the scene would: name, text, name, text...
     public static void Texts(params string[] namesAndTexts)
