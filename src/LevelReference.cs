@@ -1,5 +1,3 @@
-using System;
-
 // A level set and a level's index in it; a null set is resolved to the current one when it is made.
 public class LevelReference
 {
