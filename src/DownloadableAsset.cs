@@ -114,6 +114,8 @@ public class DownloadableAsset : ParseObject
 			}
 			catch
 			{
+				GameObject.Destroy(m_loadedTexture);
+				m_loadedTexture = null;
 			}
 		}
 		else

@@ -31,6 +31,7 @@ public class FXTestTrigger : MonoBehaviour
         {
             foreach (FXTrigger t in m_fxTriggers)
             {
+                t.gameObject.SetActive(true);
                 t.TriggerEffect(m_startPos.position, m_endPos.position, 1f, m_effectColour, 0);
             }
         }

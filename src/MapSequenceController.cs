@@ -152,7 +152,10 @@ public class MapSequenceController : Singleton<MapSequenceController>
 			}
 
        // Make sure these portals are disabled, they may show for one frame otherwise
-       m_portalActivator.SetActive(false);
+       if (m_portalActivator != null)
+       {
+           m_portalActivator.SetActive(false);
+       }
 
        // Disable the UI camera whilst scrolling to let locked locations create a simpler batch
        if (m_mapUICamera != null)

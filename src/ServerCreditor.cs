@@ -31,6 +31,19 @@ public class ServerCreditor : MonoBehaviour
         Singleton<GameFlowCoordinator>.Instance.OnRoundWinConditionsMet += Refresh;
     }
 
+    private void OnDestroy()
+    {
+        // The singletons may already be gone during scene teardown.
+        if (Singleton<ParseMessageManager>.Instance != null)
+        {
+            Singleton<ParseMessageManager>.Instance.OnAllMessagesRefreshed -= Refresh;
+        }
+        if (Singleton<GameFlowCoordinator>.Instance != null)
+        {
+            Singleton<GameFlowCoordinator>.Instance.OnRoundWinConditionsMet -= Refresh;
+        }
+    }
+
     private void Refresh()
     {
         // Find Parse messages of the correct type

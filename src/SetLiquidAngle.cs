@@ -108,9 +108,9 @@ public class SetLiquidAngle : Singleton<SetLiquidAngle>
 
         if (m_acceleration.sqrMagnitude > m_bumpThresholdValue*m_bumpThresholdValue)
         {
-	        // A bump counts as vertical when its push along gravity is more than 0.5; otherwise it
-	        // counts as horizontal.
-	        if (Mathf.Abs(Vector3.Dot(m_acceleration, m_downDir)) > 0.5f)
+	        // A bump counts as vertical when its push along gravity, with gravity itself taken out,
+	        // is more than 0.5; otherwise it counts as horizontal.
+	        if (Mathf.Abs(Vector3.Dot(m_acceleration - Input.gyro.gravity, m_downDir)) > 0.5f)
 	        {
 		        m_wasVerticalBump = true;
 	        }

@@ -18,6 +18,8 @@ public class SocialSharer : Singleton<SocialSharer>
     private bool m_shareSucceeded;
     private static string s_tempFileName = "TempFunnyPicture.png";
 
+    private string m_sharedImagePath;
+
     public IEnumerator ShareImageCoroutine(string caption, bool doNativeShare, Action<bool> callback)
     {
         Texture2D funnyTexture = null;
@@ -52,12 +54,21 @@ public class SocialSharer : Singleton<SocialSharer>
 
             if (doNativeShare)
             {
-                // The temporary file is deleted straight after the intent is launched, right after
-                // the share call returns.
-                FileSystem.Provider.Delete(pathToImage, FileSystem.FileType.SaveData);
+                // The share target reads the temporary file after the intent is launched, so it is
+                // deleted when the app comes back from the share.
+                m_sharedImagePath = pathToImage;
             }
         }
         callback(success);
+    }
+
+    private void OnApplicationPause(bool paused)
+    {
+        if (!paused && m_sharedImagePath != null)
+        {
+            FileSystem.Provider.Delete(m_sharedImagePath, FileSystem.FileType.SaveData);
+            m_sharedImagePath = null;
+        }
     }
 
     private void ShareNativeAndroid(string caption, string imagePath, Action<bool> successCallback)

@@ -94,7 +94,7 @@ public class TotaliserManager : Singleton<TotaliserManager>
 				}
 				if(!waiter.IsError())
 				{
-					m_totalisers = waiter.GetResult();
+					m_totalisers = waiter.GetResult() ?? new List<Totaliser>();
 					// This also effectively updates our snapshot, so no need to have another step and store it in the snapshot
 					if(m_totalisers != null)
 					{

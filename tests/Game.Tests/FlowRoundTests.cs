@@ -112,6 +112,12 @@ public class FlowRoundTests : GameTest
 		Assert.Contains("OWLOUTRO", WingroveAudio.WingroveRoot.Instance.PostedEvents);
 		Assert.Equal("Area2", SceneManager.GetActiveScene().name);
 		Assert.Equal(2, WingroveAudio.WingroveRoot.Instance.PostedEvents.Count(e => e == "OWLINTRO"));
+
+		// The portal activator is optional.
+		MapSequenceController sequences = Set(MapSequenceController.Instance, "m_portalActivator", null);
+		sequences.StartCoroutine(sequences.DoMapIntroSequence());
+		EngineHost.Advance(10f);
+		Assert.False(sequences.IsShowingSequence);
 	}
 
 	[Fact]

@@ -43,9 +43,12 @@ public class FxBottleTests : GameTest
 	public void DeviceGivesGravityBumpsGlintAndAWrappingFrameCount()
 	{
 		SetLiquidAngle device = Device();
+		// Tilted: the reading holds gravity, so a shake across gravity is a horizontal bump.
 		GyroGravity = new Vector3(0.6f, -0.8f);
+		Acceleration = new Vector3(2.2f, 0.4f);
 		Step();
 		Near(new Vector3(0.6f, -0.8f), device.GetGravPos());
+		Assert.True(device.WasHorizontalBump() && !device.WasVerticalBump());
 
 		// Flat: straight down. A push along gravity is a vertical bump, across it a horizontal one.
 		GyroGravity = new Vector3(0.1f, -0.1f, -0.99f);
@@ -109,7 +112,7 @@ public class FxBottleTests : GameTest
 	}
 
 	[Fact]
-	public void ReenabledBottleStartsWithoutTheLastKick()
+	public void ReenabledBottleStartsWithoutTheLastKickAndADestroyedOneTakesItsMesh()
 	{
 		BottleLiquidController bottle = MapBottle();
 		bottle.Left();
@@ -118,6 +121,11 @@ public class FxBottleTests : GameTest
 
 		Assert.Equal(0f, LiquidUp(bottle).x, 3);
 		Assert.Equal(0.5f, Colour(bottle).b, 3);
+
+		Mesh mesh = bottle.transform.Find("Liquid").GetComponent<MeshFilter>().sharedMesh;
+		Object.Destroy(bottle.gameObject);
+		Step();
+		Assert.True(mesh == null);
 	}
 
 	[Fact]

@@ -24,12 +24,16 @@ public class ServiceSharingTests : GameTest
 	}
 
 	[Fact]
-	public void NativeShareWritesSharesAndDeletesIt()
+	public void NativeShareWritesSharesAndDeletesItOnReturn()
 	{
 		Assert.True(Share(Sharer(new Texture2D(4, 3, TextureFormat.RGB24, false)), true));
 		EtceteraAndroid.Share share = Assert.Single(EtceteraAndroid.Shares);
 		Assert.Equal(Application.persistentDataPath + "/TempFunnyPicture.png", share.Path);
-		Assert.True(share.Caption == "Look!" && share.FileExisted && !File.Exists(share.Path));
+		Assert.True(share.Caption == "Look!" && share.FileExisted && File.Exists(share.Path));
+
+		EngineHost.SendApplicationPause(true);
+		EngineHost.SendApplicationPause(false);
+		Assert.False(File.Exists(share.Path));
 	}
 
 	[Fact]
