@@ -10,7 +10,7 @@ public class BoostImpController : MonoBehaviour
         return m_selectedBoost;
     }
 
-    // Called by the pre-game popup's boost buttons (UI the first commit lacks).
+    // Called by the pre-game popup's boost buttons (UI this project lacks).
     public void SelectBoost(BoostData boost)
     {
         m_selectedBoost = boost;

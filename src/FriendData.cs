@@ -13,7 +13,7 @@ public class FriendData : Singleton<FriendData>
 		return m_friends;
 	}
 
-	// Called by the friends fetch of the game's server, which the first commit lacks.
+	// Called by the friends fetch of the game's server, which this project lacks.
 	public void SetFriends(List<PlayerStatusModel> friends)
 	{
 		m_friends = friends;

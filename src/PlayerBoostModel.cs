@@ -39,7 +39,7 @@ public class PlayerBoostModel
         return null;
     }
 
-    // Called when a boost is used (by the game's in-game boost use, which the first commit lacks).
+    // Called when a boost is used (by the game's in-game boost use, which this project lacks).
     public void SetBoostRechargeFinishTime(BoostType boostType, DateTime utcFinishTime)
     {
         m_rechargeFinishTimes[boostType] = utcFinishTime;

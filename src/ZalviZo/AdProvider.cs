@@ -20,13 +20,13 @@ namespace ZalviZo
 
 		protected abstract void DoShowIncentivised(int zoneIndex);
 
-		// Called by the ad placements of the game's UI, which the first commit lacks.
+		// Called by the ad placements of the game's UI, which this project lacks.
 		public void ShowInterstitial(int zoneIndex)
 		{
 			DoShowInterstitial(zoneIndex);
 		}
 
-		// Called by the rewarded-ad placements of the game's UI, which the first commit lacks. onResult gets
+		// Called by the rewarded-ad placements of the game's UI, which this project lacks. onResult gets
 		// (success, reward name, amount); a later request replaces a pending one.
 		public void ShowIncentivised(int zoneIndex, Action<bool, string, int> onResult)
 		{

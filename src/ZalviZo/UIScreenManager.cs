@@ -10,7 +10,7 @@ namespace ZalviZo
 
 		private UIScreen	m_currentScreen;
 
-		// Called by the game's screens (UI the first commit lacks) when one is opened.
+		// Called by the game's screens (UI this project lacks) when one is opened.
 		public void ShowScreen(UIScreen screen)
 		{
 			if(m_currentScreen != null && m_currentScreen != screen)
