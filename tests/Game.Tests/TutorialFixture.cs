@@ -19,16 +19,16 @@ public abstract class TutorialTest : BoardTest
     }
 
     protected static BoardTutorialRunner Runner => BoardTutorialRunner.Instance;
-    protected static FingerPointer BoardFinger => F<FingerPointer>(Runner, "m_boardFingerPointer");
-    protected static FingerPointer UIFinger => F<FingerPointer>(Runner, "m_uiFingerPointer");
-    protected static tk2dUIItem Continue => F<tk2dUIItem>(Runner, "m_continueButton");
-    protected static CameraSwitcher Switcher => F<CameraSwitcher>(Runner, "m_cameraSwitcher");
-    protected static tk2dCamera Camera => F<tk2dCamera>(Switcher, "m_2dCamera");
-    private static CharacterDisplayController Display => F<CharacterDisplayController>(Runner, "m_tutorialCharacter");
-    protected static string ShownText => F<tk2dTextMesh>(Display, "m_text").text;
-    protected static bool CharacterShown => F<GameObject>(Display, "m_character").activeInHierarchy;
+    protected static FingerPointer BoardFinger => Field<FingerPointer>(Runner, "m_boardFingerPointer");
+    protected static FingerPointer UIFinger => Field<FingerPointer>(Runner, "m_uiFingerPointer");
+    protected static tk2dUIItem Continue => Field<tk2dUIItem>(Runner, "m_continueButton");
+    protected static CameraSwitcher Switcher => Field<CameraSwitcher>(Runner, "m_cameraSwitcher");
+    protected static tk2dCamera Camera => Field<tk2dCamera>(Switcher, "m_2dCamera");
+    private static CharacterDisplayController Display => Field<CharacterDisplayController>(Runner, "m_tutorialCharacter");
+    protected static string ShownText => Field<tk2dTextMesh>(Display, "m_text").text;
+    protected static bool CharacterShown => Field<GameObject>(Display, "m_character").activeInHierarchy;
 
-    private static T F<T>(object target, string field) => EngineHost.GetField<T>(target, field);
+    private static T Field<T>(object target, string field) => EngineHost.GetField<T>(target, field);
     protected static bool Tap(Component item) => item.GetComponent<tk2dUIItem>().SimulateClick();
 
     // Sets the level up with the tutorial (on BoardPlayTests.TwoMoves) and steps past its opening.
@@ -76,7 +76,7 @@ public abstract class TutorialTest : BoardTest
         return boosts;
     }
 
-    protected static bool Press(InGameBoost boost) => F<tk2dUIItem>(boost, "m_button").SimulateClick();
+    protected static bool Press(InGameBoost boost) => Field<tk2dUIItem>(boost, "m_button").SimulateClick();
 
     private static string Cell(GameBoardSpace space) => space == null ? "-" : space.GetX() + "," + space.GetY();
 }
