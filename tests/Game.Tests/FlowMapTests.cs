@@ -59,7 +59,7 @@ public class FlowMapTests : GameTest
 		Assert.InRange(gate.GetTimeRemaining("main").TotalMinutes, 14.9, 15.1);
 		Assert.True(FlowFixture.Gate(2, 60, Always).Passes("main"));
 
-		Configuration.Current.MiscData.FriendGatesEnabledConditions = new System.Collections.Generic.List<EligibilityCondition> { FlowFixture.Condition(Always) };
+		Configuration.Current.MiscData.FriendGatesEnabledConditions = new List<EligibilityCondition> { FlowFixture.Condition(Always) };
 		Assert.False(gate.Passes("main"));
 		Configuration.Current.MiscData.FriendGatesEnabledConditions[0].Type = Never;
 		Assert.True(gate.Passes("main"));
