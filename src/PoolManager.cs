@@ -29,7 +29,7 @@ public class PoolManager : Singleton<PoolManager>
             return pooled;
         }
 
-        GameObject instance = (GameObject)Instantiate(prefab);
+        GameObject instance = Instantiate(prefab);
         m_instancePrefabs[instance] = prefab;
         // A prefab kept inactive gives an inactive clone.
         instance.SetActive(true);

@@ -4,7 +4,7 @@ public static class SpawningHelpers
 {
     public static GameObject InstantiateUnderWithIdentityTransforms(GameObject prefab, Transform parent)
     {
-        GameObject instance = (GameObject)Object.Instantiate(prefab);
+        GameObject instance = Object.Instantiate(prefab);
         instance.transform.parent = parent;
         instance.transform.localPosition = Vector3.zero;
         instance.transform.localRotation = Quaternion.identity;
@@ -14,7 +14,7 @@ public static class SpawningHelpers
 
     public static GameObject InstantiateUnderWithPrefabTransforms(GameObject prefab, Transform parent)
     {
-        GameObject instance = (GameObject)Object.Instantiate(prefab);
+        GameObject instance = Object.Instantiate(prefab);
         instance.transform.parent = parent;
         instance.transform.localPosition = prefab.transform.localPosition;
         instance.transform.localRotation = prefab.transform.localRotation;
