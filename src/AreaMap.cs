@@ -121,8 +121,7 @@ public class AreaMap : MonoBehaviour
     // At once, on the level's node (the nearest end of the map for a level off it).
     public void PlacePlayerAvatarAtLevel(int levelIndex)
     {
-        int firstLevelIndex = GetFirstLevelIndex();
-        int markerIndex = Mathf.Clamp(levelIndex - firstLevelIndex, 0, m_levelNodeMarkers.Length - 1);
+        int markerIndex = Mathf.Clamp(levelIndex - GetFirstLevelIndex(), 0, m_levelNodeMarkers.Length - 1);
         KillAvatarTweens();
         m_playerAvatar.transform.position = m_levelNodeMarkers[markerIndex].transform.position;
     }
