@@ -458,7 +458,7 @@ public class GameBoard : MonoBehaviour
                 // also skips it, because its REF is not null.
                 if (m_board.m_spaceLayout[x + y * m_board.m_width].m_filledWithPieceREF != null && !m_board.m_spaceLayout[x + y * m_board.m_width].m_filledWithPieceREF.Get().IsDontPlacePiece())
                 {
-                    m_pieceCreator.CreatePiece(gbs, (PieceType)m_board.m_spaceLayout[x + y * m_board.m_width].m_filledWithPieceREF.Get(), Vector2.zero, false, true);
+                    m_pieceCreator.CreatePiece(gbs, m_board.m_spaceLayout[x + y * m_board.m_width].m_filledWithPieceREF.Get(), Vector2.zero, false, true);
                 }
             }
         }
@@ -2485,7 +2485,7 @@ public class GameBoard : MonoBehaviour
         {
             GameBoardSpace toUpgrade = null;
             int lineLength = m_searchTools.GetLongestLineLength(island);
-            BoardEffects.EffectColor col = (BoardEffects.EffectColor)(island[0].GetPieceType() == null ? BoardEffects.EffectColor.None : island[0].GetPieceType().m_effectColor);
+            BoardEffects.EffectColor col = island[0].GetPieceType() == null ? BoardEffects.EffectColor.None : island[0].GetPieceType().m_effectColor;
 
             // The piece to upgrade is a swapped piece that is still in place and inside this
             // island, with B winning over A. Otherwise it is the piece moved most recently, and if
