@@ -1260,10 +1260,8 @@ public class GameBoard : MonoBehaviour
             }
         }
 
-        int c = m_accessibilityList.Count;
-
         // Walks from the end of the sorted list, so spaces closest to a spawn move first.
-        for (int i = c - 1; i >= 0; i--)
+        for (int i = m_accessibilityList.Count - 1; i >= 0; i--)
         {
             int x = m_accessibilityList[i].m_gameBoardSpace.GetX();
             int y = m_accessibilityList[i].m_gameBoardSpace.GetY();
