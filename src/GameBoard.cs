@@ -852,11 +852,11 @@ public class GameBoard : MonoBehaviour
             return specialSpace;
         }
 
-        GameBoardSpace gbsBelow = Get(x, y + 1);
+        GameBoardSpace gbsAbove = Get(x, y + 1);
 
-        if (gbsBelow != null && AcceptableFallFrom(gbsBelow, theoretical))
+        if (gbsAbove != null && AcceptableFallFrom(gbsAbove, theoretical))
         {
-            return gbsBelow;
+            return gbsAbove;
         }
 
         // A drop style of 0 is treated as diagonal drops, so templates that never set a style
@@ -1150,10 +1150,10 @@ public class GameBoard : MonoBehaviour
         {
             if (a.IsFillableSpace())
             {
-                ActivePiece gbs = a.GetActivePiece();
-                if (gbs != null)
+                ActivePiece ap = a.GetActivePiece();
+                if (ap != null)
                 {
-                    gbs.SetTargetSpace(a, false, false);
+                    ap.SetTargetSpace(a, false, false);
                 }
             }
         }
