@@ -1165,7 +1165,7 @@ public class GameBoard : MonoBehaviour
     /// </summary>
     private int Count(PieceType type, BehaviourModification behaviour, PieceModification modification)
     {
-        int b = 0;
+        int count = 0;
         foreach (GameBoardSpace gbs in m_gameBoard)
         {
             if (gbs.IsFilled())
@@ -1176,14 +1176,14 @@ public class GameBoard : MonoBehaviour
                     {
                         if (gbs.GetActivePiece().GetBehaviourModificationOriginal() == behaviour || (type != null && gbs.GetActivePiece().GetBehaviourModificationOriginal() == type.GetForcedModifyType() && type.GetForcedModifyType() != null))
                         {
-                            b++;
+                            count++;
                         }
                     }
                 }
             }
         }
 
-        return b;
+        return count;
     }
 
     /// <summary>
@@ -1482,16 +1482,16 @@ public class GameBoard : MonoBehaviour
             }
         }
 
-        int i = 0;
+        int bestCount = 0;
 
         PieceType best = null;
 
         foreach (KeyValuePair<PieceType, int> kvp in commons)
         {
-            if (kvp.Value > i)
+            if (kvp.Value > bestCount)
             {
                 best = kvp.Key;
-                i = kvp.Value;
+                bestCount = kvp.Value;
             }
         }
 
