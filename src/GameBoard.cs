@@ -310,23 +310,23 @@ public class GameBoard : MonoBehaviour
                 PieceModification b = comb.m_modificationBREF.Get();
                 if (a != null && b != null)
                 {
-                    Dictionary<PieceModification, SpecialCombination> a_list = null;
-                    m_specialComboFastLookup.TryGetValue(a, out a_list);
-                    if (a_list == null)
+                    Dictionary<PieceModification, SpecialCombination> partners = null;
+                    m_specialComboFastLookup.TryGetValue(a, out partners);
+                    if (partners == null)
                     {
-                        a_list = new Dictionary<PieceModification, SpecialCombination>();
+                        partners = new Dictionary<PieceModification, SpecialCombination>();
                     }
-                    a_list[b] = sc;
-                    m_specialComboFastLookup[a] = a_list;
+                    partners[b] = sc;
+                    m_specialComboFastLookup[a] = partners;
 
-                    a_list = null;
-                    m_specialComboFastLookup.TryGetValue(b, out a_list);
-                    if (a_list == null)
+                    partners = null;
+                    m_specialComboFastLookup.TryGetValue(b, out partners);
+                    if (partners == null)
                     {
-                        a_list = new Dictionary<PieceModification, SpecialCombination>();
+                        partners = new Dictionary<PieceModification, SpecialCombination>();
                     }
-                    a_list[a] = sc;
-                    m_specialComboFastLookup[b] = a_list;
+                    partners[a] = sc;
+                    m_specialComboFastLookup[b] = partners;
                 }
                 else
                 {
