@@ -310,23 +310,23 @@ public class GameBoard : MonoBehaviour
                 PieceModification b = comb.m_modificationBREF.Get();
                 if (a != null && b != null)
                 {
-                    Dictionary<PieceModification, SpecialCombination> a_list = null;
-                    m_specialComboFastLookup.TryGetValue(a, out a_list);
-                    if (a_list == null)
+                    Dictionary<PieceModification, SpecialCombination> partners = null;
+                    m_specialComboFastLookup.TryGetValue(a, out partners);
+                    if (partners == null)
                     {
-                        a_list = new Dictionary<PieceModification, SpecialCombination>();
+                        partners = new Dictionary<PieceModification, SpecialCombination>();
                     }
-                    a_list[b] = sc;
-                    m_specialComboFastLookup[a] = a_list;
+                    partners[b] = sc;
+                    m_specialComboFastLookup[a] = partners;
 
-                    a_list = null;
-                    m_specialComboFastLookup.TryGetValue(b, out a_list);
-                    if (a_list == null)
+                    partners = null;
+                    m_specialComboFastLookup.TryGetValue(b, out partners);
+                    if (partners == null)
                     {
-                        a_list = new Dictionary<PieceModification, SpecialCombination>();
+                        partners = new Dictionary<PieceModification, SpecialCombination>();
                     }
-                    a_list[a] = sc;
-                    m_specialComboFastLookup[b] = a_list;
+                    partners[a] = sc;
+                    m_specialComboFastLookup[b] = partners;
                 }
                 else
                 {
@@ -458,7 +458,7 @@ public class GameBoard : MonoBehaviour
                 // also skips it, because its REF is not null.
                 if (m_board.m_spaceLayout[x + y * m_board.m_width].m_filledWithPieceREF != null && !m_board.m_spaceLayout[x + y * m_board.m_width].m_filledWithPieceREF.Get().IsDontPlacePiece())
                 {
-                    m_pieceCreator.CreatePiece(gbs, (PieceType)m_board.m_spaceLayout[x + y * m_board.m_width].m_filledWithPieceREF.Get(), Vector2.zero, false, true);
+                    m_pieceCreator.CreatePiece(gbs, m_board.m_spaceLayout[x + y * m_board.m_width].m_filledWithPieceREF.Get(), Vector2.zero, false, true);
                 }
             }
         }
@@ -852,11 +852,11 @@ public class GameBoard : MonoBehaviour
             return specialSpace;
         }
 
-        GameBoardSpace gbsBelow = Get(x, y + 1);
+        GameBoardSpace gbsAbove = Get(x, y + 1);
 
-        if (gbsBelow != null && AcceptableFallFrom(gbsBelow, theoretical))
+        if (gbsAbove != null && AcceptableFallFrom(gbsAbove, theoretical))
         {
-            return gbsBelow;
+            return gbsAbove;
         }
 
         // A drop style of 0 is treated as diagonal drops, so templates that never set a style
@@ -1150,10 +1150,10 @@ public class GameBoard : MonoBehaviour
         {
             if (a.IsFillableSpace())
             {
-                ActivePiece gbs = a.GetActivePiece();
-                if (gbs != null)
+                ActivePiece ap = a.GetActivePiece();
+                if (ap != null)
                 {
-                    gbs.SetTargetSpace(a, false, false);
+                    ap.SetTargetSpace(a, false, false);
                 }
             }
         }
@@ -1165,7 +1165,7 @@ public class GameBoard : MonoBehaviour
     /// </summary>
     private int Count(PieceType type, BehaviourModification behaviour, PieceModification modification)
     {
-        int b = 0;
+        int count = 0;
         foreach (GameBoardSpace gbs in m_gameBoard)
         {
             if (gbs.IsFilled())
@@ -1176,14 +1176,14 @@ public class GameBoard : MonoBehaviour
                     {
                         if (gbs.GetActivePiece().GetBehaviourModificationOriginal() == behaviour || (type != null && gbs.GetActivePiece().GetBehaviourModificationOriginal() == type.GetForcedModifyType() && type.GetForcedModifyType() != null))
                         {
-                            b++;
+                            count++;
                         }
                     }
                 }
             }
         }
 
-        return b;
+        return count;
     }
 
     /// <summary>
@@ -1260,10 +1260,8 @@ public class GameBoard : MonoBehaviour
             }
         }
 
-        int c = m_accessibilityList.Count;
-
         // Walks from the end of the sorted list, so spaces closest to a spawn move first.
-        for (int i = c - 1; i >= 0; i--)
+        for (int i = m_accessibilityList.Count - 1; i >= 0; i--)
         {
             int x = m_accessibilityList[i].m_gameBoardSpace.GetX();
             int y = m_accessibilityList[i].m_gameBoardSpace.GetY();
@@ -1484,16 +1482,16 @@ public class GameBoard : MonoBehaviour
             }
         }
 
-        int i = 0;
+        int bestCount = 0;
 
         PieceType best = null;
 
         foreach (KeyValuePair<PieceType, int> kvp in commons)
         {
-            if (kvp.Value > i)
+            if (kvp.Value > bestCount)
             {
                 best = kvp.Key;
-                i = kvp.Value;
+                bestCount = kvp.Value;
             }
         }
 
@@ -2485,7 +2483,7 @@ public class GameBoard : MonoBehaviour
         {
             GameBoardSpace toUpgrade = null;
             int lineLength = m_searchTools.GetLongestLineLength(island);
-            BoardEffects.EffectColor col = (BoardEffects.EffectColor)(island[0].GetPieceType() == null ? BoardEffects.EffectColor.None : island[0].GetPieceType().m_effectColor);
+            BoardEffects.EffectColor col = island[0].GetPieceType() == null ? BoardEffects.EffectColor.None : island[0].GetPieceType().m_effectColor;
 
             // The piece to upgrade is a swapped piece that is still in place and inside this
             // island, with B winning over A. Otherwise it is the piece moved most recently, and if
