@@ -104,8 +104,7 @@ public class RewardForFriendsJoiningPopup : MonoBehaviour
                     toRewardFor[0].PlayerName.Split(' ')[0];
                 }
 
-                string h1 = String.Format(h1String, player1);
-                m_headingTextMesh.text = h1;
+                m_headingTextMesh.text = String.Format(h1String, player1);
                 break;
             }
 
@@ -126,8 +125,7 @@ public class RewardForFriendsJoiningPopup : MonoBehaviour
                         toRewardFor[1].PlayerName.Split(' ')[0];
                 }
                 
-                string h2 = String.Format(h2String, player1, player2);
-                m_headingTextMesh.text = h2;
+                m_headingTextMesh.text = String.Format(h2String, player1, player2);
                 break;
             }
 
@@ -145,8 +143,7 @@ public class RewardForFriendsJoiningPopup : MonoBehaviour
 
                     // The first friend is named and the rest are counted. For 5 friends the
                     // message receives the first name and 4.
-                    string h3 = String.Format(h3String, player1, toRewardFor.Count - 1);
-                    m_headingTextMesh.text = h3;
+                    m_headingTextMesh.text = String.Format(h3String, player1, toRewardFor.Count - 1);
                 }
             }
             break;
