@@ -78,15 +78,15 @@ public class ServerCreditor : MonoBehaviour
             }
         }
 
-        // The list is named keysStillBeingShown but holds the IDs that no longer appear in the
-        // Parse message list; these are consumed and dropped.
-        List<string> keysToRemove = new List<string>(m_messageDataMap.Keys);
-        List<string> keysStillBeingShown = keysToRemove.FindAll((string objId) =>
+        // Holds the IDs that no longer appear in the Parse message list; these are consumed and
+        // dropped.
+        List<string> shownKeys = new List<string>(m_messageDataMap.Keys);
+        List<string> keysToRemove = shownKeys.FindAll((string objId) =>
         {
             return messages.Find(msg => msg.ObjectId == objId) == null;
         });
 
-        foreach(string objIdToRemove in keysStillBeingShown)
+        foreach(string objIdToRemove in keysToRemove)
         {
             // Remove any data that's no longer there
             MessageData data = m_messageDataMap[objIdToRemove];
