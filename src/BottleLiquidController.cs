@@ -242,14 +242,12 @@ public class BottleLiquidController : MonoBehaviour
     {
 	    // Cells are 92 units wide; the +46 offset moves x cell borders by half a cell, and +100
 	    // keeps indices positive. For example, x=0 gives 101.
-	    int gridX = 100 + Mathf.CeilToInt((m_cachedTransform.position.x + 46f) / 92f);
-	    return gridX;
+	    return 100 + Mathf.CeilToInt((m_cachedTransform.position.x + 46f) / 92f);
     }
     
     private int GetGridY()
     {
-	    int gridX = 100 + Mathf.CeilToInt(m_cachedTransform.position.y / 92f);
-	    return gridX;
+	    return 100 + Mathf.CeilToInt(m_cachedTransform.position.y / 92f);
     }
 
     private int GetRefIndex()
