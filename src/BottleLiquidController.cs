@@ -73,7 +73,7 @@ public class BottleLiquidController : MonoBehaviour
 	    m_setLiquidAngle = Singleton<SetLiquidAngle>.Instance;
 	    // Clones the mesh so each bottle's vertex colours stay separate from bottles sharing the
 	    // same mesh.
-	    m_meshInstance = (Mesh)Object.Instantiate(m_stencilRenderers[1].GetComponent<MeshFilter>().sharedMesh);
+	    m_meshInstance = Object.Instantiate(m_stencilRenderers[1].GetComponent<MeshFilter>().sharedMesh);
 		m_colorArray = new Color[m_meshInstance.vertices.Length];
 		m_meshInstance.colors = m_colorArray;
 	    m_meshInstance.UploadMeshData(false);

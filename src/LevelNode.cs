@@ -103,7 +103,7 @@ public class LevelNode : MonoBehaviour
             m_eligiblity = foundEligibility;
 
             // Spawn the visual prefab 
-            m_eligibiltyRequirementDisplay = (GameObject)GameObject.Instantiate(foundEligibility.m_visualPrefab);
+            m_eligibiltyRequirementDisplay = GameObject.Instantiate(foundEligibility.m_visualPrefab);
             // Reset local position and scale after parenting so the prefab sits on the eligibility
             // anchor regardless of where it was instantiated.
             m_eligibiltyRequirementDisplay.transform.parent = m_eligibilityNode;

@@ -34,22 +34,22 @@ public class StencilValueHolder : Singleton<StencilValueHolder>
         // Refs 1 to 16 are stored at list positions 0 to 15, so list index n uses stencil ref n+1.
         for (int a = 1; a < 17; ++a)
         {
-            Material m = (Material) Instantiate(m_sourceMaterialLiquid);
+            Material m = Instantiate(m_sourceMaterialLiquid);
             m.SetInt("_Ref",a);
             m.name = "LiquidSimple" + a.ToString();
             m_clonedMaterialsLiquid.Add(m);
 
-            m = (Material)Instantiate(m_sourceMaterialStencil);
+            m = Instantiate(m_sourceMaterialStencil);
             m.SetInt("_Ref",a);
             m.name = "Stencil" + a.ToString();
             m_clonedMaterialsStencil.Add(m);
 
-            m = (Material)Instantiate(m_sourceMaterialLiquidComplex);
+            m = Instantiate(m_sourceMaterialLiquidComplex);
             m.SetInt("_Ref",a);
             m.name = "LiquidComplex" + a.ToString();
             m_clonedMaterialsLiquidComplex.Add(m);
             
-            m = (Material)Instantiate(m_bubbleMaterial);
+            m = Instantiate(m_bubbleMaterial);
             m.SetInt("_Ref",a);
             m.name = "Bubbles" + a.ToString();
             m_clonedBubblesMaterials.Add(m);
