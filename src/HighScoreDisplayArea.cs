@@ -116,7 +116,7 @@ public class HighScoreDisplayArea : MonoBehaviour
 		foreach (TempHighScore highScore in scores)
 		{
 			GameObject highScoreGameObject = 
-				(GameObject)SpawningHelpers.InstantiateUnderWithIdentityTransforms
+				SpawningHelpers.InstantiateUnderWithIdentityTransforms
 					(m_highScoreItemPrefab, m_layoutGrid.transform);
 			
 			HighScoreDisplayItem highScoreDisplayItem = 
