@@ -63,9 +63,7 @@ public class AssetReferenceGeneric<T> where T : UnityEngine.Object
 
 	public T Get()
 	{
-		T asset = GetAsset();
-
-		return asset;
+		return GetAsset();
 	}
 	/// <summary>
 	/// Gets the asset string. This is the name of the scriptable object.
