@@ -200,10 +200,10 @@ public class DownloadableAsset : ParseObject
 				while(true)
 				{
 					// Read returns 0 only at the end of the stream, which ends the loop.
-					int remainingBytes = gZipStream.Read(t_buffer, 0, t_bufferSize);
-					if(remainingBytes > 0)
+					int bytesRead = gZipStream.Read(t_buffer, 0, t_bufferSize);
+					if(bytesRead > 0)
 					{
-						uncompressed.Write(t_buffer, 0, remainingBytes);
+						uncompressed.Write(t_buffer, 0, bytesRead);
 					}
 					else
 					{
