@@ -73,7 +73,7 @@ public class BottleLiquidController : MonoBehaviour
 	    m_setLiquidAngle = Singleton<SetLiquidAngle>.Instance;
 	    // Clones the mesh so each bottle's vertex colours stay separate from bottles sharing the
 	    // same mesh.
-	    m_meshInstance = (Mesh)Object.Instantiate(m_stencilRenderers[1].GetComponent<MeshFilter>().sharedMesh);
+	    m_meshInstance = Object.Instantiate(m_stencilRenderers[1].GetComponent<MeshFilter>().sharedMesh);
 		m_colorArray = new Color[m_meshInstance.vertices.Length];
 		m_meshInstance.colors = m_colorArray;
 	    m_meshInstance.UploadMeshData(false);
@@ -242,14 +242,12 @@ public class BottleLiquidController : MonoBehaviour
     {
 	    // Cells are 92 units wide; the +46 offset moves x cell borders by half a cell, and +100
 	    // keeps indices positive. For example, x=0 gives 101.
-	    int gridX = 100 + Mathf.CeilToInt((m_cachedTransform.position.x + 46f) / 92f);
-	    return gridX;
+	    return 100 + Mathf.CeilToInt((m_cachedTransform.position.x + 46f) / 92f);
     }
     
     private int GetGridY()
     {
-	    int gridX = 100 + Mathf.CeilToInt(m_cachedTransform.position.y / 92f);
-	    return gridX;
+	    return 100 + Mathf.CeilToInt(m_cachedTransform.position.y / 92f);
     }
 
     private int GetRefIndex()
