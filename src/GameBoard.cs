@@ -390,7 +390,7 @@ public class GameBoard : MonoBehaviour
         {
             for (int y = m_board.m_height - 1; y >= 0; y--)
             {
-                GameObject go = GameObject.Instantiate(m_spacePrefab) as GameObject;
+                GameObject go = GameObject.Instantiate(m_spacePrefab);
                 go.transform.parent = m_gridLocationNode;
                 go.transform.localScale = Vector3.one;
                 go.transform.localPosition = new Vector3(m_tileWidth * x, m_tileHeight * y) + startLoc;
@@ -430,7 +430,7 @@ public class GameBoard : MonoBehaviour
         {
             for (int y = m_board.m_height; y >= -1; y--)
             {
-                GameObject go = GameObject.Instantiate(m_borderPrefab) as GameObject;
+                GameObject go = GameObject.Instantiate(m_borderPrefab);
                 go.transform.parent = m_gridLocationNode;
                 go.transform.localScale = Vector3.one;
                 go.transform.localPosition = new Vector3(m_tileWidth * x, m_tileHeight * y) + startLoc;
