@@ -78,8 +78,7 @@ public class ServerCreditor : MonoBehaviour
             }
         }
 
-        // Holds the IDs that no longer appear in the Parse message list; these are consumed and
-        // dropped.
+        // The IDs that no longer appear in the Parse message list are consumed and dropped.
         List<string> shownKeys = new List<string>(m_messageDataMap.Keys);
         List<string> keysToRemove = shownKeys.FindAll((string objId) =>
         {
