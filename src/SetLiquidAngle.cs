@@ -54,7 +54,7 @@ public class SetLiquidAngle : Singleton<SetLiquidAngle>
         
         m_acceleration = Input.acceleration;
 
-        Vector3 gyroAcceleration = Input.gyro.rotationRateUnbiased;
+        Vector3 gyroRotationRate = Input.gyro.rotationRateUnbiased;
 
         m_downDir = Input.gyro.gravity.normalized;
 
@@ -86,10 +86,10 @@ public class SetLiquidAngle : Singleton<SetLiquidAngle>
 	    }
 
 	    
-	    if (Mathf.Abs(gyroAcceleration.y) > m_glintThreshold)
+	    if (Mathf.Abs(gyroRotationRate.y) > m_glintThreshold)
 	    {
 		    m_glintVelocity +=
-			    (Mathf.Abs(gyroAcceleration.y) - m_glintThreshold) * Mathf.Sign(gyroAcceleration.y) * m_glintResponse *
+			    (Mathf.Abs(gyroRotationRate.y) - m_glintThreshold) * Mathf.Sign(gyroRotationRate.y) * m_glintResponse *
 			    Mathf.Clamp01(1.5f - Mathf.Abs((m_glintDirectionNormalised - 0.5f) * 2f));
 	    }
 
